@@ -1,0 +1,6 @@
+using UnityEngine;
+
+/// <summary>リスナー.</summary>
+public class AppleEventListener : ExMonoBehaviour {
+
+}

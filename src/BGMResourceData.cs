@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Intro clip and loop clip for one background track.
+/// </summary>
+public class BGMResourceData {
+	public AudioClip intro;
+	public AudioClip loop;
+}

@@ -1,0 +1,21 @@
+using System;
+
+/// <summary>
+/// One message string per id, streamed after the id.
+/// </summary>
+public class ConstCeremonyCommonCharacterMessage : ConstBaseData
+{
+	public ConstCeremonyCommonCharacterMessage() 
+	{
+		this.strMessage = "";
+	}
+
+	public string strMessage { get; set; }
+
+	protected override bool RW( DataRW data )
+	{
+		this.id = (int)data.RW_MS( (UInt32)this.id );
+		this.strMessage = data.RW( this.strMessage );
+		return true;
+	}
+}

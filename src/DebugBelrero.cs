@@ -1,0 +1,10 @@
+using UnityEngine;
+using KTNetwork;
+
+/// <summary>
+/// 新DebugPage
+/// </summary>
+public class DebugBelrero : CameraBase
+{
+
+}

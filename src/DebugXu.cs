@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty debug camera scene.
+/// </summary>
+public class DebugXu : CameraBase
+{
+}

@@ -1,0 +1,12 @@
+/// <summary>
+/// Games data base.
+/// </summary>
+using UnityEngine;
+
+/// <summary>
+/// Const data 
+/// </summary>
+public abstract class GameDataBase
+{
+
+}

@@ -1,0 +1,13 @@
+using UnityEngine;
+
+/// <summary>
+/// Sets the title text of one list heading.
+/// </summary>
+public class LoginBonus_CategoryTitle : MonoBehaviour
+{
+	public ZENNEDEXDrawFont		title	= null;
+
+	public void Set( string text ) {
+		title.Text	= text;
+	}
+}

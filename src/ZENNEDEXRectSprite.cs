@@ -1,0 +1,215 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// Bar whose fill is a horizontal slice of a sprite, rebuilt only when the sprite, rect or pivot
+/// changes.
+/// </summary>
+public class ZENNEDEXRectSprite : ZENNEDEXBar
+{
+	public Sprite sprite;
+
+	public Color color = Color.white;
+
+	public Vector2 pivot = new Vector2(0.5f, 0.5f);
+
+	/// <summary>
+	/// Normalized slice of the sprite: (0,0,1,1) shows all of it; OnUpdateRate narrows only the
+	/// width.
+	/// </summary>
+	public Rect rect = new Rect(0f, 0f, 1f, 1f);
+
+	private MeshFilter m_cMeshFilter;
+
+	private Sprite m_cSprite;
+
+	private Texture2D m_cTexture;
+
+	private Mesh m_cMesh;
+
+	private Vector3[] m_cVertex;
+
+	private Vector2[] m_cUVs;
+
+	private Color[] m_cColors;
+
+	private int[] m_nTriangles;
+
+	private MaterialPropertyBlock m_mpb;
+
+	private int m_mpb_ColorID;
+
+	private int m_mpb_MainTex;
+
+	/// <summary>
+	/// Cached copies of the last applied values, compared each frame to skip redundant rebuilds and
+	/// property-block writes.
+	/// </summary>
+	private Color m_cColor = Color.white;
+
+	private Rect m_cRect = new Rect(0f, 0f, 1f, 1f);
+
+	private Vector2 m_pivot = new Vector2(0.5f, 0.5f);
+
+	private void Awake()
+	{
+	}
+
+	private void Start()
+	{
+	}
+
+	private void Update()
+	{
+		if (this.m_cSprite != this.sprite || this.m_cRect != this.rect || this.m_pivot != this.pivot)
+		{
+			this.UpdateMesh(false);
+		}
+		this.UpdateRendererState();
+	}
+
+	private void OnDestroy()
+	{
+		if (this.m_cMeshFilter != null)
+		{
+			this.m_cMeshFilter.sharedMesh = null;
+		}
+		if (this.m_cMesh != null)
+		{
+			UnityEngine.Object.DestroyImmediate(this.m_cMesh);
+			this.m_cMesh = null;
+		}
+	}
+
+	private void OnValidate()
+	{
+		this.UpdateMesh(true);
+		this.UpdateRendererState();
+	}
+
+	private void UpdateRendererState()
+	{
+		// Writes the property block only when color or texture changed; with no sprite the
+		// previous block stays in place.
+		if (this.sprite != null && (this.m_cColor != this.color || this.m_cTexture != this.sprite.texture))
+		{
+			if (this.m_mpb == null)
+			{
+				this.m_mpb = new MaterialPropertyBlock();
+				this.m_mpb_ColorID = Shader.PropertyToID("_Color");
+				this.m_mpb_MainTex = Shader.PropertyToID("_MainTex");
+			}
+			this.m_mpb.Clear();
+			this.m_mpb.SetTexture(this.m_mpb_MainTex, this.sprite.texture);
+			this.m_mpb.SetColor(this.m_mpb_ColorID, this.color);
+			base.GetComponent<Renderer>().SetPropertyBlock(this.m_mpb);
+			// Stores a copy so a later edit to the public color still differs from the cache.
+			this.m_cColor = this.color.Duplicate();
+			this.m_cTexture = this.sprite.texture;
+		}
+	}
+
+	/// <summary>
+	/// Expects a MeshFilter on the same object; a null sprite detaches the mesh without touching
+	/// the caches.
+	/// </summary>
+	public void UpdateMesh(bool isInOnValidate = false)
+	{
+		if (this.m_cVertex == null)
+		{
+			this.m_cVertex = new Vector3[4];
+		}
+		if (this.m_cUVs == null)
+		{
+			this.m_cUVs = new Vector2[4];
+		}
+		if (this.m_cColors == null)
+		{
+			this.m_cColors = new Color[4];
+		}
+		// Vertex colors stay white; tinting comes from the property block instead.
+		for (int i = 0; i < 4; i++)
+		{
+			this.m_cColors[i] = Color.white;
+		}
+		if (this.m_cMeshFilter == null)
+		{
+			this.m_cMeshFilter = base.GetComponent<MeshFilter>();
+		}
+		if (this.sprite == null)
+		{
+			this.m_cMeshFilter.sharedMesh = null;
+		}
+		else
+		{
+			Rect textureRect = this.sprite.textureRect;
+			// Sprite pixels map to world units at 100 per unit, so a 200x50 sprite yields a 2x0.5
+			// quad.
+			float num = textureRect.width * 0.01f;
+			float num2 = textureRect.height * 0.01f;
+			float num3 = 1f / (float)this.sprite.texture.width;
+			float num4 = 1f / (float)this.sprite.texture.height;
+			int num5 = 0;
+			// Edges are measured from the pivot: with pivot x 0.5 and rect x 0..1 on a 2-unit
+			// sprite, x runs from -1 to 1.
+			float num6 = num * (-this.pivot.x + this.rect.xMin);
+			float num7 = num * (this.rect.xMax - this.pivot.x);
+			float num8 = num2 * (-this.pivot.y + this.rect.yMin);
+			float num9 = num2 * (this.rect.yMax - this.pivot.y);
+			this.m_cVertex[num5++] = new Vector3(num6, num9, 0f);
+			this.m_cVertex[num5++] = new Vector3(num7, num9, 0f);
+			this.m_cVertex[num5++] = new Vector3(num6, num8, 0f);
+			this.m_cVertex[num5++] = new Vector3(num7, num8, 0f);
+			int num10 = 0;
+			// UVs take the same slice of the sprite's region of its atlas, normalized by the full
+			// texture size.
+			float num11 = (textureRect.xMin + textureRect.width * this.rect.xMin) * num3;
+			float num12 = (textureRect.xMin + textureRect.width * this.rect.xMax) * num3;
+			float num13 = (textureRect.yMin + textureRect.height * this.rect.yMin) * num4;
+			float num14 = (textureRect.yMin + textureRect.height * this.rect.yMax) * num4;
+			this.m_cUVs[num10++] = new Vector2(num11, num14);
+			this.m_cUVs[num10++] = new Vector2(num12, num14);
+			this.m_cUVs[num10++] = new Vector2(num11, num13);
+			this.m_cUVs[num10++] = new Vector2(num12, num13);
+			this.m_nTriangles = new int[6];
+			this.m_nTriangles[0] = 0;
+			this.m_nTriangles[1] = 1;
+			this.m_nTriangles[2] = 2;
+			this.m_nTriangles[3] = 2;
+			this.m_nTriangles[4] = 1;
+			this.m_nTriangles[5] = 3;
+			if (this.m_cMesh == null)
+			{
+				this.m_cMesh = new Mesh();
+			}
+			else
+			{
+				// An existing mesh is cleared and reused, so the filter keeps one mesh instead of
+				// gaining a new one on each change.
+				this.m_cMesh.Clear();
+			}
+			this.m_cMesh.vertices = this.m_cVertex;
+			this.m_cMesh.uv = this.m_cUVs;
+			this.m_cMesh.colors = this.m_cColors;
+			this.m_cMesh.SetTriangles(this.m_nTriangles, 0);
+			this.m_cMesh.RecalculateBounds();
+			this.m_cMeshFilter.sharedMesh = this.m_cMesh;
+			this.m_cMeshFilter.sharedMesh.name = "RectSprite";
+			this.m_cSprite = this.sprite;
+			this.m_cRect = this.rect;
+			this.m_pivot = this.pivot;
+		}
+	}
+
+	protected override void OnUpdateRate()
+	{
+		// A rate of 0.5 keeps the left half of the sprite; the mesh rebuild happens in the next
+		// Update.
+		this.rect = new Rect(0f, 0f, this.rate, 1f);
+	}
+
+	protected override void OnChangeVisible()
+	{
+		GameObjectExtension.EnableRendererChildAll(base.gameObject, this.isVisible);
+	}
+}
