@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using GameDataEditor;
 
 public class AnimationBattleBase : AnimationBase {
 	protected AnimationCombineChild.AnimationCombineData animationData = new AnimationCombineChild.AnimationCombineData();

@@ -183,7 +183,7 @@ public class AnimationBattleBase_SS : AnimationBattleBase
 			// are ready before the first timed command fires.
 			this.syncSS = new EffectSpriteStudio.ReadySync();
 			this.syncSS.Pause( true );
-			this.effectScript = AnimationBattleBase_SS.CreateSpriteStudioEffect( this.reader.resource, this.gameObject, this.m_cEffectPos );
+			this.effectScript = this.CreateSpriteStudioEffect( this.reader.resource, this.gameObject, this.m_cEffectPos );
 			if ( this.m_isAbsoluteZ )
 			{
 				Vector3 pos = this.effectScript.transform.position;

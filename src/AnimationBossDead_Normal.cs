@@ -1,5 +1,4 @@
 using UnityEngine;
-using KTUIScreen;
 
 // ボス敵が倒れる演出 通常
 public class AnimationBossDead_Normal : AnimationBattleBase, AnimationBossDead

@@ -1,5 +1,4 @@
 using UnityEngine;
-using KTUIScreen;
 
 // ボス敵が倒れるアニメーション SpriteStudioエフェクト用
 public class AnimationBossDead_SS : AnimationBattleBase_SS, AnimationBossDead

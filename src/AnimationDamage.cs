@@ -151,14 +151,14 @@ public class AnimationDamage : AnimationCombineChild {
 		return (fDamageTime>0) ? true : false;
 	}
 
-	public AnimationStatus Heal(int nHeal, int nID, bool isLast){
+	public AnimationStatus Heal(int nHeal, int nID = 0, bool isLast = true){
 		if(nHeal > 0){
 			return this.DispNumber(nHeal, false, nID, isLast, EffectManager.Number_ColorID.Heal);
 		}
 		return null;
 	}
 
-	public AnimationStatus Damage(int nDamage, int nID, bool isLast, EffectManager.Number_ColorID color, float fScale = 1.0f, BattleTurnResult.CalcResultFlag flag = BattleTurnResult.CalcResultFlag.None, BattleActorData actorAttacker = null, BattleActorData actorDeffender = null){
+	public AnimationStatus Damage(int nDamage, int nID = 0, bool isLast = true, EffectManager.Number_ColorID color = EffectManager.Number_ColorID.DamageNormal, float fScale = 1.0f, BattleTurnResult.CalcResultFlag flag = BattleTurnResult.CalcResultFlag.None, BattleActorData actorAttacker = null, BattleActorData actorDeffender = null){
 		//disp damage
 
 		fDamageTimeOrg = 0.5f;

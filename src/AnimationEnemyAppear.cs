@@ -1,6 +1,5 @@
 using System.Collections;
 using UnityEngine;
-using Battle;
 
 public class AnimationEnemyAppear : AnimationBase
 {

@@ -326,6 +326,25 @@ public abstract class BattleActorData : SavedBaseData, ICloneable
         //-----------------------------
         AbnormalCondition,  //!< 異常状態
         Num,
+
+        // Named by the icon display and the damage calculation but given by no SpecialEffectType,
+        // so never set; they sit after Num to leave the stored values and the flag bits as they are.
+        DoubleActionNext,
+        DoubleActionNow,
+        DoubleAction,
+        DoubleLand,
+        NoCharge,
+        Recharge,
+        Gattonbashi,
+        Regust,
+        Dokumanpei,
+        RedsBlaze,
+        RedsSong,
+        RedsConcert,
+        RedsWing,
+        RedsWingMax,
+        MagicDiffence,
+        PhysicalDiffence,
     }
     public enum ActorType
     {
@@ -409,7 +428,7 @@ public abstract class BattleActorData : SavedBaseData, ICloneable
     //------------------------------------------------------------------------------
     //! @brief  パッシブ効果リストを取得
     //------------------------------------------------------------------------------
-    public abstract IEnumerable GetPassiveEffectList(PassiveSkillEffectID effectID, BattleActorData targetActor, bool bSpecialEffect = true);
+    public abstract IEnumerable GetPassiveEffectList(PassiveSkillEffectID effectID, BattleActorData targetActor = null, bool bSpecialEffect = true);
     //------------------------------------------------------------------------------
     //! @brief  種族IDを取得
     //------------------------------------------------------------------------------

@@ -21,7 +21,7 @@ public class BattleBG : MonoBehaviour {
 	private bool isReading = false;
 	private int m_nReadedID = 0;
 	private int m_nReadRequestID = 0;
-	private Battle.ConstBattleBG battleBGData = null;	// キャッシュ
+	private ConstBattleBG battleBGData = null;	// キャッシュ
 	private float fEnemyExistRate = 0;		/** 敵の存在率 */
 	private Color colorBG;
 	

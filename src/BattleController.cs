@@ -1,5 +1,4 @@
 using UnityEngine;
-using Utage;
 using System.Linq;		//LINQで用
 
 //バトル中の操作、UI等の管理を行う
@@ -166,10 +165,9 @@ public class BattleController : MonoBehaviour
 		// Reached in every branch; the battle resources are loaded whichever way the battle
 		// starts.
 		this.readRequest = GameWorkData.Instance.ReadyBattleResource(
-			GameWorkData.ReadyBattleResourceFlag.Effect
+			GameWorkData.ReadyBattleResourceFlag.EnemyResource	// 敵とそのエフェクト(共通エフェクトは常に読む)
 			| GameWorkData.ReadyBattleResourceFlag.Player
-			| GameWorkData.ReadyBattleResourceFlag.Character
-			| GameWorkData.ReadyBattleResourceFlag.Stage
+			| GameWorkData.ReadyBattleResourceFlag.BattleBG
 			);	//バトル終了後に即抜けるとメモリが足りなくなるので、ロードしていく
 		// The processing indicator waits 5 seconds before it shows; it is finished from Update.
 		this.readProgressHandle = KTUIRoot.ShowProcessingDelay(5f, false, this.readRequest);

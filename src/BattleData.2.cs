@@ -23,6 +23,9 @@ public class BattleData : SavedBaseData
 		public string dde = string.Empty;	// ダンジョンの終了日時
 	};
 
+	// 戦闘評価のプレイヤー枠数(ユニークIDで照合する)
+	public const int PLAYER_MAX = 10;
+
 	// 内部データ
 	private static BattleData __instance = null;
 	private bool isValidData = false;

@@ -172,7 +172,7 @@ public class BattleDebug : ExMonoBehaviour
 		{
 			if (activeEnemy != null)
 			{
-				activeEnemy = BattleMain.Instance.enemySet.OnEnemyStatusSwitch(activeEnemy);
+				activeEnemy = BattleMain.Instance.enemySet.OnEnemyStatusSwitch(activeEnemy, true);
 			}
 		}
 		else if (name == "Button_EnemyStill_Prev")

@@ -965,7 +965,7 @@ public class BattleEffectManager : EffectManager
         var objParent = base.gameObject;
         // Enemy clip effects go under the enemy-side effect parent so they are drawn inside the
         // enemy area; only the first target decides this.
-        if (effect.clipType == ConstEffectData.ClipType.Enemy && !actors[0].isPlayer && !actors[0].isPosID && BattleMain.Instance.enemySet.objEffectParent != null)
+        if (effect.clipType == ConstEffectData.ClipType.Local && !actors[0].isPlayer && !actors[0].isPosID && BattleMain.Instance.enemySet.objEffectParent != null)
         {
             objParent = BattleMain.Instance.enemySet.objEffectParent;
         }

@@ -365,7 +365,7 @@ public class BattleEnemyData : BattleActorData
 	{
 		passiveEffectRands.Clear();
 	}
-	public override System.Collections.IEnumerable GetPassiveEffectList(PassiveSkillEffectID effectID, BattleActorData targetActor, bool bSpecialEffect = true)
+	public override System.Collections.IEnumerable GetPassiveEffectList(PassiveSkillEffectID effectID, BattleActorData targetActor = null, bool bSpecialEffect = true)
 	{
 		foreach(ConstPassiveSkill skill in GetPassiveSkillList(bSpecialEffect))
 		{

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Battle;
 
 public static class BattleEnemyDataExtension
 {

@@ -133,14 +133,14 @@ public class BattleEnemyStatus : KTUIWindowBase
 		Refresh();
 
 		// 情報表示子ウィンドウ取得
-		gameObject.FindFromNameInChildWithCache("InfoWindow", out objInfoWindow);
+		gameObject.FindFromNameInChildWithCache("InfoWindow", ref objInfoWindow);
 
 		// InfoWindow子オブジェクトにスワイプ検知用の処理を追加
 		SideSwiperAttachment scriptSwipe = objInfoWindow.AddComponent<SideSwiperAttachment>();
 		scriptSwipe.parentScript = this;
 
 		if ( noAnime == false ) { // アニメーションで画面表示
-			gameObject.FindFromNameInChildWithCache("WindowParent", out objWindowParent);
+			gameObject.FindFromNameInChildWithCache("WindowParent", ref objWindowParent);
 			objWindowParent.Open(SE_ID.Default);
 		}
 	}
@@ -151,22 +151,22 @@ public class BattleEnemyStatus : KTUIWindowBase
 		if (this.enemyData != null)
 		{
 			// 各表示更新
-			gameObject.FindFromNameInChildWithCache("Rubi", out objRubi);
+			gameObject.FindFromNameInChildWithCache("Rubi", ref objRubi);
 			objRubi.ChangeText(enemyData.enemyData.rubi);
-			gameObject.FindFromNameInChildWithCache("Name", out objName);
+			gameObject.FindFromNameInChildWithCache("Name", ref objName);
 			objName.ChangeText(enemyData.enemyData.name);
 
 			// The portrait is scaled to fit the FaceBound area, keeping its aspect ratio.
 			ConstEnemyStill stillParam = ConstData.Instance.enemyStill[enemyData.nStillDataID];
 
-			gameObject.FindFromNameInChildWithCache("Face", out objFace);
+			gameObject.FindFromNameInChildWithCache("Face", ref objFace);
 			EnemySpriteRenderer inst = objFace.GetComponent<EnemySpriteRenderer>();
 			EnemyResourceData erd = EnemyReader.Instance.Get(this.enemyData.nStillID, this.enemyData.nColorID).resource;
 			inst.enemyTexture = erd.texture;
 			inst.enemyMesh = erd.mesh[0];
 			inst.OverrideColor(enemyData);
 			// 描画エリア調整
-			gameObject.FindFromNameInChildWithCache("FaceBound", out objFaceBound);
+			gameObject.FindFromNameInChildWithCache("FaceBound", ref objFaceBound);
 			KTUIBoundObject bound = objFaceBound.GetComponent<KTUIBoundObject>();
 			objFace.transform.localPosition = bound.transform.localPosition;
 			objFace.transform.localScale = Vector3.one;
@@ -190,16 +190,16 @@ public class BattleEnemyStatus : KTUIWindowBase
 
 			// 敵種族情報
 			ConstEnemyRace race = stillParam.race;
-			gameObject.FindFromNameInChildWithCache("Race", out objRace);
+			gameObject.FindFromNameInChildWithCache("Race", ref objRace);
 			objRace.ChangeText(race.name);
-			gameObject.FindFromNameInChildWithCache("RaceIcon", out objRaceIcon);
+			gameObject.FindFromNameInChildWithCache("RaceIcon", ref objRaceIcon);
 			objRaceIcon.GetComponent<SpriteRenderer>().sprite = BattleMain.Instance.spriteRaceIcon[enemyData.raceID];
 
-			gameObject.FindFromNameInChildWithCache("Param_Lv", out objParamLv);
-			gameObject.FindFromNameInChildWithCache("Param_Hp", out objParamHp);
-			gameObject.FindFromNameInChildWithCache("Param_HpMax", out objParamHpMax);
-			gameObject.FindFromNameInChildWithCache("Param_Attack", out objParamAttack);
-			gameObject.FindFromNameInChildWithCache("Param_Speed", out objParamSpeed);
+			gameObject.FindFromNameInChildWithCache("Param_Lv", ref objParamLv);
+			gameObject.FindFromNameInChildWithCache("Param_Hp", ref objParamHp);
+			gameObject.FindFromNameInChildWithCache("Param_HpMax", ref objParamHpMax);
+			gameObject.FindFromNameInChildWithCache("Param_Attack", ref objParamAttack);
+			gameObject.FindFromNameInChildWithCache("Param_Speed", ref objParamSpeed);
 			if (enemyData.id != nTutorialBossId) {
 				objParamLv.ChangeText(enemyData.GetLevel().ToString());
 				objParamHp.ChangeText(enemyData.GetHP().ToString());
@@ -214,20 +214,20 @@ public class BattleEnemyStatus : KTUIWindowBase
 				objParamSpeed.ChangeText("???");
 			}
 
-			gameObject.FindFromNameInChildWithCache("HpBar", out objHpBar);
+			gameObject.FindFromNameInChildWithCache("HpBar", ref objHpBar);
 			KTUIBar inst_frontBar = objHpBar.GetComponent<KTUIBar>();
 			// A max HP of zero gives NaN or infinity here.
 			float rateHp = ((float)enemyData.GetHP() / (float)enemyData.GetMaxHP());
 			inst_frontBar.rate = rateHp;
 
-			gameObject.FindFromNameInChildWithCache("Passive", out objPassive);
-			gameObject.FindFromNameInChildWithCache("RacePassive", out objRacePassive);
-			gameObject.FindFromNameInChildWithCache("Button_PassiveDetail", out objButtonPassiveDetail);
-			gameObject.FindFromNameInChildWithCache("Button_RaceDetail", out objButtonRaceDetail);
-			objPassive.FindFromNameInChildWithCache("Param_Passive1", out objParamPassive1);
-			objPassive.FindFromNameInChildWithCache("Param_Passive2", out objParamPassive2);
-			objRacePassive.FindFromNameInChildWithCache("Param_Passive1", out objParamRacePassive1);
-			objRacePassive.FindFromNameInChildWithCache("Param_Passive2", out objParamRacePassive2);
+			gameObject.FindFromNameInChildWithCache("Passive", ref objPassive);
+			gameObject.FindFromNameInChildWithCache("RacePassive", ref objRacePassive);
+			gameObject.FindFromNameInChildWithCache("Button_PassiveDetail", ref objButtonPassiveDetail);
+			gameObject.FindFromNameInChildWithCache("Button_RaceDetail", ref objButtonRaceDetail);
+			objPassive.FindFromNameInChildWithCache("Param_Passive1", ref objParamPassive1);
+			objPassive.FindFromNameInChildWithCache("Param_Passive2", ref objParamPassive2);
+			objRacePassive.FindFromNameInChildWithCache("Param_Passive1", ref objParamRacePassive1);
+			objRacePassive.FindFromNameInChildWithCache("Param_Passive2", ref objParamRacePassive2);
 
 			int i;
 			// Entry 0 of the passive skill table supplies the text shown when an enemy has no
@@ -343,8 +343,8 @@ public class BattleEnemyStatus : KTUIWindowBase
 			objParamRacePassive2.ChangeText(passiveNames);
 		}
 
-		gameObject.FindFromNameInChildWithCache("Button_Left", out objButtonLeft);
-		gameObject.FindFromNameInChildWithCache("Button_Right", out objButtonRight);
+		gameObject.FindFromNameInChildWithCache("Button_Left", ref objButtonLeft);
+		gameObject.FindFromNameInChildWithCache("Button_Right", ref objButtonRight);
 
 		// The left and right buttons only appear when there is another living enemy to switch to.
 		if (parent.GetAliveEnemyCount() <= 1) {
@@ -475,14 +475,14 @@ public class BattleEnemyStatus : KTUIWindowBase
 		// The owning piece is told first, then the window closes without animation.
 		parent.OnEnemyStatusClose();
 
-		gameObject.FindFromNameInChildWithCache("WindowParent", out objWindowParent);
+		gameObject.FindFromNameInChildWithCache("WindowParent", ref objWindowParent);
 		gameObject.CloseDirect( objWindowParent );
 	}
 
 	// 位置を直接変更
 	public void Reposition(float x)
 	{
-		gameObject.FindFromNameInChildWithCache("WindowParent", out objWindowParent);
+		gameObject.FindFromNameInChildWithCache("WindowParent", ref objWindowParent);
 		objWindowParent.transform.localPosition = new Vector3(x, objWindowParent.transform.localPosition.y, objWindowParent.transform.localPosition.z);
 	}
 
@@ -493,7 +493,7 @@ public class BattleEnemyStatus : KTUIWindowBase
 		// window still.
 		destX = x;
 
-		gameObject.FindFromNameInChildWithCache("WindowParent", out objWindowParent);
+		gameObject.FindFromNameInChildWithCache("WindowParent", ref objWindowParent);
 
 		float currentX = objWindowParent.transform.localPosition.x;
 
@@ -523,7 +523,7 @@ public class BattleEnemyStatus : KTUIWindowBase
         // 指定移動制御
 		if ( swipeDir != MoveState.None )
 		{
-			gameObject.FindFromNameInChildWithCache("WindowParent", out objWindowParent);
+			gameObject.FindFromNameInChildWithCache("WindowParent", ref objWindowParent);
 
 			// Units per second. The target is clamped to so the move never overshoots.
 			const float fMoveSpeed = 50.0f;

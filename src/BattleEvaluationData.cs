@@ -228,18 +228,18 @@ public class BattleEvaluationData : SavedBaseData
 		nScore					= 0;
 		nResult					= 0;
 		isFirstResultS			= false;
-		auPlayerUniqueID		= new System.UInt64[BattleBaseData.PLAYER_MAX];
-		anPlayerDamageCount		= new System.Int32[BattleBaseData.PLAYER_MAX];
-		anPlayerSupportCount	= new System.Int32[BattleBaseData.PLAYER_MAX];
-		aisPlayerAttack			= new System.Boolean[BattleBaseData.PLAYER_MAX];
-		anPlayerSkillDamageCount= new System.Int32[BattleBaseData.PLAYER_MAX];
+		auPlayerUniqueID		= new System.UInt64[BattleData.PLAYER_MAX];
+		anPlayerDamageCount		= new System.Int32[BattleData.PLAYER_MAX];
+		anPlayerSupportCount	= new System.Int32[BattleData.PLAYER_MAX];
+		aisPlayerAttack			= new System.Boolean[BattleData.PLAYER_MAX];
+		anPlayerSkillDamageCount= new System.Int32[BattleData.PLAYER_MAX];
 		anValue					= new System.Int32[(int)Kind.Num];
 		anEvaluation			= new System.Int32[(int)Kind.Num];
 		anMessageParam1			= new System.Int32[(int)Kind.Num];
 		anMessageParam2			= new System.Int32[(int)Kind.Num];
 
 		int		i = 0;
-		for( i = 0; i < BattleBaseData.PLAYER_MAX; i++ )
+		for( i = 0; i < BattleData.PLAYER_MAX; i++ )
 		{
 			auPlayerUniqueID[i]			= 0;
 			anPlayerDamageCount[i]		= 0;
@@ -291,7 +291,7 @@ public class BattleEvaluationData : SavedBaseData
 	{
 		int i;
 
-		for( i = 0; i < BattleBaseData.PLAYER_MAX; i++ )
+		for( i = 0; i < BattleData.PLAYER_MAX; i++ )
 		{
 			// The per-turn counters are folded into sticky flags before they are zeroed. A player
 			// with 5 or more hits in one turn sets isFukurodatakiniau, and 3 or more supports sets
@@ -1036,7 +1036,7 @@ public class BattleEvaluationData : SavedBaseData
 						
 						//-------------------------
 						//-巨人の墜落
-						for( int i=0 ; i<BattleBaseData.PLAYER_MAX ; i++ )
+						for( int i=0 ; i<BattleData.PLAYER_MAX ; i++ )
 						{
 							// Both of these loops read the shared
 							// GameWorkData.Instance.battleEvaluation rather than this instance.
@@ -1073,7 +1073,7 @@ public class BattleEvaluationData : SavedBaseData
 						//-------------------------
 						//-全方位攻撃
 						int     nAllAttackNum		= 0;
-						for( int i=0 ; i<BattleBaseData.PLAYER_MAX ; i++ )
+						for( int i=0 ; i<BattleData.PLAYER_MAX ; i++ )
 						{
 							if( GameWorkData.Instance.battleEvaluation.aisPlayerAttack[i] )
 							{
@@ -1368,7 +1368,7 @@ public class BattleEvaluationData : SavedBaseData
 		isFirstResultS = data.RW( isFirstResultS );
 
 		int i = 0;
-		for( i = 0; i < BattleBaseData.PLAYER_MAX; i++ )
+		for( i = 0; i < BattleData.PLAYER_MAX; i++ )
 		{
 			auPlayerUniqueID[i]				= data.RW( auPlayerUniqueID[i] );
 			anPlayerDamageCount[i]			= data.RW_MSU( anPlayerDamageCount[i] );

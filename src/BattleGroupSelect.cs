@@ -954,7 +954,7 @@ public class BattleGroupSelect : ExMonoBehaviour
             nWorkFormationIndex = -1;
             int nIndex = GameData.Instance.selfData.nSelectedEventFormation;
             // The saved event formation is used only if it is in the event range and not locked.
-            if (nIndex >= (int)EventFormationCategoryType.COMMON && nIndex < (int)EventFormationCategoryType.COMMON + nUsableFormation
+            if (nIndex >= GameDefine.EVENT_FORMATION_RANDOM_START_NO && nIndex < GameDefine.EVENT_FORMATION_RANDOM_START_NO + nUsableFormation
                 && GameData.Instance.eventWorkData.IsLockedFormation(nIndex) == false)
             { //専用ゾーン。
                 nWorkFormationIndex = nIndex;
@@ -974,7 +974,7 @@ public class BattleGroupSelect : ExMonoBehaviour
             {//前の陣形が有効じゃない場合
                 // Fallback 1: the first unlocked event formation that has at least one main
                 // member.
-                for (ii = (int)EventFormationCategoryType.COMMON; ii < (int)EventFormationCategoryType.COMMON + nUsableFormation; ii++)
+                for (ii = GameDefine.EVENT_FORMATION_RANDOM_START_NO; ii < GameDefine.EVENT_FORMATION_RANDOM_START_NO + nUsableFormation; ii++)
                 {
                     if (GameData.Instance.eventWorkData.IsLockedFormation(ii))
                     {
@@ -983,7 +983,7 @@ public class BattleGroupSelect : ExMonoBehaviour
 
                     bool isExist = false;
 
-                    for (int nNo = 0; nNo < (int)CharacterSetNo.MAX; nNo++)
+                    for (int nNo = 0; nNo < GameDefine.MAX_PLAYER_FORMATION; nNo++)
                     {
                         if (GameData.Instance.formationData[ii].formation[nNo] != null&&GameData.Instance.formationData[ii].formation[nNo].player != null)
                         {
@@ -1004,7 +1004,7 @@ public class BattleGroupSelect : ExMonoBehaviour
                 if (nWorkFormationIndex == -1)
                 {//編成されている部隊が存在しない場合
                     // Fallback 2: the first unlocked event formation, even an empty one.
-                    for (ii = (int)EventFormationCategoryType.COMMON; ii < (int)EventFormationCategoryType.COMMON + nUsableFormation; ii++)
+                    for (ii = GameDefine.EVENT_FORMATION_RANDOM_START_NO; ii < GameDefine.EVENT_FORMATION_RANDOM_START_NO + nUsableFormation; ii++)
                     {
                         if (GameData.Instance.eventWorkData.IsLockedFormation(ii))
                         {
@@ -1017,7 +1017,7 @@ public class BattleGroupSelect : ExMonoBehaviour
                 // Fallback 3: the start of the event range, even if locked.
                 if (nWorkFormationIndex == -1)
                 {
-                    nWorkFormationIndex = (int)EventFormationCategoryType.COMMON;
+                    nWorkFormationIndex = GameDefine.EVENT_FORMATION_RANDOM_START_NO;
                 }
             }
         }
@@ -1033,7 +1033,7 @@ public class BattleGroupSelect : ExMonoBehaviour
             }
             if (nWorkFormationIndex == -1)
             {
-                nWorkFormationIndex = (int)ForceEventFormationCategoryType.COMMON;
+                nWorkFormationIndex = GameDefine.MAX_FORMATION_FORCE_EVENT_START_INDEX;
             }
 
             if (GameWorkData.Instance.nTempSelectedFormation > -1)
@@ -1042,9 +1042,9 @@ public class BattleGroupSelect : ExMonoBehaviour
                 GameWorkData.Instance.nTempSelectedFormation = -1;
             }
             // Clamped back to the range start if it falls outside the usable range.
-            if (nWorkFormationIndex >= (int)ForceEventFormationCategoryType.COMMON + GameData.Instance.FormationUsableCount)
+            if (nWorkFormationIndex >= GameDefine.MAX_FORMATION_FORCE_EVENT_START_INDEX + GameData.Instance.FormationUsableCount)
             {
-                nWorkFormationIndex = (int)ForceEventFormationCategoryType.COMMON;
+                nWorkFormationIndex = GameDefine.MAX_FORMATION_FORCE_EVENT_START_INDEX;
             }
         }
         else if (GameWorkData.Instance.isExpeditionFormation)
@@ -1068,11 +1068,11 @@ public class BattleGroupSelect : ExMonoBehaviour
                 // Zero is treated as unset.
                 if (nWorkFormationIndex == 0)
                 {
-                    nWorkFormationIndex = (int)ExpeditionFormationCategoryType.COMMON;
+                    nWorkFormationIndex = GameDefine.MAX_FORMATION_EXPEDITION_START_INDEX;
                 }
-                if (nWorkFormationIndex >= (int)ExpeditionFormationCategoryType.COMMON + GameData.Instance.FormationUsableCount)
+                if (nWorkFormationIndex >= GameDefine.MAX_FORMATION_EXPEDITION_START_INDEX + GameData.Instance.FormationUsableCount)
                 {
-                    nWorkFormationIndex = (int)ExpeditionFormationCategoryType.COMMON;
+                    nWorkFormationIndex = GameDefine.MAX_FORMATION_EXPEDITION_START_INDEX;
                 }
                 // Written back so the start flow and RefreshExpeditionInfo read the same index.
                 GameWorkData.Instance.expedition.nSelectedFormation = nWorkFormationIndex;
@@ -1085,7 +1085,7 @@ public class BattleGroupSelect : ExMonoBehaviour
             // range.
             int nIndex = GameData.Instance.selfData.nSelectedFormation;
 
-            if (nIndex >= (int)AssaultFormationCategoryType.COMMON && nIndex < (int)AssaultFormationCategoryType.COMMON + nUsableFormation
+            if (nIndex >= GameDefine.MAX_FORMATION_ASSAULT_START_INDEX && nIndex < GameDefine.MAX_FORMATION_ASSAULT_START_INDEX + nUsableFormation
                 && GameData.Instance.eventWorkData.IsLockedFormation(nIndex) == false)
             { //専用ゾーン。
                 nWorkFormationIndex = nIndex;
@@ -1105,11 +1105,11 @@ public class BattleGroupSelect : ExMonoBehaviour
             {//前の陣形が有効じゃない場合
                 // Fallback: the first assault formation that has a main member. Lock state is not
                 // checked here.
-                for (ii = (int)AssaultFormationCategoryType.COMMON; ii < (int)AssaultFormationCategoryType.COMMON + nUsableFormation; ii++)
+                for (ii = GameDefine.MAX_FORMATION_ASSAULT_START_INDEX; ii < GameDefine.MAX_FORMATION_ASSAULT_START_INDEX + nUsableFormation; ii++)
                 {
                     bool isExist = false;
 
-                    for (int nNo = 0; nNo < (int)CharacterSetNo.MAX; nNo++)
+                    for (int nNo = 0; nNo < GameDefine.MAX_PLAYER_FORMATION; nNo++)
                     {
                         if (GameData.Instance.formationData[ii].formation[nNo] != null && GameData.Instance.formationData[ii].formation[nNo].player != null)
                         {
@@ -1129,7 +1129,7 @@ public class BattleGroupSelect : ExMonoBehaviour
 
                 if (nWorkFormationIndex == -1)
                 {
-                    nWorkFormationIndex = (int)AssaultFormationCategoryType.COMMON;
+                    nWorkFormationIndex = GameDefine.MAX_FORMATION_ASSAULT_START_INDEX;
                 }
             }
         }
@@ -1275,7 +1275,7 @@ public class BattleGroupSelect : ExMonoBehaviour
                 if (aGroupWindow[ii] != null)
                 {
                     bool isExist = false;
-                    for (int nNo = 0; nNo < (int)CharacterSetNo.MAX; nNo++)
+                    for (int nNo = 0; nNo < GameDefine.MAX_PLAYER_FORMATION; nNo++)
                     {
                         if (GameData.Instance.formationData[GameData.Instance.formationData[aGroupWindow[ii].nFormationIndex].nFormationIndex].formation[nNo] != null 
                             && GameData.Instance.formationData[GameData.Instance.formationData[aGroupWindow[ii].nFormationIndex].nFormationIndex].formation[nNo].player != null)
@@ -1733,7 +1733,7 @@ public class BattleGroupSelect : ExMonoBehaviour
             //アイテムの持つ効果を計算する
             if (consumablesData != null)
             {
-                if (consumablesData.nEffectKind == ConstConsumablesData.ConsumablesEffectKind.EVENT_ENERGY_BONUS)
+                if (consumablesData.nEffectKind == (int)E_CONSUMABLES_TYPE.RANKING_POINT_UP)
                 {
                     // The effect value packs the event id in the low 3 digits and the bonus in the
                     // rest. For example, 15012 is event 12 with bonus 15.
@@ -1754,7 +1754,7 @@ public class BattleGroupSelect : ExMonoBehaviour
                     for (int i = 0; i < 4; i++)
                     {
                         //効果IDがイベントポイントアップだった場合
-                        if (cConstPassiveSkill.effect[i].nID == (int)ConstPassiveSkill.EFFECT.EVENTPOINT_UP)
+                        if (cConstPassiveSkill.effect[i].nID == (int)PassiveSkillEffectID.IncreaseRankingPoint)
                         {
                             //効果を計算して反映
                             nPlus += cConstPassiveSkill.effect[i].nParam;
@@ -2354,7 +2354,7 @@ public class BattleGroupSelect : ExMonoBehaviour
 				// Expeditions ignore nIndex and only need the stored formation to have a main
 				// member.
 				nIndex = GameWorkData.Instance.expedition.nSelectedFormation;
-				for (int nNo = 0; nNo < (int)CharacterSetNo.MAX; nNo++)
+				for (int nNo = 0; nNo < GameDefine.MAX_PLAYER_FORMATION; nNo++)
 				{
 					if (GameData.Instance.formationData[nIndex].formation[nNo] != null && GameData.Instance.formationData[nIndex].formation[nNo].player != null)
 					{
@@ -2387,7 +2387,7 @@ public class BattleGroupSelect : ExMonoBehaviour
 
                 ConstSkillUpgradeEvent cEvent = ConstData.Instance.skillUpgrade[detail.nSkillDungeon];
 
-                for (int nNo = 0; nNo < (int)CharacterSetNo.MAX; nNo++)
+                for (int nNo = 0; nNo < GameDefine.MAX_PLAYER_FORMATION; nNo++)
                 {
                     if (GameData.Instance.formationData[nIndex].formation[nNo] != null && GameData.Instance.formationData[nIndex].formation[nNo].player != null && GameData.Instance.formationData[nIndex].formation[nNo].player.id == cEvent.nPlayerID)
                     {
@@ -2415,7 +2415,7 @@ public class BattleGroupSelect : ExMonoBehaviour
 				// Members away on a running expedition cannot join other runs.
 				if( GameWorkData.Instance.expedition != null && GameWorkData.Instance.expedition.onExpedition() )
 				{
-					for (int nNo = 0; nNo < (int)CharacterSetNo.MAX; nNo++)
+					for (int nNo = 0; nNo < GameDefine.MAX_PLAYER_FORMATION; nNo++)
 					{
 						if( GameData.Instance.formationData[nIndex].formation[nNo] != null && GameData.Instance.formationData[nIndex].formation[nNo].player != null)
 						{
@@ -2427,7 +2427,7 @@ public class BattleGroupSelect : ExMonoBehaviour
 						}
 					}
 					
-					for (int nNo = 0; nNo < (int)SubMemberSetNo.MAX; nNo++)
+					for (int nNo = 0; nNo < GameDefine.MAX_BATTLE_SUB_MEMBER; nNo++)
 					{
 						PlayerData submember = GameData.Instance.formationData[nIndex].getSubMember(nNo);
 						if(submember != null && GameWorkData.Instance.expedition.isExpeditionPlayer(submember) == true)
@@ -2443,7 +2443,7 @@ public class BattleGroupSelect : ExMonoBehaviour
             {
                 bool isExist = false;
 
-                for (int nNo = 0; nNo < (int)CharacterSetNo.MAX; nNo++)
+                for (int nNo = 0; nNo < GameDefine.MAX_PLAYER_FORMATION; nNo++)
                 {
                     if (GameData.Instance.formationData[nIndex].formation[nNo] != null && GameData.Instance.formationData[nIndex].formation[nNo].player != null)
                     {
@@ -2468,7 +2468,7 @@ public class BattleGroupSelect : ExMonoBehaviour
                 bool isExist = false;
                 bool isOverLevelLimit = false;
 
-                for (int nNo = 0; nNo < (int)CharacterSetNo.MAX; nNo++)
+                for (int nNo = 0; nNo < GameDefine.MAX_PLAYER_FORMATION; nNo++)
                 {
                     if (GameData.Instance.formationData[nIndex].formation[nNo] != null && GameData.Instance.formationData[nIndex].formation[nNo].player != null)
                     {
@@ -2484,7 +2484,7 @@ public class BattleGroupSelect : ExMonoBehaviour
                     }
                 }
 
-                for (int nNo = 0; nNo < (int)SubMemberSetNo.MAX; nNo++)
+                for (int nNo = 0; nNo < GameDefine.MAX_BATTLE_SUB_MEMBER; nNo++)
                 {
                     PlayerData submember = GameData.Instance.formationData[nIndex].getSubMember(nNo);
                     if (submember != null)
@@ -2506,7 +2506,7 @@ public class BattleGroupSelect : ExMonoBehaviour
             {
                 bool isExist = false;
 
-                for (int nNo = 0; nNo < (int)CharacterSetNo.MAX; nNo++)
+                for (int nNo = 0; nNo < GameDefine.MAX_PLAYER_FORMATION; nNo++)
                 {
                     if (GameData.Instance.formationData[nIndex].formation[nNo] != null && GameData.Instance.formationData[nIndex].formation[nNo].player != null)
                     {

@@ -61,7 +61,7 @@ public class BattleLog
     if( GameWorkData.Instance.sendBattleLog == false )
       return;
 
-    fileLog = FileLog.Create();
+    fileLog = FileLog.Create( null );
 
     // Only this flag is reset here. nStageHeaderCount keeps its value, and RW saves and restores
     // it.
@@ -151,7 +151,7 @@ public class BattleLog
   public static void LineSpace( int nLine = 1 )
   {
     if( fileLog != null )
-      fileLog.WriteLineSpace( nLine );
+      fileLog.LineSpace( nLine );
   }
 
 

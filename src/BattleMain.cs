@@ -2372,7 +2372,7 @@ public class BattleMain : CameraBase
 						// The flag is cleared by OnForceSalvageConfirm or OnForceSalvageCancel,
 						// which also set the answer read below.
 						bDeadSalvageConfirm = true;
-						KTUIRoot.PlayerSelectYesNoLong(this.gameObject, deadPlayerList.ToArray(), nItemCount > 0 ? PlayerSelectSYesNo.Mode.Use : PlayerSelectSYesNo.Mode.Stone);
+						KTUIRoot.PlayerSelectYesNoLong(this.gameObject, deadPlayerList.ToArray(), nItemCount > 0 ? PlayerSelectSYesNo.Mode.ForceSalvageItem : PlayerSelectSYesNo.Mode.ForceSalvageStone);
 						while (bDeadSalvageConfirm == true)
 						{
 							yield return null;
@@ -2546,7 +2546,7 @@ public class BattleMain : CameraBase
 							}
 						}
 						bDeadSalvageConfirm = true;
-						KTUIRoot.PlayerSelectYesNoLong(this.gameObject, deadPlayerList.ToArray(), nItemCount > 0 ? PlayerSelectSYesNo.Mode.Use : PlayerSelectSYesNo.Mode.Stone);
+						KTUIRoot.PlayerSelectYesNoLong(this.gameObject, deadPlayerList.ToArray(), nItemCount > 0 ? PlayerSelectSYesNo.Mode.ForceSalvageItem : PlayerSelectSYesNo.Mode.ForceSalvageStone);
 						while (bDeadSalvageConfirm == true)
 						{
 							yield return null;
@@ -3080,7 +3080,7 @@ public class BattleMain : CameraBase
 											}
 										}
 										bDeadSalvageConfirm = true;
-										KTUIRoot.PlayerSelectYesNoLong(this.gameObject, deadPlayerList.ToArray(), nItemCount > 0 ? PlayerSelectSYesNo.Mode.Use : PlayerSelectSYesNo.Mode.Stone);
+										KTUIRoot.PlayerSelectYesNoLong(this.gameObject, deadPlayerList.ToArray(), nItemCount > 0 ? PlayerSelectSYesNo.Mode.ForceSalvageItem : PlayerSelectSYesNo.Mode.ForceSalvageStone);
 										while (bDeadSalvageConfirm == true)
 										{
 											yield return null;

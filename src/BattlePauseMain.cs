@@ -22,11 +22,11 @@ public class BattlePauseMain : SceneMainBase
         // this pause scene.
         if(objBackOverlay != null)
         {
-            GameObjectExtension.SetLayerChildAll(objBackOverlay, gameObject, (int)Layer.Value.Default);
+            GameObjectExtension.SetLayerChildAll(objBackOverlay, gameObject, (int)LayerID.Default);
         }
         if(objSceneMenuRoot != null)
         {
-            GameObjectExtension.SetLayerChildAll(objSceneMenuRoot, gameObject, (int)Layer.Value.Default);
+            GameObjectExtension.SetLayerChildAll(objSceneMenuRoot, gameObject, (int)LayerID.Default);
         }
 
         //オプションページ作成

@@ -921,7 +921,7 @@ public class BattlePlayerData : BattleActorData
 		passiveEffectRands.Clear();
 	}
 
-	public override IEnumerable GetPassiveEffectList(PassiveSkillEffectID effectID, BattleActorData targetActor, bool bSpecialEffect = true)
+	public override IEnumerable GetPassiveEffectList(PassiveSkillEffectID effectID, BattleActorData targetActor = null, bool bSpecialEffect = true)
 	{
 		foreach (ConstPassiveSkill skill in GetPassiveSkillList(bSpecialEffect))
 		{
@@ -985,7 +985,7 @@ public class BattlePlayerData : BattleActorData
 		{
 			yield return playerData.equipedSWeapon2.GetPassiveSkill();
 		}
-		if (ConstData.Instance.consumablesData[GameData.Instance.battleResultData.nConsumable].nEffectKind == (int)E_CONSUMABLES_TYPE.USE_PASSIVE)
+		if (ConstData.Instance.consumablesData[GameData.Instance.battleResultData.nConsumable].nEffectKind == (int)E_CONSUMABLES_TYPE.PASSIVE_SKILL)
 		{
 			int nItemPassive = ConstData.Instance.consumablesData[GameData.Instance.battleResultData.nConsumable].nEffectValue;
 			yield return ConstData.Instance.passiveSkill[nItemPassive];

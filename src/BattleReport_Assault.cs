@@ -117,7 +117,7 @@ public class BattleReport_Assault : ExMonoBehaviour
 				// after the last cleared goal has slid in.
 				m_nEnableRewardNum++;
 				
-				gameObject.FindFromNameInChildWithCache( aObjOrder[ n ], "Clear", ref aObjOrderClear[ n ] ).SetActive( true );
+				aObjOrder[ n ].FindFromNameInChildWithCache( "Clear", ref aObjOrderClear[ n ] ).SetActive( true );
 				
 				// アニメーション
 				AddAnimation( aObjOrderClear[ n ], 0.4f + BattleReport_Assault.fRewardAnimeDelay * m_nEnableRewardNum );

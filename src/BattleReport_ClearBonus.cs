@@ -63,12 +63,12 @@ public class BattleReport_ClearBonus : ExMonoBehaviour
 	public GameObject[] aObjWarGodList = new GameObject[4];
 
 	public GameObject		playerDropListItem;
-	public ZENNEDEXListBox		playerDropListUI;
+	public KTUIListBox		playerDropListUI;
 	public GameObject		equipDropListItem;
 	public GameObject		consumableDropListItem;
-	public ZENNEDEXListBox		itemDropListUI;
+	public KTUIListBox		itemDropListUI;
 	public GameObject		warGodDropListItem;
-	public ZENNEDEXListBox		warGodDropListUI;
+	public KTUIListBox		warGodDropListUI;
 	public GameObject		objDropPlayerNum;
 	public GameObject		objDropItemNum;
 	public GameObject		objDropWarGodNum;
@@ -537,7 +537,7 @@ public class BattleReport_ClearBonus : ExMonoBehaviour
 		// The close button starts disabled and is only enabled in the final state, so the screen
 		// cannot be left before the drop listing ends.
 		this.gameObject.FindFromNameInChildWithCache("Cancel", ref objStartButton);
-		ZENNEDEXButton	buttonscriptCancel = objStartButton.GetComponent<ZENNEDEXButton>();
+		KTUIButton	buttonscriptCancel = objStartButton.GetComponent<KTUIButton>();
 		buttonscriptCancel.SetButtonDisableOnly();
 
 		SoundManager.Instance.PlaySE(SE_ClearBonusOpenWindow );
@@ -636,7 +636,7 @@ public class BattleReport_ClearBonus : ExMonoBehaviour
 			objShortcutButton.SetActive(false);
 
 			this.gameObject.FindFromNameInChildWithCache("Cancel", ref objStartButton);
-			ZENNEDEXButton	buttonscriptCancel = objStartButton.GetComponent<ZENNEDEXButton>();
+			KTUIButton	buttonscriptCancel = objStartButton.GetComponent<KTUIButton>();
 			buttonscriptCancel.enable = true;
 			break;
 		}
@@ -702,14 +702,14 @@ public class BattleReport_ClearBonus : ExMonoBehaviour
 	{
         switch (m_eMode)
         {
-		case Mode.ClearBonus:		if(nDungeonEventRewardID > 0){ return nType == (int)BattleReportData.DropType_Sub.OneShot_Event; }else{ return nType == (int)BattleReportData.DropType_Sub.OneShot; }	//基本報酬
-		case Mode.TreasureEnemy:	return nType == (int)BattleReportData.DropType_Sub.Treasure;	//トレ敵
-		case Mode.FirstSClear:		return nType == (int)BattleReportData.DropType_Sub.FirstSClear;	//S評価初回報酬
-		case Mode.ForceAllSClear:	return nType == (int)BattleReportData.DropType_Sub.ForceAllSClear;	//全SS報酬
+		case Mode.ClearBonus:		if(nDungeonEventRewardID > 0){ return nType == (int)BattleReportData.DropType.OneShot_Event; }else{ return nType == (int)BattleReportData.DropType.OneShot; }	//基本報酬
+		case Mode.TreasureEnemy:	return nType == (int)BattleReportData.DropType.Treasure;	//トレ敵
+		case Mode.FirstSClear:		return nType == (int)BattleReportData.DropType.FirstSClear;	//S評価初回報酬
+		case Mode.ForceAllSClear:	return nType == (int)BattleReportData.DropType.ForceAllSClear;	//全SS報酬
 		case Mode.ForceAllClear:	return false;	//強行クリア報酬
-		case Mode.Trophy:			return nType == (int)BattleReportData.DropType_Sub.Trophy;	 //報道報酬
-		case Mode.WarGod:			return nType == (int)BattleReportData.DropType_Sub.WarGod;	 //神獲得
-		case Mode.Clear:			return nType == (int)BattleReportData.DropType_Sub.Clear;	 //クリア報酬
+		case Mode.Trophy:			return nType == (int)BattleReportData.DropType.Trophy;	 //報道報酬
+		case Mode.WarGod:			return nType == (int)BattleReportData.DropType.WarGod;	 //神獲得
+		case Mode.Clear:			return nType == (int)BattleReportData.DropType.Clear;	 //クリア報酬
         }    
         return false;
 	}
@@ -799,7 +799,7 @@ public class BattleReport_ClearBonus : ExMonoBehaviour
 					// find it again.
 					GameObject obj = (GameObject)Instantiate( warGodDropListItem , new Vector3( -10000f, 0.0f, 0.0f ), Quaternion.identity );
 					obj.name = "WarGodFrame"+(nIndex+1);
-                    ZENNEDEXListBox.ReplaceButtonWithListButton(obj, this.gameObject);
+                    KTUIListBox.ReplaceButtonWithListButton(obj, this.gameObject);
 					WarGodFrame frame = obj.GetComponent<WarGodFrame>();
 					frame.itemData = ConstData.Instance.warGodData[brd.anWarGodID[nOpenIndex]];
 
@@ -845,7 +845,7 @@ public class BattleReport_ClearBonus : ExMonoBehaviour
 						if(WarGodDataExtension.Get(GameData.Instance.warGodData,brd.anWarGodID[nOpenIndex]) != null && 
 						   WarGodDataExtension.Get(GameData.Instance.warGodData,brd.anWarGodID[nOpenIndex]).nLevel == 0)
 						{
-							WarGodStatus	warGodstatus = ZENNEDEXRoot.WarGodStatus( WarGodDataExtension.Get(GameData.Instance.warGodData,brd.anWarGodID[nOpenIndex]) , false , this.gameObject , false, false);
+							WarGodStatus	warGodstatus = KTUIRoot.WarGodStatus( WarGodDataExtension.Get(GameData.Instance.warGodData,brd.anWarGodID[nOpenIndex]) , false , this.gameObject , false, false);
 							warGodstatus.gameObject.Open( SE_ID.Default );
 							trParent = warGodstatus.transform;
 							m_bWait = true;
@@ -889,7 +889,7 @@ public class BattleReport_ClearBonus : ExMonoBehaviour
 					{
 						GameObject obj = (GameObject)Instantiate( playerDropListItem , new Vector3( -10000f, 0.0f, 0.0f ), Quaternion.identity );
 						obj.name = "PlayerFrameSN"+(nIndex+1);
-						ZENNEDEXListBox.ReplaceButtonWithListButton(obj, this.gameObject);
+						KTUIListBox.ReplaceButtonWithListButton(obj, this.gameObject);
 						PlayerFrameSN frame = obj.GetComponent<PlayerFrameSN>();
 						PlayerData player = PlayerDataArrayExtension.GetPlayerFromUniqueID(GameData.Instance.playerData, unPlayerUniqueID);
 						frame.SetBattleDropItemParts(true);
@@ -923,7 +923,7 @@ public class BattleReport_ClearBonus : ExMonoBehaviour
 							Transform	trParent = this.transform;
 							if(nNew == true)
 							{
-								PlayerStatus	playerstatus = ZENNEDEXRoot.PlayerStatus( player , false , false , 0, this.gameObject, true, false );
+								PlayerStatus	playerstatus = KTUIRoot.PlayerStatus( player , false , false , 0, this.gameObject, true, false );
 								trParent = playerstatus.transform;
 								m_bWait = true;
 							}
@@ -983,10 +983,10 @@ public class BattleReport_ClearBonus : ExMonoBehaviour
 						{
 							GameObject obj = (GameObject)Instantiate( equipDropListItem , new Vector3( -10000f, 0.0f, 0.0f ), Quaternion.identity );
 							obj.name = "EquipItemFrame_SS"+(nIndex+1);
-							ZENNEDEXListBox.ReplaceButtonWithListButton(obj, this.gameObject);
+							KTUIListBox.ReplaceButtonWithListButton(obj, this.gameObject);
 							EquipItemFrame_SS frame = obj.GetComponent<EquipItemFrame_SS>();
 							frame.equipItemData = ItemDataArrayExtension.GetItemFromUniqueID(GameData.Instance.equipItemData, unItemUniqueID);
-							frame.buttonScript = obj.GetComponent<ZENNEDEXListButton>();
+							frame.buttonScript = obj.GetComponent<KTUIListButton>();
 							frame.SetNew(brd.aisItemNew[nItemIndex]);
 							if(brd.aisItemLimit[nItemIndex])
 							{
@@ -1012,7 +1012,7 @@ public class BattleReport_ClearBonus : ExMonoBehaviour
 							if(isSkip == false && brd.aisItemNew[nItemIndex])
 							{
 								//新規ならダイアログで表示する
-								ZENNEDEXRoot.ItemStatus( ItemDataArrayExtension.GetItemFromUniqueID( GameData.Instance.equipItemData ,unItemUniqueID) ,this.gameObject, true, true);
+								KTUIRoot.ItemStatus( ItemDataArrayExtension.GetItemFromUniqueID( GameData.Instance.equipItemData ,unItemUniqueID) ,this.gameObject, true, true);
 								m_bWait = true;
 							}
 						}
@@ -1020,13 +1020,13 @@ public class BattleReport_ClearBonus : ExMonoBehaviour
 						{
 							GameObject obj = (GameObject)Instantiate( consumableDropListItem , new Vector3( -10000f, 0.0f, 0.0f ), Quaternion.identity );
 							obj.name = "ConsumableFrame_SS"+(nIndex+1);
-							ZENNEDEXListBox.ReplaceButtonWithListButton(obj, this.gameObject);
+							KTUIListBox.ReplaceButtonWithListButton(obj, this.gameObject);
 							ConsumableFrame_SS frame = obj.GetComponent<ConsumableFrame_SS>();
 							// For consumables the unique-ID field is cast to int and used as the
 							// consumable key.
 							ConsumableData consumabledata =  ConsumableDataArrayExtension.GetConsumableItem(GameData.Instance.consumableData, (int)unItemUniqueID);
 							frame.consumableData = consumabledata;
-							frame.buttonScript = obj.GetComponent<ZENNEDEXListButton>();
+							frame.buttonScript = obj.GetComponent<KTUIListButton>();
 							frame.SetNew(brd.aisItemNew[nItemIndex]);
 							frame.SetNum(brd.anItemNum[nItemIndex]);
 							if(brd.aisItemLimit[nItemIndex])
@@ -1053,7 +1053,7 @@ public class BattleReport_ClearBonus : ExMonoBehaviour
 							if(isSkip == false && brd.aisItemNew[nItemIndex])
 							{
 								//新規ならダイアログで表示する
-								ZENNEDEXRoot.ItemStatusConstData( consumabledata.consumable ,this.gameObject, false);
+								KTUIRoot.ItemStatusConstData( consumabledata.consumable ,this.gameObject, false);
 								m_bWait = true;
 							}
 						}
@@ -1093,12 +1093,12 @@ public class BattleReport_ClearBonus : ExMonoBehaviour
 			}
 			if(nTotalWarGodTicket > 0)
 			{
-				ZENNEDEXYesNo.Blocked blockedScript = new ZENNEDEXYesNo.Blocked();
+				KTUIYesNo.Blocked blockedScript = new KTUIYesNo.Blocked();
 				StartCoroutine(blockedScript.Message(string.Format("神珠レベルが最大のため、\n代わりに勾玉{0}個を\n獲得しました。".Localize(), nTotalWarGodTicket), null, false));
 			}
             else if (brd.nWarGodTicket > 0)
             {
-                ZENNEDEXYesNo.Blocked blockedScript = new ZENNEDEXYesNo.Blocked();
+                KTUIYesNo.Blocked blockedScript = new KTUIYesNo.Blocked();
                 StartCoroutine(blockedScript.Message(string.Format("神珠レベルが最大のため、\n代わりに勾玉{0}個を\n獲得しました。".Localize(), brd.nWarGodTicket), null, false));
             }
 		}
@@ -1160,7 +1160,7 @@ public class BattleReport_ClearBonus : ExMonoBehaviour
 		}	
 		if(playerSelectedData != null)
 		{
-			ZENNEDEXRoot.PlayerStatusList( playerList.ToArray() , playerSelectedData, false , false, 0, gameObject, -1, false, false);					
+			KTUIRoot.PlayerStatusList( playerList.ToArray() , playerSelectedData, false , false, 0, gameObject, -1, false, false);					
 		}
 		playerList.Clear();
 
@@ -1201,11 +1201,11 @@ public class BattleReport_ClearBonus : ExMonoBehaviour
 		}
 		if(itemSelectedData != null)
 		{
-			ZENNEDEXRoot.ItemStatusList( itemList.ToArray() , itemSelectedData, gameObject );					
+			KTUIRoot.ItemStatusList( itemList.ToArray() , itemSelectedData, gameObject );					
 		}
 		else if(consumableSelectedItemId >= 0)
 		{
-			ZENNEDEXRoot.ItemStatusList( itemList.ToArray() , ConstData.Instance.consumablesData[consumableSelectedItemId] , gameObject );					
+			KTUIRoot.ItemStatusList( itemList.ToArray() , ConstData.Instance.consumablesData[consumableSelectedItemId] , gameObject );					
 		}
 
 		//神の処理
@@ -1231,7 +1231,7 @@ public class BattleReport_ClearBonus : ExMonoBehaviour
 		}	
 		if(warGodSelected != null)
 		{
-			ZENNEDEXRoot.WarGodStatusList( warGodList.ToArray() , warGodSelected, true , gameObject );					
+			KTUIRoot.WarGodStatusList( warGodList.ToArray() , warGodSelected, true , gameObject );					
 		}
 		warGodList.Clear();
 	}

@@ -136,11 +136,11 @@ public class BattleReport_Event : ExMonoBehaviour
         m_nAnimeCount = 0;
 
         //現在の表示がイベントの報酬結果か、ランキングの報酬かで
-        if (GameData.Instance.battleReportData.rankingResult.nKind == (int)E_BUTTON.E_COOP)
+        if (GameData.Instance.battleReportData.rankingResult.nKind == (int)BattleReportData.RankingResult.E_RANKING_RESULT_KIND.COOP)
         {
             CoopEventMode();
         }
-        else if (GameData.Instance.battleReportData.rankingResult.nKind == (int)E_BUTTON.E_RANKINGMATCH)
+        else if (GameData.Instance.battleReportData.rankingResult.nKind == (int)BattleReportData.RankingResult.E_RANKING_RESULT_KIND.GROUP)
         {
             RankingEventMode();
         }
@@ -433,13 +433,13 @@ public class BattleReport_Event : ExMonoBehaviour
 
     /// <summary>
     /// Returns nOpenIndex if at least nOpenIndex + 1 rewards with id &gt; 0 exist. Otherwise it
-    /// returns COUNT_BATTLE_REWARD.
+    /// returns MAX_EVENT_BATTLE_REWARD.
     /// </summary>
     int GetDropNextIndex(int nOpenIndex)
     {
         int kOpenDrop = 0;
         //アイテムの数だけ
-        for (int i = 0; i < (int)BattleReport.COUNT_BATTLE_REWARD; i++)
+        for (int i = 0; i < GameDefine.MAX_EVENT_BATTLE_REWARD; i++)
         {
             // Rewards with id 0 or less are gaps. They are skipped and not counted, so valid
             // rewards keep contiguous open indices.
@@ -458,7 +458,7 @@ public class BattleReport_Event : ExMonoBehaviour
             }
         }
         //最大値
-        return (int)BattleReport.COUNT_BATTLE_REWARD;
+        return GameDefine.MAX_EVENT_BATTLE_REWARD;
     }
 
     /// <summary>
@@ -482,7 +482,7 @@ public class BattleReport_Event : ExMonoBehaviour
         // Both counters advance only on valid rewards, so they hold the same value, and that value
         // is the slot number.
         int kdropCount = 0;
-        for (int i = 0; i < (int)BattleReport.COUNT_BATTLE_REWARD; i++)
+        for (int i = 0; i < GameDefine.MAX_EVENT_BATTLE_REWARD; i++)
         {
             var item = GameData.Instance.battleReportData.rankingResult.battleReward;
             if (item != null
@@ -518,7 +518,7 @@ public class BattleReport_Event : ExMonoBehaviour
                     {
                         // Only newly acquired rewards (newFlag > 0) open a status pop-up. Each
                         // pop-up sets m_bWait, which blocks the next drop until an Exit callback.
-                        if (battleRewardss.rewardData.kind == (int)BattleReportData.ATTACHMENTTYPE.EQUIPMENT_WEAPON)
+                        if (battleRewardss.rewardData.kind == (int)GiftData.E_GIFT_TYPE.WEAPON)
                         {
                             int kObj = battleRewardss.rewardData.id;
                             if (kObj > 0)
@@ -531,7 +531,7 @@ public class BattleReport_Event : ExMonoBehaviour
                                 }
                             }
                         }
-                        else if (battleRewardss.rewardData.kind == (int)BattleReportData.ATTACHMENTTYPE.PLAYER_CHARACTER)
+                        else if (battleRewardss.rewardData.kind == (int)GiftData.E_GIFT_TYPE.PLAYER)
                         {
                             // The rarity effect is parented to the pop-up when one opened,
                             // otherwise to this screen.
@@ -548,7 +548,7 @@ public class BattleReport_Event : ExMonoBehaviour
                                 }
 
                                 //三段階目以上なら、レアリティ演出.
-                                if ((ConstData.Instance.playerData[kObj].nRare == (int)ConstParam.RARE.SSR)
+                                if ((ConstData.Instance.playerData[kObj].nRare == (int)PlayerRarity.Rare)
                                     && (statusAnimation == null))
                                 {
                                     // スキル確率演出効果.
@@ -575,7 +575,7 @@ public class BattleReport_Event : ExMonoBehaviour
                                     // ステータスのアニメーション参照.
                                     statusAnimation = effect.GetStatus();
                                 }
-                                else if ((ConstData.Instance.playerData[kObj].nRare == (int)ConstParam.RARE.SSSR)
+                                else if ((ConstData.Instance.playerData[kObj].nRare == (int)PlayerRarity.HighRare)
                                     && (statusAnimation == null))
                                 {
                                     // スキル確率演出効果.
@@ -605,7 +605,7 @@ public class BattleReport_Event : ExMonoBehaviour
                                 }
                             }
                         }
-                        else if (battleRewardss.rewardData.kind == (int)BattleReportData.ATTACHMENTTYPE.ITEM)
+                        else if (battleRewardss.rewardData.kind == (int)GiftData.E_GIFT_TYPE.CONSUMABLE)
                         {
                             int kObj = battleRewardss.rewardData.id;
                             if (battleRewardss.rewardData.newFlag > 0)//新規で表示を設定されていたら
@@ -617,7 +617,7 @@ public class BattleReport_Event : ExMonoBehaviour
                                 }
                             }
                         }
-                        else if (battleRewardss.rewardData.kind == (int)BattleReportData.ATTACHMENTTYPE.SENGOKU_EQUIP)
+                        else if (battleRewardss.rewardData.kind == (int)GiftData.E_GIFT_TYPE.SENGOKU)
                         {
                             int kObj = battleRewardss.rewardData.id;
                             if (kObj > 0)
@@ -630,7 +630,7 @@ public class BattleReport_Event : ExMonoBehaviour
                                 }
                             }
                         }
-                        else if (battleRewardss.rewardData.kind == (int)BattleReportData.ATTACHMENTTYPE.WARGOD)
+                        else if (battleRewardss.rewardData.kind == (int)GiftData.E_GIFT_TYPE.WARGOD)
                         {
                             int kObj = battleRewardss.rewardData.id;
                             if (kObj > 0)
@@ -669,7 +669,7 @@ public class BattleReport_Event : ExMonoBehaviour
     /// </summary>
     void SetDropEnd()
     {
-        for (int i = m_nAnimeCount; i < (int)BattleReport.COUNT_BATTLE_REWARD; i++)
+        for (int i = m_nAnimeCount; i < GameDefine.MAX_EVENT_BATTLE_REWARD; i++)
         {
             OpenDropItem(i, true);
         }
@@ -733,7 +733,7 @@ public class BattleReport_Event : ExMonoBehaviour
     /// <param name="name"></param>
     void ShowStatus(string name)
     {
-        for (int i = 0; i < (int)BattleReport.COUNT_BATTLE_REWARD; i++)
+        for (int i = 0; i < GameDefine.MAX_EVENT_BATTLE_REWARD; i++)
         {
             if (name == string.Format("BattleReward_SS{0}", (i + 1)))
             {
@@ -742,7 +742,7 @@ public class BattleReport_Event : ExMonoBehaviour
 
                 if (itemRewardss.rewardData != null)
                 {
-                    if (itemRewardss.rewardData.kind == (int)BattleReportData.ATTACHMENTTYPE.EQUIPMENT_WEAPON)
+                    if (itemRewardss.rewardData.kind == (int)GiftData.E_GIFT_TYPE.WEAPON)
                     {
                         int kObj = itemRewardss.rewardData.id;
                         if (kObj > 0)
@@ -750,7 +750,7 @@ public class BattleReport_Event : ExMonoBehaviour
                             KTUIRoot.ItemStatusConstData(ConstData.Instance.weaponData[kObj]);
                         }
                     }
-                    else if (itemRewardss.rewardData.kind == (int)BattleReportData.ATTACHMENTTYPE.PLAYER_CHARACTER)
+                    else if (itemRewardss.rewardData.kind == (int)GiftData.E_GIFT_TYPE.PLAYER)
                     {
                         int kObj = itemRewardss.rewardData.id;
                         if (kObj > 0)
@@ -758,7 +758,7 @@ public class BattleReport_Event : ExMonoBehaviour
                             KTUIRoot.PlayerStatus(ConstData.Instance.playerData[kObj], false, true, 0, null, true);
                         }
                     }
-                    else if (itemRewardss.rewardData.kind == (int)BattleReportData.ATTACHMENTTYPE.ITEM)
+                    else if (itemRewardss.rewardData.kind == (int)GiftData.E_GIFT_TYPE.CONSUMABLE)
                     {
                         int kObj = itemRewardss.rewardData.id;
                         if (kObj > 0)
@@ -766,7 +766,7 @@ public class BattleReport_Event : ExMonoBehaviour
                             KTUIRoot.ItemStatusConstData(ConstData.Instance.consumablesData[kObj], null, false);
                         }
                     }
-                    else if (itemRewardss.rewardData.kind == (int)BattleReportData.ATTACHMENTTYPE.SENGOKU_EQUIP)
+                    else if (itemRewardss.rewardData.kind == (int)GiftData.E_GIFT_TYPE.SENGOKU)
                     {
                         int kObj = itemRewardss.rewardData.id;
                         if (kObj > 0)
@@ -774,7 +774,7 @@ public class BattleReport_Event : ExMonoBehaviour
                             KTUIRoot.ItemStatusConstData(ConstData.Instance.sengokuEquipData[kObj]);
                         }
                     }
-                    else if (itemRewardss.rewardData.kind == (int)BattleReportData.ATTACHMENTTYPE.WARGOD)
+                    else if (itemRewardss.rewardData.kind == (int)GiftData.E_GIFT_TYPE.WARGOD)
                     {
                         int kObj = itemRewardss.rewardData.id;
                         if (kObj > 0)

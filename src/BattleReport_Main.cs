@@ -1411,7 +1411,7 @@ public class BattleReport_Main : ExMonoBehaviour
 		{
 			switchSell.isOn = ClientSettingData.Instance.isBattleSellMode;
 		}
-		switchSell.UpdatePos(instant: true);
+		switchSell.UpdatePos(true);
 		PlayerFrameList = new GameObject[battleReport.anPlayerDropType.Length];
 		ItemFrameList = new GameObject[battleReport.anItemDropType.Length];
 	}
@@ -1837,7 +1837,7 @@ public class BattleReport_Main : ExMonoBehaviour
 			KTUIListBox.ReplaceButtonWithListButton(gameObject, base.gameObject);
 			PlayerFrameSN component = gameObject.GetComponent<PlayerFrameSN>();
 			PlayerData playerFromUniqueID = GameData.Instance.playerData.GetPlayerFromUniqueID(num2);
-			component.SetBattleDropItemParts(isDrop: true);
+			component.SetBattleDropItemParts(true);
 			component.playerData = playerFromUniqueID;
 			bool isNew = battleReport.aisPlayerNew[num];
 			component.SetNew(isNew);
@@ -1872,7 +1872,7 @@ public class BattleReport_Main : ExMonoBehaviour
 				// above it.
 				if (isNew)
 				{
-					PlayerStatus playerStatus = KTUIRoot.PlayerStatus(playerFromUniqueID, isProtect: false, isHomeOff: false, 0, base.gameObject, isTruth: true);
+					PlayerStatus playerStatus = KTUIRoot.PlayerStatus(playerFromUniqueID, false, false, 0, base.gameObject, true);
 					transform = playerStatus.transform;
 					m_bWait = true;
 				}
@@ -1999,7 +1999,7 @@ public class BattleReport_Main : ExMonoBehaviour
 				{
 					// num4 is the index found in the loop above. If no consumable matched, it
 					// equals the array length and this lookup is out of range.
-					KTUIRoot.ItemStatusConstData(GameData.Instance.consumableData[num4].consumable, base.gameObject, isTruth: false);
+					KTUIRoot.ItemStatusConstData(GameData.Instance.consumableData[num4].consumable, base.gameObject, false);
 					m_bWait = true;
 				}
 				ItemFrameList[num] = gameObject5;
@@ -2208,7 +2208,7 @@ public class BattleReport_Main : ExMonoBehaviour
 		{
 			if (!KTUIRoot.isProcessingActive())
 			{
-				KTUIRoot.ShowProcessing(isShow: true, ara);
+				KTUIRoot.ShowProcessing(true, ara);
 			}
 			yield return null;
 		}
@@ -2236,7 +2236,7 @@ public class BattleReport_Main : ExMonoBehaviour
 		{
 			if (!KTUIRoot.isProcessingActive())
 			{
-				KTUIRoot.ShowProcessing(isShow: true, ara);
+				KTUIRoot.ShowProcessing(true, ara);
 			}
 			yield return null;
 		}
@@ -2406,7 +2406,7 @@ public class BattleReport_Main : ExMonoBehaviour
 			}
 			if (playerData != null)
 			{
-				KTUIRoot.PlayerStatusList(list.ToArray(), playerData, isProtect: false, isHomeOff: false, 1, base.gameObject, -1, isTruth: true);
+				KTUIRoot.PlayerStatusList(list.ToArray(), playerData, false, false, 1, base.gameObject, -1, true);
 			}
 		}
 		if (name.Length > 13 && name.Substring(0, 13) == "PlayerFrameSN")
@@ -2433,7 +2433,7 @@ public class BattleReport_Main : ExMonoBehaviour
 			}
 			if (playerData != null)
 			{
-				KTUIRoot.PlayerStatusList(list.ToArray(), playerData, isProtect: false, isHomeOff: false, 0, base.gameObject, -1, isTruth: false);
+				KTUIRoot.PlayerStatusList(list.ToArray(), playerData, false, false, 0, base.gameObject, -1, false);
 			}
 		}
 		if ((name.Length > 17 && name.Substring(0, 17) == "EquipItemFrame_SS") || (name.Length > 18 && name.Substring(0, 18) == "ConsumableFrame_SS"))
@@ -2804,7 +2804,7 @@ public class BattleReport_Main : ExMonoBehaviour
 							GameController.Instance.ChangeScene(GameController.GameScene.Home);
 						}
 						GameController.Instance.SceneReply_DungeonClear_Next();
-						GameWorkData.Instance.ClearBattleData(isRetire: false);
+						GameWorkData.Instance.ClearBattleData(false);
 						GameWorkData.Instance.ClearBattleWorkData();
 						if (GameWorkData.Instance.forceEventTempFormation != null)
 						{
@@ -2865,7 +2865,7 @@ public class BattleReport_Main : ExMonoBehaviour
 		{
 			if (!kTUISimpleButton.IsDisableChild())
 			{
-				kTUISimpleButton.OnMouseEvent_MouseDown();
+				kTUISimpleButton.OnMouseEvent_MouseDown(null);
 			}
 		}
 	}
@@ -2877,8 +2877,8 @@ public class BattleReport_Main : ExMonoBehaviour
 		{
 			if (!kTUIButton.IsDisableChild())
 			{
-				kTUIButton.OnMouseEvent_MouseDown();
-				kTUIButton.OnMouseEvent_MouseUp(isEnd: true);
+				kTUIButton.OnMouseEvent_MouseDown(null);
+				kTUIButton.OnMouseEvent_MouseUp(true, null);
 			}
 		}
 	}
@@ -2890,7 +2890,7 @@ public class BattleReport_Main : ExMonoBehaviour
 		{
 			if (!exMonoBehaviour.IsDisableChild())
 			{
-				exMonoBehaviour.OnMouseEvent_MouseDown();
+				exMonoBehaviour.OnMouseEvent_MouseDown(null);
 			}
 		}
 	}
@@ -2986,7 +2986,7 @@ public class BattleReport_Main : ExMonoBehaviour
 				PlayerFrameSN component = gameObject.GetComponent<PlayerFrameSN>();
 				if (component != null && component.playerData != null)
 				{
-					component.Selected(selected: false, 0);
+					component.Selected(false, 0);
 				}
 			}
 		}
@@ -3000,13 +3000,13 @@ public class BattleReport_Main : ExMonoBehaviour
 			EquipItemFrame_SS component2 = gameObject2.GetComponent<EquipItemFrame_SS>();
 			if (component2 != null && component2.itemData != null)
 			{
-				component2.Selected(selected: false, 0);
+				component2.Selected(false, 0);
 				continue;
 			}
 			ConsumableFrame_SS component3 = gameObject2.GetComponent<ConsumableFrame_SS>();
 			if (component3 != null && component3.itemData != null)
 			{
-				component3.Selected(selected: false, 0);
+				component3.Selected(false, 0);
 			}
 		}
 	}
@@ -3033,7 +3033,7 @@ public class BattleReport_Main : ExMonoBehaviour
 				PlayerFrameSN component = playerObjectFromName.GetComponent<PlayerFrameSN>();
 				if (component.playerData != null)
 				{
-					component.Selected(selected: true, num + 1);
+					component.Selected(true, num + 1);
 					component.objSelected.SetActive(true);
 					list.Add(component.playerData);
 					num++;
@@ -3045,7 +3045,7 @@ public class BattleReport_Main : ExMonoBehaviour
 				ConsumableFrame_SS component2 = itemObjectFromName.GetComponent<ConsumableFrame_SS>();
 				if (component2.itemData != null)
 				{
-					component2.Selected(selected: true, num2 + 1);
+					component2.Selected(true, num2 + 1);
 					component2.objSelected.SetActive(true);
 					nTotalCredit += component2.GetNum() * component2.itemData.consumable.GetSellPrice();
 					num2++;
@@ -3057,7 +3057,7 @@ public class BattleReport_Main : ExMonoBehaviour
 				EquipItemFrame_SS component3 = itemObjectFromName2.GetComponent<EquipItemFrame_SS>();
 				if (component3.itemData != null)
 				{
-					component3.Selected(selected: true, num2 + 1);
+					component3.Selected(true, num2 + 1);
 					component3.objSelected.SetActive(true);
 					list2.Add(component3.itemData);
 					num2++;

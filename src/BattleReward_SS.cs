@@ -84,7 +84,7 @@ public class BattleReward_SS : SelectDlgItemBase<BattleReportData.BattleReward>
 	{
         if (rewardData != null)
         {
-            if (rewardData.kind == (int)BattleReportData.ATTACHMENTTYPE.COIN)    //コイン.
+            if (rewardData.kind == (int)GiftData.E_GIFT_TYPE.RESOURCE)    //コイン.
             {
                 // Coin ids 1 to 7 each map to a fixed resource icon. Other ids leave the previous
                 // icon in place.
@@ -139,7 +139,7 @@ public class BattleReward_SS : SelectDlgItemBase<BattleReportData.BattleReward>
                 }
                 objectPlayer.SetActive(false);
             }
-            else if (rewardData.kind == (int)BattleReportData.ATTACHMENTTYPE.EQUIPMENT_WEAPON)   //武器.
+            else if (rewardData.kind == (int)GiftData.E_GIFT_TYPE.WEAPON)   //武器.
             {
                 ItemIcon itemIcon = objectItemIcon.GetComponent<ItemIcon>();
                 itemIcon.iconID = ConstData.Instance.weaponData[rewardData.id].nIcon;
@@ -157,7 +157,7 @@ public class BattleReward_SS : SelectDlgItemBase<BattleReportData.BattleReward>
                 objectItemNum.SetActive(false);
                 objectPlayer.SetActive(false);
             }
-            else if (rewardData.kind == (int)BattleReportData.ATTACHMENTTYPE.PLAYER_CHARACTER)   //武将．
+            else if (rewardData.kind == (int)GiftData.E_GIFT_TYPE.PLAYER)   //武将．
             {
                 // オブジェクトの取り違え防止.
                 int kPlayerIndex =
@@ -196,7 +196,7 @@ public class BattleReward_SS : SelectDlgItemBase<BattleReportData.BattleReward>
                 objectItemFrame.SetActive(false);
                 objectItemIcon.SetActive(false);
             }
-            else if (rewardData.kind == (int)BattleReportData.ATTACHMENTTYPE.ITEM)   //アイテム.
+            else if (rewardData.kind == (int)GiftData.E_GIFT_TYPE.CONSUMABLE)   //アイテム.
             {
                 ItemIcon itemIcon = objectItemIcon.GetComponent<ItemIcon>();
                 itemIcon.iconID = ConstData.Instance.consumablesData[rewardData.id].nKind;
@@ -222,7 +222,7 @@ public class BattleReward_SS : SelectDlgItemBase<BattleReportData.BattleReward>
                 }
                 objectPlayer.SetActive(false);
             }
-            else if (rewardData.kind == (int)BattleReportData.ATTACHMENTTYPE.SENGOKU_EQUIP)   //戦国装備.
+            else if (rewardData.kind == (int)GiftData.E_GIFT_TYPE.SENGOKU)   //戦国装備.
             {
                 ItemIcon itemIcon = objectItemIcon.GetComponent<ItemIcon>();
                 itemIcon.iconID = ConstData.Instance.sengokuEquipData[rewardData.id].nIcon;
@@ -240,7 +240,7 @@ public class BattleReward_SS : SelectDlgItemBase<BattleReportData.BattleReward>
                 objectItemNum.SetActive(false);
                 objectPlayer.SetActive(false);
             }
-            else if (rewardData.kind == (int)BattleReportData.ATTACHMENTTYPE.WARGOD)    //全国武威.
+            else if (rewardData.kind == (int)GiftData.E_GIFT_TYPE.WARGOD)    //全国武威.
             {
                 WarGodFrame script =
                     objectWarGod.GetComponent<WarGodFrame>();

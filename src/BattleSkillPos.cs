@@ -15,7 +15,7 @@ public class BattleSkillPos : SavedBaseData
   /// hold stale values.
   /// </summary>
   public const int nMaxSkillPos = 4;
-  const int nCreateSkillPos = 2;
+  public const int nCreateSkillPos = 2;
 
   public BattleSkillPos()
   {

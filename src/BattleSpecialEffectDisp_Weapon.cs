@@ -17,7 +17,7 @@ public class BattleSpecialEffectDisp_Weapon : BattleSpecialEffectDisp_Root
 	{
 		switch (nIconID)
 		{
-		case (int)BattleActorData.SpecialEffect.Charge:
+		case 0:	// 溜め(ビット0)
 			return BattleMain.Instance.spriteSpecialEffect[nIconID];
 
 		default:

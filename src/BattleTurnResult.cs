@@ -1838,7 +1838,7 @@ public class BattleTurnResult : SavedBaseData {
 
 		// 防御力補正値 守備に対して効果が出ません
 		if (!isFix && nRateDiff <= 0) {
-			rate.Add(-ConstPassiveSkill.GetTotalEffect(deffender.GetPassiveEffectList(isSource? PassiveSkillEffectID.DeffenceDamageUp : (isMagic ? PassiveSkillEffectID.DeffenceDamageUpM : PassiveSkillEffectID.DeffenceDamageUpP), attacker)));
+			rate.Add(-ConstPassiveSkill.GetTotalEffect(deffender.GetPassiveEffectList(isSource? PassiveSkillEffectID.NoAttributeDamageEffect : (isMagic ? PassiveSkillEffectID.MagicDamageEffect : PassiveSkillEffectID.PhysicalDamageEffect), attacker)));
 		}
 		// スペシャルエフェクト条件で、防御補正値
 		foreach (ConstPassiveSkill.Effect effect2 in deffender.GetPassiveEffectList(PassiveSkillEffectID.DeffenceUp_IfSpecialEffectSelf, deffender)) {

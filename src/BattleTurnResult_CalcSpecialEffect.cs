@@ -86,7 +86,7 @@ public class BattleTurnResult_CalcSpecialEffect
 					// param1 of 0 clears effects of the opposite polarity: negative ones on
 					// friends, positive ones on foes. param2 is the turn count to remove.
 					if (e.param1 == 0) {
-						for (int i = (int)SpecialEffectType.NONE + 1; i < (int)SpecialEffectType.COUNT; i++) {
+						for (int i = (int)SpecialEffectType.None + 1; i < (int)SpecialEffectType.Num; i++) {
 							if (isFriend) {
 								if (((SpecialEffectType)i).Conv().IsPlusEffect() == true) continue;
 							} else {
@@ -95,8 +95,8 @@ public class BattleTurnResult_CalcSpecialEffect
 
 							RemoveEffect(target, (SpecialEffectType)i, e.param2);
 						}
-					} else if (e.param1 == (int)SpecialEffectType.COUNT - 1) {
-						for (int i = (int)SpecialEffectType.NONE + 1; i < (int)SpecialEffectType.COUNT; i++) {
+					} else if (e.param1 == (int)SpecialEffectType.Num - 1) {
+						for (int i = (int)SpecialEffectType.None + 1; i < (int)SpecialEffectType.Num; i++) {
 							if (((SpecialEffectType)i).Conv().IsAbnormalCondition()) {
 								RemoveEffect(target, (SpecialEffectType)i, e.param2);
 							}
@@ -151,7 +151,7 @@ public class BattleTurnResult_CalcSpecialEffect
 			int nNum = specialEffectAddList.Count;
 			if (nNum > 0) {
 				
-				for (int i = (int)SpecialEffectType.NONE; i < (int)SpecialEffectType.COUNT; i++) {
+				for (int i = (int)SpecialEffectType.None; i < (int)SpecialEffectType.Num; i++) {
 					int nNumSub = 0;
 					for (int j = 0; j < nNum; j++) {
 						BattleTurnResultAction.ActionAddEffect.SpecialEffect effAdd = (BattleTurnResultAction.ActionAddEffect.SpecialEffect)specialEffectAddList[j];

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 
 using UnityEngine;
-using Sony.NP.Commerce;
+using static Sony.NP.Commerce;
 
 
 /// <summary>

@@ -250,11 +250,11 @@ class ChronologyMain : SceneMainBase
 								    goItem.FindTextObject().ChangeText(this.arChronoData[i].GetMsg()); // メッセージ挿入
 
 								    //イベントスチル項目の場合、読み込んだデータを貼り付け
-								    if( chrono.nCondition == (Int32)ECHRONO_CONDITION.eVISIT_LOCATION )
+								    if( chrono.nCondition == (Int32)ConstChronologyData.E_CHRONO_CONDITION.AREA_START )
 									    {
 										    StartCoroutine(this.SetAreaImage(goItem, arChronoData[i].param, false));
 									    }
-								    if( chrono.nCondition == (Int32)ECHRONO_CONDITION.ePLAYER_KILL_BOSS )
+								    if( chrono.nCondition == (Int32)ConstChronologyData.E_CHRONO_CONDITION.AREA_CLEAR )
 									    {
 										    StartCoroutine(this.SetAreaImage(goItem, arChronoData[i].param, true));
 									    }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using UnityEngine;
 
 /// <summary>
 /// Local client preferences, kept as one lazily created instance and stored on the device under the

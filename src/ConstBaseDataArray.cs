@@ -84,7 +84,7 @@ public class ConstBaseDataArray<Type> where Type : ConstBaseData, new()
 			for (int i = 0; i < nBox; i++)
 			{
 				id [i] = (int)data.RW_MS (0);
-				offset [i] = data.RW_MS (0);
+				offset [i] = data.RW_MS (0u);
 				// The array grows to cover the largest id, so ids index directly; with nMax 10 and
 				// a max id of 40, Length becomes 41.
 				if(nMax < id[i] + 1)

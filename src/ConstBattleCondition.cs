@@ -839,7 +839,7 @@ public class ConstBattleCondition : ConstBaseData
         //-------------------------------------------------------------
         case Target.WorldType:
             // MAIN maps to 0 and every other world type to 1.
-            value = GameWorkData.Instance.stage.eWorldType == Stage.WorldType.MAIN ? 0 : 1;
+            value = GameWorkData.Instance.stage.eWorldType == WorldType.Normal ? 0 : 1;
             break;
         //-------------------------------------------------------------
         // バトルターン

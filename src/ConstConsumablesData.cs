@@ -122,7 +122,7 @@ public class ConstConsumablesData : ConstBaseData
 
 		// Registers this item in the passive-to-item map keyed by effect value. If a later record
 		// uses the same value, it replaces the earlier one, so the last one loaded wins.
-		if( nEffectKind == ( int )ConstConsumablesUseData.UseEffect.DUNGEON_PASSIVE ) {
+		if( nEffectKind == ( int )E_CONSUMABLES_TYPE.DUNGEON_PASSIVE_WEAKEN ) {
 			if( dictDungeonPassiveID.ContainsKey( nEffectValue ) ) {
 				dictDungeonPassiveID.Remove( nEffectValue );
 			}
@@ -168,7 +168,7 @@ public class ConstConsumablesData : ConstBaseData
 	// 戦闘で使わないアイテムか
 	public bool IsNotBattleItem
 	{
-		get { return nEffectKind <= 0 || nEffectKind == ( int )ConstConsumablesUseData.UseEffect.DUNGEON_PASSIVE; }
+		get { return nEffectKind <= 0 || nEffectKind == ( int )E_CONSUMABLES_TYPE.DUNGEON_PASSIVE_WEAKEN; }
 	}
 
 	// 使用禁止アイテムか
@@ -201,7 +201,7 @@ public class ConstConsumablesData : ConstBaseData
 			if( data == null ) {
 				continue;
 			}
-			if( data.nEffectKind != ( int )ConstConsumablesUseData.UseEffect.DUNGEON_PASSIVE ) {
+			if( data.nEffectKind != ( int )E_CONSUMABLES_TYPE.DUNGEON_PASSIVE_WEAKEN ) {
 				continue;
 			}
 			if( !dictDungeonPassiveID.ContainsKey( data.nEffectValue ) ) {

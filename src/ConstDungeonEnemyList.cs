@@ -23,10 +23,10 @@ public class ConstDungeonEnemyList : ConstBaseData
 
 	public ConstDungeonEnemyList()
 	{
-		lineMax	= new int[(int)EnemyLine.Max];
+		lineMax	= new int[(int)EnemyLine.Num];
 		
-		detail	= new ConstStructArray<ConstDungeonEnemyDetail>[ (int)EnemyLine.Max ];
-		for( int i = 0; i < (int)EnemyLine.Max; i++ )
+		detail	= new ConstStructArray<ConstDungeonEnemyDetail>[ (int)EnemyLine.Num ];
+		for( int i = 0; i < (int)EnemyLine.Num; i++ )
 		{
 			detail[i] = new ConstStructArray<ConstDungeonEnemyDetail>();
 		}
@@ -47,14 +47,14 @@ public class ConstDungeonEnemyList : ConstBaseData
 			ConstStructArray<ConstDungeonEnemyDetail> temp = new ConstStructArray<ConstDungeonEnemyDetail>();
 			temp.RW( data, MAX_ENEMY );
 
-			for( int i = 0; i < (int)EnemyLine.Max; i++ )
+			for( int i = 0; i < (int)EnemyLine.Num; i++ )
 			{
 				// Each line gets room for MAX_ENEMY entries, and every row is packed into its
 				// line's next free slot.
 				this.detail[ i ].Alloc( MAX_ENEMY );
 			}
 
-			int[] lineCount = new int[(int)EnemyLine.Max];
+			int[] lineCount = new int[(int)EnemyLine.Num];
 			lineCount.Fill( 0, 0 );
 			
 			// lineが値が入っているものは分けてしまう
@@ -89,7 +89,7 @@ public class ConstDungeonEnemyList : ConstBaseData
 		}
 		else
 		{
-			for( int i = 0; i < (int)EnemyLine.Max; i++ )
+			for( int i = 0; i < (int)EnemyLine.Num; i++ )
 			{
 				this.detail[ i ].RW( data, MAX_ENEMY );
 			}

@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using CSVReader;
-using PGame;
 
 public class ConstDungeonSub : ConstBaseData {
 	public enum ClearConcition{

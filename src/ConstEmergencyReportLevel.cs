@@ -1,5 +1,4 @@
 using UnityEngine;
-using ExtraDefine;
 
 public class ConstEmergencyReportLevel : ConstBaseData
 {

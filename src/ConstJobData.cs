@@ -194,9 +194,9 @@ public class ConstJobData : ConstBaseData
         // IconID
         nIconID = (int)data.RW_MS((uint)nIconID);
         // ActionID
-        actionID[(int)PlayerLine.Y] = (int)data.RW_MS((uint)actionID[(int)PlayerLine.Y]);	// 左
-        actionID[(int)PlayerLine.X] = (int)data.RW_MS((uint)actionID[(int)PlayerLine.X]);	// 上
-        actionID[(int)PlayerLine.A] = (int)data.RW_MS((uint)actionID[(int)PlayerLine.A]);	// 右
+        actionID[(int)PlayerLine.Back] = (int)data.RW_MS((uint)actionID[(int)PlayerLine.Back]);	// 左
+        actionID[(int)PlayerLine.Middle] = (int)data.RW_MS((uint)actionID[(int)PlayerLine.Middle]);	// 上
+        actionID[(int)PlayerLine.Front] = (int)data.RW_MS((uint)actionID[(int)PlayerLine.Front]);	// 右
         // 説明
         explain = data.RW( explain );
         // 召喚

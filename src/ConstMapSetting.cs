@@ -3,6 +3,8 @@ using UnityEngine;
 #region マップ設定インターフェイス
 public interface MapSettingInterface
 {
+	void Init();
+
 	// RW済みの新しいインスタンスを返す処理
 	MapSettingInterface RW2( DataRW data );
 

@@ -411,10 +411,10 @@ public class ConstPlayerSkill : ConstBaseData
 		middleType		= (PlayerSkillType)data.RW_MS ( (uint)middleType );
 		// Normal means the middle row takes the front-row behaviour. This needs frontType to be
 		// read first.
-		if( middleType == PlayerSkillType.Normal ) middleType = frontType;	// 通常指定の場合は前衛と同じ
+		if( middleType == PlayerSkillType.None ) middleType = frontType;	// 通常指定の場合は前衛と同じ
 
 		backType		= (PlayerSkillType)data.RW_MS ( (uint)backType );
-		if( backType == PlayerSkillType.Normal ) backType = frontType;		// 通常指定の場合は前衛と同じ
+		if( backType == PlayerSkillType.None ) backType = frontType;		// 通常指定の場合は前衛と同じ
 
 		return true;
 	}

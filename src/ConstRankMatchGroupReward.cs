@@ -32,15 +32,15 @@ public abstract class RankingRewardData_Base : SavedBaseData, System.IComparable
 	private int GetTypeSortID()
 	{
 		switch(nTypeID){
-		case (int)E_OWNERSHIP_TYPE.PLAYER:
+		case (int)GiftData.E_GIFT_TYPE.PLAYER:
 			return 0;
-		case (int)E_OWNERSHIP_TYPE.WEAPON:
+		case (int)GiftData.E_GIFT_TYPE.WEAPON:
 			return 1;
-		case (int)E_OWNERSHIP_TYPE.SENGOKUEQUIP:
+		case (int)GiftData.E_GIFT_TYPE.SENGOKU:
 			return 2;
-		case (int)E_OWNERSHIP_TYPE.PARTS:
+		case (int)GiftData.E_GIFT_TYPE.CONSUMABLE:
 			return 3;
-		case (int)E_OWNERSHIP_TYPE.WARGOD:
+		case (int)GiftData.E_GIFT_TYPE.WARGOD:
 			return 4;
 		}
 		return 100;
@@ -134,11 +134,11 @@ public class ConstRankMatchGroupReward : ConstBaseData
 		var Data = new RankingRewardData();
 		Data.nStartRank = Data.nEndRank = nRanking;
 
-		if( nResourceID > 0)		{ Data.nTypeID = (int)E_OWNERSHIP_TYPE.RESOURCE		;Data.nItemID = nResourceID	;}
-		if( nPlayerID > 0)			{ Data.nTypeID = (int)E_OWNERSHIP_TYPE.PLAYER		;Data.nItemID = nPlayerID	;}
-		if( nWeaponID > 0)			{ Data.nTypeID = (int)E_OWNERSHIP_TYPE.WEAPON		;Data.nItemID = nWeaponID	;}
-		if( nEquipID > 0)			{ Data.nTypeID = (int)E_OWNERSHIP_TYPE.SENGOKUEQUIP	;Data.nItemID = nEquipID	;}
-		if( nConsumableID > 0)		{ Data.nTypeID = (int)E_OWNERSHIP_TYPE.PARTS		;Data.nItemID = nConsumableID;}
+		if( nResourceID > 0)		{ Data.nTypeID = (int)GiftData.E_GIFT_TYPE.RESOURCE		;Data.nItemID = nResourceID	;}
+		if( nPlayerID > 0)			{ Data.nTypeID = (int)GiftData.E_GIFT_TYPE.PLAYER		;Data.nItemID = nPlayerID	;}
+		if( nWeaponID > 0)			{ Data.nTypeID = (int)GiftData.E_GIFT_TYPE.WEAPON		;Data.nItemID = nWeaponID	;}
+		if( nEquipID > 0)			{ Data.nTypeID = (int)GiftData.E_GIFT_TYPE.SENGOKU	;Data.nItemID = nEquipID	;}
+		if( nConsumableID > 0)		{ Data.nTypeID = (int)GiftData.E_GIFT_TYPE.CONSUMABLE		;Data.nItemID = nConsumableID;}
 
 		Data.nNum = nRewardNum;
 		return Data;

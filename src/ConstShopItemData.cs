@@ -3,27 +3,27 @@ using System;
 
 public class ConstShopItemData : ConstBaseData
 {
-    public enum E_TYPE : int
+    public enum E_KIND : int
     {
         INVALID = 0,
-        PLAYER_EXPAND = 1,	//キャラクタ枠拡張(強化費用不足解消)
-        ITEM_EXPAND = 2,	//所持アイテム枠拡張
-        PREMIUM_SERVICE = 3,	//課金サービス
-        ITEM_PACK = 4,	//アイテムパック
-        COST_EXPAND_1 = 5,	//強化費用アイテム
+        PLAYER_LIMIT_LEVEL_UP = 1,	//キャラクタ枠拡張(強化費用不足解消)
+        ITEM_LIMIT_LEVEL_UP = 2,	//所持アイテム枠拡張
+        PAYMENT_PACK = 3,	//課金サービス
+        GIFT = 4,	//アイテムパック
+        COST_LIMIT_LEVEL_UP = 5,	//強化費用アイテム
         COST_EXPAND_2 = 6,
-        SPONSOR_EXPAND_1 = 7,	//スポンサー登録枠拡張1
-        SPONSOR_EXPAND_2 = 8,	//スポンサー登録枠拡張2
-        SPONSOR_EXPAND_3 = 9,	//スポンサー登録枠拡張3
-        COST_EXPAND_3 = 10,
-        COST_EXPAND_4 = 11,
+        SPONSOR_LIMIT_LEVEL_UP_1 = 7,	//スポンサー登録枠拡張1
+        SPONSOR_LIMIT_LEVEL_UP_2 = 8,	//スポンサー登録枠拡張2
+        SPONSOR_LIMIT_LEVEL_UP_3 = 9,	//スポンサー登録枠拡張3
+        COST_LIMIT_LEVEL_UP_HEAVEN = 10,
+        COST_LIMIT_LEVEL_UP_SUPERHEAVEN = 11,
     }
 
     public string name {get;set;}
 
     public const int PLAYER_EXPAND_ID = 1;
     public const int ITEM_EXPAND_ID = 2;
-    public int nKind {get;set;}        //E_TYPE
+    public int nKind {get;set;}        //E_KIND
     public int nValue {get;set;}       //商品指定値
     public string strExplain {get;set;}    //説明
     public int nPrice {get;set;}       //売値

@@ -10,8 +10,6 @@ public class CorrectedSprite : System.IComparable
 	
 	public int CompareTo(object obj)
 	{
-		// Subtracting the hashes can overflow when their signs differ, which would reverse the
-		// order.
-		return hash - ((CorrectedSprite)obj).hash;
+		return hash.CompareTo(((CorrectedSprite)obj).hash);
 	}
 }

@@ -45,15 +45,15 @@ public class DataFileNames
 	{
 		DataRW	dr = DataRW.CreateReader( bytes );
 
-		int		cnt = (int)dr.RW_MS();
+		int		cnt = (int)dr.RW_MS(0u);
 
 		if	( cnt > 0 )
 		{
 			files = new Files[cnt];
 			for	( int cr = 0; cr < cnt; cr++ )
 			{
-				files[cr].sortID	= dr.RW_MSU();
-				files[cr].name		= dr.RW();
+				files[cr].sortID	= dr.RW_MSU(files[cr].sortID);
+				files[cr].name		= dr.RW(files[cr].name);
 			}
 		}
 	}

@@ -29,14 +29,14 @@ public class DataIDs : System.Collections.IEnumerable
 	public void Init(byte[] bytes)
 	{
 		DataRW reader = DataRW.CreateReader(bytes);
-		int fileNum = (int)reader.RW_MS();
+		int fileNum = (int)reader.RW_MS(0u);
 		InitPreRead(reader);
 		
 		files = new Files[fileNum];
 		// The read order must match GetBinary: count, subclass header, then id/value pairs.
 		for ( int i = 0; i < fileNum; i++ ) {
-			files[i].id     = reader.RW();
-			files[i].u_data = reader.RW();
+			files[i].id     = reader.RW(files[i].id);
+			files[i].u_data = reader.RW(files[i].u_data);
 		}
 	}
 

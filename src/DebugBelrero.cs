@@ -1,5 +1,4 @@
 using UnityEngine;
-using KTNetwork;
 
 /// <summary>
 /// 新DebugPage

@@ -8,7 +8,7 @@ public class DebugDungeonDetail : UnityEngine.MonoBehaviour {
     //ステージ番号
     public UnityEngine.GameObject objStage;
     //途中から開始ボタン
-    public ZENNEDEXSwitchButton buttonContinue;
+    public KTUISwitchButton buttonContinue;
     
     /// <summary>
     /// Debug screen that picks a dungeon and stage, keeps the choice in LocalSave and sends it as a
@@ -47,7 +47,7 @@ public class DebugDungeonDetail : UnityEngine.MonoBehaviour {
             objectReciever.SendMessage( "OnCancelDungeonDetail", UnityEngine.SendMessageOptions.DontRequireReceiver);
         }
         else if( name == "DungeonID" || name == "DungeonName" ) {
-            ZENNEDEXInputNumDetail.Blocked inputNum = new ZENNEDEXInputNumDetail.Blocked();
+            KTUIInputNumDetail.Blocked inputNum = new KTUIInputNumDetail.Blocked();
             // The valid ID range is 1..Length-1, the same as the dungeonDetail bounds check.
             yield return StartCoroutine( inputNum.InputNum( 1, ConstData.Instance.dungeonDetail.Length - 1, nDungeonID));
 
@@ -58,7 +58,7 @@ public class DebugDungeonDetail : UnityEngine.MonoBehaviour {
         }
         else if( name == "BattleID" ) {
             if (this.dungeonDetail != null) {
-                ZENNEDEXInputNumDetail.Blocked inputNum = new ZENNEDEXInputNumDetail.Blocked();
+                KTUIInputNumDetail.Blocked inputNum = new KTUIInputNumDetail.Blocked();
                 yield return StartCoroutine(inputNum.InputNum(1, nMaxStage, nStageID));
 
                 if (inputNum.isDecide) {

@@ -18,7 +18,7 @@ public class DebugEffectTest : MonoBehaviour {
 		effectTo = new GameObject[1];
 		effectTo[0] = BattleMain.Instance.enemySet.GetEnemyObject(0);
 		
-		GameObject player = BattleMain.Instance.playerSet.GetPlayerObject();
+		GameObject player = BattleMain.Instance.playerSet.GetPlayerObject(ActorID.InvalidActor);
 		if (player != null) {
 			if (player.transform.parent != null) {
 				effectFrom = player.transform.parent.gameObject;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using KTNetwork;
 
 /// <summary>
 /// Test page whose Back button cancels the corps enlighten setup scene.

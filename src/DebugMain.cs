@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using KTNetwork;
 
 /// <summary>
 /// Debug options page; its values go to DebugData and are saved only on the device when the scene

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using KTNetwork;
 
 /// <summary>
 /// Test page that sets energy or employ tickets on the server, shows effects and plays local

@@ -1,4 +1,4 @@
-public class DefineOverrideData
+public class DefineOverrideData : SavedBaseData
 {
 	public DefineOverrideData()
 	{ }

@@ -178,7 +178,7 @@ public class DetailEnemyPassive : KTUIWindowBase
 				offsety -= y + fGap;
 			}
 
-			gameObject.FindFromNameInChildWithCache("BaseWindow", out objBaseWindow);
+			gameObject.FindFromNameInChildWithCache("BaseWindow", ref objBaseWindow);
 			// Half of the prefab's original window height, read before the resize so the window
 			// stays anchored to the same bottom edge.
 			float offset = objBaseWindow.GetComponent<KTUIDrawWindow>().size.y / 2;
@@ -188,7 +188,7 @@ public class DetailEnemyPassive : KTUIWindowBase
 
 			objBaseWindow.GetComponent<KTUIDrawWindow>().size.x = sizex;
 			objBaseWindow.GetComponent<KTUIDrawWindow>().size.y = sizey;
-			gameObject.FindFromNameInChildWithCache("WindowParent", out objWindowParent);
+			gameObject.FindFromNameInChildWithCache("WindowParent", ref objWindowParent);
 			objWindowParent.transform.localPosition = new Vector3( 0.0f, -offset + sizey / 2, 1.0f );
 
 
@@ -225,7 +225,7 @@ public class DetailEnemyPassive : KTUIWindowBase
 	{
 		messageReciever.SendMessage( "OnDetail_Close", SendMessageOptions.DontRequireReceiver );
 
-		gameObject.FindFromNameInChildWithCache("WindowParent", out objWindowParent);
+		gameObject.FindFromNameInChildWithCache("WindowParent", ref objWindowParent);
 		gameObject.CloseDirect( objWindowParent );
 
 	}

@@ -1,12 +1,4 @@
 using UnityEngine;
-using KTMobileLib;
-using Data;
-using Server.Util;
-using GameTable.BattleScene;
-using GameTable.Interface;
-using GameTable.MenuScene;
-using SoulAdventure.Algorithms;
-using GameTable.UI;
 
 public class DetailSinglePassive : KTUIWindowBase
 {

@@ -103,7 +103,7 @@ public class DeviceChangeInputBox : ExMonoBehaviour
 				// message has been queued.
 				TitleMain.bEndDeviceChangeInput = true;
 
-			}else if( ret.recieveData.result == (int)NetworkErrorNo.ERROR_GO_TO_TITLE ){
+			}else if( ret.recieveData.result == (int)E_ERROR.TO_OTHER_SERVER ){
 				// サーバーを跨ぐ場合は、UserIDが取れないため、タイトルに戻ってもらって、UserID取得から再実行
 				NetConf.Instance.SaveReleaseSVAddress( string.Empty );	// リリース環境への通信テーブル追加部分をクリアしておく
 				// The four test-server addresses are written to disk before the list is shown, so
@@ -139,8 +139,8 @@ public class DeviceChangeInputBox : ExMonoBehaviour
 								 , FriendData[] friends=null, GiftData[] gifts=null )
 	{
 		// ユーザーを変更
-		NetConf.Instance.SaveUserID( newUserID, hasInquiryUserIDChange : false );
-		// The user ID is saved with hasInquiryUserIDChange false, and the inquiry ID is then saved
+		NetConf.Instance.SaveUserID( newUserID, isAdEvent : false );
+		// The user ID is saved with isAdEvent false (not a new user), and the inquiry ID is then saved
 		// on its own from the server value.
 		NetConf.Instance.SaveInquiryUserID( inquiry_user_id );
 

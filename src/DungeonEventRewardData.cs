@@ -39,7 +39,7 @@ public class DungeonEventRewardData : SavedBaseData
 
 	public override NetworkData_Base CreateSendData(){
 		var data = new NetworkData();
-		data.rs = this.rewards.CreateSendData();
+		data.rs = this.rewards.CreateSendData<DungeonEventRewardDataOne, DungeonEventRewardDataOne.NetworkData>();
 		return data;
 	}
 

@@ -165,7 +165,6 @@ public class DungeonEventRewardSelect : SelectDlgBase<DungeonEventRewardItem,Dun
                 break;
                 case RewardOneShotType.WarGod :
                     KTUIRoot.WarGodStatus(ConstData.Instance.warGodData[oneReward.nWarGodID]
-                        , show_GetWarGodText: false
                     ).gameObject.Open();
                 break;
             }

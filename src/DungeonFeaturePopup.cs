@@ -20,8 +20,8 @@ public static class DungeonFeatureFunc
 
 		// 出現スキルマス数.
 		int skillPosNum = detail.nSkillPosNum;
-		// Only a skill-square count different from the standard Limit value is a special rule.
-		if (skillPosNum != (int)ConstDungeonDetail.SkillPos.Limit) {
+		// Only a skill-square count different from the standard count (BattleSkillPos.nCreateSkillPos) is a special rule.
+		if (skillPosNum != BattleSkillPos.nCreateSkillPos) {
 			string strKey = "スキルマス数変化".Localize();
 			string strText = "ターン開始時に出現するスキルマス数が".Localize()
 				+ skillPosNum + "になる".Localize();

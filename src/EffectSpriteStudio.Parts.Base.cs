@@ -23,6 +23,9 @@ public class EffectSpriteStudioParts_Base : ExMonoBehaviour
 		DisableParam_Hide	= 1<<1,
 		DisableParam_Color	= 1<<2,
 		DisableParam_Alpha	= 1<<3,
+		PositionTreatIgnore			= 1<<4,
+		PositionYTreatEveryFrame	= 1<<5,
+		RotationTreatIgnore			= 1<<6,
 	}
 	public Flags flags = Flags.None;
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using P31.Json;
 
 /// <summary>
 /// Shows the claimed rewards in order: the window opening animation, a light effect, the currency

@@ -1,10 +1,11 @@
-using ExtraDefine;
 
 public class EnemyAlgo {
 
 	public EnemyAlgo() {
 		algo = new ConstStructArray<EnemyAlgoOne>();;
 	}
+
+	public const int ALGO_MAX = 16;	// 行動パターン最大数(クールタイム等の配列と同数)
 
 	public ConstStructArray<EnemyAlgoOne>	algo;
 

@@ -1,5 +1,4 @@
 using System.Diagnostics;
-using ExtraDefine;
 
 public struct EnemyAlgoOne : ConstStructInterface
 {

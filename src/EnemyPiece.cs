@@ -76,7 +76,7 @@ public class EnemyPiece : AnimationCombineChild
 	private float fHorizonPos;	 // アニメーションの状態から割り出した状態.
 
 	private bool isDeadAnime = false;	// 死亡ストップアニメの有効.
-	private Mesh[] enemyMesh = new Mesh[ (int)EnemyImageType.MAX ];
+	private Mesh[] enemyMesh = new Mesh[ (int)EnemyImageType.Num ];
 	public EnemyImageType deadImageType = EnemyImageType.Damaged;
 	private Texture2D enemyTexture;
 	private Color cRendererColor = Color.white;
@@ -289,7 +289,7 @@ public class EnemyPiece : AnimationCombineChild
 			// 特別個別.
 			if (
 				enemyData.still != null && enemyData.still.stationEffect != null && 
-				enemyData.still.nStationEffectType == (int)ConstEnemyStill.StationEffectType.SpriteEffectFrontEnemy
+				enemyData.still.nStationEffectType == (int)ConstEnemyStill.StationEffectType.Aura
 			) {
 				float fScale = enemyData.fScale;
 				this.effectEnemyAura.transform.localPosition = new Vector3(
@@ -353,7 +353,7 @@ public class EnemyPiece : AnimationCombineChild
 				// 特別個別.
 				if (
 					this.enemyData.still.stationEffect != null && 
-					this.enemyData.still.nStationEffectType != (int)ConstEnemyStill.StationEffectType.SpriteEffectFrontEnemy
+					this.enemyData.still.nStationEffectType != (int)ConstEnemyStill.StationEffectType.Aura
 				) {
 					effectID = this.enemyData.still.stationEffect.id;
 				}
@@ -399,10 +399,10 @@ public class EnemyPiece : AnimationCombineChild
 					{
 						default:	// なしとレイ.
 							break;
-						case (int)ConstEnemyStill.StationEffectType.SpriteEffectBehindEnemy:		// 背景..
+						case (int)ConstEnemyStill.StationEffectType.Back:		// 背景..
 							offsetZ = 50f;
 							break;
-						case (int)ConstEnemyStill.StationEffectType.SpriteEffectInFrontOfEnemy:		// 敵前面		. 
+						case (int)ConstEnemyStill.StationEffectType.Front:		// 敵前面		. 
 							offsetZ = -50f;
 							break;
 					}
@@ -420,7 +420,7 @@ public class EnemyPiece : AnimationCombineChild
 					// オーラで登場エフェクト.
 					if (
 						this.enemyData.still.stationEffect != null && 
-						this.enemyData.still.nStationEffectType == (int)ConstEnemyStill.StationEffectType.SpriteEffectFrontEnemy
+						this.enemyData.still.nStationEffectType == (int)ConstEnemyStill.StationEffectType.Aura
 					) {
 						effectID = this.enemyData.still.stationEffect.id;
 					}
@@ -527,7 +527,7 @@ public class EnemyPiece : AnimationCombineChild
 		if (nImageID != m_nImageIDPrev || nColorID != m_nColorIDPrev)
 		{
 			enemyTexture = null;
-			for (int i = 0; i < (int)EnemyImageType.MAX; i++)
+			for (int i = 0; i < (int)EnemyImageType.Num; i++)
 			{
 				enemyMesh[i] = null;
 			}
@@ -539,7 +539,7 @@ public class EnemyPiece : AnimationCombineChild
 		// Only empty slots are filled, so a resource that is not yet loaded keeps being retried
 		// each frame until it arrives.
 		if (enemyTexture == null) enemyTexture = resource != null ? resource.texture : null;
-		for (int i = 0; i < (int)EnemyImageType.MAX; i++)
+		for (int i = 0; i < (int)EnemyImageType.Num; i++)
 		{
 			if (enemyMesh[i] == null) enemyMesh[i] = resource != null ? resource.mesh[i] : null;
 		}
@@ -811,13 +811,13 @@ public class EnemyPiece : AnimationCombineChild
 		if ( nLineNext >= 3 ) { nLineNext = 2; }
 		
 		EnemySet_LineInfo tmpLineInfo = EnemySet_LineInfo.Lerp(
-			EnemySet.Instance.lineInfo_1[ nLine ],
-			EnemySet.Instance.lineInfo_1[ nLineNext ],
+			EnemySet.Instance.lineInfo[ nLine ],
+			EnemySet.Instance.lineInfo[ nLineNext ],
 			flineBase
 		);
 		EnemySet_LineInfo tmpLineInfoNext = EnemySet_LineInfo.Lerp(
-			EnemySet.Instance.lineInfo_1[ nLine ],
-			EnemySet.Instance.lineInfo_1[ nLineNext ],
+			EnemySet.Instance.lineInfo[ nLine ],
+			EnemySet.Instance.lineInfo[ nLineNext ],
 			flineBase
 		);
 		// tmpLineInfo and tmpLineInfoNext are built from the same arguments. Blending them by
@@ -854,7 +854,7 @@ public class EnemyPiece : AnimationCombineChild
 		}
 
 		// 無理やり最終結果は毎浮本値に強制.
-		animationCombine.Reset( AnimationCombine.ResetFlag.Pos|AnimationCombine.ResetFlag.Scale );
+		animationCombine.Reset( AnimationCombine.ResetFlag.Position|AnimationCombine.ResetFlag.Scale );
 	}
 
 	// Dataが更新された時の更新処理.

@@ -30,7 +30,7 @@ public class EnemySet : CameraBase
 	public Texture2D			textureAttention;
 	public RenderTexture		renderTextureCustom;
 	protected PostEffect_Attention	postEffect;
-	public ZENNEDEXFadeMesh			fadeMesh;
+	public KTUIFadeMesh			fadeMesh;
 	public float				postEffectPower;
 
 	public GameObject			objEffectCenter;
@@ -592,9 +592,9 @@ public class EnemySet : CameraBase
 		for(int i = 0; i < enemyScript.Length; ++i){
 			if(enemyScript[i] != null){
 				if(enemyScript[i] == showup){
-					enemyScript[i].SetShowMode(EnemyPiece.ShowMode.ShowUp);
+					enemyScript[i].SetShowMode(EnemyPiece.ShowMode.Showup);
 				}else{
-					enemyScript[i].SetShowMode(EnemyPiece.ShowMode.ShowUnder);
+					enemyScript[i].SetShowMode(EnemyPiece.ShowMode.Showdown);
 				}
 			}
 		}

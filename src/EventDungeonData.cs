@@ -30,7 +30,7 @@ public class EventDungeonData : SavedBaseData
 
 	public override NetworkData_Base CreateSendData(){
 		var data = new NetworkData();
-		data.ds = this.dungeons.CreateSendData();
+		data.ds = this.dungeons.CreateSendData<EventDungeonDataOne, EventDungeonDataOne.NetworkData>();
 		return data;
 	}
 

@@ -29,4 +29,9 @@ public enum MouseProcessType {
     Flick           =  1 << 2,
     SlideInFlick    =  1 << 3,
     EnableMultiTouch=  1 << 4,
+    All             =  AutoSlide | LongTouch | Flick | SlideInFlick | EnableMultiTouch,
+}
+
+public static class MouseProcessTypeExtension {
+    public static bool IsSet(this MouseProcessType type, MouseProcessType flag) { return (type & flag) != 0; }
 }

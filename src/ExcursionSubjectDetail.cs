@@ -7,7 +7,7 @@ public class ExcursionSubjectDetail : MonoBehaviour
 	public GameObject		objExplain;
 	// 進捗率
 	public GameObject		objProgressText;
-	public ZENNEDEXBar			barProgress;
+	public KTUIBar			barProgress;
 	// 報酬名
 	public GameObject		objRewardName;
 	// 報酬額

@@ -10,8 +10,8 @@ public class ExcursionSubjectMain : SceneMainBase
 	public ExcursionSubjectSelect clearSelect;
 
 	// 成功/未達成お題切替
-	public ZENNEDEXButton buttonSubject;
-	public ZENNEDEXButton buttonClear;
+	public KTUIButton buttonSubject;
+	public KTUIButton buttonClear;
 
 	// 進行中課題詳細画面
 	public GameObject	prefabSubjectDetail;
@@ -117,7 +117,7 @@ public class ExcursionSubjectMain : SceneMainBase
 			GameWorkData.Instance.excursionSubjectData=null;
 			Refresh();
 
-			ZENNEDEXRoot.Message(StringExtension.Localize("通信エラーが発生しました。"),objSE:SE_ID.ButtonError);
+			KTUIRoot.Message(StringExtension.Localize("通信エラーが発生しました。"),se:SE_ID.ButtonError);
 		}
 	}
 
@@ -287,28 +287,28 @@ public class ExcursionSubjectMain : SceneMainBase
 			}
 			else
 			{
-				ZENNEDEXRoot.Message( StringExtension.Localize("所持数がオーバーしてしまうため、受け取ることができません。") ,objSE:SE_ID.Default );
+				KTUIRoot.Message( StringExtension.Localize("所持数がオーバーしてしまうため、受け取ることができません。") ,se:SE_ID.Default );
 			}
 		}
 		else if(asyncProcess.m_nErrorCode==33)
 		{
 			// 報酬受取不可
-			ZENNEDEXRoot.Message( StringExtension.Localize("所持数がオーバーしてしまうため、受け取ることができません。") ,objSE:SE_ID.Default );
+			KTUIRoot.Message( StringExtension.Localize("所持数がオーバーしてしまうため、受け取ることができません。") ,se:SE_ID.Default );
 		}
 		else if(asyncProcess.m_nErrorCode==32)
 		{
 			// ギフトボックスが溢れていた
-			ZENNEDEXRoot.Message(StringExtension.Localize("ギフトボックスが\nいっぱいです。"),objSE:SE_ID.Default );
+			KTUIRoot.Message(StringExtension.Localize("ギフトボックスが\nいっぱいです。"),se:SE_ID.Default );
 		}
 		else if(asyncProcess.m_nErrorCode==47)
 		{
 			// 既に受取済だった
-			ZENNEDEXRoot.Message(StringExtension.Localize("受け取ることができませんでした。\nしばらく待ってから再度お試しください。"),objSE:SE_ID.Default );
+			KTUIRoot.Message(StringExtension.Localize("受け取ることができませんでした。\nしばらく待ってから再度お試しください。"),se:SE_ID.Default );
 		}
 		else
 		{
 			// リクエスト 失敗
-			ZENNEDEXRoot.Message(StringExtension.Localize("通信エラーが発生しました。"),objSE:SE_ID.ButtonError );
+			KTUIRoot.Message(StringExtension.Localize("通信エラーが発生しました。"),se:SE_ID.ButtonError );
 		}
 	}
 	// ヘルプメッセージ

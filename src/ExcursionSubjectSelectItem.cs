@@ -9,7 +9,7 @@ public class ExcursionSubjectSelectItem : SelectDlgItemBase<ExcursionSubjectData
 	// "達成済"、"受取済"表示用
 	public GameObject	objProgressText;
 	public GameObject	objComplete;
-	public ZENNEDEXBar		objBar;
+	public KTUIBar		objBar;
 
 	// 報酬顔/物品アイコン用
 	public ItemIcon	itemIcon;

@@ -5,7 +5,7 @@ using UnityEngine;
 public class ExcursionTitleMultiMain : SceneMainBase
 {
 	// ページ
-	public ZENNEDEXButton[] tabs;
+	public KTUIButton[] tabs;
 	public GameObject[] pages;
 	
 	protected int			nCurrentPage		 =0;

@@ -2,14 +2,14 @@ using UnityEngine;
 
 // タイトル
 // - 概要ページ
-public class ExcursionTitlePageMulti : ZENNEDEXWindowBase
+public class ExcursionTitlePageMulti : KTUIWindowBase
 {
 	// タイトルバナー
 	public ExcursionBannerIcon titleBanner;
 	// タイトルイントロ
 	public ExcursionBannerIcon titleIntro;
 	// 説明
-	public ZENNEDEXDrawFont explain;
+	public KTUIDrawFont explain;
 
 	private int nTitleID = 0;
 	/// <summary>

@@ -2,7 +2,7 @@ using UnityEngine;
 
 // バナータップ時遷移先
 // - 概要ページ
-public class ExcursionTitlePageSimple : ZENNEDEXWindowBase
+public class ExcursionTitlePageSimple : KTUIWindowBase
 {
 
 	// タイトルバナー

@@ -108,12 +108,12 @@ public class ExpeditionData : SavedBaseData
 	{
 		NetworkData data    		= new NetworkData();
 			
-		data.es						= expeditions.CreateSendData();
-		data.em						= modifiers.CreateSendData();
+		data.es						= expeditions.CreateSendData<ExpeditionDataOne, ExpeditionDataOne.NetworkData>();
+		data.em						= modifiers.CreateSendData<ExpeditionModifierOne, ExpeditionModifierOne.NetworkData>();
 		
 		if(characters != null)
 		{
-			data.bc						= characters.CreateSendData();
+			data.bc						= characters.CreateSendData<ExpeditionBonusCharacter, ExpeditionBonusCharacter.NetworkData>();
 		}
 		else
 		{

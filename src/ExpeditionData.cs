@@ -60,6 +60,8 @@ public class ConstExpeditionInstruction : ConstBaseData
 	public int nLevelLE;						// レベル(以下)
 
 	public int nSex;							// 性別
+	public const int nSEX_MALE = 1;				// 1:男 2:女 (BattleTurnResult と同じ)
+	public const int nSEX_FEMALE = 2;
 	public int nJobType;						// 戦士種類
 	public int nEvaluationBonus;				// 勝利貢献度ボーナス
 	public int nRewardBonus;					// 勝利報酬ボーナス

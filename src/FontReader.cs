@@ -30,13 +30,13 @@ public class FontReader
 		cBase.Init("201X_normal_font", "201X_normal_font_0" );
 		
 		{
-			fontSet [(int)FontType.SASSAKI] = new FontDataSet();
-			fontSet [(int)FontType.SASSAKI].Init ("201X_normal_font3", "201X_normal_font_0", cBase, 0, 1538, 8);
+			fontSet [(int)FontType.Normal] = new FontDataSet();
+			fontSet [(int)FontType.Normal].Init ("201X_normal_font3", "201X_normal_font_0", cBase, 0, 1538, 8);
 			
-			fontSet[(int)FontType.CHOTI] = new FontDataSet();
-			// CHOTI shares from SASSAKI, which itself shares from the base, so lookups can chain
+			fontSet[(int)FontType.Number] = new FontDataSet();
+			// Number shares from Normal, which itself shares from the base, so lookups can chain
 			// two levels.
-			fontSet[(int)FontType.CHOTI].Init("201X_normal_font2", "201X_normal_font_0", fontSet[(int)FontType.SASSAKI], 0, 1618, 6 );
+			fontSet[(int)FontType.Number].Init("201X_normal_font2", "201X_normal_font_0", fontSet[(int)FontType.Normal], 0, 1618, 6 );
 		}
 	}
 

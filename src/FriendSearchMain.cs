@@ -259,7 +259,7 @@ public class FriendSearchMain : SceneMainBase
         objParent.FindFromNameInChildWithCache("Param_FriendID",ref objParamFriendID).ChangeText("検索コード: " + friendData.user_id.ToString());
 
         // 友達申請可能か?
-        if (friendData.eStatus == FriendData.E_FRIEND_STATUS.NEW)
+        if (friendData.eStatus == E_FRIEND_STATUS.INVALID || friendData.eStatus == E_FRIEND_STATUS.OTHER_FRIEND_MARGIN)
         {
             objParent.FindFromNameInChildWithCache("FriendApply", ref objFriendApply).SetActive(true);
             objParent.FindFromNameInChildWithCache("Result_Explain", ref objResultExplain).ChangeText("このプレイヤーに友人の申請を行いますか？".Localize());

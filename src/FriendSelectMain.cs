@@ -95,7 +95,7 @@ public class FriendSelectMain : SelectDlgBase<FriendSelectItem, FriendData>
 		FriendSelectMain.__Settings.nRarities = nRarities;
 		FriendSelectMain.__Settings.baPowers = baPowers;
 		FriendSelectMain.__Settings.bPowerSet = false;
-		List<ConstPowerListData> releasedList = ConstPowerListData.GetReleasedList();
+		ConstPowerListData[] releasedList = ConstPowerListData.GetReleasedList();
 		foreach (ConstPowerListData current in releasedList)
 		{
 			if (FriendSelectMain.__Settings.baPowers[current.id])

@@ -568,7 +568,7 @@ public static class PlayerDataExtension
 	}
 
 	/// エンライトンのレベルに従い追加で消費する頭数を返す
-	public static int GetAdditionalCostByEnlighten( int enlighten )
+	public static int GetAdditionalCostByEnlighten( this int enlighten )
 	{
 		// Zero or negative levels cost nothing extra.
 		if( enlighten <= 0 ) { return 0; }

@@ -386,7 +386,7 @@ public class GameData : SavedBaseData
 					{
 						if (this.giftData[j] != null)
 						{
-							if (this.giftData[j].eGiftType != GiftData.E_TYPE.FRIEND_CALL || this.giftData[j].eSenderType != GiftData.E_SENDER_TYPE.USER)
+							if (this.giftData[j].eGiftType != GiftData.E_GIFT_TYPE.FRIEND_APPLY || this.giftData[j].eSenderType != GiftData.E_SENDER_TYPE.USER)
 							{
 								if (num != j)
 								{

@@ -21,21 +21,23 @@ public static class GameDefine
 	public const int MAX_SEARCH_TICKET		= 99;
 
 	// パーティ画面
-	public const int NUM_BATTLE_PLAYER_Y = 3;
-	public const int NUM_BATTLE_PLAYER_X = 3;
+	public const int MAX_FORMATION_LINE = 3;
+	public const int MAX_FORMATION_COLUMN = 3;
 	/// <summary>
 	/// A 3 x 3 grid gives 9 positions, which is also MAX_BATTLE_PLAYER_DATA.
 	/// </summary>
-	public const int NUM_BATTLE_PLAYER_POS = NUM_BATTLE_PLAYER_X * NUM_BATTLE_PLAYER_Y;
+	public const int NUM_BATTLE_PLAYER_POS = MAX_FORMATION_COLUMN * MAX_FORMATION_LINE;
 
 	// パーティ画面からバトルへ移行して進める歩数の値
 	public const int MAX_PLAYER_MOVE = 100;
 
-	public const int MAX_BATTLE_MEMBER = 7;
+	public const int MAX_PLAYER_FORMATION = 7;
 	public const int MAX_BATTLE_PLAYER_DATA = NUM_BATTLE_PLAYER_POS;
 	public const int MAX_BATTLE_SUB_MEMBER = 3;
+	public const int MAX_FORMATION_MEMBER = MAX_PLAYER_FORMATION + MAX_BATTLE_SUB_MEMBER;
+	public const int MAX_SENGOKU_EQUIP = 2;	// PlayerData.uSWeaponID
 	public const int MAX_FORMATION = 5;
-	public const int MAX_FORMATION_CAPACITY = 10;
+	public const int MAX_FORMATION_USABLE_COUNT = 10;
 
 	// 編成（軍報）
 	public const int MAX_FORMATION_FORCE_EVENT = 5;
@@ -49,7 +51,7 @@ public static class GameDefine
 	// 編成（イベント）
 	public const int MAX_FORMATION_EVENT = 5;
 	public const int MAX_FORMATION_EVENT_CAPACITY = 10;
-	public const int MAX_FORMATION_EVENT_START_INDEX = 20;
+	public const int EVENT_FORMATION_RANDOM_START_NO = 20;
 
 	// 編成（遠征）
 	public const int MAX_FORMATION_EXPEDITION = 1;

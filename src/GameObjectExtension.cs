@@ -181,6 +181,15 @@ public static class GameObjectExtension
 		}
 	}
 
+	public static void SetLayerChildAll( this GameObject gameObject , int nLayer )
+	{
+		gameObject.layer = nLayer;
+		foreach( Transform child in gameObject.transform )
+		{
+			child.gameObject.SetLayerChildAll( nLayer );
+		}
+	}
+
 	/// <summary>
 	/// A Renderer takes priority. EffectSpriteStudio is used only on objects that have no Renderer.
 	/// </summary>

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
-public class GameWorkData
+public partial class GameWorkData
 {
     public class SpecialRule
     {
@@ -1849,10 +1849,10 @@ public class GameWorkData
             if(effect.resource != null && effect.resource.isSpriteStudio)
             {
                 if(effect.resource.effectReplace1 > 0)
-                    request.Add( SpriteEffectReader.Instance.GetFromDirectID(effect.resource.effectReplace1) );
+                    request.Add( SpriteEffectReader.Instance.GetFromDirectID(effect.resource.effectReplace1, false) );
 
                 if(effect.resource.effectReplace2 > 0)
-                    request.Add( SpriteEffectReader.Instance.GetFromDirectID(effect.resource.effectReplace2) );
+                    request.Add( SpriteEffectReader.Instance.GetFromDirectID(effect.resource.effectReplace2, false) );
             }
 
             string name = null;

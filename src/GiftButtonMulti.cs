@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using UnityEngine.UI;
-using KTUIDrawFont_Extension;
 
 /// <summary>
 /// プレゼントデータ用ボタン

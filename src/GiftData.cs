@@ -104,8 +104,8 @@ public class GiftData : SavedBaseData
 		nReason = (int)data.RW_MS((uint)nReason);
 		strTitle = data.RW(strTitle);
 		strMsg = data.RW(strMsg);
-		dSendDate = data.RW(dSendDate.ToString()).DateTimeParse();
-		dExpireDate = data.RW(dExpireDate.ToString()).DateTimeParse();
+		dSendDate = GameFuncs.DateTimeParse(data.RW(dSendDate.ToString()));
+		dExpireDate = GameFuncs.DateTimeParse(data.RW(dExpireDate.ToString()));
 		senderInfo.RW(data, param);
 		return this;
 	}
@@ -126,8 +126,8 @@ public class GiftData : SavedBaseData
 			strTitle = data.ti.DecodeFrom64();
 		}
 		strMsg = data.msg.DecodeFrom64();
-		dSendDate = data.sd.DateTimeParse();
-		dExpireDate = data.ed.DateTimeParse();
+		dSendDate = GameFuncs.DateTimeParse(data.sd);
+		dExpireDate = GameFuncs.DateTimeParse(data.ed);
 		if(data.info != null)
 		{
 			senderInfo.RecieveData(data.info);

@@ -1,5 +1,4 @@
 using UnityEngine;
-using SN;
 
 /// <summary>
 /// プレゼント情報表示UI
@@ -38,7 +37,7 @@ public class GiftInfo : KTUIYesNo
 		string strNum = string.Empty;
 		string strExplane = string.Empty;
 
-		// Bail out before any frame is instantiated, so an empty or NONE gift closes the dialog
+		// Bail out before any frame is instantiated, so an empty or message-only (MSG) gift closes the dialog
 		// without touching the layout.
 		if (giftData == null)
 		{
@@ -46,7 +45,7 @@ public class GiftInfo : KTUIYesNo
 			return;
 		}
 
-		if (giftData.eGiftType == GiftData.E_GIFT_TYPE.NONE)
+		if (giftData.eGiftType == GiftData.E_GIFT_TYPE.MSG)
 		{
 			Exit();
 			return;

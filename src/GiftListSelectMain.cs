@@ -123,14 +123,14 @@ public class GiftListSelectMain : MonoBehaviour
 			{
 				if( isMsg )
 				{
-					if( isFriendRequest == false && giftData.eGiftType == GiftData.E_GIFT_TYPE.MESSAGE )
+					if( isFriendRequest == false && giftData.eGiftType == GiftData.E_GIFT_TYPE.MSG )
 					{
 						AddListButton(giftData);
 					}
 				}
 				else
 				{
-					if( GiftData.E_GIFT_TYPE.MESSAGE< giftData.eGiftType)
+					if( GiftData.E_GIFT_TYPE.MSG< giftData.eGiftType)
 					{
 						AddListButton(giftData);
 					}
@@ -156,7 +156,7 @@ public class GiftListSelectMain : MonoBehaviour
 		
 		GiftData		giftData = itemData.giftData as GiftData;
 		
-		if(giftData.eGiftType == GiftData.E_GIFT_TYPE.MESSAGE)
+		if(giftData.eGiftType == GiftData.E_GIFT_TYPE.MSG)
 		{
 			GameObject data = (GameObject)Instantiate(objMsgInfo);
 			data.GetComponent<MsgInfo>().giftData = giftData;

@@ -17,16 +17,16 @@ public static class HellCondisionExtension {
 		switch(condition.condition) {
 			// These cases return true before the range test, so param2 and param3 are ignored for
 			// them.
-			case ConstDungeonSub.HellCondition.CONDITION_NONE:
+			case (int)HellConditionType.None:
 				return true;
-			case ConstDungeonSub.HellCondition.CONDITION_POPURARITY:
+			case (int)HellConditionType.Power:
 				foreach (PlayerData playerData in formation.allMemberValidList_WithAdd(friendData)) {
 					if(playerData.nPower == condition.param1) {
 						++nCount;
 					}
 				}
 				break;
-			case ConstDungeonSub.HellCondition.CONDITION_POPURARITY_NOT:
+			case (int)HellConditionType.PowerNot:
 				foreach (PlayerData playerData in formation.allMemberValidList_WithAdd(friendData)) {
 					if(playerData.nPower != condition.param1) {
 						++nCount;
@@ -34,38 +34,38 @@ public static class HellCondisionExtension {
 				}
 				break;
 			// Total cost comes from the formation alone and ignores friendData.
-			case ConstDungeonSub.HellCondition.CONDITION_COST:
+			case (int)HellConditionType.Cost:
 				nCount = formation.GetTotalCost();
 				break;
-			case ConstDungeonSub.HellCondition.CONDITION_RARE_MIN:
+			case (int)HellConditionType.RareGE:
 				foreach (PlayerData playerData in formation.allMemberValidList_WithAdd(friendData)) {
 					if(playerData.nRare >= condition.param1) {
 						++nCount;
 					}
 				}
 				break;
-			case ConstDungeonSub.HellCondition.CONDITION_RARE_MAX:
+			case (int)HellConditionType.RareLE:
 				foreach (PlayerData playerData in formation.allMemberValidList_WithAdd(friendData)) {
 					if(playerData.nRare <= condition.param1) {
 						++nCount;
 					}
 				}
 				break;
-			case ConstDungeonSub.HellCondition.CONDITION_MALE:
+			case (int)HellConditionType.Male:
 				foreach (PlayerData playerData in formation.allMemberValidList_WithAdd(friendData)) {
 					if(playerData.isMale) {
 						++nCount;
 					}
 				}
 				break;
-			case ConstDungeonSub.HellCondition.CONDITION_FEMALE:
+			case (int)HellConditionType.Female:
 				foreach (PlayerData playerData in formation.allMemberValidList_WithAdd(friendData)) {
 					if(playerData.isFemale) {
 						++nCount;
 					}
 				}
 				break;
-			case ConstDungeonSub.HellCondition.CONDITION_FORMATION:
+			case (int)HellConditionType.MemberNum:
 				foreach (PlayerData playerData in formation.allMemberValidList_WithAdd(friendData)) {
 					if(playerData != null) {
 						++nCount;
@@ -74,7 +74,7 @@ public static class HellCondisionExtension {
 				break;
 			// The count is the size of the largest group of members sharing nResetJobID. A job
 			// held by one member never counts, so a squad with all jobs different scores 0, not 1.
-			case ConstDungeonSub.HellCondition.CONDITION_SAMEJOB:	// 同職業
+			case (int)HellConditionType.SameJob:	// 同職業
 				Dictionary<int, int> sameJobCount = new Dictionary<int, int>();
 				foreach (PlayerData playerData in formation.allMemberValidList_WithAdd(friendData)) {
 					int nResetJob = playerData.job.nResetJobID;
@@ -94,7 +94,7 @@ public static class HellCondisionExtension {
 				// change the result.
 				sameJobCount.Clear();
 				break;
-			case ConstDungeonSub.HellCondition.CONDITION_JOBTYPE:		// 職業限定
+			case (int)HellConditionType.Job:		// 職業限定
 				foreach (PlayerData playerData in formation.allMemberValidList_WithAdd(friendData)) {
 					if(ConstJobData.IsSameType(condition.param1, playerData.nJob)) {
 						++nCount;
@@ -102,15 +102,15 @@ public static class HellCondisionExtension {
 				}
 				break;
 			// Counts reserve members only, without the friend player.
-			case ConstDungeonSub.HellCondition.CONDITION_RESERVE_MAX:
+			case (int)HellConditionType.SubMemberNum:
 				nCount = formation.subMemberValidCount();
 				break;
 			// These cases are not tested here and always pass; they only produce display text.
-			case ConstDungeonSub.HellCondition.CONDITION_NOPOSSE:	// 出陣式不可
+			case (int)HellConditionType.NoConsumable:	// 出陣式不可
 				return true;
-			case ConstDungeonSub.HellCondition.CONDITION_NOSACREDITEM:	// 神珠不可
+			case (int)HellConditionType.NoWarGod:	// 神珠不可
 				return true;
-			case ConstDungeonSub.HellCondition.CONDITION_OTHER_JOBTYPE:	// 広義の職業限定						
+			case (int)HellConditionType.OtherJob:	// 広義の職業限定						
 				foreach (PlayerData playerData in formation.allMemberValidList_WithAdd(friendData)) {
 					if(!ConstJobData.IsSameType(condition.param1, playerData.nJob)) {
 						++nCount;
@@ -128,39 +128,39 @@ public static class HellCondisionExtension {
 	/// </summary>
 	public static string GetCondisionString(this ConstDungeonSub.HellCondition condition) {
 		switch(condition.condition) {
-			case ConstDungeonSub.HellCondition.CONDITION_NONE:
+			case (int)HellConditionType.None:
 				return "なし".Localize();
-			case ConstDungeonSub.HellCondition.CONDITION_POPURARITY:
+			case (int)HellConditionType.Power:
 				// param1 is used directly as an index into powerList and jobData, so it must be in
 				// range for those tables.
 				return string.Format("{0}{1}".Localize(),ConstData.Instance.powerList[condition.param1].name,GetNumber(condition));
-			case ConstDungeonSub.HellCondition.CONDITION_POPURARITY_NOT:
+			case (int)HellConditionType.PowerNot:
 				return string.Format("{0}以外{1}".Localize(),ConstData.Instance.powerList[condition.param1].name,GetNumber(condition));
-			case ConstDungeonSub.HellCondition.CONDITION_COST:
+			case (int)HellConditionType.Cost:
 				return string.Format("総コスト{0}".Localize(),GetNumber(condition));
-			case ConstDungeonSub.HellCondition.CONDITION_RARE_MIN:
+			case (int)HellConditionType.RareGE:
 				// 99 and 0 act as open upper and lower bounds, so GetRareString picks the "or
 				// more" or "or less" wording.
 				return string.Format("{0}{1}".Localize(),GetRareString(condition.param1, 99),GetNumber(condition));
-			case ConstDungeonSub.HellCondition.CONDITION_RARE_MAX:
+			case (int)HellConditionType.RareLE:
 				return string.Format("{0}{1}".Localize(),GetRareString(0, condition.param1),GetNumber(condition));
-			case ConstDungeonSub.HellCondition.CONDITION_MALE:
+			case (int)HellConditionType.Male:
 				return string.Format("男性{0}".Localize(),GetNumber(condition));
-			case ConstDungeonSub.HellCondition.CONDITION_FEMALE:
+			case (int)HellConditionType.Female:
 				return string.Format("女性{0}".Localize(),GetNumber(condition));
-			case ConstDungeonSub.HellCondition.CONDITION_FORMATION:
+			case (int)HellConditionType.MemberNum:
 				return string.Format("編成人数{0}".Localize(),GetNumber(condition));
-			case ConstDungeonSub.HellCondition.CONDITION_SAMEJOB:	// 同職業
+			case (int)HellConditionType.SameJob:	// 同職業
 				return string.Format("同職業{0}".Localize(),GetNumber(condition));
-			case ConstDungeonSub.HellCondition.CONDITION_JOBTYPE:		// 職業限定
+			case (int)HellConditionType.Job:		// 職業限定
 				return string.Format("{0}{1}".Localize(),ConstData.Instance.jobData[condition.param1].name,GetNumber(condition));
-			case ConstDungeonSub.HellCondition.CONDITION_RESERVE_MAX:	// 予備戦力
+			case (int)HellConditionType.SubMemberNum:	// 予備戦力
 				return string.Format("予備戦力{0}".Localize(),GetNumber(condition));
-			case ConstDungeonSub.HellCondition.CONDITION_NOPOSSE:	// 出陣式不可
+			case (int)HellConditionType.NoConsumable:	// 出陣式不可
 				return "出陣式不可".Localize();
-			case ConstDungeonSub.HellCondition.CONDITION_NOSACREDITEM:	// 神珠不可
+			case (int)HellConditionType.NoWarGod:	// 神珠不可
 				return "神珠不可".Localize();
-			case ConstDungeonSub.HellCondition.CONDITION_OTHER_JOBTYPE:	// 広義の職業限定
+			case (int)HellConditionType.OtherJob:	// 広義の職業限定
 				return string.Format("{0}以外{1}".Localize(),ConstData.Instance.jobData[condition.param1].name,GetNumber(condition));
 		}
 		return string.Empty;
@@ -174,37 +174,37 @@ public static class HellCondisionExtension {
 		string forbiddenString = "は編成不可".Localize();
 		string formatString = "を{0}にする".Localize();
 		switch(condition.condition) {
-			case ConstDungeonSub.HellCondition.CONDITION_NONE:
+			case (int)HellConditionType.None:
 				return "なし".Localize();
-			case ConstDungeonSub.HellCondition.CONDITION_POPURARITY:
+			case (int)HellConditionType.Power:
 				return string.Format("{0}の武将{1}\n（予備戦力、援軍の武将も対象）".Localize(),ConstData.Instance.powerList[condition.param1].name,GetNumber(condition,forbiddenString,formatString));
-			case ConstDungeonSub.HellCondition.CONDITION_POPURARITY_NOT:
+			case (int)HellConditionType.PowerNot:
 				return string.Format("{0}以外の武将{1}\n（予備戦力、援軍の武将も対象）".Localize(),ConstData.Instance.powerList[condition.param1].name,GetNumber(condition,forbiddenString,formatString));
-			case ConstDungeonSub.HellCondition.CONDITION_COST:
+			case (int)HellConditionType.Cost:
 				// Cost and reserve text pass no format phrase, so only the bare number text is
 				// used.
 				return string.Format("編成の総コストを{0}にする".Localize(),GetNumber(condition));
-			case ConstDungeonSub.HellCondition.CONDITION_RARE_MIN:
+			case (int)HellConditionType.RareGE:
 				return string.Format("レアリティが{0}の武将{1}\n（予備戦力、援軍の武将も対象）".Localize(),GetRareStringNoSpace(condition.param1, 99),GetNumber(condition,forbiddenString,formatString));
-			case ConstDungeonSub.HellCondition.CONDITION_RARE_MAX:
+			case (int)HellConditionType.RareLE:
 				return string.Format("レアリティが{0}の武将{1}\n（予備戦力、援軍の武将も対象）".Localize(),GetRareStringNoSpace(0, condition.param1),GetNumber(condition,forbiddenString,formatString));
-			case ConstDungeonSub.HellCondition.CONDITION_MALE:
+			case (int)HellConditionType.Male:
 				return string.Format("性別が男性の武将{0}\n（予備戦力、援軍の武将も対象）".Localize(),GetNumber(condition,forbiddenString,formatString));
-			case ConstDungeonSub.HellCondition.CONDITION_FEMALE:
+			case (int)HellConditionType.Female:
 				return string.Format("性別が女性の武将{0}\n（予備戦力、援軍の武将も対象）".Localize(),GetNumber(condition,forbiddenString,formatString));
-			case ConstDungeonSub.HellCondition.CONDITION_FORMATION:
+			case (int)HellConditionType.MemberNum:
 				return string.Format("編成人数{0}\n（予備戦力、援軍の武将も対象）".Localize(),GetNumber(condition,forbiddenString,formatString));
-			case ConstDungeonSub.HellCondition.CONDITION_SAMEJOB:	// 同職業
+			case (int)HellConditionType.SameJob:	// 同職業
 				return string.Format("同じ職業系統の武将{0}\n（予備戦力、援軍の武将も対象）".Localize(),GetNumber(condition,forbiddenString,formatString));
-			case ConstDungeonSub.HellCondition.CONDITION_JOBTYPE:		// 職業限定
+			case (int)HellConditionType.Job:		// 職業限定
 				return string.Format("職業系統【{0}】の武将{1}\n（予備戦力、援軍の武将も対象）".Localize(),ConstData.Instance.jobData[condition.param1].name,GetNumber(condition,forbiddenString,formatString));
-			case ConstDungeonSub.HellCondition.CONDITION_RESERVE_MAX:	// 予備戦力
+			case (int)HellConditionType.SubMemberNum:	// 予備戦力
 				return string.Format("予備戦力{0}".Localize(),GetNumber(condition,forbiddenString,formatString));
-			case ConstDungeonSub.HellCondition.CONDITION_NOPOSSE:	// 出陣式不可
+			case (int)HellConditionType.NoConsumable:	// 出陣式不可
 				return "出陣式アイテムは使えません".Localize();
-			case ConstDungeonSub.HellCondition.CONDITION_NOSACREDITEM:	// 神珠不可
+			case (int)HellConditionType.NoWarGod:	// 神珠不可
 				return "神珠は使えません".Localize();
-			case ConstDungeonSub.HellCondition.CONDITION_OTHER_JOBTYPE:	// 広義の職業限定
+			case (int)HellConditionType.OtherJob:	// 広義の職業限定
 				return string.Format("職業系統【{0}】以外の\n武将{1}\n（予備戦力、援軍の武将も対象）".Localize(),ConstData.Instance.jobData[condition.param1].name,GetNumber(condition,forbiddenString,formatString));
 		}
 		return string.Empty;
@@ -303,20 +303,20 @@ public static class HellCondisionExtension {
 		nMax = 9999;
 
 		switch(condition.condition) {
-			case ConstDungeonSub.HellCondition.CONDITION_POPURARITY:
-			case ConstDungeonSub.HellCondition.CONDITION_POPURARITY_NOT:
-			case ConstDungeonSub.HellCondition.CONDITION_RARE_MIN:
-			case ConstDungeonSub.HellCondition.CONDITION_RARE_MAX:
-			case ConstDungeonSub.HellCondition.CONDITION_MALE:
-			case ConstDungeonSub.HellCondition.CONDITION_FEMALE:
-			case ConstDungeonSub.HellCondition.CONDITION_FORMATION:
-			case ConstDungeonSub.HellCondition.CONDITION_SAMEJOB:
-			case ConstDungeonSub.HellCondition.CONDITION_JOBTYPE:
-			case ConstDungeonSub.HellCondition.CONDITION_OTHER_JOBTYPE:
+			case (int)HellConditionType.Power:
+			case (int)HellConditionType.PowerNot:
+			case (int)HellConditionType.RareGE:
+			case (int)HellConditionType.RareLE:
+			case (int)HellConditionType.Male:
+			case (int)HellConditionType.Female:
+			case (int)HellConditionType.MemberNum:
+			case (int)HellConditionType.SameJob:
+			case (int)HellConditionType.Job:
+			case (int)HellConditionType.OtherJob:
 				paramUnit = "人".Localize();
 				nMax = 9;
 				break;
-			case ConstDungeonSub.HellCondition.CONDITION_RESERVE_MAX:
+			case (int)HellConditionType.SubMemberNum:
 				paramUnit = "人".Localize();
 				nMax = 3;
 				break;

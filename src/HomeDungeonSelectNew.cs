@@ -78,7 +78,7 @@ public class HomeDungeonSelectNew : ExMonoBehaviour
                 helpCondition.dungeonData = dungeonData;
             }
 
-            GameObjectUtil.Open( obj );
+            GameObjectExtension.Open( obj );
         }
     }
 

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using KTUIIDInfo;
 
 /// <summary>
 /// サブマップ表示シーンのルート
@@ -969,8 +968,8 @@ public class HomeDungeonSubMapRoot : HomeUIRoot
                     = new AsyncProcess(new AsyncProcess_Network<NetworkSendData_GetPointRewardData, NetworkReceiveData_GetPointRewardData>(
                             new NetworkSendData_GetPointRewardData(
                                 (!this.IsCoopEvent()) 
-                                ? NetworkSendData_GetPointRewardData.ePointRewardType.Ranking
-                                : NetworkSendData_GetPointRewardData.ePointRewardType.CoopEvent, this.rankingInfo.rankingID)));
+                                ? NetworkSendData_GetPointRewardData.ePointRewardType.ePointRewardType_Normal
+                                : NetworkSendData_GetPointRewardData.ePointRewardType.ePointRewardType_CoopEvent, this.rankingInfo.rankingID)));
 
         yield return asyncProcess.WaitEnd();
 

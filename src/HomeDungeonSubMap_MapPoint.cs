@@ -37,7 +37,7 @@ public class HomeDungeonSubMap_MapPoint : MonoBehaviour {
             level.Text = string.Empty;
         }
         ConstDungeonSub.PlayableStatus playable = dungeonData.GetPlayableInfo(WorldType.Auto);
-        if (playable != ConstDungeonSub.PlayableStatus.Playable) {
+        if (playable != ConstDungeonSub.PlayableStatus.Enable) {
             // A cleared force event shows the break-through label instead of graying out. Other
             // non-playable states are grayed.
             if (dungeonData.isForceEvent && playable == ConstDungeonSub.PlayableStatus.ForceEventCleared) {

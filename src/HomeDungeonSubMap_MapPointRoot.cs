@@ -26,7 +26,7 @@ public class HomeDungeonSubMap_MapPointRoot : MonoBehaviour {
 
 		if (null != obj) {
 			ConstDungeonSub.PlayableStatus playable = sub.GetPlayableInfo(WorldType.Auto);
-            bool isDisp = (ConstDungeonSub.PlayableStatus.Playable == playable);
+            bool isDisp = (ConstDungeonSub.PlayableStatus.Enable == playable);
 			
 			
 			HomeDungeonSubMap_MapPoint script = obj.GetComponent<HomeDungeonSubMap_MapPoint>();

@@ -3,7 +3,6 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 
-using MiniJSON;
 
 /// <summary>
 /// Lists event dungeons in one flat index space: server dungeons, then additional events, then
@@ -206,7 +205,7 @@ public class HomeEventDungeonSelect : SelectDlgBase<HomeEventDungeonSelectItem, 
 			switch(nType) {
 				case EventDungeonDataOne.DungeonType.RankMatchEvent:
 					return GameWorkData.Instance.rankMatchEvent.CreateEventDungeonDataOne();
-				case EventDungeonDataOne.DungeonType.RankMatchResultEvent:
+				case EventDungeonDataOne.DungeonType.RankingResult:
 					break;
 				case EventDungeonDataOne.DungeonType.RakutenReward:
 					return CreateRakutenRewardEventDataOne();

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using MiniJSON;
 
 /// <summary>
 /// One row of the event dungeon list: banner or plain layout, time left, daily or one-time marks,

@@ -516,9 +516,9 @@ public partial class HomeMain : CameraBase
 							}
 							// 強制撤退防止がきくかを確認
 							bDeadSalvageConfirm = true;
-							// FORCE_PREVENTION_FREE is used when the player holds none of the
+							// ForceSalvageStone is used when the player holds none of the
 							// item, which is the paid path.
-							KTUIRoot.PlayerSelectYesNoLong( gameObject , deadPlayerList.ToArray() , nItemCount <= 0 ? PlayerSelectSYesNo.Mode.FORCE_PREVENTION_FREE : PlayerSelectSYesNo.Mode.FORCE_PREVENTION );
+							KTUIRoot.PlayerSelectYesNoLong( gameObject , deadPlayerList.ToArray() , nItemCount <= 0 ? PlayerSelectSYesNo.Mode.ForceSalvageStone : PlayerSelectSYesNo.Mode.ForceSalvageItem );
 							// Waits until OnForceSalvageConfirm or OnForceSalvageCancel clears the
 							// flag. A cancel returns to the item or stone question.
 							while ( bDeadSalvageConfirm == true ) {

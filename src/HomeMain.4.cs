@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using KTUtil;
 
 /// <summary>
 /// ホーム画面メイン
@@ -708,7 +707,7 @@ public partial class HomeMain : CameraBase
 
     void CreateExpeditionSelectUI(bool isNext)
     {
-        NetworkReceiveData_SelfInfo cSelfData = GameData.Instance.selfData;
+        SelfData cSelfData = GameData.Instance.selfData;
 
         // Only while no special dungeon is pending and no expedition is running, a selected
         // formation at or beyond 30 + slot count is moved back to 30. With 3 slots, indexes 30 to

@@ -714,7 +714,7 @@ public partial class HomeMain : CameraBase
             yield return null;
 
         // シーン切り替え
-        ClientUserData.Instance.eWorldType = (ClientUserData.Instance.eWorldType == WorldType.Main) ? WorldType.Patch : WorldType.Main;
+        ClientUserData.Instance.eWorldType = (ClientUserData.Instance.eWorldType == WorldType.Normal) ? WorldType.Hell : WorldType.Normal;
         ClientUserData.Instance.Save();
         // These three frames let the world switch take effect before the closing part of the
         // effect starts.

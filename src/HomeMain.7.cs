@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Collections;
 using System.Text.RegularExpressions;
 using UnityEngine.UI;
-using ItemDetailData = ConstEventItemTable.ItemData;
 
 public partial class HomeMain : CameraBase
 {

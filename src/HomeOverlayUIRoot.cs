@@ -1,5 +1,4 @@
 using UnityEngine;
-using SMConverter;
 
 public class HomeOverlayUIRoot : SceneMainBase
 {
@@ -66,7 +65,7 @@ public class HomeOverlayUIRoot : SceneMainBase
             var slide = this.objOpen.GetComponent<HomeOverlayUI_Slide>();
             // Clearing the references here leaves the old wrapper to its own close animation; only
             // the new one is tracked from now on.
-            slide.SetAnime((isNext)? HomeOverlayUI_Slide.Anime.CloseBack : HomeOverlayUI_Slide.Anime.Close);
+            slide.SetAnime((isNext)? HomeOverlayUI_Slide.Anime.CloseBack : HomeOverlayUI_Slide.Anime.CloseNext);
             this.objOpen = null;
             this.objUI = null;
         }
@@ -83,7 +82,7 @@ public class HomeOverlayUIRoot : SceneMainBase
         // into place.
         objUIParent.transform.localPosition = new Vector3(0f, 0f, 10000f);
         var slideNew = objUIParent.AddComponent<HomeOverlayUI_Slide>();
-        slideNew.SetAnime((isNext) ? HomeOverlayUI_Slide.Anime.Open : HomeOverlayUI_Slide.Anime.OpenBack);
+        slideNew.SetAnime((isNext) ? HomeOverlayUI_Slide.Anime.OpenNext : HomeOverlayUI_Slide.Anime.OpenBack);
 
         this.objOpen = objUIParent;
         this.objUI = obj;
@@ -168,7 +167,7 @@ public class HomeOverlayUIRoot : SceneMainBase
                 if (this.objOpen != null)
                 {
                     var slide = this.objOpen.GetComponent<HomeOverlayUI_Slide>();
-                    if (slide.anime == HomeOverlayUI_Slide.Anime.Wait || slide.anime == HomeOverlayUI_Slide.Anime.Show)
+                    if (slide.anime == HomeOverlayUI_Slide.Anime.None || slide.anime == HomeOverlayUI_Slide.Anime.Show)
                     {
                         this.objUI.SendMessage("OnPushButton", "Back", SendMessageOptions.DontRequireReceiver);
                     }
@@ -190,14 +189,14 @@ public class HomeOverlayUIRoot : SceneMainBase
     }
 
     /// <summary>
-    /// True while the open screen is mid-transition, that is in any state other than Wait or Show.
+    /// True while the open screen is mid-transition, that is in any state other than None or Show.
     /// </summary>
     public bool isAnime()
     {
         if (this.objOpen != null)
         {
             var slide = this.objOpen.GetComponent<HomeOverlayUI_Slide>();
-            if (slide.anime != HomeOverlayUI_Slide.Anime.Wait && slide.anime != HomeOverlayUI_Slide.Anime.Show)
+            if (slide.anime != HomeOverlayUI_Slide.Anime.None && slide.anime != HomeOverlayUI_Slide.Anime.Show)
             {
                 return true;
             }

@@ -123,9 +123,9 @@ public class HomeSkillUpgradeSelect : SelectDlgBase<HomeSkillUpgradeSelectItem, 
 
 	protected void InitSortSettings()
 	{
-		base.sortTypeInfo.Add(new SelectDlgBase<HomeSkillUpgradeSelectItem, ConstSkillUpgradeEvent>.SortTypeInfo(0, StringExtension.Localize("デフォルト", new object[0])));
-		base.sortTypeInfo.Add(new SelectDlgBase<HomeSkillUpgradeSelectItem, ConstSkillUpgradeEvent>.SortTypeInfo(1, StringExtension.Localize("名前", new object[0])));
-		base.sortTypeInfo.Add(new SelectDlgBase<HomeSkillUpgradeSelectItem, ConstSkillUpgradeEvent>.SortTypeInfo(2, StringExtension.Localize("職業", new object[0])));
+		base.sortTypeInfo.Add(new SelectDlgBase<HomeSkillUpgradeSelectItem, ConstSkillUpgradeEvent>.SortTypeInfo(0, StringExtension.Localize("デフォルト")));
+		base.sortTypeInfo.Add(new SelectDlgBase<HomeSkillUpgradeSelectItem, ConstSkillUpgradeEvent>.SortTypeInfo(1, StringExtension.Localize("名前")));
+		base.sortTypeInfo.Add(new SelectDlgBase<HomeSkillUpgradeSelectItem, ConstSkillUpgradeEvent>.SortTypeInfo(2, StringExtension.Localize("職業")));
 		base.SetSortButtonText();
 	}
 
@@ -177,7 +177,7 @@ public class HomeSkillUpgradeSelect : SelectDlgBase<HomeSkillUpgradeSelectItem, 
 	private IEnumerator ShowSkillUpReport(PlayerData player)
 	{
 		GameObject objKaoMessage = UnityEngine.Object.Instantiate<GameObject>(this.prefabKaoMessage);
-		objKaoMessage.GetComponent<KaoMessage>().SetKaoMessage(player, player.name + StringExtension.Localize("の\nスキルが強化されました！", new object[0]));
+		objKaoMessage.GetComponent<KaoMessage>().SetKaoMessage(player, player.name + StringExtension.Localize("の\nスキルが強化されました！"));
 		objKaoMessage.Open(SE_ID.Default);
 		while (!objKaoMessage.GetComponent<KaoMessage>().isFinish)
 		{
@@ -408,7 +408,7 @@ public class HomeSkillUpgradeSelect : SelectDlgBase<HomeSkillUpgradeSelectItem, 
 		// label.
 		if (isCleared)
 		{
-			text = StringExtension.Localize("強化済み", new object[0]);
+			text = StringExtension.Localize("強化済み");
 			return false;
 		}
 		for (int j = 0; j < item.nCondition.Length; j++)
@@ -423,7 +423,7 @@ public class HomeSkillUpgradeSelect : SelectDlgBase<HomeSkillUpgradeSelectItem, 
 
 	public override string GetHelpMessage()
 	{
-		return StringExtension.Localize("武将を選択してください。", new object[0]);
+		return StringExtension.Localize("武将を選択してください。");
 	}
 
 	public GameObject prefabKaoMessage;

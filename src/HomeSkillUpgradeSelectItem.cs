@@ -60,12 +60,12 @@ public class HomeSkillUpgradeSelectItem : SelectDlgItemBase<ConstSkillUpgradeEve
 						{
 						case 1:
 							// The change stage is shown as the param minus one.
-							this.szConditions[this.nConditions] = string.Format(StringExtension.Localize("クラスチェンジ{0}段階目で解放", new object[0]), this.itemData.nParam[j] - 1);
+							this.szConditions[this.nConditions] = string.Format(StringExtension.Localize("クラスチェンジ{0}段階目で解放"), this.itemData.nParam[j] - 1);
 							break;
 						case 2:
 						{
 							ConstDungeonCategory constDungeonCategory = ConstData.Instance.dungeonCategory[this.itemData.nParam[j]];
-							this.szConditions[this.nConditions] = string.Format(StringExtension.Localize("{0}魔境クリアで解放", new object[0]), constDungeonCategory.name);
+							this.szConditions[this.nConditions] = string.Format(StringExtension.Localize("{0}魔境クリアで解放"), constDungeonCategory.name);
 							break;
 						}
 						}

@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using UnityEngine;
 
 /// <summary>
 /// 名将強行交換ダイアログ
@@ -64,7 +65,7 @@ public class JewelExchange : SelectDlgBase<KTUIGiftSelect_Item, KTUIGiftSelect_I
 			var data = ConstData.Instance.jewelPlayer[GameData.Instance.shopData.arJewel[i]];
 			var menu = ConstData.Instance.playerData[data.playerID];
 
-			if((nCategory == ShopJewelMain.PlayerCategory.E_BUSHOU &&  !menu.IsMentorBushou()) ||
+			if((nCategory == ShopJewelMain.PlayerCategory.E_PLAYER &&  !menu.IsMentorBushou()) ||
 				(nCategory == ShopJewelMain.PlayerCategory.E_MENTOR && menu.IsMentorBushou()))
 			{
 				list.Add(menu);
@@ -159,7 +160,7 @@ public class JewelExchange : SelectDlgBase<KTUIGiftSelect_Item, KTUIGiftSelect_I
 			var data = ConstData.Instance.jewelPlayer[GameData.Instance.shopData.arJewel[i]];
 			var player = ConstData.Instance.playerData[data.playerID];
 
-			if((nCategory == ShopJewelMain.PlayerCategory.E_BUSHOU && !player.IsMentorBushou()) ||
+			if((nCategory == ShopJewelMain.PlayerCategory.E_PLAYER && !player.IsMentorBushou()) ||
 				(nCategory == ShopJewelMain.PlayerCategory.E_MENTOR && player.IsMentorBushou()))
 			{
 				menus.Add(data);

@@ -315,7 +315,7 @@ public class KTUIList : ExMonoBehaviour
 	/// <summary>
 	/// nPage must be below pages; there is no range check.
 	/// </summary>
-	public void AddListItem(GameObject obj, int nPage)
+	public void AddListItem(GameObject obj, int nPage = 0)
 	{
 		objBox[nPage].GetComponent<KTUIListObject>().AddListItem(obj);
 	}

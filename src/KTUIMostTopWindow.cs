@@ -122,8 +122,8 @@ public class KTUIMostTopWindow : MonoBehaviour
     {
         Int32 i;
 
-        // Returns the first overlay layer from 01 to 10 that no registered window uses.
-        for( LayerID nID = LayerID.Overlap01; nID <= LayerID.Overlap10; nID++ )
+        // Returns the first overlay layer from 01 to 03 that no registered window uses.
+        for( LayerID nID = LayerID.Overlap01; nID <= LayerID.Overlap03; nID++ )
         {
             Boolean isUsing = false;
             for( i = 0; i < m_cList.Length; i++ )

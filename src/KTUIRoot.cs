@@ -446,7 +446,7 @@ public class KTUIRoot : CameraBase {
         return inputnum;
     }
 
-    public static KTUIInputNum InputNum(string message, GameObject reciever, int nMin, int nMax, int nDefault, string decideMethod, string cancelMethod = null, SE_ID se = SE_ID.Default)
+    public static KTUIInputNum InputNum(string message, GameObject reciever, int nMin, int nMax, int nDefault, string decideMethod = null, string cancelMethod = null, SE_ID se = SE_ID.Default)
     {
         return __root.InputNumIndirect(message, reciever, nMin, nMax, nDefault, decideMethod, cancelMethod, se);
     }
@@ -465,7 +465,7 @@ public class KTUIRoot : CameraBase {
         return inputnum;
     }
 
-    public static KTUIInputNumDetail InputNumDetail(GameObject reciever, int nMin, int nMax, int nDefault, string decideMethod, string cancelMethod = null, SE_ID se = SE_ID.Default)
+    public static KTUIInputNumDetail InputNumDetail(GameObject reciever, int nMin, int nMax, int nDefault, string decideMethod = null, string cancelMethod = null, SE_ID se = SE_ID.Default)
     {
         return __root.InputNumDetailIndirect(reciever, nMin, nMax, nDefault, decideMethod, cancelMethod, se);
     }
@@ -558,7 +558,7 @@ public class KTUIRoot : CameraBase {
         return inputtext;
     }
 
-    public static KTUIInputText InputText(string message, GameObject reciever, int nMaxLength, string szDefault, string decideMethod, string cancelMethod = null, SE_ID se = SE_ID.Default)
+    public static KTUIInputText InputText(string message, GameObject reciever, int nMaxLength, string szDefault, string decideMethod = null, string cancelMethod = null, SE_ID se = SE_ID.Default)
     {
         return __root.InputTextIndirect(message, reciever, nMaxLength, szDefault, decideMethod, cancelMethod, se);
     }

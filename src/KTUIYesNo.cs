@@ -41,7 +41,7 @@ public class KTUIYesNo : KTUIWindowBase
             this.isSelect = false;
 
             KTUIYesNo yesNo = KTUIRoot.YesNo(message, null, null, null,
-                this.isErrorSE ? SE_ID.Global_Error : SE_ID.None, active);
+                this.isErrorSE ? SE_ID.ButtonError : SE_ID.None, active);
 
 
             if (parent != null)
@@ -70,7 +70,7 @@ public class KTUIYesNo : KTUIWindowBase
             this.isSelect = false;
 
             KTUIYesNo yesNo = KTUIRoot.YesNoOther(message, strOtherButton, null, null, null, null,
-                this.isErrorSE ? SE_ID.Global_Error : SE_ID.None, active);
+                this.isErrorSE ? SE_ID.ButtonError : SE_ID.None, active);
 
 
             if (parent != null)
@@ -105,12 +105,12 @@ public class KTUIYesNo : KTUIWindowBase
                 if (isLong)
                 {
                     yesNo = KTUIRoot.MessageL(message, null, null,
-                        this.isErrorSE ? SE_ID.Global_Error : SE_ID.None);
+                        this.isErrorSE ? SE_ID.ButtonError : SE_ID.None);
                 }
                 else
                 {
                     yesNo = KTUIRoot.Message(message, null, null,
-                        this.isErrorSE ? SE_ID.Global_Error : SE_ID.None);
+                        this.isErrorSE ? SE_ID.ButtonError : SE_ID.None);
                 }
 
                 if (parent != null)
@@ -141,12 +141,12 @@ public class KTUIYesNo : KTUIWindowBase
                 if (isLong)
                 {
                     yesNo = KTUIRoot.MessageL(message, null, null,
-                        this.isErrorSE ? SE_ID.Global_Error : SE_ID.None);
+                        this.isErrorSE ? SE_ID.ButtonError : SE_ID.None);
                 }
                 else
                 {
                     yesNo = KTUIRoot.Message(message, null, null,
-                        this.isErrorSE ? SE_ID.Global_Error : SE_ID.None);
+                        this.isErrorSE ? SE_ID.ButtonError : SE_ID.None);
                 }
 
                 if (parent != null)

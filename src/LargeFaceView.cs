@@ -1,8 +1,6 @@
 using UnityEngine;
 
-using KTMobileLib;
 
-using GameTable.Interface;
 
 public class LargeFaceView : ExMonoBehaviour
 {

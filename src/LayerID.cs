@@ -21,6 +21,7 @@ public enum LayerID
 	/// Water is 4 to match Unity's built-in layer; 3 is skipped here.
 	/// </summary>
 	Water			= 4,	// 水面
+	UI_CategorySelect	= 5,	// 5..7: DungeonCategorySelectMain adds its Mode (0..2) to it
 //////////////////////////////////	
 	// プレイヤユーザー
 	// ガチャオブジェクト

@@ -39,7 +39,7 @@ public class LimitBreakWindow : KTUIWindowBase
             isSelect = false;
 
             // Passing (SE_ID)(-1) means no error sound was asked for.
-            var playerLimitBreak = KTUIRoot.LimitBreakWindow(null, eKind, null, null, null, isErrorSE ? SE_ID.Attention_02 : (SE_ID)(-1));
+            var playerLimitBreak = KTUIRoot.LimitBreakWindow(null, eKind, null, null, null, isErrorSE ? SE_ID.ButtonError : (SE_ID)(-1));
 
             if (parent != null)
             {

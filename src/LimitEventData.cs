@@ -260,7 +260,7 @@ public class LimitEventData : SavedBaseData
 		// シナリオ
 		if ((nDungeonKindFlag & (int)E_DUNGEON_KIND_BITFLAG.SCENARIO_NORMAL) != 0)
 		{
-			if ((pDungeonCategory != null) && (pDungeonCategory.ePointType == ConstDungeonCategory.PointType.Score))
+			if ((pDungeonCategory != null) && (pDungeonCategory.ePointType == ConstDungeonCategory.PointType.Normal))
 			{
 				if ((pDungeonSub != null) && (pDungeonSub.type != DungeonType.Extra))
 				{ return true; }
@@ -268,7 +268,7 @@ public class LimitEventData : SavedBaseData
 		}
 		if ((nDungeonKindFlag & (int)E_DUNGEON_KIND_BITFLAG.SCENARIO_EXTRA) != 0)
 		{
-			if ((pDungeonCategory != null) && (pDungeonCategory.ePointType == ConstDungeonCategory.PointType.Score))
+			if ((pDungeonCategory != null) && (pDungeonCategory.ePointType == ConstDungeonCategory.PointType.Normal))
 			{
 				if ((pDungeonSub != null) && (pDungeonSub.type == DungeonType.Extra))
 				{ return true; }

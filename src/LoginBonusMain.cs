@@ -10,7 +10,7 @@ public class LoginBonusMain : SceneMainBase
 		//================================================================================
 		// メンバー変数
 		//================================================================================
-	public ZENNEDEXButton					buttonDecide				= null;
+	public KTUIButton					buttonDecide				= null;
 
 	public LoginBonusNew				loginBonus					= null;
 	public LoginBonus_Sponsor			sponsorBonus				= null;

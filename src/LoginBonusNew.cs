@@ -28,14 +28,14 @@ public class LoginBonusNew : ExMonoBehaviour
 	public GameObject					prefabEffectGet					= null;
 
 	public ScriptTalkFace				talkFace						= null;
-	public ZENNEDEXDrawFont					talkText						= null;
+	public KTUIDrawFont					talkText						= null;
 
 	public LoginBonus_BonusItem[]		bonusIcon						= null;
 	public LoginBonus_PremiumStone[]	premiumStone					= null;
 
 	public GameObject					objBuyButton					= null;
 
-	public ZENNEDEXButton[]					buttonClose						= null;
+	public KTUIButton[]					buttonClose						= null;
 
 	public GameObject					prefabLoginBonusAnimation		= null;
 	public GameObject					objLoginBonusParent				= null;

@@ -5,7 +5,7 @@ using UnityEngine;
 /// </summary>
 public class LoginBonus_BonusItem : LoginBonus_BonusItemBase
 {
-	public ZENNEDEXDrawFont			objDay			= null;
+	public KTUIDrawFont			objDay			= null;
 
 	public GameObject			objArrow		= null;
 

@@ -7,8 +7,8 @@ using UnityEngine;
 public class LoginBonus_BonusItemBase : MonoBehaviour
 {
 	public ItemIcon						itemIcon				= null;
-	public ZENNEDEXSpriteAnime_Stone		stoneAnime				= null;
-	public ZENNEDEXDrawFont					objNum					= null;
+	public KTUISpriteAnime_Stone		stoneAnime				= null;
+	public KTUIDrawFont					objNum					= null;
 
 	public GameObject					objDisable				= null;
 	public GameObject					objEffectParent			= null;

@@ -9,8 +9,8 @@ public class LoginBonus_CategoryNew : MonoBehaviour
 		// インスペクタ
 		//================================================================================
 	public GameObject		objParent				= null;
-	public ZENNEDEXDrawWindow	window					= null;
-	public ZENNEDEXBoundObject	boundObject				= null;
+	public KTUIDrawWindow	window					= null;
+	public KTUIBoundObject	boundObject				= null;
 
 		//================================================================================
 		// メソッド  メンバ変数
@@ -18,7 +18,7 @@ public class LoginBonus_CategoryNew : MonoBehaviour
 	private float			fY						= 0.0f;
 
 	public void Add( GameObject obj ) {
-	ZENNEDEXBoundObject bo		= obj.GetComponent<ZENNEDEXBoundObject>(); 
+	KTUIBoundObject bo		= obj.GetComponent<KTUIBoundObject>(); 
 		if( bo != null ) {
 			obj.ToChildObject( objParent );
 			// fY holds the negative running height. Each child is centred in its own band and the

@@ -5,7 +5,7 @@ using UnityEngine;
 /// </summary>
 public class LoginBonus_CategoryTitle : MonoBehaviour
 {
-	public ZENNEDEXDrawFont		title	= null;
+	public KTUIDrawFont		title	= null;
 
 	public void Set( string text ) {
 		title.Text	= text;

@@ -8,13 +8,13 @@ public class LoginBonus_Sponsor : ExMonoBehaviour {
 		//================================================================================
 		// インスペクタ
 		//================================================================================
-	public ZENNEDEXListBox				rewardList				= null;
+	public KTUIListBox				rewardList				= null;
 	public GameObject				prefabCategory			= null;
 	public GameObject				prefabCategoryTitle		= null;
 	public GameObject				prefabSponsorPlate		= null;
 	public GameObject				prefabSponsorSalary		= null;
 
-	public ZENNEDEXButton				buttonClose				= null;
+	public KTUIButton				buttonClose				= null;
 	
 		//================================================================================
 		// メソッド

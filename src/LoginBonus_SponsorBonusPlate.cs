@@ -9,13 +9,13 @@ public class LoginBonus_SponsorBonusPlate : MonoBehaviour
 		// インスペクタ
 		//================================================================================
 	public SponsorLogoIcon	sponsorLogo				= null;
-	public ZENNEDEXDrawFont		textName				= null;
+	public KTUIDrawFont		textName				= null;
 	public SpriteRenderer	spriteRendererRewardIcon = null;
-	public ZENNEDEXDrawFont		textReward				= null;
+	public KTUIDrawFont		textReward				= null;
 	public GameObject		objPremiumIcon			= null;
 	public GameObject		objParent				= null;
-	public ZENNEDEXDrawWindow	window					= null;
-	public ZENNEDEXBoundObject	boundObject				= null;
+	public KTUIDrawWindow	window					= null;
+	public KTUIBoundObject	boundObject				= null;
 
 		//================================================================================
 		// メソッド

@@ -193,7 +193,7 @@ public class LotteryGachaMain : SceneMainBase
 			KTUIYesNo.Blocked yesNo = new KTUIYesNo.Blocked();
 			LimitBreakWindow.Blocked playerLimitBreak = new LimitBreakWindow.Blocked();
 			yield return base.StartCoroutine(playerLimitBreak.LimitBreakWindow(LimitBreakWindow.E_KIND.eItem, null));
-			if (playerLimitBreak.eSelect == LimitBreakWindow.Blocked.E_SELECT.eClose)
+			if (playerLimitBreak.eSelect == LimitBreakWindow.Blocked.E_SELECT.eNo)
 			{
 				result.isOK = false;
 				break;

@@ -134,7 +134,7 @@ public class MenuGiftBoxMain : SceneMainBase
 		if (name == "Back") {
 			// Returns to the scene that opened the gift box, falling back to the menu when none
 			// was recorded.
-			if (GameController.Instance.previousScene != GameController.GameScene.Null) {
+			if (GameController.Instance.previousScene != GameController.GameScene.None) {
 				GameController.Instance.ChangeScene(GameController.Instance.previousScene, false);
 			} else {
 				GameController.Instance.ChangeScene(GameController.GameScene.Menu, false);

@@ -147,7 +147,7 @@ public class MenuMain : SceneMainBase {
 	/// </summary>
 	private IEnumerator GotoTitleSub() {
 		KTUIYesNo.Blocked yesNo = new KTUIYesNo.Blocked();
-		yield return StartCoroutine(yesNo.YesNo("タイトル画面に戻りますか？".Localize(), defaultSelect: KTUIYesNo.ButtonID.No));
+		yield return StartCoroutine(yesNo.YesNo("タイトル画面に戻りますか？".Localize(), active: KTUIYesNo.ButtonID.No));
 
 		if( yesNo.isYes ) {
             GameController.Instance.SceneReply_GotoTitle();
@@ -281,12 +281,12 @@ public class MenuMain : SceneMainBase {
         //確認ダイアログ1
 
         KTUIYesNo.Blocked yesNo = new KTUIYesNo.Blocked();
-        yield return StartCoroutine(yesNo.YesNo("ユーザーデータを削除します。\nよろしいですか？".Localize(), defaultSelect: KTUIYesNo.ButtonID.Yes));
+        yield return StartCoroutine(yesNo.YesNo("ユーザーデータを削除します。\nよろしいですか？".Localize(), active: KTUIYesNo.ButtonID.Yes));
 
         if (yesNo.isYes)
         {
             //確認ダイアログ2
-            yield return StartCoroutine(yesNo.YesNo("ユーザーデータを削除します。\nユーザーデータを削除すると、最初からやり直しになります。\n本当によろしいですか？".Localize(), defaultSelect:KTUIYesNo.ButtonID.Yes));
+            yield return StartCoroutine(yesNo.YesNo("ユーザーデータを削除します。\nユーザーデータを削除すると、最初からやり直しになります。\n本当によろしいですか？".Localize(), active: KTUIYesNo.ButtonID.Yes));
             if (yesNo.isYes)
             {
                 NetConf.Instance.SaveUserID("0");

@@ -162,7 +162,7 @@ public class MenuProfileMain : SceneMainBase
         SetParam("Stone_Param", nStones.ToString("N0") );
 
         ShopData.E_RESTRICTION_STATUS eRestriction = GameData.Instance.shopData.eStatus;
-        // NONE and any unknown status both show as not set.
+        // INVALID and any unknown status both show as not set.
         switch( eRestriction )
         {
         case ShopData.E_RESTRICTION_STATUS.NO_LIMIT:
@@ -177,7 +177,7 @@ public class MenuProfileMain : SceneMainBase
             SetParam("Age_Param", "16歳未満".Localize());
             break;  
         
-        case ShopData.E_RESTRICTION_STATUS.NONE:
+        case ShopData.E_RESTRICTION_STATUS.INVALID:
         default:
             SetParam("Age_Param", "設定なし".Localize());
             break;            
@@ -186,7 +186,7 @@ public class MenuProfileMain : SceneMainBase
         // The age bracket can only be declared while unset or at 20 and over; the two under-20
         // brackets hide the button.
         if( GameData.Instance.shopData.eStatus == ShopData.E_RESTRICTION_STATUS.NO_LIMIT ||
-            GameData.Instance.shopData.eStatus == ShopData.E_RESTRICTION_STATUS.NONE     )
+            GameData.Instance.shopData.eStatus == ShopData.E_RESTRICTION_STATUS.INVALID     )
         {
             objChangeAge.SetActive(true);
         }
@@ -335,7 +335,7 @@ public class MenuProfileMain : SceneMainBase
             AsyncProcess_ResultData_Network<NetworkRecieveData_SetLeader> data = process.GetResult(0) as AsyncProcess_ResultData_Network<NetworkRecieveData_SetLeader>;
             GameData.Instance.RecieveData( data.recieveData.gd );
 
-            ZENNEDEXYesNo.Blocked yesNo = new ZENNEDEXYesNo.Blocked();	
+            KTUIYesNo.Blocked yesNo = new KTUIYesNo.Blocked();	
             // Waits for the player to close the message naming the new leader before redrawing.
             yield return this.StartCoroutine( yesNo.Message(result.item.name, null, false) );
             

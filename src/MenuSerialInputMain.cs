@@ -34,15 +34,15 @@ public class MenuSerialInputMain : SceneMainBase
     {
         base.OnStart();
         MouseManager_InputPlane.Instance.EnableKey(MouseManager_InputPlane.KeyDisableReason.SwitchScene);
-        ZENNEDEXEditBox editBox = inputBox.GetComponent<ZENNEDEXEditBox>();
+        KTUIEditBox editBox = inputBox.GetComponent<KTUIEditBox>();
         if (editBox != null)
         {
             editBox.explain = "シリアルを入力してください。".Localize();
         }
         
         // Starts disabled; OnUpdate enables it as soon as the field holds text.
-        objButtonDecide.GetComponent<ZENNEDEXButton>().disable = true;
-        inputBox.GetComponent<ZENNEDEXEditBox>().textObject.GetComponent<ZENNEDEXDrawFont>().cTextColor = Color.black;
+        objButtonDecide.GetComponent<KTUIButton>().disable = true;
+        inputBox.GetComponent<KTUIEditBox>().textObject.GetComponent<KTUIDrawFont>().cTextColor = Color.black;
     }
 
     /// <summary>
@@ -53,9 +53,9 @@ public class MenuSerialInputMain : SceneMainBase
         base.OnUpdate();
         
         bool bflg = false;
-        if (inputBox.GetComponent<ZENNEDEXEditBox>().text == string.Empty)
+        if (inputBox.GetComponent<KTUIEditBox>().text == string.Empty)
             bflg = true;
-        objButtonDecide.GetComponent<ZENNEDEXButton>().disable = bflg;
+        objButtonDecide.GetComponent<KTUIButton>().disable = bflg;
     }
 	
 	/// <summary>
@@ -109,7 +109,7 @@ public class MenuSerialInputMain : SceneMainBase
 			// 正常終了でなかった場合はメッセージを表示
 			if (data.recieveData.result != 0)
 			{
-		        ZENNEDEXRoot.Message(strMessage, null, null, SE_ID.ButtonError);		
+		        KTUIRoot.Message(strMessage, null, null, SE_ID.ButtonError);		
 		        yield break;
 			}
             
@@ -118,7 +118,7 @@ public class MenuSerialInputMain : SceneMainBase
             // 正常終了の場合はメッセージを表示
             strMessage = "取得しました。\nギフトを確認してください。".Localize();
             // Closing this message calls CloseSuccessMessage, which returns to the menu.
-            ZENNEDEXRoot.Message(strMessage, this.gameObject, "CloseSuccessMessage");		
+            KTUIRoot.Message(strMessage, this.gameObject, "CloseSuccessMessage");		
 		}
 		else
 		{
@@ -139,19 +139,19 @@ public class MenuSerialInputMain : SceneMainBase
 	protected void PushButtonDecide()
 	{
         string strCode = string.Empty;
-		if (inputBox.GetComponent<ZENNEDEXEditBox>().text == string.Empty)
+		if (inputBox.GetComponent<KTUIEditBox>().text == string.Empty)
         {
             Debug.Log("Serial Code is EMPTY");
             return;
         }
         
-        strCode = inputBox.GetComponent<ZENNEDEXEditBox>().text;
+        strCode = inputBox.GetComponent<KTUIEditBox>().text;
         // Only lengths 11 to 14 are rejected here; the text is not trimmed, so spaces count toward
         // the length.
         if(strCode.Length >= INVALID_INPUT_MIN_LENGTH && strCode.Length <= INVALID_INPUT_MAX_LENGTH)
         {
             Debug.Log("Serial Code is SHORT");
-            ZENNEDEXRoot.Message("入力が正しくありません。".Localize(), null, null, SE_ID.ButtonError);  
+            KTUIRoot.Message("入力が正しくありません。".Localize(), null, null, SE_ID.ButtonError);  
             return;
         }
 

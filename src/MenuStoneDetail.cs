@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class MenuStoneDetail : ZENNEDEXWindowBase
+public class MenuStoneDetail : KTUIWindowBase
 {
     // オブジェクト設定
     public GameObject objPayStoneValue = null;

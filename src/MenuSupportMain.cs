@@ -1,6 +1,4 @@
 using System.Collections;
-using RennotoBootSystem2;
-using doubTools;
 using UnityEngine;
 
 public class MenuSupportMain : SceneMainBase

@@ -97,26 +97,26 @@ public class MissionDetail : MonoBehaviour {
 		rewardNum = m.rewardNum;
 		switch(m.rewardType){
 		case RewardOneShotType.Stone:
-			item.iconID = SpriteID.ICON_GetItem_Stone;
+			item.iconID = ItemIcon.STONE_ICON;
 			rewardName = "貴石".Localize();
 			rewardUnit = "個".Localize();
 			break;
 		case RewardOneShotType.EmployTicket:
-			item.iconID = SpriteID.ICON_GetItem_Recruit;
+			item.iconID = ItemIcon.EMPLOY_TICKET_ICON;
 			rewardName = "勾玉".Localize();
 			rewardUnit = "個".Localize();
 			break;
 		case RewardOneShotType.SearchTicket:
-			item.iconID = SpriteID.ICON_GetItem_NamedGeneralTicket;
+			item.iconID = ItemIcon.SCROLL_ICON;
 			rewardName = "名将紹介状".Localize();
 			rewardUnit = "個".Localize();
 			break;
 		case RewardOneShotType.Credit:
-			item.iconID = SpriteID.ICON_GetItem_Credit;
+			item.iconID = ItemIcon.CREDIT_ICON;
 			rewardName = "クレジット".Localize();
 			break;
 		case RewardOneShotType.FriendPoint:
-			item.iconID = SpriteID.ICON_GetItem_FriendShip;
+			item.iconID = ItemIcon.FP_ICON;
 			rewardName = "支援ポイント".Localize();
 			break;
 		case RewardOneShotType.General:

@@ -1,6 +1,4 @@
 using System.Collections;
-using RennotoBootSystem2;
-using doubTools;
 using System;
 using UnityEngine;
 
@@ -244,12 +242,12 @@ public class MissionRoot : SceneMainBase {
 		}else{
 			// Both overflow codes are recoverable: show the message and stay in the scene. Any
 			// other error code leaves for the title.
-			if(cAsyncProcess.m_nErrorCode == (int)GameDefine.ErrorPatternNo.Present_Recv_Item_OverFlow)
+			if(cAsyncProcess.m_nErrorCode == (int)E_ERROR.REWARD_FULL)
 			{
 				KTUIRoot.Message("所持数がオーバーしてしまうため、受け取ることができません。".Localize());
 				yield break;
 			}
-			else if(cAsyncProcess.m_nErrorCode == (int)GameDefine.ErrorPatternNo.Present_Recv_Present_OverFlow)
+			else if(cAsyncProcess.m_nErrorCode == (int)E_ERROR.GIFT_FULL)
 			{
 				KTUIRoot.Message("ギフトボックスが\nいっぱいです。".Localize());
 				yield break;
@@ -346,12 +344,12 @@ public class MissionRoot : SceneMainBase {
 					KTUIRoot.Message("所持数がオーバーしてしまうため、一部が受け取れませんでした。".Localize());
 				}
 			}else{
-				if(cAsyncProcess.m_nErrorCode == (int)GameDefine.ErrorPatternNo.Present_Recv_Item_OverFlow)
+				if(cAsyncProcess.m_nErrorCode == (int)E_ERROR.REWARD_FULL)
 				{
 					KTUIRoot.Message("所持数がオーバーしてしまうため、受け取ることができません。".Localize());
 					yield break;
 				}
-				else if(cAsyncProcess.m_nErrorCode == (int)GameDefine.ErrorPatternNo.Present_Recv_Present_OverFlow)
+				else if(cAsyncProcess.m_nErrorCode == (int)E_ERROR.GIFT_FULL)
 				{
 					KTUIRoot.Message("ギフトボックスが\nいっぱいです。".Localize());
 					yield break;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using KTNetwork;
 
 /// <summary>
 /// List entry for one mission: shows name, progress against the condition, completion state, reward

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using SN;
 
 /// <summary>
 /// メッセージ情報表示UI

@@ -1,5 +1,4 @@
 using System;
-using mcrs;
 using System.Collections.Generic;
 using System.Text;
 

@@ -1,5 +1,3 @@
-using GameData;
-using AssaultUserData;
 
 /// <summary>
 /// Both payloads start out null until they are filled from the response. The base copy constructor

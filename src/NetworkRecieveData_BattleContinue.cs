@@ -1,5 +1,3 @@
-using GameData;
-using AssaultUserData;
 
 /// <summary>
 /// gd is null until the response fills it in.

@@ -1,5 +1,3 @@
-using GameData;
-using AssaultUserData;
 
 /// <summary>
 /// ok, bi and ase keep their defaults of false, 0 and null until the response is applied.

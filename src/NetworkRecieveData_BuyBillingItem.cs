@@ -1,4 +1,4 @@
-using GameData;
+using static GameData;
 
 /// <summary>
 /// All fields start at zero or null. result is 0 until the response sets it.

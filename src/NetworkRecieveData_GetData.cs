@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using GameDataEditor;
 
 // ポーズから復帰する時の get_data 送信データ
 public class NetworkSendData_GetData_RecoverFromPause : NetworkSendData_GetData 

@@ -1,5 +1,3 @@
-using GameData;
-using AssaultUserData;
 
 /// <summary>
 /// Each constructor fills only one set of fields and zeroes the rest: an event entry, a reset

@@ -1,5 +1,3 @@
-using GameData;
-using AssaultUserData;
 
 /// <summary>
 /// Requests that the battle with the given id continue.

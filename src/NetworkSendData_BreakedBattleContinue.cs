@@ -1,5 +1,3 @@
-using GameData;
-using AssaultUserData;
 
 /// <summary>
 /// ck chooses between continuing and stopping the interrupted battle with id bi.

@@ -60,12 +60,12 @@ public class NoahHandler201X : NoahUnity.NoahHandler
 
 		base.OnApplicationPause(flag);
 		// On resume, the title screen's touch area is restored to full screen if it was left at
-		// none.
+		// Normal.
 		if(!flag){
 			GameObject obj=GameObject.Find("TitleBack");
 			if(obj){
 				MouseCollider col=obj.GetComponent<MouseCollider>();
-				if(col && col.hitPlane==MouseCollider.HitPlane.none){
+				if(col && col.hitPlane==MouseCollider.HitPlane.Normal){
 					col.hitPlane=MouseCollider.HitPlane.FullScreen;
 				}
 			}

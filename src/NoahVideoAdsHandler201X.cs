@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using DalbeVo;
+using UnityEngine;
 
 /// <summary>
 /// Wraps the video ad SDK: connects once, tracks whether ads can be shown, and plays rewarded

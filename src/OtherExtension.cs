@@ -261,7 +261,7 @@ public static class OtherExtension
 	/// Copies as many elements as the shorter array holds. The length of dst never changes, and its
 	/// remaining slots get emptyValue. Example: dst of length 4 with src {7,8} gives {7,8,e,e}.
 	/// </summary>
-	public static void CopyArray<Type>( this Type[] dst, Type[] src, Type emptyValue )
+	public static void CopyArray<Type>( this Type[] dst, Type[] src, Type emptyValue = default(Type) )
 	{
 		if( dst == null ){ return; }
 		int i;

@@ -24,8 +24,8 @@ public class PCBrowserNoScrollbarList : CameraBase
 	public GameObject objectArrowUp;
 	public GameObject objectArrowDown;
 
-	private ZENNEDEXButton buttonArrowUp;
-	private ZENNEDEXButton buttonArrowDown;
+	private KTUIButton buttonArrowUp;
+	private KTUIButton buttonArrowDown;
 
 	bool isShowArrowUp;
 	bool isShowArrowDown;

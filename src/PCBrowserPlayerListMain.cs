@@ -14,7 +14,7 @@ public class PCBrowserPlayerListMain : ExMonoBehaviour
 	/// </summary>
 	public GameObject []aObjButtonCorps = new GameObject[8];
 
-	private ZENNEDEXButton buttonExecSetup;
+	private KTUIButton buttonExecSetup;
 
 
 	public GameObject [] aObjFormationPlayerFrames = new GameObject[9];

@@ -141,10 +141,10 @@ public enum PassiveSkillEffectID
 	/// </summary>
 	Valid_Max						= 127,
 	/// <summary>
-	/// Reserved ids start at 128, above Valid_Max.
+	/// Reserved ids start at 128, above Valid_Max; the first two are taken by the damage decreases.
 	/// </summary>
-	Reserved_00						= 128,
-	Reserved_01,
+	DamageDecreaseP					= 128,	// 物理軽減
+	DamageDecreaseM,						// 魔法軽減
 	Reserved_02,
 	Reserved_03,
 	Reserved_04,

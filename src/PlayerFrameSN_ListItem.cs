@@ -149,7 +149,7 @@ public class PlayerFrameSN_ListItem : SelectDlgItemBase<PlayerData>
             target.bHideExpeditionBuff = bHideExpeditionBuff;
             target.playerData = playerData;
             target.sortType = __sortType;
-            target.SetBaseAddRockParts();
+            target.SetBaseAddRockParts(true);
             target.UpdateItem();
             if (bHideExpeditionBuff)
             {

@@ -290,7 +290,7 @@ public class PlayerMoveDataOne:SavedBaseData
 			byte[] aPos = new byte[9];
 			BattleControlRecord.UInt2Work(aPos,(uint)nLine);
 
-			PlayerPosID posN = new PlayerPosID(aPos[new PlayerPosID(x,y)]);
+			PlayerPosID posN = new PlayerPosID(aPos[(int)new PlayerPosID(x,y)]);
 			x = posN.x;
 			y = posN.y;
 			break;

@@ -459,10 +459,10 @@ public class PlayerPiece : PlayerPieceBase
 		//	カーソル移動.
 		if (GameWorkData.Instance.specialRule.isLineFix) {
 			//	フリック禁止.
-			return MouseProcessType.Point | MouseProcessType.Touch;
+			return MouseProcessType.Normal | MouseProcessType.LongTouch;
 		}
 		//	全部有効.
-		return MouseProcessType.Point | MouseProcessType.Touch | MouseProcessType.Flick;
+		return MouseProcessType.Normal | MouseProcessType.LongTouch | MouseProcessType.Flick;
 	}
 	/** 男の指ボタンを押下した時． */
 	public override void OnMouseEvent_MouseDown(MouseManager_EventParam p)

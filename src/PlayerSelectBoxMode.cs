@@ -401,7 +401,7 @@ public class PlayerSelectBoxMode : SelectDlgBase<PlayerFrameSN_ListItem, PlayerD
 		if (playerSelectMain.CheckHasParamPlayer())
 		{
 			// -1 adds the entry without a player, labelled with the deselect text.
-			AddItem(-1);
+			AddItem(-1, null);
 		}
 
 		// フィルタが有効/表示するモードなら追加
@@ -424,8 +424,8 @@ public class PlayerSelectBoxMode : SelectDlgBase<PlayerFrameSN_ListItem, PlayerD
 	{
 		var ret = 0;
 
-		var battlePlayer = new BattlePlayerData(player);
-		var battlePlayerComp = new BattlePlayerData(playerComp);
+		var battlePlayer = new BattlePlayerData(player, new PlayerPosID());
+		var battlePlayerComp = new BattlePlayerData(playerComp, new PlayerPosID());
 
 		// Positive means player sorts after playerComp; reverse order is handled by the shared
 		// settings.

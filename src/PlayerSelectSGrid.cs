@@ -204,11 +204,11 @@ public class PlayerSelectSGrid : SelectGridBase{
 				GameObjectExtension.FindFromNameInChildWithCache( objCost, "CostNow", ref objCostNum );
 				GameObjectExtension.FindFromNameInChildWithCache( objCost, "CostMax", ref objCostMax );
 
-				// Both the text and the ZENNEDEXLimitedNumber limits are set, so the current cost
+				// Both the text and the KTUILimitedNumber limits are set, so the current cost
 				// is drawn against the same maximum as the CostMax label.
 				GameObjectExtension.ChangeText( objCostNum, nCostNum.ToString() );
-                objCostNum.GetComponent<ZENNEDEXLimitedNumber>().nNow = nCostNum;
-                objCostNum.GetComponent<ZENNEDEXLimitedNumber>().nMax = GameData.Instance.selfData.nMaxCost;
+                objCostNum.GetComponent<KTUILimitedNumber>().nNow = nCostNum;
+                objCostNum.GetComponent<KTUILimitedNumber>().nMax = GameData.Instance.selfData.nMaxCost;
                 
 				GameObjectExtension.ChangeText( objCostMax, GameData.Instance.selfData.nMaxCost.ToString() );
 				// The maximum is tinted as a bonus if any of the four cost expansion slots, 0 to
@@ -239,7 +239,7 @@ public class PlayerSelectSGrid : SelectGridBase{
 						pfsPlayerFrame.SetBaseParts( true );
 						pfsPlayerFrame.playerData = playerTarget;
 						pfsPlayerFrame.UpdateItem();
-						ZENNEDEXButton psPlayerFrame = objPlayerFrame.GetComponent<ZENNEDEXButton>();
+						KTUIButton psPlayerFrame = objPlayerFrame.GetComponent<KTUIButton>();
 						psPlayerFrame.messageReciever = gameObject;
 						// The flash on press is turned off while a script is running.
 						if( ScriptController.Instance.IsRunScript() ){
@@ -279,7 +279,7 @@ public class PlayerSelectSGrid : SelectGridBase{
 			} else {
 				objPromoteButtonBlockPromote.SetActive(false);
 				objPromoteButtonBlockTrainin.SetActive(true);
-				objPromoteButtonBlockTrainin.GetComponent<ZENNEDEXButton>().disable = ( pdSelectedList.Count <= 0 );
+				objPromoteButtonBlockTrainin.GetComponent<KTUIButton>().disable = ( pdSelectedList.Count <= 0 );
 			}
 			
 			// Each effect is made only once. The null checks stop a second InitModeDisplay call
@@ -1788,7 +1788,7 @@ public class PlayerSelectSGrid : SelectGridBase{
 					
 					
 					//	経験値スライダーの表示反映.
-					ZENNEDEXBar ktBar = GameObjectExtension.FindFromNameInChildWithCache( objFoodParam, "ExpAddBar", ref objFoodParam_ExpAddBar).GetComponent<ZENNEDEXBar>();
+					KTUIBar ktBar = GameObjectExtension.FindFromNameInChildWithCache( objFoodParam, "ExpAddBar", ref objFoodParam_ExpAddBar).GetComponent<KTUIBar>();
 					// The bar's full length is the exp needed at the predicted level, not at the
 					// current one.
 					uint unMaxExp = ConstData.Instance.playerLevel[playerTarget.nLevel + pdluParam.nUpLevel].unExp;
@@ -1805,7 +1805,7 @@ public class PlayerSelectSGrid : SelectGridBase{
 					}
 					ktBar.rate = fRate; 
 					
-					ktBar = GameObjectExtension.FindFromNameInChildWithCache( objFoodParam, "ExpBar", ref objFoodParam_ExpBar).GetComponent<ZENNEDEXBar>();
+					ktBar = GameObjectExtension.FindFromNameInChildWithCache( objFoodParam, "ExpBar", ref objFoodParam_ExpBar).GetComponent<KTUIBar>();
 					fRate = 0.0f;
 					// The current-exp bar is hidden by a rate of 0 once a level-up is predicted,
 					// since that exp belongs to the old level.
@@ -1922,9 +1922,9 @@ public class PlayerSelectSGrid : SelectGridBase{
 		//	実行可能かどうかで表示切替.
 		if( GameObjectExtension.FindFromNameInChildWithCache( gameObject, "Decide", ref objDecide )!= null ){
 			if( pdSelectedList.Count <= 0 ){
-				GameObjectExtension.FindFromNameInChildWithCache( gameObject, "Decide", ref objDecide ).GetComponent<ZENNEDEXButton>().disable = true;
+				GameObjectExtension.FindFromNameInChildWithCache( gameObject, "Decide", ref objDecide ).GetComponent<KTUIButton>().disable = true;
 			} else {
-				GameObjectExtension.FindFromNameInChildWithCache( gameObject, "Decide", ref objDecide ).GetComponent<ZENNEDEXButton>().disable = false;
+				GameObjectExtension.FindFromNameInChildWithCache( gameObject, "Decide", ref objDecide ).GetComponent<KTUIButton>().disable = false;
 			}
 		}
 	}
@@ -2039,7 +2039,7 @@ public class PlayerSelectSGrid : SelectGridBase{
 			pdTmp.id = nMaterialPlayerID;
 			
 			objPlayerFace.GetComponent<PlayerFace>().playerData = pdTmp;
-			objPlayerFace.GetComponent<ZENNEDEXButton>().messageReciever = gameObject;
+			objPlayerFace.GetComponent<KTUIButton>().messageReciever = gameObject;
 			
 			GameObject objPlayerFaceExp = GameObjectExtension.FindFromNameInChild( objPromoteMaterialPlayerFace[nSetIndex], "Exp" );
 			
@@ -2123,13 +2123,13 @@ public class PlayerSelectSGrid : SelectGridBase{
 		if( PlayerPromoteFunc.PROMOTE_EXP_MAX == nPromoteExp ){
 			// 最大値超えた場合.
 			
-			objPromoteExpValuePredict.GetComponent<ZENNEDEXDrawFont>().cTextColor = new Color( 0, 1, 1, 1 );
+			objPromoteExpValuePredict.GetComponent<KTUIDrawFont>().cTextColor = new Color( 0, 1, 1, 1 );
 		}
 		else{
-			objPromoteExpValuePredict.GetComponent<ZENNEDEXDrawFont>().cTextColor = new Color( (float)182 / 255, (float)230 / 255, (float)230 / 255, 1 );
+			objPromoteExpValuePredict.GetComponent<KTUIDrawFont>().cTextColor = new Color( (float)182 / 255, (float)230 / 255, (float)230 / 255, 1 );
 		}
 		
-		ZENNEDEXBar ktBar = GameObjectExtension.FindFromNameInChildWithCache( objPromoteExpGaugeBlock, "ExpAddBar", ref objPromoteExpGaugeBarDiff ).GetComponent<ZENNEDEXBar>();
+		KTUIBar ktBar = GameObjectExtension.FindFromNameInChildWithCache( objPromoteExpGaugeBlock, "ExpAddBar", ref objPromoteExpGaugeBarDiff ).GetComponent<KTUIBar>();
 		
 		// The predicted bar is drawn over the current bar, so its visible part is the gain.
 		float rate = (float)nPromoteExp / (float)PlayerPromoteFunc.PROMOTE_EXP_MAX;
@@ -2138,7 +2138,7 @@ public class PlayerSelectSGrid : SelectGridBase{
 		}
 		ktBar.rate = rate;
 		
-		ktBar = GameObjectExtension.FindFromNameInChildWithCache( objPromoteExpGaugeBlock, "ExpBar", ref objPromoteExpGaugeBarOrig ).GetComponent<ZENNEDEXBar>();
+		ktBar = GameObjectExtension.FindFromNameInChildWithCache( objPromoteExpGaugeBlock, "ExpBar", ref objPromoteExpGaugeBarOrig ).GetComponent<KTUIBar>();
 		
 		rate = (float)nTargetCurrentPromoteExp / (float)PlayerPromoteFunc.PROMOTE_EXP_MAX;
 		if( rate > 1.0f ){
@@ -2170,7 +2170,7 @@ public class PlayerSelectSGrid : SelectGridBase{
 		} else {
 			objPromoteButtonBlockPromote.SetActive(false);
 			objPromoteButtonBlockTrainin.SetActive(true);
-			objPromoteButtonBlockTrainin.GetComponent<ZENNEDEXButton>().disable = ( pdSelectedList.Count <= 0 );
+			objPromoteButtonBlockTrainin.GetComponent<KTUIButton>().disable = ( pdSelectedList.Count <= 0 );
 		}
 	}
 
@@ -2216,9 +2216,9 @@ public class PlayerSelectSGrid : SelectGridBase{
 		//	実行可能かどうかで表示切替.
 		if( GameObjectExtension.FindFromNameInChildWithCache( gameObject, "Decide", ref objDecide )!= null ){
 			if( pdSelectedList == null ||  pdSelectedList.Count <= 0 ){
-				GameObjectExtension.FindFromNameInChildWithCache( gameObject, "Decide", ref objDecide ).GetComponent<ZENNEDEXButton>().disable = true;
+				GameObjectExtension.FindFromNameInChildWithCache( gameObject, "Decide", ref objDecide ).GetComponent<KTUIButton>().disable = true;
 			} else {
-				GameObjectExtension.FindFromNameInChildWithCache( gameObject, "Decide", ref objDecide ).GetComponent<ZENNEDEXButton>().disable = false;
+				GameObjectExtension.FindFromNameInChildWithCache( gameObject, "Decide", ref objDecide ).GetComponent<KTUIButton>().disable = false;
 			}
 		}
 	}

@@ -2506,7 +2506,7 @@ public class PlayerSelectSMain : SelectDlgBase<PlayerFrameSN_ListItem, PlayerDat
 			{
 				// When replacing a player, one extra entry with index -1 is added ahead of the
 				// normal items.
-				AddItem( -1 );
+				AddItem( -1, null );
 			}
 		}
 		
@@ -2571,8 +2571,8 @@ public class PlayerSelectSMain : SelectDlgBase<PlayerFrameSN_ListItem, PlayerDat
 		{
 			// BattlePlayerData is built so HP, attack and speed sort by their computed battle
 			// values rather than the stored base stats.
-			BattlePlayerData battlePlayer = new BattlePlayerData(player, new PlayerPosID(),isParallel:false, isLeader:false, BattleActorData.ActorType.Normal);
-			BattlePlayerData battlePlayerComp = new BattlePlayerData(playerComp, new PlayerPosID(),isParallel:false, isLeader:false, BattleActorData.ActorType.Normal);
+			BattlePlayerData battlePlayer = new BattlePlayerData(player, new PlayerPosID(), false, false, BattleActorData.ActorType.Normal);
+			BattlePlayerData battlePlayerComp = new BattlePlayerData(playerComp, new PlayerPosID(), false, false, BattleActorData.ActorType.Normal);
 			
 			
 			switch( (SortType)GetSettings().nSortType )

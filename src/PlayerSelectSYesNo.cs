@@ -65,10 +65,10 @@ public class PlayerSelectSYesNo : MonoBehaviour {
             case Mode.ForceSalvageItem:
                 okMethod = "OnForceSalvageConfirm";
                 noMethod = "OnForceSalvageCancel";
-                objText.ChangeText(string.Format(StringExtension.Localize("{0}で\n以下の武将の撤退が\n無効となります。"), ConstData.Instance.consumablesData[(int)Consumable_ID.UnSalvage].name));
+                objText.ChangeText(string.Format(StringExtension.Localize("{0}で\n以下の武将の撤退が\n無効となります。"), ConstData.Instance.consumablesData[GameDefine.FORCE_EVENT_SALVAGE_ITEM_ID].name));
                 if (objBottomText != null)
                     objBottomText.ChangeText(string.Format(StringExtension.Localize("よろしいですか？\n（現在の所持数：{0}個）"),
-                        GameData.Instance.consumableData.GetConsumableCount((int)Consumable_ID.UnSalvage)));
+                        GameData.Instance.consumableData.GetConsumableCount(GameDefine.FORCE_EVENT_SALVAGE_ITEM_ID)));
                 // Decide stays disabled for one second in the salvage modes so the paid
                 // confirmation cannot be tapped by accident.
                 objDecide.GetComponent<KTUIButton>().disable = true;

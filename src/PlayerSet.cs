@@ -974,7 +974,7 @@ public class PlayerSet : PlayerSetBase
 
 			if (bIsMove) {
 				for (int i = 0; i < nAddNum; i++) {
-					moveAnimeTempStock[i].objRenderFrame.AddPushAnime(1, 1.0f, ZENNEDEXButtonAnime.Type.Both, 1.0f);
+					moveAnimeTempStock[i].objRenderFrame.AddPushAnime(1, 1.0f, KTUIButtonAnime.Type.Both, 1.0f);
 				}
 				AddMoveAnime(data);
 			}
@@ -1087,7 +1087,7 @@ public class PlayerSet : PlayerSetBase
 				BattleMain.Instance.PlayerInputFinish();
 			}
 			else if (name == "Exit") {
-				ZENNEDEXYesNo.Blocked yesNo = new ZENNEDEXYesNo.Blocked();
+				KTUIYesNo.Blocked yesNo = new KTUIYesNo.Blocked();
 				yesNo.isErrorSE = true;
 
 				yield return StartCoroutine(yesNo.YesNo("撤退します。\nよろしいですか？".Localize()));
@@ -1115,15 +1115,15 @@ public class PlayerSet : PlayerSetBase
 						// confirms the member selection. Cancelling the selection leads back to
 						// the offer.
 						while (true) {
-							int nItemCount = GameData.Instance.consumableData.GetConsumableCount(Consumable.byStoneMember);
-							string sItemName = ConstData.Instance.consumablesData[Consumable.byStoneMember].name;
+							int nItemCount = GameData.Instance.consumableData.GetConsumableCount(GameDefine.FORCE_EVENT_SALVAGE_ITEM_ID);
+							string sItemName = ConstData.Instance.consumablesData[GameDefine.FORCE_EVENT_SALVAGE_ITEM_ID].name;
 							// An owned item is offered first. Without one, a payment prompt for 25
 							// stones is shown instead, with an option to buy stones.
 							if (nItemCount > 0) {
 								yield return StartCoroutine(yesNo.YesNo(string.Format("{0}により\nこの戦闘における武将の撤退を\n無効にすることが可能です。\n\n{1}を使用しますか？\n（現在の所持数：{2}個）".Localize(), sItemName, sItemName, nItemCount)));
 							}
 							else {
-								yesNo = new ZENNEDEXYesNo.Blocked();
+								yesNo = new KTUIYesNo.Blocked();
 
 								int nStone = 25;
 								string strTop = string.Format("貴石{0}個で\nこの戦闘における武将の撤退を\n無効にすることが可能です。".Localize(), nStone);
@@ -1132,7 +1132,7 @@ public class PlayerSet : PlayerSetBase
 								string strTopBuy = string.Format("貴石{0}個で\nこの戦闘における武将の撤退を\n無効にすることが可能です。".Localize(), nStone);
 								string strButtomBuy = "貴石を購入しますか？".Localize();
 
-								ShopBillingYesNo yesNoWindow = ZENNEDEXRoot.PaymentYesNoOther(strTop, strButtom, strTopBuy, strButtomBuy, nStone, gameObject);
+								ShopBillingYesNo yesNoWindow = KTUIRoot.PaymentYesNoOther(strTop, strButtom, strTopBuy, strButtomBuy, nStone, gameObject);
 								yesNoWindow.resultReciever = yesNo;
 
 								while (!yesNo.isSelect) { yield return null; }
@@ -1151,8 +1151,8 @@ public class PlayerSet : PlayerSetBase
 							}
 							//PlayerSelectSYesNo
 							bDeadSalvageConfirm = true;
-							ZENNEDEXRoot.PlayerSelectYesNoLong(gameObject, deadPlayerList.ToArray(),
-							                               nItemCount <= 0 ? PlayerSelectSYesNo.Mode.StoneBuyAndUse : PlayerSelectSYesNo.Mode.StoneUse);
+							KTUIRoot.PlayerSelectYesNoLong(gameObject, deadPlayerList.ToArray(),
+							                               nItemCount <= 0 ? PlayerSelectSYesNo.Mode.ForceSalvageStone : PlayerSelectSYesNo.Mode.ForceSalvageItem);
 
 							while (bDeadSalvageConfirm) {yield return null;}
 
@@ -1197,7 +1197,7 @@ public class PlayerSet : PlayerSetBase
 		if (BattleData.Instance.isPlayingReplay) {
 			return;
 		}
-		if (ZENNEDEXButton.szOnlyArrowedButton != null) {
+		if (KTUIButton.szOnlyArrowedButton != null) {
 			return;
 		}
 
@@ -1246,7 +1246,7 @@ public class PlayerSet : PlayerSetBase
 
 		// The list opens only when the pressed member exists and is alive.
 		if (initial != null && initial.isLiving) {
-			ZENNEDEXRoot.PlayerStatusBattleList(playerList.ToArray(), initial);
+			KTUIRoot.PlayerStatusBattleList(playerList.ToArray(), initial);
 		}
 	}
 

@@ -2,15 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using KTMobileLib;
-using CommClass;
-using GameTable.Interface;
-using Data;
-using Server.Util;
-using SoulAdventure.Rest.Utilities;
-using SoulAdventure.Rest.ApiManager.User;
-using SoulAdventure.Algorithms;
-using SmithRestCommon;
 
 /// <summary>
 /// プレイヤーソート設定

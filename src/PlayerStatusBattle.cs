@@ -81,7 +81,7 @@ public class PlayerStatusBattle : KTUIWindowBase
 		if ( !noFade ) {
 			// fade exists only when noFade is false, so FadeStart and FadeEnd are guarded by the
 			// same flag.
-			fade = CreateFade ( 100f );
+			fade = this.CreateFade ( 100f );
 		}
 
 		if (fade != null && fadeIsAbsoluteTime)

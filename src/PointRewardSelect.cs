@@ -143,19 +143,19 @@ public class PointRewardSelect : SelectDlgBase<PointRewardSelectItem, PointRewar
         {
             switch (item.baseData.nTypeID)
             {
-                case (int)MissionData.MISSION_BONUS_TYPE.PLAYER:
+                case (int)GiftData.E_GIFT_TYPE.PLAYER:
                     KTUIRoot.PlayerStatus(ConstData.Instance.playerData[id], false, true);
                     break;
-                case (int)MissionData.MISSION_BONUS_TYPE.WEAPON:
+                case (int)GiftData.E_GIFT_TYPE.WEAPON:
                     KTUIRoot.ItemStatusConstData(ConstData.Instance.weaponData[id], null);
                     break;
-                case (int)MissionData.MISSION_BONUS_TYPE.EQUIPMENT:
+                case (int)GiftData.E_GIFT_TYPE.SENGOKU:
                     KTUIRoot.ItemStatusConstData(ConstData.Instance.sengokuEquipData[id], null);
                     break;
-                case (int)MissionData.MISSION_BONUS_TYPE.ITEM:
+                case (int)GiftData.E_GIFT_TYPE.CONSUMABLE:
 					KTUIRoot.ItemStatusConstData(ConstData.Instance.consumablesData[id], null);
                     break;
-                case (int)MissionData.MISSION_BONUS_TYPE.WARGOD:
+                case (int)GiftData.E_GIFT_TYPE.WARGOD:
                     KTUIRoot.WarGodStatus(ConstData.Instance.warGodData[id], false, null);
                     break;
             }

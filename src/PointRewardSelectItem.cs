@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using KTGameData;
 
 /// <summary>
 /// List row for one point-threshold or ranking reward; the plate shows the threshold or rank range,
@@ -109,7 +108,7 @@ public class PointRewardSelectItem : SelectDlgItemBase<PointRewardListData>
                     int nPrevId                                 = itemData.pointRewardData.nSortID - 1;
                     // The generic table is read first even for rank match and coop kinds, so
                     // nPrevId must also be in range for pointRewardData.
-                    KTGameData.PointRewardData prevPointData   = GameData.Instance.pointRewardData [ nPrevId ];
+                    PointRewardData prevPointData   = GameData.Instance.pointRewardData [ nPrevId ];
 
                     if ( itemData.eKind == PointRewardListData.ePointRewardKind.ePointRewardKind_RankMatch )
                         prevPointData   = GameData.Instance.rankMatchPointRewardData [ nPrevId ];
@@ -182,7 +181,7 @@ public class PointRewardSelectItem : SelectDlgItemBase<PointRewardListData>
         GameObject warGodIconObject   = this.gameObject.FindFromNameInChild ( "WarGodFrame" );
         
         switch ( itemData.baseData.nTypeID ) {
-        case    (int) GiftData.E_GIFT_TYPE.CREDIT:
+        case    (int) GiftData.E_GIFT_TYPE.RESOURCE:
                 resourceIconObject.SetActive ( true );
             
                 // Credit-type item IDs choose the resource. Note that 3 and 2 are listed out of

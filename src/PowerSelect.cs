@@ -54,7 +54,7 @@ public class PowerSelect : SelectDlgBase<PowerSelect_Item, PowerSelect_Item.List
         // The back button routes to OnPushBackButton, which cancels.
         Hook_BackButton();
         // メニュー下層の UI はタッチ不可能に
-		this.gameObject.SetLayerChildAll(this.gameObject, LayerID.Default);
+		this.gameObject.SetLayerChildAll(this.gameObject, (int)LayerID.Default);
     }
 
     /// <summary>

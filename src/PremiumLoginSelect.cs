@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 
-using KTGameData;
 
 /// <summary>
 /// Wraps either a const login bonus or a sale reward. Exactly one of the two is expected to be
@@ -77,7 +76,7 @@ public class PremiumLoginSelectData
 		{
 			switch ( rewardData.nRewardType )
 			{
-			case	(int) GiftData.E_GIFT_TYPE.CREDIT:
+			case	(int) GiftData.E_GIFT_TYPE.RESOURCE:
 				switch ( rewardData.nRewardID )
 				{
 				case	1:
@@ -190,7 +189,7 @@ public class PremiumLoginSelect : SelectDlgBase<PremiumLoginSelectItem, PremiumL
 		}
 		
 		// 通常のプレミアム情報を参照します
-		List<KTGameData.ConstPremiumServiceLoginBonusData> listBonus = KTGameData.ConstPremiumServiceLoginBonusData.GetListByType( rootScript.nPremiumType );
+		List<ConstPremiumServiceLoginBonusData> listBonus = ConstPremiumServiceLoginBonusData.GetListByType( rootScript.nPremiumType );
 		return ( listBonus.Count );
 	}
     
@@ -228,10 +227,10 @@ public class PremiumLoginSelect : SelectDlgBase<PremiumLoginSelectItem, PremiumL
 		int nNow                                         = 0;
 		List<int> listDays								 = new List<int> ();
 
-		List<KTGameData.ConstPremiumServiceLoginBonusData> listBonus  = KTGameData.ConstPremiumServiceLoginBonusData.GetListByType(rootScript.nPremiumType) ;
+		List<ConstPremiumServiceLoginBonusData> listBonus  = ConstPremiumServiceLoginBonusData.GetListByType(rootScript.nPremiumType) ;
 		// A linear scan to nID recomputes whether the day is seen first, because rows are fetched
 		// by index with no stored state.
-		foreach ( KTGameData.ConstPremiumServiceLoginBonusData data in listBonus )
+		foreach ( ConstPremiumServiceLoginBonusData data in listBonus )
 		{
 			int  nLoginDay = data.nLoginDay;
 			bool isFirst   = !listDays.Contains(nLoginDay);

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using KTGameData;
 
 public class PremiumLoginSelectItem : SelectDlgItemBase<PremiumLoginSelectData>
 {

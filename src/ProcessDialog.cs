@@ -278,10 +278,14 @@ public class ScriptList
 	public void Release()
 	{
 		// 条件リストデータの破棄
+		// A script without <CONDITION> is kept with a null condition (only GetFromID reaches it).
 		int nCount = m_List.Count;
 		for (int n = 0; n < nCount; n++)
 		{
-			m_List[n].m_cCondition.Destroy();
+			if (m_List[n].m_cCondition != null)
+			{
+				m_List[n].m_cCondition.Destroy();
+			}
 		}
 		m_List.Clear();
 	}
@@ -299,7 +303,7 @@ public class ScriptList
 					if (m_List[n].m_cCondition.isClearCondition(scene, execCase))
 					{
 						// 画面に入ったタイミングは実行済みとして判定（入った直後＝スクリプトは動作しない）
-						if (execCase == ScriptData.Tag_Condition.ExecCase.No)
+						if (execCase == ScriptData.Tag_Condition.ExecCase.None)
 						{
 							return m_List[n];
 						}

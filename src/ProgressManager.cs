@@ -232,7 +232,7 @@ public class ProgressManager
 	/// </summary>
 	public static bool IsHomeMenuEnabled()
     {
-        if ((GameController.Instance.sceneOnlyArrowed != GameController.GameScene.NONE) &&
+        if ((GameController.Instance.sceneOnlyArrowed != GameController.GameScene.None) &&
             (GameController.Instance.sceneOnlyArrowed != GameController.GameScene.Home)  &&
             (GameController.Instance.scene != GameController.GameScene.Home)) 
 		{
@@ -252,7 +252,7 @@ public class ProgressManager
     }
 	public static bool	IsCorpsMenuEnabled()
 	{
-		if( ( GameController.Instance.sceneOnlyArrowed != GameController.GameScene.NONE) &&
+		if( ( GameController.Instance.sceneOnlyArrowed != GameController.GameScene.None) &&
 			( GameController.Instance.sceneOnlyArrowed != GameController.GameScene.SetupCorps )&&
 			( GameController.Instance.scene != GameController.GameScene.SetupCorps )) 
 		{
@@ -274,7 +274,7 @@ public class ProgressManager
 
 	public static bool	IsShopMenuEnabled()
 	{
-        if ((GameController.Instance.sceneOnlyArrowed != GameController.GameScene.NONE) &&
+        if ((GameController.Instance.sceneOnlyArrowed != GameController.GameScene.None) &&
             (GameController.Instance.sceneOnlyArrowed != GameController.GameScene.Shop) &&
             (GameController.Instance.scene != GameController.GameScene.Shop))
 		{
@@ -296,7 +296,7 @@ public class ProgressManager
 
 	public static bool	IsSearchMenuEnabled()
 	{	
-        if ((GameController.Instance.sceneOnlyArrowed != GameController.GameScene.NONE) &&
+        if ((GameController.Instance.sceneOnlyArrowed != GameController.GameScene.None) &&
             (GameController.Instance.sceneOnlyArrowed != GameController.GameScene.Search) &&
             (GameController.Instance.scene != GameController.GameScene.Search)) 
 		{
@@ -318,7 +318,7 @@ public class ProgressManager
 
 	public static bool	IsFriendMenuEnabled()
 	{
-        if ((GameController.Instance.sceneOnlyArrowed != GameController.GameScene.NONE) &&
+        if ((GameController.Instance.sceneOnlyArrowed != GameController.GameScene.None) &&
             (GameController.Instance.sceneOnlyArrowed != GameController.GameScene.Friend) &&
             (GameController.Instance.scene != GameController.GameScene.Friend))
 		{
@@ -338,7 +338,7 @@ public class ProgressManager
 
 	public static bool	IsOtherMenuEnabled()
 	{
-        if ((GameController.Instance.sceneOnlyArrowed != GameController.GameScene.NONE) &&
+        if ((GameController.Instance.sceneOnlyArrowed != GameController.GameScene.None) &&
             (GameController.Instance.sceneOnlyArrowed != GameController.GameScene.Menu) &&
             (GameController.Instance.scene != GameController.GameScene.Menu))
 		{

@@ -1,7 +1,4 @@
 using UnityEngine;
-using CustomLitJson;
-using PbTableUtil;
-using Quest.Waiting;
 
 
 public class EquipItemFrame_SS : SelectDlgItemBase<EquipItemData>

@@ -95,7 +95,7 @@ public class RankMatchGroupData : SavedBaseData
 	/// </summary>
 	public int GetRanking(int user_id)
 	{
-		int nSelfScore = System.Array.Find(this.arOpponentData, x => (x != null) && (x.rOpponentData.user_id == user_id)).nScore;
+		int nSelfScore = System.Array.Find(this.arOpponentData, x => (x != null) && (x.rOpponentData.user_id == (ulong)user_id)).nScore;
 		RankMatchOpponentData[] arRet = System.Array.FindAll(this.arOpponentData, x => (x != null) && (x.nScore > nSelfScore));
 		
 		return arRet.Length + 1;

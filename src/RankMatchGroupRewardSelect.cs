@@ -69,19 +69,19 @@ public class RankMatchGroupRewardSelect : RankingRewardSelect
     {
         switch (item.rankingRewardData.nTypeID)
         {
-        case ConstData.eP_REWARD_TYPE.playerData:
-            KTUIRoot.PlayerStatus(ConstData.Instance.playerData[item.rankingRewardData.nItemID], exerciseBtn: false, bFromQuest: true, nLv: 1);
+        case (int)GiftData.E_GIFT_TYPE.PLAYER:
+            KTUIRoot.PlayerStatus(ConstData.Instance.playerData[item.rankingRewardData.nItemID], false, true);
             break;
-        case ConstData.eP_REWARD_TYPE.sengokuEquipData:
+        case (int)GiftData.E_GIFT_TYPE.SENGOKU:
             KTUIRoot.ItemStatusConstData(ConstData.Instance.sengokuEquipData[item.rankingRewardData.nItemID]);
             break;
-        case ConstData.eP_REWARD_TYPE.weaponData:
+        case (int)GiftData.E_GIFT_TYPE.WEAPON:
             KTUIRoot.ItemStatusConstData(ConstData.Instance.weaponData[item.rankingRewardData.nItemID]);
             break;
-        case ConstData.eP_REWARD_TYPE.consumablesData:
-            KTUIRoot.ItemStatusConstData(ConstData.Instance.consumablesData[item.rankingRewardData.nItemID], false);
+        case (int)GiftData.E_GIFT_TYPE.CONSUMABLE:
+            KTUIRoot.ItemStatusConstData(ConstData.Instance.consumablesData[item.rankingRewardData.nItemID], null, false);
             break;
-        case ConstData.eP_REWARD_TYPE.warGodData:
+        case (int)GiftData.E_GIFT_TYPE.WARGOD:
             KTUIRoot.WarGodStatus(ConstData.Instance.warGodData[item.rankingRewardData.nItemID], false);
             break;
         }

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Message;
 
 /// <summary>
 /// Post-battle result screen that steps through opening, score count-up, placement, rank change,

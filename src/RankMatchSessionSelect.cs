@@ -56,7 +56,7 @@ public class RankMatchSessionSelect : SelectDlgBase< RankMatchSessionSelectItem,
 				case RankMatchSessionData.SessionStatus.Entry:
 				case RankMatchSessionData.SessionStatus.Matching:
 				case RankMatchSessionData.SessionStatus.Battle:
-					if( tabState == RankMatchSessionSelectRoot.ETabState.NotEntered ) {
+					if( tabState == RankMatchSessionSelectRoot.ETabState.Pending ) {
 						currList.Add(data);
 						AddItem(data.nSessionID, data);
 					}

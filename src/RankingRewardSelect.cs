@@ -261,20 +261,20 @@ public class RankingRewardSelect : SelectDlgBase<PointRewardSelectItem, PointRew
 	/// </summary>
 	protected override void OnDetail(PointRewardListData item) {
 		switch (item.rankingRewardData.nTypeID) {
-		case (int)MissionData.MISSION_BONUS_TYPE.PLAYER:
+		case (int)GiftData.E_GIFT_TYPE.PLAYER:
 			KTUIRoot.PlayerStatus(ConstData.Instance.playerData[item.rankingRewardData.nItemID], false, true);
 			break;
-		case (int)MissionData.MISSION_BONUS_TYPE.EQUIPMENT:
+		case (int)GiftData.E_GIFT_TYPE.SENGOKU:
 			KTUIRoot.ItemStatusConstData(ConstData.Instance.sengokuEquipData[item.rankingRewardData.nItemID], null);
 			break;
 
-		case (int)MissionData.MISSION_BONUS_TYPE.WEAPON:
+		case (int)GiftData.E_GIFT_TYPE.WEAPON:
 			KTUIRoot.ItemStatusConstData(ConstData.Instance.weaponData[item.rankingRewardData.nItemID], null);
 			break;
-		case (int)MissionData.MISSION_BONUS_TYPE.ITEM:
+		case (int)GiftData.E_GIFT_TYPE.CONSUMABLE:
 			KTUIRoot.ItemStatusConstData(ConstData.Instance.consumablesData[item.rankingRewardData.nItemID], null);
 			break;
-		case (int)MissionData.MISSION_BONUS_TYPE.WARGOD:
+		case (int)GiftData.E_GIFT_TYPE.WARGOD:
 			KTUIRoot.WarGodStatus(ConstData.Instance.warGodData[item.rankingRewardData.nItemID], false, null);
 			break;
 

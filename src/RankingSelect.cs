@@ -16,13 +16,13 @@ public class RankingSelect : SelectDlgBase <RankingSelectItem, RankingListData>
 	#endregion
 
 	#region property
-	public KTGameData.RankingData rankingData
+	public RankingData rankingData
     {
 		get;
 		set;
 	}
 
-    public KTGameData.RankingInfo rankInfo
+    public RankingInfo rankInfo
     {
         get;
         set;

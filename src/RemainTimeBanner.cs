@@ -1,4 +1,3 @@
-using KTUIDynamicInfo;
 using UnityEngine;
 
 public class RemainTimeBanner : ExMonoBehaviour

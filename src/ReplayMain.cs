@@ -137,7 +137,7 @@ public class ReplayMain : SceneMainBase
 		}else{
 			KTUIRoot.HideProcessing();
 			var message = new KTUIYesNo.Blocked();
-			if ( data.errorCode == (int)NetworkErrorNo.NO_RESULT ){
+			if ( data.errorCode == (int)E_ERROR.REPLAY_NOT_FOUND ){
 				// サーバーデータがなかった
 				yield return StartCoroutine( message.Message("リプレイデータが見つかりませんでした。\nすでに削除されている可能性があります。".Localize()) );
 			}else{

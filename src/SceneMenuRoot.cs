@@ -17,7 +17,7 @@ public class SceneMenuRoot : MonoBehaviour
 
 	// パーツ配置用インスタンス
 	public SimpleSelect menuRoot=null;
-	public ZENNEDEXButton	backButton=null;
+	public KTUIButton	backButton=null;
 	public GameObject objTitleText = null;
 
 	// パーツ状態

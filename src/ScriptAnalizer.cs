@@ -260,7 +260,7 @@ public class ScriptAnalizer
 						ptype = Tag_Base.ParamType.NoName;
 					} else {
 						ptype = Tag_Base.Name2ParamType ( analizer.param[i].name );
-						if ( ptype == Tag_Base.ParamType.NONE ) {
+						if ( ptype == Tag_Base.ParamType.None ) {
 							Error ( "Unknown Param '" + analizer.param[ i ].name + "'" );
 							return false;
 						}

@@ -5,7 +5,7 @@ using System.Collections;
 /// Name entry window. The owner either polls strInputName and bCancel, or waits on a Blocked
 /// through resultReciever.
 /// </summary>
-public class ScriptInputBox : ZENNEDEXWindowBase
+public class ScriptInputBox : KTUIWindowBase
 {
 	public GameObject objectText1;
     public GameObject objectText2;
@@ -43,7 +43,7 @@ public class ScriptInputBox : ZENNEDEXWindowBase
             isSelect = false;
 
             // 入力ウィンドウ開始
-            ScriptInputBox inputText = ZENNEDEXRoot.ScriptInputBox();
+            ScriptInputBox inputText = KTUIRoot.ScriptInputBox();
             if (parent != null)
             {
                 inputText.gameObject.ToChildObjectNCTrans(parent);
@@ -85,7 +85,7 @@ public class ScriptInputBox : ZENNEDEXWindowBase
         base.OnStart();
         if (objButtonDecide != null)
         {
-            objButtonDecide.GetComponent<ZENNEDEXButton>().disable = false;
+            objButtonDecide.GetComponent<KTUIButton>().disable = false;
         }
     }
     
@@ -99,9 +99,9 @@ public class ScriptInputBox : ZENNEDEXWindowBase
         {
             bool bflg = false;
             // Disables whichever decide button is current while the field is empty.
-            if (objInputBox.GetComponent<ZENNEDEXEditBox>().text == string.Empty)
+            if (objInputBox.GetComponent<KTUIEditBox>().text == string.Empty)
                 bflg = true;
-            objButtonDecide.GetComponent<ZENNEDEXButton>().disable = bflg;
+            objButtonDecide.GetComponent<KTUIButton>().disable = bflg;
         }
     }
     
@@ -125,7 +125,7 @@ public class ScriptInputBox : ZENNEDEXWindowBase
 		objectText2.ChangeText(strprompt);
 
         // 入力欄の説明文言
-        ZENNEDEXEditBox editBox = objInputBox.GetComponent<ZENNEDEXEditBox>();
+        KTUIEditBox editBox = objInputBox.GetComponent<KTUIEditBox>();
         if(editBox != null)
         {
             // Input is capped at 8 characters, matching the prompt text.
@@ -141,7 +141,7 @@ public class ScriptInputBox : ZENNEDEXWindowBase
             if (obj != null)
             {
                 obj.SetActive(true);
-                ZENNEDEXButton btn = obj.GetComponent<ZENNEDEXButton>();
+                KTUIButton btn = obj.GetComponent<KTUIButton>();
                 if (btn != null)
                 {
                     btn.messageReciever = this.gameObject;
@@ -177,7 +177,7 @@ public class ScriptInputBox : ZENNEDEXWindowBase
             if (obj != null)
             {
                 obj.SetActive(true);
-                ZENNEDEXButton btn = obj.GetComponent<ZENNEDEXButton>();
+                KTUIButton btn = obj.GetComponent<KTUIButton>();
                 if (btn != null)
                 {
                     btn.messageReciever = this.gameObject;
@@ -190,7 +190,7 @@ public class ScriptInputBox : ZENNEDEXWindowBase
             if (obj != null)
             {
                 obj.SetActive(true);
-                ZENNEDEXButton btn = obj.GetComponent<ZENNEDEXButton>();
+                KTUIButton btn = obj.GetComponent<KTUIButton>();
                 if (btn != null)
                 {
                     btn.messageReciever = this.gameObject;
@@ -202,7 +202,7 @@ public class ScriptInputBox : ZENNEDEXWindowBase
         GameObject objText = objInputBox.FindFromNameInChild("InputText");
         if(objText != null)
         {
-            ZENNEDEXDrawFont kfText = objText.GetComponent<ZENNEDEXDrawFont>();
+            KTUIDrawFont kfText = objText.GetComponent<KTUIDrawFont>();
             if(kfText != null)
             {
                 if (bDefault)
@@ -222,10 +222,10 @@ public class ScriptInputBox : ZENNEDEXWindowBase
 	/// </summary>
 	protected void PushButtonDecide()
 	{
-		if (objInputBox.GetComponent<ZENNEDEXEditBox>().text == string.Empty)
+		if (objInputBox.GetComponent<KTUIEditBox>().text == string.Empty)
 			return;
 
-		strWorkName = objInputBox.GetComponent<ZENNEDEXEditBox>().text ;
+		strWorkName = objInputBox.GetComponent<KTUIEditBox>().text ;
         // Trimmed so a name of spaces only is rejected, and surrounding spaces are not sent.
         strWorkName = strWorkName.Trim();
 		if( strWorkName == string.Empty )
@@ -279,7 +279,7 @@ public class ScriptInputBox : ZENNEDEXWindowBase
 			else
 			{
 				string strMessage = "その名前は入力できません\nもう一度入力してください".Localize();
-				ZENNEDEXRoot.Message(strMessage, null, null, SE_ID.ButtonError);
+				KTUIRoot.Message(strMessage, null, null, SE_ID.ButtonError);
 			}
 		}
 		else
@@ -319,7 +319,7 @@ public class ScriptInputBox : ZENNEDEXWindowBase
 			else
 			{
 				string strMessage = "名前登録に失敗しました\nもう一度入力してください".Localize();
-				ZENNEDEXRoot.Message(strMessage, null, null, SE_ID.ButtonError);
+				KTUIRoot.Message(strMessage, null, null, SE_ID.ButtonError);
 			}
 		}
 		else

@@ -34,7 +34,7 @@ public class ScriptTalkFace : AnimationCombineChild
 
 	public Back				back					= Back.Normal;
 	public SpriteRenderer	renderBack				= null;
-	public ZENNEDEXDrawWindow	winFrame				= null;
+	public KTUIDrawWindow	winFrame				= null;
 
 	public Sprite[]			backSprite				= null;
 
@@ -90,7 +90,7 @@ public class ScriptTalkFace : AnimationCombineChild
 				winFrame.color													= Color.gray;
 			}
 			if( objectName != null ) {
-				objectName.GetComponent<ZENNEDEXDrawFont>().cTextColor		= Color.gray;
+				objectName.GetComponent<KTUIDrawFont>().cTextColor		= Color.gray;
 			}
 		} else {
 			(faceIcon.GetComponent<Renderer>() as SpriteRenderer).color			= Color.white;
@@ -99,7 +99,7 @@ public class ScriptTalkFace : AnimationCombineChild
 				winFrame.color													= Color.white;
 			}
 			if( objectName != null ) {
-				objectName.GetComponent<ZENNEDEXDrawFont>().cTextColor		= Color.white;
+				objectName.GetComponent<KTUIDrawFont>().cTextColor		= Color.white;
 			}
 		}
 

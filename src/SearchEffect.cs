@@ -1,6 +1,5 @@
 using System.Collections;
 using UnityEngine;
-using ValraLix;
 
 /// <summary>
 /// Scene controller for the scouting reveal. It is driven by the State machine in OnUpdate, which
@@ -696,7 +695,7 @@ public class SearchEffect : SceneMainBase
 					// it. Rank-ups use fTimeRank and the rank animation. Other candidates use
 					// their own duration and appear as a silhouette.
 					this.scriptPlayerFileAnime.SetPlayer(this.EffectPlayerData[this.nCount].nID, (!bRankUp) ? SearchPlayerFile.EPlayerType.ePlayerSilhouette : SearchPlayerFile.EPlayerType.ePlayerNormal, 1);
-					this.scriptPlayerFileAnime.StartAnime((!bRankUp) ? this.fTimePlayer[this.nCount] : this.fTimeRank, (!bRankUp) ? SearchPlayerFile.EAnimeType.eAnimeTypeNormal : SearchPlayerFile.EAnimeType.eAnimeTypeRank);
+					this.scriptPlayerFileAnime.StartAnime((!bRankUp) ? this.fTimePlayer[this.nCount] : this.fTimeRank, (!bRankUp) ? SearchPlayerFile.EAnimeType.eAnimeTypeSmall : SearchPlayerFile.EAnimeType.eAnimeTypeRankUp);
 					this.scriptPlayerFileBase.SetPlayer(this.EffectPlayerData[this.nCount].nID, (!bRankUp) ? SearchPlayerFile.EPlayerType.ePlayerSilhouette : SearchPlayerFile.EPlayerType.ePlayerNormal, 1);
 					this.nCount++;
 					// After the last candidate, the counter tier matching the current rarity is
@@ -802,7 +801,7 @@ public class SearchEffect : SceneMainBase
 				else
 				{
 					this.scriptPlayerFileAnime.SetPlayer(this.EffectPlayerData[this.nCount].nID, (!bRankUp) ? SearchPlayerFile.EPlayerType.ePlayerSilhouette : SearchPlayerFile.EPlayerType.ePlayerNormal, 1);
-					this.scriptPlayerFileAnime.StartAnime((!bRankUp) ? this.fTimePlayer10[this.nCount] : this.fTimeRank, (!bRankUp) ? SearchPlayerFile.EAnimeType.eAnimeTypeNormal : SearchPlayerFile.EAnimeType.eAnimeTypeRank);
+					this.scriptPlayerFileAnime.StartAnime((!bRankUp) ? this.fTimePlayer10[this.nCount] : this.fTimeRank, (!bRankUp) ? SearchPlayerFile.EAnimeType.eAnimeTypeSmall : SearchPlayerFile.EAnimeType.eAnimeTypeRankUp);
 					this.scriptPlayerFileBase.SetPlayer(this.EffectPlayerData[this.nCount].nID, (!bRankUp) ? SearchPlayerFile.EPlayerType.ePlayerSilhouette : SearchPlayerFile.EPlayerType.ePlayerNormal, 1);
 				}
 				this.nCount++;

@@ -1,4 +1,3 @@
-using WebAPIRequest;
 
 /// <summary>
 /// Scene entry point for the search event; it adds nothing to SceneMainBase.

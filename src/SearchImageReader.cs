@@ -7,11 +7,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
-using MyXMLController;
-using MD5Object;
-using GlobalWork;
-using GlobalDefine;
-using CriWare;
 
 public class SearchImageReader : ResourceManager<Texture2D,Sprite>
 {

@@ -2108,7 +2108,7 @@ public class SearchMain : SceneMainBase
 		if( GameData.Instance.playerData.GetHavePlayerNum() > GameData.Instance.selfData.nPlayerLimit )
 		{
 			yield return StartCoroutine( playerLimitBreak.LimitBreakWindow( LimitBreakWindow.E_KIND.ePlayer  , null ));
-			if( ( playerLimitBreak.eSelect == LimitBreakWindow.Blocked.E_SELECT.eCancel ) )
+			if( ( playerLimitBreak.eSelect == LimitBreakWindow.Blocked.E_SELECT.eNo ) )
 			{	// キャンセル
 				yield break;
 			}
@@ -2120,7 +2120,7 @@ public class SearchMain : SceneMainBase
 			ConstShopItemData ShopItem = null;			
 			foreach (ConstShopItemData sd in GameData.Instance.shopData.GetShopItemList())
 			{
-				if (sd != null && sd.nKind == (int)ShopData.E_BUY_KIND.PLAYER_LIMITER)
+				if (sd != null && sd.nKind == (int)ConstShopItemData.E_KIND.PLAYER_LIMIT_LEVEL_UP)
 				{
 					ShopItem = sd;
 					break;

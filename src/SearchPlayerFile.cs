@@ -1,5 +1,4 @@
 using UnityEngine;
-using WebAPIRequest;
 
 /// <summary>
 /// Card panel for one player: portrait, name, family, stats and rarity stars. Detail is hidden per

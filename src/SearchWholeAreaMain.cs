@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using GameSave;
 
 /// <summary>
 /// Free search screen that spends support points, 100 per recruit.
@@ -101,7 +100,7 @@ public class SearchWholeAreaMain : SceneMainBase
 		// formation screen, or buy more slots.
 		if( GameData.Instance.playerData.GetHavePlayerNum() > GameData.Instance.selfData.nPlayerLimit ) {	//所持上限オーバー
 			yield return StartCoroutine( cPlayerBreakBlocked.LimitBreakWindow( LimitBreakWindow.E_KIND.ePlayer ) );
-			if( cPlayerBreakBlocked.eSelect == LimitBreakWindow.Blocked.E_SELECT.eCancel ) {	//キャンセル
+			if( cPlayerBreakBlocked.eSelect == LimitBreakWindow.Blocked.E_SELECT.eNo ) {	//キャンセル
 				yield break;
 			}else if( cPlayerBreakBlocked.eSelect == LimitBreakWindow.Blocked.E_SELECT.eOther ) {	//編成画面へ
 				GameController.Instance.SceneReply_Home_GoSetupCorps();

@@ -1638,7 +1638,7 @@ public abstract class SelectDlgBase<SelectDlgItem, DlgItemData> : KTUIWindowBase
 
             yield break;
         }
-        else if ((name.SplitName() == "Item"))
+        else if ((name.SplitName(0) == "Item"))
         {
             //スクリプトバトル関係の動作中の処理は無視
             if (ScriptController.Instance.IsRunScript() && !ScriptController.Instance.IsWaitEnd())
@@ -1647,7 +1647,7 @@ public abstract class SelectDlgBase<SelectDlgItem, DlgItemData> : KTUIWindowBase
             }
 
             //ボタン名から取得したIDでアイテムを検索
-            int nID = name.SplitNameInt();
+            int nID = name.SplitNameInt(1);
             if (multiSelect)    //リストを複数選択モードの場合
             {
                 // Indexing throws if the ID has no row on the current page. That holds for any
@@ -2015,10 +2015,10 @@ public abstract class SelectDlgBase<SelectDlgItem, DlgItemData> : KTUIWindowBase
     public void OnPushButtonLong(string name)
     {
         //リストボタンなら
-        if (name.SplitName() == "Item")
+        if (name.SplitName(0) == "Item")
         {
             //得ようとしたアイテムを取得する
-            int i = name.SplitNameInt();
+            int i = name.SplitNameInt(1);
             // Long press on a real row opens its details. Rows built from null data (negative IDs)
             // are ignored.
             if (i >= 0)

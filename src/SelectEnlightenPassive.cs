@@ -35,7 +35,7 @@ public class SelectEnlightenPassive : SelectDlgBase<SelectEnlightenPassiveButton
 	
 	#region SERIALIZED
 
-	public ZENNEDEXListBox objList = null;
+	public KTUIListBox objList = null;
 	public UnityEngine.GameObject prefabEnlightenPassiveButton = null;
 	public UnityEngine.GameObject selectNumText = null;
 
@@ -68,7 +68,7 @@ public class SelectEnlightenPassive : SelectDlgBase<SelectEnlightenPassiveButton
 		base.OnStart();
 
 		// Decide starts disabled until OnSelectedItem sees enough selections.
-		objectDecide.GetComponent<ZENNEDEXButton>().disable = true;
+		objectDecide.GetComponent<KTUIButton>().disable = true;
 
 	}
 	
@@ -123,9 +123,9 @@ public class SelectEnlightenPassive : SelectDlgBase<SelectEnlightenPassiveButton
 		int count = GetSelectedCount();
 		
 		if (isMaterialLayout)
-			objectDecide.GetComponent<ZENNEDEXButton>().disable = count <= 0;
+			objectDecide.GetComponent<KTUIButton>().disable = count <= 0;
 		else 
-			objectDecide.GetComponent<ZENNEDEXButton>().disable = count < nMaxSelect;
+			objectDecide.GetComponent<KTUIButton>().disable = count < nMaxSelect;
 		
 		
 		UpdateBottomParts();
@@ -145,7 +145,7 @@ public class SelectEnlightenPassive : SelectDlgBase<SelectEnlightenPassiveButton
 		skill_list_material = EnlightenFunc.GetNewPassiveSkillsList(this.basePlayer, this.materialPlayerList);
 		
 		// 枠選択のとき　はじめはディスエーブルに
-		objectDecide.GetComponent<ZENNEDEXButton>().disable = true;
+		objectDecide.GetComponent<KTUIButton>().disable = true;
 
 		// Order matters: listData must exist before UpdateList builds rows, and nMaxSelect before
 		// the counter text.

@@ -110,7 +110,7 @@ public class SelectEnlightenPassiveButton : SelectDlgItemBase<SelectEnlightenPas
 			passiveButton.SetActive(false);
 
 			passiveButtonNoPlayer.SetActive(true);
-			gameObject.GetComponent<ZENNEDEXBoundObject>().bound = new Rect(-0.5f, 0, 4.65f, 0.9f);
+			gameObject.GetComponent<KTUIBoundObject>().bound = new Rect(-0.5f, 0, 4.65f, 0.9f);
 			objFlashOnPush = passiveButtonNoPlayer.FindFromNameInChild("Frame", int.MaxValue);
 			objSelected = passiveButtonNoPlayer.FindFromNameInChild("Selected", int.MaxValue);
 			objSelectedText = passiveButtonNoPlayer.FindFromNameInChild("SelectedText", int.MaxValue);
@@ -209,7 +209,7 @@ public class SelectEnlightenPassiveButton : SelectDlgItemBase<SelectEnlightenPas
 		noSelectButton.SetActive(true);
 		passiveButtonNoPlayer.SetActive(false);
 		// Same bounds as the slot layout, so the hit area matches the narrower button.
-		gameObject.GetComponent<ZENNEDEXBoundObject>().bound = new Rect(-0.5f, 0, 4.65f, 0.9f);
+		gameObject.GetComponent<KTUIBoundObject>().bound = new Rect(-0.5f, 0, 4.65f, 0.9f);
 
 		objFlashOnPush = noSelectButton.FindFromNameInChild("Frame", int.MaxValue);
 		objSelected = noSelectButton.FindFromNameInChild("Selected", int.MaxValue);
@@ -258,7 +258,7 @@ public class SelectEnlightenPassiveButton : SelectDlgItemBase<SelectEnlightenPas
 		}
 		else if (name == "PlayerIcon")
 		{
-			ZENNEDEXRoot.PlayerStatus(playerData, false, false, 0, null, true, false);
+			KTUIRoot.PlayerStatus(playerData, false, false, 0, null, true, false);
 		} 
 
 	}
@@ -267,7 +267,7 @@ public class SelectEnlightenPassiveButton : SelectDlgItemBase<SelectEnlightenPas
 	{
 		if (name == "PlayerIcon")
 		{
-			ZENNEDEXRoot.PlayerStatus(playerData, false, false, 0, null, true, false);
+			KTUIRoot.PlayerStatus(playerData, false, false, 0, null, true, false);
 		} 
 	}
 	

@@ -867,7 +867,7 @@ public class SelectGridBase : ExMonoBehaviour	//コスト制限のあるキャ�
 		GetSettings().baPowers = baPowers;
 
 		GetSettings().bPowerSet = false;
-		List<ConstPowerListData> powerList = ConstPowerListData.GetReleasedList();
+		ConstPowerListData[] powerList = ConstPowerListData.GetReleasedList();
 		foreach (ConstPowerListData powerListData in powerList) {
 			// bPowerSet only looks at released powers, so bits for unreleased ones do not mark the
 			// filter as active.

@@ -98,7 +98,7 @@ public class SelectPassiveButton : ExMonoBehaviour
         }
         if (this.isBasePlayer)
         {
-            this.passiveButton.FindFromNameInChildWithCache("Chance", out this.objChance, int.MaxValue).SetActive(false);
+            this.passiveButton.FindFromNameInChildWithCache("Chance", ref this.objChance, int.MaxValue).SetActive(false);
             if (this.objCommonFrameBase == null)
             {
                 this.objCommonFrameBase = this.passiveButton.FindFromNameInChild("CommonFrame", int.MaxValue).FindFromNameInChild("Base", int.MaxValue);
@@ -107,7 +107,7 @@ public class SelectPassiveButton : ExMonoBehaviour
         }
         if (this.passiveSkill != null && this.passiveSkill.id > 0)
         {
-            this.passiveButton.FindFromNameInChildWithCache("Name", out this.objName, int.MaxValue).ChangeText(this.passiveSkill.name, false);
+            this.passiveButton.FindFromNameInChildWithCache("Name", ref this.objName, int.MaxValue).ChangeText(this.passiveSkill.name);
             if (!this.isBasePlayer)
             {
                 int chance = ConstPassiveSkill.CalculateSuccessionChance(this.basePlayer, this.materialPlayer, this.nPassiveIndex);
@@ -118,16 +118,16 @@ public class SelectPassiveButton : ExMonoBehaviour
                 {
                     chance += limitCampaign_Successionup;
                     chance = Mathf.Min(chance, 100);
-                    this.passiveButton.FindFromNameInChildWithCache("Chance_Param", out this.objChanceParam, int.MaxValue).SetObjectColor(GameColor.PlusValue);
+                    this.passiveButton.FindFromNameInChildWithCache("Chance_Param", ref this.objChanceParam, int.MaxValue).SetObjectColor(GameColor.PlusValue);
                 }
-                this.passiveButton.FindFromNameInChildWithCache("Chance_Param", out this.objChanceParam, int.MaxValue).ChangeText(chance + "%".Localize(), false);
+                this.passiveButton.FindFromNameInChildWithCache("Chance_Param", ref this.objChanceParam, int.MaxValue).ChangeText(chance + "%".Localize());
             }
         }
         if (this.isBasePlayer)
         {
             if (this.passiveSkill == null || this.passiveSkill.id == 0)
             {
-                this.passiveButton.FindFromNameInChildWithCache("Name", out this.objName, int.MaxValue).ChangeText("なし".Localize(), false);
+                this.passiveButton.FindFromNameInChildWithCache("Name", ref this.objName, int.MaxValue).ChangeText("なし".Localize());
                 this.detailButton.SetActive(false);
             }
         }

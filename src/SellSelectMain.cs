@@ -367,7 +367,7 @@ public class SellSelectMain : ShopSelectMain
 			// The name encodes "<listType>_<index>". OnPushButton parses it back, so the format
 			// and the index must stay in step with addItemList.
 			objectButton.name = arListType[index] + "_" + j;
-			objectButton.GetComponent<ZENNEDEXListButton>().messageReciever = gameObject;
+			objectButton.GetComponent<KTUIListButton>().messageReciever = gameObject;
 			UI_List.AddListItem(objectButton);
 		}
 
@@ -376,7 +376,7 @@ public class SellSelectMain : ShopSelectMain
 			if( objFilterButton != null ) {
 				UnityEngine.GameObject objectButton = UnityEngine.Object.Instantiate( objFilterButton, new UnityEngine.Vector3(0f, 0f, 0f), UnityEngine.Quaternion.identity) as UnityEngine.GameObject;
 				objectButton.name = "FilterClear";
-				objectButton.GetComponent<ZENNEDEXListButton>().messageReciever = gameObject;
+				objectButton.GetComponent<KTUIListButton>().messageReciever = gameObject;
 				UI_List.AddListItem(objectButton);
 			}
 		}
@@ -535,10 +535,10 @@ public class SellSelectMain : ShopSelectMain
 			AddItemEquip addItem = addItemList[index][id] as AddItemEquip;
 			if( isHave == true ) {
 				if( listType == E_LIST_TYPE.WEAPON ) {
-					list = ZENNEDEXRoot.ItemStatusList( weaponList.ToArray(), addItem.itemData, gameObject );
+					list = KTUIRoot.ItemStatusList( weaponList.ToArray(), addItem.itemData, gameObject );
 				}
 				else {
-					list = ZENNEDEXRoot.ItemStatusList( sengokuList.ToArray(), addItem.itemData, gameObject );
+					list = KTUIRoot.ItemStatusList( sengokuList.ToArray(), addItem.itemData, gameObject );
 				}
 			}
 			else {
@@ -550,7 +550,7 @@ public class SellSelectMain : ShopSelectMain
 			AddItemConsumable addItem = addItemList[index][id] as AddItemConsumable;
 			if( isHave == true ) {
 				ConsumableData consumableData = addItem.itemData as ConsumableData;
-				list = ZENNEDEXRoot.ItemStatusList( consumablesList.ToArray(), consumableData.consumable, true, gameObject );
+				list = KTUIRoot.ItemStatusList( consumablesList.ToArray(), consumableData.consumable, true, gameObject );
 			}
 			else {
 				parent.BroadcastMessage("SellConsumable", addItem.itemData);

@@ -226,14 +226,14 @@ public class SetupCorpsClassChangeCheckState : ExMonoBehaviour
 	{
 		if(bReset)
 		{
-			gameObject.FindFromNameInChild("Decide").GetComponent<ZENNEDEXButton>().disable = false;	
+			gameObject.FindFromNameInChild("Decide").GetComponent<KTUIButton>().disable = false;	
 		}else{
 			int	needCredit = (int)(10f * Mathf.Pow(10, nRank));
 			if(GameData.Instance.selfData.nCredit < needCredit)
 			{
-				gameObject.FindFromNameInChild("Decide").GetComponent<ZENNEDEXButton>().disable = true;	
+				gameObject.FindFromNameInChild("Decide").GetComponent<KTUIButton>().disable = true;	
 			}else{
-				gameObject.FindFromNameInChild("Decide").GetComponent<ZENNEDEXButton>().disable = false;	
+				gameObject.FindFromNameInChild("Decide").GetComponent<KTUIButton>().disable = false;	
 			}
 		}
 	}

@@ -296,7 +296,7 @@ public class SetupCorpsClassChangeMain : SceneMainBase
 			{
                 // Must match needStone in the check page.
                 int nNeedStone = 25;
-                ZENNEDEXYesNo.Blocked yesNo = new ZENNEDEXYesNo.Blocked();
+                KTUIYesNo.Blocked yesNo = new KTUIYesNo.Blocked();
 				//クラスチェンジ　拠点再設定用ｵﾌﾞｼﾞｪｸﾄ追加でフォーマットが手間になってきたので、、、
 				string strTop = StringExtension.Localize("貴石により職業を初期に\n戻すことが可能です。\n※何度でも設定は可能です。");
 
@@ -306,7 +306,7 @@ public class SetupCorpsClassChangeMain : SceneMainBase
                 string strTopBuy = string.Format(StringExtension.Localize("職業を戻すには貴石{0}が必要です。"), nNeedStone);
                 string strButtomBuy = StringExtension.Localize("貴石を購入しますか？");
 
-                ShopBillingYesNo	yesNoWindow = ZENNEDEXRoot.PaymentYesNoOther(strTop, strButtom, strTopBuy, strButtomBuy, nNeedStone, gameObject);
+                ShopBillingYesNo	yesNoWindow = KTUIRoot.PaymentYesNoOther(strTop, strButtom, strTopBuy, strButtomBuy, nNeedStone, gameObject);
 
                 yesNoWindow.resultReciever = yesNo;
                 // Polls every frame until the payment dialog reports a choice.
@@ -322,20 +322,20 @@ public class SetupCorpsClassChangeMain : SceneMainBase
 				// stops without asking.
 				if(GameData.Instance.consumableData.GetConsumableItem(41) == null)
 					yield break;
-				ZENNEDEXYesNo.Blocked yesNo = new ZENNEDEXYesNo.Blocked();
+				KTUIYesNo.Blocked yesNo = new KTUIYesNo.Blocked();
 				
 				yield return StartCoroutine(yesNo.YesNo(string.Format(StringExtension.Localize("{0}により職業を初期に戻すことが可能です。\n"+
 					"※何度でも設定は可能です。\n\n\n{1}に変更しますか？\n（現在の所持数：{2}個）") ,
 					GameData.Instance.consumableData.GetConsumableItem(41).name , ConstData.Instance.jobData[classChangeParam.nJob].GetRankName(classChangeParam.nRank),
-					GameData.Instance.consumableData.GetConsumableCount(41).ToString()),null, ZENNEDEXYesNo.ButtonID.Yes));
+					GameData.Instance.consumableData.GetConsumableCount(41).ToString()),null, KTUIYesNo.ButtonID.Yes));
 				
 				isOK = yesNo.isYes;
 			}
 		}else{
 			//通常職業だけの場合
 			
-			ZENNEDEXYesNo.Blocked yesNo = new ZENNEDEXYesNo.Blocked();
-			yield return StartCoroutine(yesNo.YesNo(string.Format(StringExtension.Localize("{0}に、\nクラスチェンジを行います。\n\n本当によろしいですか？") , ConstData.Instance.jobData[classChangeParam.nJob].GetRankName(classChangeParam.nRank)),null, ZENNEDEXYesNo.ButtonID.Yes));
+			KTUIYesNo.Blocked yesNo = new KTUIYesNo.Blocked();
+			yield return StartCoroutine(yesNo.YesNo(string.Format(StringExtension.Localize("{0}に、\nクラスチェンジを行います。\n\n本当によろしいですか？") , ConstData.Instance.jobData[classChangeParam.nJob].GetRankName(classChangeParam.nRank)),null, KTUIYesNo.ButtonID.Yes));
 			
 			isOK = yesNo.isYes;
 		}
@@ -382,7 +382,7 @@ public class SetupCorpsClassChangeMain : SceneMainBase
 				if(classChangeParam.bReset)
 				{
 					string		str = StringExtension.Localize("職業を初期に戻しました！");
-					ZENNEDEXYesNo.Blocked	message = new ZENNEDEXYesNo.Blocked();
+					KTUIYesNo.Blocked	message = new KTUIYesNo.Blocked();
 					yield return StartCoroutine( message.Message(str,null,false,0f) );
 					// Called twice to go back from Check to SelectPlayer so that another unit can
 					// be picked.
@@ -391,7 +391,7 @@ public class SetupCorpsClassChangeMain : SceneMainBase
 					// Gets the unit again by unique ID, because the old reference may be stale
 					// after RecieveData.
 					TargetPlayer = GameData.Instance.playerData.GetPlayerFromUniqueID(TargetPlayer.uniqueID);
-					ZENNEDEXRoot.PlayerStatus(TargetPlayer,false);
+					KTUIRoot.PlayerStatus(TargetPlayer,false);
 					
 					if( bUseGridList )
 					{

@@ -695,7 +695,7 @@ public class SetupCorpsEnlightenMain : SceneMainBase
             trianingData.nBeforeCost = bpdBefore.playerData.nCost;
             AsyncProcess_ResultData_Network<NetworkReceiveData_Enlighten> result = proc.GetResult(0) as AsyncProcess_ResultData_Network<NetworkReceiveData_Enlighten>;
             bool highEnlightenEntered = EnlightenFunc.IsPlayerHighEnlightened_ValueVer(result.recieveData.ne);
-            trianingData.result = ((!highEnlightenEntered) ? GameWorkData.TrainingWorkData.Result.UP : GameWorkData.TrainingWorkData.Result.HIGHUP);
+            trianingData.result = ((!highEnlightenEntered) ? GameWorkData.TrainingWorkData.Result.Enlighten : GameWorkData.TrainingWorkData.Result.HighEnlighten);
             GameData.Instance.RecieveData(result.recieveData.gd);
             trianingData.nEnlightenBefore = result.recieveData.oe;
             trianingData.nEnlightenAfter = result.recieveData.ne;

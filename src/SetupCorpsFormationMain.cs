@@ -13,7 +13,7 @@ public class SetupCorpsFormationMain : SceneMainBase
 	public PlayerSet_Formation[]			formationScript_all 			= new PlayerSet_Formation[GameDefine.MAX_FORMATION_USABLE_COUNT];
 	public GameObject[]						objDeckTitlePoint				= new GameObject[GameDefine.MAX_FORMATION_USABLE_COUNT];
 	public GameObject[]						objDeckTitlePointOn				= new GameObject[GameDefine.MAX_FORMATION_USABLE_COUNT];
-	private int								nUsableFormation				= GameDefine.MAX_FORMATION_DEFAULT;
+	private int								nUsableFormation				= GameDefine.MAX_FORMATION;
 
 	private BattlePlayerData[,]				__playerDataAll					= null;
 	private BattlePlayerData[]				__playerData					= null;
@@ -204,9 +204,9 @@ public class SetupCorpsFormationMain : SceneMainBase
 				__playerDataAll[j,i].actorID.nActorID					= j;
 				j++;
 			}
-			if( Deck[i].GetComponent<ZENNEDEXDragMove>() == null )
+			if( Deck[i].GetComponent<KTUIDragMove>() == null )
 			{
-				ZENNEDEXDragMove			dragMove							= Deck[i].AddComponent<ZENNEDEXDragMove>();
+				KTUIDragMove			dragMove							= Deck[i].AddComponent<KTUIDragMove>();
 				dragMove.mouseProcessType								= MouseProcessType.LongTouch;
 				dragMove.isCreateCollider								= false;
 				dragMove.isFlashOnPush									= false;
@@ -327,7 +327,7 @@ public class SetupCorpsFormationMain : SceneMainBase
 	}
 	public void EnableRemoveAllButton()
 	{
-		var buttonRemoveAll												= objRemoveAllButton.GetComponent<ZENNEDEXButton>();
+		var buttonRemoveAll												= objRemoveAllButton.GetComponent<KTUIButton>();
 		buttonRemoveAll.disable											= false;
 		if( GameData.Instance.eventWorkData != null && GameWorkData.Instance.isEventFormation && GameData.Instance.eventWorkData.IsLockedFormation(GameDefine.EVENT_FORMATION_RANDOM_START_NO+nDeckIndex) )
 		{
@@ -843,7 +843,7 @@ public class SetupCorpsFormationMain : SceneMainBase
 		BattlePlayerData[]				TempPlayerDataAll;
 		if( ClientSettingData.Instance.isOptimizedList )
 		{
-			scriptPlayerSelectGrid = ZENNEDEXRoot.PlayerSelectGrid( gameObject );
+			scriptPlayerSelectGrid = KTUIRoot.PlayerSelectGrid( gameObject );
 			
 			int							nCostRemain, nCostNum;
 			// The optimized grid adds back the replaced player's cost to the remaining cost. The
@@ -874,7 +874,7 @@ public class SetupCorpsFormationMain : SceneMainBase
 		}
 		else
 		{
-			scriptPlayerSelect			= ZENNEDEXRoot.PlayerSelect( gameObject );
+			scriptPlayerSelect			= KTUIRoot.PlayerSelect( gameObject );
 			int						nCostRemain, nCostNum;
 			nCostRemain				= GameData.Instance.selfData.nMaxCost - GetTotalCost();
 			nCostNum				= GetTotalCost();
@@ -917,14 +917,14 @@ public class SetupCorpsFormationMain : SceneMainBase
 	{
 		if( !bChangeScene )
 		{
-			ZENNEDEXRoot.PlayerStatusList( formationScript.GetBattlePlayerListSorted(), playerSelectingScript.battlePlayerData, isNoAnime, false, 1, gameObject );
+			KTUIRoot.PlayerStatusList( formationScript.GetBattlePlayerListSorted(), playerSelectingScript.battlePlayerData, isNoAnime, false, 1, gameObject );
 		}
 	}
 	public void PlayerMenuEquip( bool isNoAnime = false )
 	{
 		if( !bChangeScene )
 		{
-			ZENNEDEXRoot.PlayerStatus( playerEquip, isNoAnime, false, 1, gameObject, true );
+			KTUIRoot.PlayerStatus( playerEquip, isNoAnime, false, 1, gameObject, true );
 		}
 	}
 	public void OnPlayerMenu_Cancel()
@@ -1018,7 +1018,7 @@ public class SetupCorpsFormationMain : SceneMainBase
 		
 		// Special formation modes send -1 in place of the deck index.
 		int		nSendIndex					= ( GameWorkData.Instance.isEventFormation || GameWorkData.Instance.isForceEventFormation || GameWorkData.Instance.isExpeditionFormation || GameWorkData.Instance.isAssaultFormation ? -1 : nDeckIndex );
-		ZENNEDEXRoot.ShowProcessing( isForce: true );
+		KTUIRoot.ShowProcessing( isFade: true );
 		asyncProcess.Add( new AsyncProcess_Network<NetworkSendData_SetData_FormationData, NetworkRecieveData_SetData>( new NetworkSendData_SetData_FormationData( nSendIndex ) ) );
 		yield return asyncProcess.WaitEnd();
 		if( asyncProcess.isSuccess )
@@ -1035,7 +1035,7 @@ public class SetupCorpsFormationMain : SceneMainBase
 				var request = GameWorkData.Instance.ReadyBattleResource( GameWorkData.ReadyBattleResourceFlag.Player_NoRead );
 				while( request.isDone == false ) { yield return null; }
 			}
-			ZENNEDEXRoot.HideProcessing();
+			KTUIRoot.HideProcessing();
 			// 一時的な保存時に設定したfindexを、no変更に伴って変更する
 			if( GameWorkData.Instance.nTempSelectedFormation > -1 && bDecideButtonPush )
 			{
@@ -1059,7 +1059,7 @@ public class SetupCorpsFormationMain : SceneMainBase
 		}
 		else
 		{
-			ZENNEDEXRoot.HideProcessing();
+			KTUIRoot.HideProcessing();
 			GameController.Instance.SceneReply_Error_GotoTitle( asyncProcess.m_nErrorCode );
 		}
 	}
@@ -1071,7 +1071,7 @@ public class SetupCorpsFormationMain : SceneMainBase
 		if( GameData.Instance.FormationUsableCount != nUsableFormation )
 		{
 			bDecideButtonPush					= true;
-			ZENNEDEXYesNo.Blocked		yesNo		= new ZENNEDEXYesNo.Blocked();
+			KTUIYesNo.Blocked		yesNo		= new KTUIYesNo.Blocked();
 			yield return StartCoroutine( yesNo.Message( "編成枠数が変わりました".Localize() ) );
 			GameController.Instance.ChangeScene( GameController.GameScene.SetupCorpsFormation, true );
 			yield break;
@@ -1102,15 +1102,15 @@ public class SetupCorpsFormationMain : SceneMainBase
 		{
 			if( !isTotalCostNotOver() )
 			{
-				ZENNEDEXRoot.Message( "いずれかの部隊がコストを\nオーバーしています。".Localize() );
+				KTUIRoot.Message( "いずれかの部隊がコストを\nオーバーしています。".Localize() );
 			}
 			else if( !isTotalMemberNotOver() )
 			{
-				ZENNEDEXRoot.Message( string.Format( "いずれかの部隊が最大人数をオーバーしています。".Localize(), GameFuncs.GetBattleMemberMax() ) );
+				KTUIRoot.Message( string.Format( "いずれかの部隊が最大人数をオーバーしています。".Localize(), GameFuncs.GetBattleMemberMax() ) );
 			}
 			else if( !GameWorkData.Instance.isEventFormation && !GameWorkData.Instance.isForceEventFormation && !GameWorkData.Instance.isExpeditionFormation && !GameWorkData.Instance.isAssaultFormation && !isTotalMemberNotZero() )
 			{
-				ZENNEDEXRoot.Message( string.Format( "いずれの部隊も１人は部隊に入れる必要があります。".Localize(), GameFuncs.GetBattleMemberMax() ) );
+				KTUIRoot.Message( string.Format( "いずれの部隊も１人は部隊に入れる必要があります。".Localize(), GameFuncs.GetBattleMemberMax() ) );
 			}
 			else
 			{
@@ -1119,7 +1119,7 @@ public class SetupCorpsFormationMain : SceneMainBase
 				{
 					if( !isSamePalyerNotPut() )
 					{
-						ZENNEDEXRoot.Message( string.Format( "同一の武将を複数の部隊に\n配置することはできません。".Localize(), GameFuncs.GetBattleMemberMax() ) );
+						KTUIRoot.Message( string.Format( "同一の武将を複数の部隊に\n配置することはできません。".Localize(), GameFuncs.GetBattleMemberMax() ) );
 						yield break;
 					}
 				}
@@ -1145,8 +1145,8 @@ public class SetupCorpsFormationMain : SceneMainBase
 		else if( name == "Button_RemoveAll" )
 		{
 			bool yesnoResult					= false;
-			ZENNEDEXYesNo.Blocked		yesNo		= new ZENNEDEXYesNo.Blocked();
-			yield return StartCoroutine( yesNo.YesNo( "この部隊に登録された武将を\n全て解除します\n\n本当によろしいですか？".Localize(), null ,ZENNEDEXYesNo.ButtonID.Yes) );
+			KTUIYesNo.Blocked		yesNo		= new KTUIYesNo.Blocked();
+			yield return StartCoroutine( yesNo.YesNo( "この部隊に登録された武将を\n全て解除します\n\n本当によろしいですか？".Localize(), null ,KTUIYesNo.ButtonID.Yes) );
 			yesnoResult							= yesNo.isYes;
 			if( yesnoResult )
 			{
@@ -1285,8 +1285,8 @@ public class SetupCorpsFormationMain : SceneMainBase
 						if( GameData.Instance.FormationIndexUsable( i ) && GameData.Instance.formationData[i] != null && GameData.Instance.formationData[i].isSet( player ) )
 						{
 							bool		isYes		= false;
-							ZENNEDEXYesNo.Blocked		yesNo		= new ZENNEDEXYesNo.Blocked();
-							yield return StartCoroutine( yesNo.YesNo( "この武将は他部隊に編成中です。\n遠征中は魔境に出撃できませんが\nよろしいですか？".Localize(), null ,ZENNEDEXYesNo.ButtonID.Yes) );
+							KTUIYesNo.Blocked		yesNo		= new KTUIYesNo.Blocked();
+							yield return StartCoroutine( yesNo.YesNo( "この武将は他部隊に編成中です。\n遠征中は魔境に出撃できませんが\nよろしいですか？".Localize(), null ,KTUIYesNo.ButtonID.Yes) );
 							isYes		= yesNo.isYes;
 							if( !isYes )
 							{
@@ -1364,8 +1364,8 @@ public class SetupCorpsFormationMain : SceneMainBase
 		// confirmation below, which also undoes the equipment changes.
 		if( isUpdateFormationAll() )
 		{
-			ZENNEDEXYesNo.Blocked		yesNo		= new ZENNEDEXYesNo.Blocked();
-			yield return StartCoroutine( yesNo.YesNo( "いずれかの部隊の配置が変更されています。\n\n変更を保存します。\nよろしいですか？".Localize(), null ,ZENNEDEXYesNo.ButtonID.Yes) );
+			KTUIYesNo.Blocked		yesNo		= new KTUIYesNo.Blocked();
+			yield return StartCoroutine( yesNo.YesNo( "いずれかの部隊の配置が変更されています。\n\n変更を保存します。\nよろしいですか？".Localize(), null ,KTUIYesNo.ButtonID.Yes) );
 			isOK = yesNo.isYes;
 		}
 		if( isOK )
@@ -1373,21 +1373,21 @@ public class SetupCorpsFormationMain : SceneMainBase
 			if( !isTotalCostNotOver() )
 			{
 				bChangeScene					= false;
-				ZENNEDEXRoot.Message( "いずれかの部隊がコストを\nオーバーしています。".Localize() );
+				KTUIRoot.Message( "いずれかの部隊がコストを\nオーバーしています。".Localize() );
 				waitCoroutine.result			= ExMonoBehaviour.ChangeSceneResult.NG;
 				bDecideButtonPush				= false;
 			}
 			else if( !isTotalMemberNotOver() )
 			{
 				bChangeScene					= false;
-				ZENNEDEXRoot.Message( string.Format( "いずれかの部隊が最大人数をオーバーしています。".Localize(), GameFuncs.GetBattleMemberMax() ) );
+				KTUIRoot.Message( string.Format( "いずれかの部隊が最大人数をオーバーしています。".Localize(), GameFuncs.GetBattleMemberMax() ) );
 				waitCoroutine.result			= ExMonoBehaviour.ChangeSceneResult.NG;
 				bDecideButtonPush				= false;
 			}
 			else if( !GameWorkData.Instance.isEventFormation && !GameWorkData.Instance.isForceEventFormation && !GameWorkData.Instance.isExpeditionFormation && !GameWorkData.Instance.isAssaultFormation && !isTotalMemberNotZero() )
 			{
 				bChangeScene					= false;
-				ZENNEDEXRoot.Message( string.Format( "いずれの部隊も１人は部隊に入れる必要があります。".Localize(), GameFuncs.GetBattleMemberMax() ) );
+				KTUIRoot.Message( string.Format( "いずれの部隊も１人は部隊に入れる必要があります。".Localize(), GameFuncs.GetBattleMemberMax() ) );
 				waitCoroutine.result			= ExMonoBehaviour.ChangeSceneResult.NG;
 				bDecideButtonPush				= false;
 			}
@@ -1398,7 +1398,7 @@ public class SetupCorpsFormationMain : SceneMainBase
 					if( !isSamePalyerNotPut() )
 					{
 						bChangeScene			= false;
-						ZENNEDEXRoot.Message( string.Format( "同一の武将を複数の部隊に\n配置することはできません。".Localize(), GameFuncs.GetBattleMemberMax() ) );
+						KTUIRoot.Message( string.Format( "同一の武将を複数の部隊に\n配置することはできません。".Localize(), GameFuncs.GetBattleMemberMax() ) );
 						waitCoroutine.result	= ExMonoBehaviour.ChangeSceneResult.NG;
 						bDecideButtonPush		= false;
 						yield break;
@@ -1425,7 +1425,7 @@ public class SetupCorpsFormationMain : SceneMainBase
 			if( !isTotalCostNotOver() )
 			{
 				bChangeScene					= false;
-				ZENNEDEXRoot.Message( "いずれかの部隊がコストを\nオーバーしています。\n部隊編成を見直してください。".Localize() );
+				KTUIRoot.Message( "いずれかの部隊がコストを\nオーバーしています。\n部隊編成を見直してください。".Localize() );
 				waitCoroutine.result			= ExMonoBehaviour.ChangeSceneResult.NG;
 				bDecideButtonPush				= false;
 			}
@@ -1433,8 +1433,8 @@ public class SetupCorpsFormationMain : SceneMainBase
 			{
 				if( isUpdateFormationAll() )
 				{
-					ZENNEDEXYesNo.Blocked		yesNo		= new ZENNEDEXYesNo.Blocked();
-					yield return StartCoroutine( yesNo.YesNo( "変更を保存せずに\n別画面に移動します。\n\n本当によろしいですか？".Localize(), null ,ZENNEDEXYesNo.ButtonID.Yes) );
+					KTUIYesNo.Blocked		yesNo		= new KTUIYesNo.Blocked();
+					yield return StartCoroutine( yesNo.YesNo( "変更を保存せずに\n別画面に移動します。\n\n本当によろしいですか？".Localize(), null ,KTUIYesNo.ButtonID.Yes) );
 					isOK = yesNo.isYes;
 				}
 				if( isOK )
@@ -1472,7 +1472,7 @@ public class SetupCorpsFormationMain : SceneMainBase
 		if( !isTotalCostNotOver() && !bDecideButtonPush )
 		{
 			bChangeScene							= false;
-			ZENNEDEXRoot.Message( "いずれかの部隊がコストを\nオーバーしています。".Localize() );
+			KTUIRoot.Message( "いずれかの部隊がコストを\nオーバーしています。".Localize() );
 			return ExMonoBehaviour.ChangeSceneResult.NG;
 		}
 		// Mode flags are kept only when Decide was pressed and the scene returns to a map or to a

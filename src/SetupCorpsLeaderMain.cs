@@ -275,7 +275,7 @@ public class SetupCorpsLeaderMain : SceneMainBase
 			// be opened again.
 			if(playerStatus==null)
 			{
-				playerStatus=ZENNEDEXRoot.PlayerStatus(leaderPlayer, false, true, 1, gameObject);
+				playerStatus=KTUIRoot.PlayerStatus(leaderPlayer, false, true, 1, gameObject);
 			}
 		}
 
@@ -288,12 +288,12 @@ public class SetupCorpsLeaderMain : SceneMainBase
 			// Posting stays blocked until the server-given time has passed.
 			if (GameData.Instance.selfData.canTweetLeaderTime > System.DateTime.Now)
 			{
-				ZENNEDEXRoot.MessageL("1時間以内に10回以上投稿されたため、機能が一時的にブロックされています。\n※機能が復帰するのは最終投稿時刻から1時間後となります".Localize());
+				KTUIRoot.MessageL("1時間以内に10回以上投稿されたため、機能が一時的にブロックされています。\n※機能が復帰するのは最終投稿時刻から1時間後となります".Localize());
 				yield break;
 			}
 
-			ZENNEDEXYesNo.Blocked	yesNo	= new ZENNEDEXYesNo.Blocked();
-			yield return StartCoroutine(yesNo.YesNo("リーダー武将をTwitterに投稿します。よろしいですか？\n\n※現在設定しているリーダー武将を変更しても、今回のツイート内容はタイムラインに残ります".Localize(), null,ZENNEDEXYesNo.ButtonID.Yes));
+			KTUIYesNo.Blocked	yesNo	= new KTUIYesNo.Blocked();
+			yield return StartCoroutine(yesNo.YesNo("リーダー武将をTwitterに投稿します。よろしいですか？\n\n※現在設定しているリーダー武将を変更しても、今回のツイート内容はタイムラインに残ります".Localize(), null,KTUIYesNo.ButtonID.Yes));
 
 			if (!yesNo.isYes)
 				yield break;
@@ -308,7 +308,7 @@ public class SetupCorpsLeaderMain : SceneMainBase
 		{
 			if(playerStatus==null)
 			{
-				playerStatus=ZENNEDEXRoot.PlayerStatus(leaderPlayer, false, true, 1, gameObject);
+				playerStatus=KTUIRoot.PlayerStatus(leaderPlayer, false, true, 1, gameObject);
 			}
 		}
 	}
@@ -369,7 +369,7 @@ public class SetupCorpsLeaderMain : SceneMainBase
 				this.playerSelect.UpdateList();
 			}
 			
-			ZENNEDEXYesNo.Blocked	yesNo	= new ZENNEDEXYesNo.Blocked();
+			KTUIYesNo.Blocked	yesNo	= new KTUIYesNo.Blocked();
 			yield return StartCoroutine(yesNo.Message(this.leaderPlayer.name + "をリーダーにしました".Localize()));
 		}
 		else

@@ -203,7 +203,7 @@ public class SetupCorpsLevelupCheckState : ExMonoBehaviour
 				objMaxupLevelRate.SetObjectColor(GameColor.NormalText);
 			}
 
-			ZENNEDEXBar	goExpAddBar	= gameObject.FindFromNameInChildWithCache ("ExpAddBar", ref objExpAddBar).GetComponent<ZENNEDEXBar>();
+			KTUIBar	goExpAddBar	= gameObject.FindFromNameInChildWithCache ("ExpAddBar", ref objExpAddBar).GetComponent<KTUIBar>();
 			// The EXP needed is looked up for the predicted level, so the playerLevel table must
 			// cover nLevel + nUpLevel.
 			uint	unExpLevel	= ConstData.Instance.playerLevel[this.playerScript.playerData.nLevel + this.m_levelupParam.nUpLevel].unExp;
@@ -222,7 +222,7 @@ public class SetupCorpsLevelupCheckState : ExMonoBehaviour
 			if (fRateAdd > 1.0f)	fRateAdd	= 1.0f;
 
 			goExpAddBar.rate	= fRateAdd;
-			goExpAddBar	= gameObject.FindFromNameInChildWithCache ("ExpBar", ref objExpBar).GetComponent<ZENNEDEXBar>();
+			goExpAddBar	= gameObject.FindFromNameInChildWithCache ("ExpBar", ref objExpBar).GetComponent<KTUIBar>();
 
 			float	fRate	= 0.0f;
 
@@ -247,7 +247,7 @@ public class SetupCorpsLevelupCheckState : ExMonoBehaviour
             {
                 return;
             }
-            ZENNEDEXRoot.PlayerStatus(this.playerScript.playerData, false, true, 0, null, true, false);
+            KTUIRoot.PlayerStatus(this.playerScript.playerData, false, true, 0, null, true, false);
         }
         else if (name.SplitName(0, '_') == "FoodPlayer")
         {
@@ -269,7 +269,7 @@ public class SetupCorpsLevelupCheckState : ExMonoBehaviour
                 }
                 list.Add(this.foodPlayers[i].playerData);
             }
-            ZENNEDEXRoot.PlayerStatusList(list.ToArray(), CheckFoodPlayer, false, true, 0, null, -1, false, false);
+            KTUIRoot.PlayerStatusList(list.ToArray(), CheckFoodPlayer, false, true, 0, null, -1, false, false);
         }
     }
 
@@ -332,11 +332,11 @@ public class SetupCorpsLevelupCheckState : ExMonoBehaviour
 
         if (!bEnable)
         {
-			gameObject.FindFromNameInChildWithCache ("Decide", ref objDecide).GetComponent<ZENNEDEXButton>().disable = true;
+			gameObject.FindFromNameInChildWithCache ("Decide", ref objDecide).GetComponent<KTUIButton>().disable = true;
         }
         else
         {
-			gameObject.FindFromNameInChildWithCache ("Decide", ref objDecide).GetComponent<ZENNEDEXButton>().disable = false;
+			gameObject.FindFromNameInChildWithCache ("Decide", ref objDecide).GetComponent<KTUIButton>().disable = false;
         }
     }
 }

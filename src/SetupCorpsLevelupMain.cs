@@ -144,8 +144,8 @@ public class SetupCorpsLevelupMain : SceneMainBase
             {
                 if (isOK)
                 {
-                    ZENNEDEXYesNo.Blocked yN = new ZENNEDEXYesNo.Blocked();
-                    yield return base.StartCoroutine(yN.YesNo(string.Format("レベルが上限を超えるため\n突破率が加算されない\n師範武将がいます。\n\n本当によろしいですか？".Localize(), new object[0]), null, ZENNEDEXYesNo.ButtonID.Yes));
+                    KTUIYesNo.Blocked yN = new KTUIYesNo.Blocked();
+                    yield return base.StartCoroutine(yN.YesNo(string.Format("レベルが上限を超えるため\n突破率が加算されない\n師範武将がいます。\n\n本当によろしいですか？".Localize(), new object[0]), null, KTUIYesNo.ButtonID.Yes));
                     isOK = yN.isYes;
                 }
             }
@@ -251,22 +251,22 @@ public class SetupCorpsLevelupMain : SceneMainBase
                 }
                 if (isRareLevel)
                 {
-                    ZENNEDEXYesNo.Blocked yN = new ZENNEDEXYesNo.Blocked();
-                    yield return base.StartCoroutine(yN.YesNo(string.Format("選択した師範武将{0}人を失い\n訓練を行います。\n\n☆2の武将が含まれています。\n\n本当によろしいですか？".Localize(), nFoodNum), null, ZENNEDEXYesNo.ButtonID.Yes));
+                    KTUIYesNo.Blocked yN = new KTUIYesNo.Blocked();
+                    yield return base.StartCoroutine(yN.YesNo(string.Format("選択した師範武将{0}人を失い\n訓練を行います。\n\n☆2の武将が含まれています。\n\n本当によろしいですか？".Localize(), nFoodNum), null, KTUIYesNo.ButtonID.Yes));
                     isOK = yN.isYes;
                 }
                 else
                 {
-                    ZENNEDEXYesNo.Blocked yN = new ZENNEDEXYesNo.Blocked();
-                    yield return base.StartCoroutine(yN.YesNo(string.Format("選択した師範武将{0}人を失い\n訓練を行います。\n\n本当によろしいですか？".Localize(), nFoodNum), null, ZENNEDEXYesNo.ButtonID.Yes));
+                    KTUIYesNo.Blocked yN = new KTUIYesNo.Blocked();
+                    yield return base.StartCoroutine(yN.YesNo(string.Format("選択した師範武将{0}人を失い\n訓練を行います。\n\n本当によろしいですか？".Localize(), nFoodNum), null, KTUIYesNo.ButtonID.Yes));
                     isOK = yN.isYes;
                 }
                 if (result.bOver)
                 {
                     if (isOK)
                     {
-                        ZENNEDEXYesNo.Blocked yN = new ZENNEDEXYesNo.Blocked();
-                        yield return base.StartCoroutine(yN.YesNo(string.Format("レベルが上限を超えるため\n突破率が加算されない\n師範武将がいます。\n\n本当によろしいですか？".Localize(), new object[0]), null, ZENNEDEXYesNo.ButtonID.Yes));
+                        KTUIYesNo.Blocked yN = new KTUIYesNo.Blocked();
+                        yield return base.StartCoroutine(yN.YesNo(string.Format("レベルが上限を超えるため\n突破率が加算されない\n師範武将がいます。\n\n本当によろしいですか？".Localize(), new object[0]), null, KTUIYesNo.ButtonID.Yes));
                         isOK = yN.isYes;
                     }
                 }
@@ -618,8 +618,8 @@ public class SetupCorpsLevelupMain : SceneMainBase
             {
                 if (this.Playerfood[i] != null)
                 {
-                    var nCorpsMaxLv = this.Playerfood[i].GetPassiveEffectList(PassiveSkillEffectID.IncreaseMaxLevel).GetTotalEffect();
-                    var nIncreaseMaxLvSp = this.Playerfood[i].GetPassiveEffectList(PassiveSkillEffectID.IncreaseMaxLevelSp).GetTotalEffect();
+                    var nCorpsMaxLv = ConstPassiveSkill.GetTotalEffect(this.Playerfood[i].GetPassiveEffectList(PassiveSkillEffectID.IncreaseMaxLevel));
+                    var nIncreaseMaxLvSp = ConstPassiveSkill.GetTotalEffect(this.Playerfood[i].GetPassiveEffectList(PassiveSkillEffectID.IncreaseMaxLevelSp));
 					// The target can never also be one of its own mentors. When the target
 					// changes, any slot already holding it is emptied.
 					if (this.PlayerPowerUp.uniqueID == this.Playerfood[i].uniqueID)
@@ -693,8 +693,8 @@ public class SetupCorpsLevelupMain : SceneMainBase
 	                	    }
 	                	    // Mentors carrying a PowerRestriction passive are only allowed onto a
 	                	    // target whose nPower equals that value.
-	                	    if(this.Playerfood[i].GetPassiveEffectList(PassiveSkillEffectID.PowerRestriction).GetTotalEffect() > 0 &&
-	                	       this.Playerfood[i].GetPassiveEffectList(PassiveSkillEffectID.PowerRestriction).GetTotalEffect() != this.PlayerPowerUp.nPower)
+	                	    if(ConstPassiveSkill.GetTotalEffect(this.Playerfood[i].GetPassiveEffectList(PassiveSkillEffectID.PowerRestriction)) > 0 &&
+	                	       ConstPassiveSkill.GetTotalEffect(this.Playerfood[i].GetPassiveEffectList(PassiveSkillEffectID.PowerRestriction)) != this.PlayerPowerUp.nPower)
 	                	    {
 	                	        this.Playerfood[i] = null;
 	                	        bchange = true;

@@ -230,7 +230,7 @@ public class SetupCorpsPromoteCheckState : ExMonoBehaviour
 		objPromoteExpValuePredictBlock.gameObject.SetActive((nExpNowPoint < nExpDispPoint));
 		
 		// ゲージを作る
-		ZENNEDEXBar uiBar = objPromoteExpGaugeBlock.FindFromNameInChildWithCache("ExpAddBar", ref objPromoteExpGaugeBarDiff).GetComponent<ZENNEDEXBar>();
+		KTUIBar uiBar = objPromoteExpGaugeBlock.FindFromNameInChildWithCache("ExpAddBar", ref objPromoteExpGaugeBarDiff).GetComponent<KTUIBar>();
 		// Both gauges are clamped to 1.0, and the current value is not capped before it is
 		// divided.
 		float fGauge = (float)nExpDispPoint / (float)nExpMax;
@@ -238,7 +238,7 @@ public class SetupCorpsPromoteCheckState : ExMonoBehaviour
 		fGauge = (fGauge > 1.0f ) ? 1.0f : fGauge;
 		uiBar.rate = fGauge;
 		// 今のやつ
-		uiBar = objPromoteExpGaugeBlock.FindFromNameInChildWithCache("ExpBar", ref objPromoteExpGaugeBarOrig).GetComponent<ZENNEDEXBar>();
+		uiBar = objPromoteExpGaugeBlock.FindFromNameInChildWithCache("ExpBar", ref objPromoteExpGaugeBarOrig).GetComponent<KTUIBar>();
 		fGauge = (float)nExpNowPoint / (float)nExpMax;
 		// もし、１００を超えていたら、１００％で設定しておく。
 		fGauge = (fGauge > 1.0f ) ? 1.0f : fGauge;
@@ -251,7 +251,7 @@ public class SetupCorpsPromoteCheckState : ExMonoBehaviour
 		{
 			if (playerScript.playerData != null)
 			{
-				ZENNEDEXRoot.PlayerStatus( playerScript.playerData,false,true );
+				KTUIRoot.PlayerStatus( playerScript.playerData,false,true );
 			}
 		}
 		else if (name.SplitName(0, '_') == "FoodPlayer")
@@ -272,7 +272,7 @@ public class SetupCorpsPromoteCheckState : ExMonoBehaviour
 					}
 				}
 				
-				ZENNEDEXRoot.PlayerStatusList(list.ToArray(), playerTarget);
+				KTUIRoot.PlayerStatusList(list.ToArray(), playerTarget);
 			}
 		}
 	}
@@ -299,12 +299,12 @@ public class SetupCorpsPromoteCheckState : ExMonoBehaviour
 		if (!bEnable)
 		{
 			// 決定ボタンを使用不可
-			this.gameObject.FindFromNameInChildWithCache("Decide", ref this.objDecide).GetComponent<ZENNEDEXButton>().disable = true;
+			this.gameObject.FindFromNameInChildWithCache("Decide", ref this.objDecide).GetComponent<KTUIButton>().disable = true;
 		}
 		else
 		{
 			// 決定ボタンを使用可能
-			this.gameObject.FindFromNameInChildWithCache("Decide", ref this.objDecide).GetComponent<ZENNEDEXButton>().disable = false;
+			this.gameObject.FindFromNameInChildWithCache("Decide", ref this.objDecide).GetComponent<KTUIButton>().disable = false;
 		}
 	}
 }

@@ -69,7 +69,7 @@ public class SetupCorpsPromoteMain : SceneMainBase
 			"昇任武将選択".Localize(),
 			"師範武将選択".Localize()
 		};
-		GameWorkData.Instance.TogglePlayerLevelUpData(isOn: false);
+		GameWorkData.Instance.TogglePlayerLevelUpData(bToggle: false);
 	}
 
 	protected override void OnStart()
@@ -319,7 +319,7 @@ public class SetupCorpsPromoteMain : SceneMainBase
 					GameWorkData.Instance.trainingWorkData.playerTraining = playerTraining;
 					GameWorkData.Instance.trainingWorkData.promoteResultPlayer = playerResult;
 					GameWorkData.Instance.trainingWorkData.foodPlayer = playerFood;
-					GameWorkData.Instance.trainingWorkData.result = (isBig ? GameWorkData.TrainingWorkData.Result.PromoteBigSuccess : GameWorkData.TrainingWorkData.Result.PromoteSuccess);
+					GameWorkData.Instance.trainingWorkData.result = (isBig ? GameWorkData.TrainingWorkData.Result.PromoteBig : GameWorkData.TrainingWorkData.Result.Promote);
 					GameWorkData.Instance.trainingWorkData.nPlayerPromoteID = nSelectPromoteID;
 					// The cached progress is reset after a promotion so the next attempt on this
 					// entry starts from zero.
@@ -392,7 +392,7 @@ public class SetupCorpsPromoteMain : SceneMainBase
 			GameWorkData.Instance.trainingWorkData.playerTraining = playerTraining;
 			GameWorkData.Instance.trainingWorkData.promoteResultPlayer = playerResult;
 			GameWorkData.Instance.trainingWorkData.foodPlayer = playerFood;
-			GameWorkData.Instance.trainingWorkData.result = (isBig ? GameWorkData.TrainingWorkData.Result.PromoteBigSuccess : GameWorkData.TrainingWorkData.Result.PromoteSuccess);
+			GameWorkData.Instance.trainingWorkData.result = (isBig ? GameWorkData.TrainingWorkData.Result.PromoteBig : GameWorkData.TrainingWorkData.Result.Promote);
 			GameWorkData.Instance.trainingWorkData.nPlayerPromoteID = nSelectPromoteID;
 			GameWorkData.Instance.aPlayerPromoteList[nSelectPromoteID] = 0;
 			GameController.Instance.ChangeScene(GameController.GameScene.PromoteAnimation);

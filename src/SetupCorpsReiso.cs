@@ -69,7 +69,7 @@ public class SetupCorpsReiso : SceneMainBase
         // only the clone is parented and slid.
         this.objParent = UnityEngine.Object.Instantiate<GameObject>(new GameObject("Parent"));
         this.objParent.transform.parent = base.transform;
-        Vector3 localPosition = base.gameObject.FindFromNameInChildWithCache("ReisoConfirm", out this.objConfirmPage, int.MaxValue).transform.localPosition;
+        Vector3 localPosition = base.gameObject.FindFromNameInChildWithCache("ReisoConfirm", ref this.objConfirmPage, int.MaxValue).transform.localPosition;
         // The effect page takes the confirm page's height and depth but stays centered
         // horizontally.
         this.effectPage.transform.localPosition = new Vector3(0f, localPosition.y, localPosition.z);
@@ -138,7 +138,7 @@ public class SetupCorpsReiso : SceneMainBase
             this.arPagesObj[j].transform.localPosition = new Vector3(posX, 0f, 0f);
             posX += pageWidth;
         }
-        this.objSceneMenuRoot.GetComponent<SceneMenuRoot>().objTitleText.ChangeText(this.strTitles[this.nCurrentPage], false);
+        this.objSceneMenuRoot.GetComponent<SceneMenuRoot>().objTitleText.ChangeText(this.strTitles[this.nCurrentPage]);
         if (this.bUseGridList)
         {
             this.basePlayerSelectG = this.arPagesObj[0].GetComponent<PlayerSelectSGrid>();
@@ -210,7 +210,7 @@ public class SetupCorpsReiso : SceneMainBase
             this.fSpeed = 10f;
         }
         this.isMoving = true;
-        this.objSceneMenuRoot.GetComponent<SceneMenuRoot>().objTitleText.ChangeText(this.strTitles[this.nCurrentPage], false);
+        this.objSceneMenuRoot.GetComponent<SceneMenuRoot>().objTitleText.ChangeText(this.strTitles[this.nCurrentPage]);
     }
 
     public void OnPushButton(string name)

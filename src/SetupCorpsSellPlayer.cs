@@ -110,7 +110,7 @@ public class SetupCorpsSellPlayer : SceneMainBase
                     n++;
                 }
             }
-            int nRewardCredit = sellPlayers.GetPlayerSellReward(out bCaution);
+            int nRewardCredit = sellPlayers.GetPlayerSellReward(ref bCaution);
             int nRewardEmployTicket = sellPlayers.GetEmployTicketNum();
             bool isOK = true;
             if (bCaution)
@@ -193,7 +193,7 @@ public class SetupCorpsSellPlayer : SceneMainBase
                 n++;
             }
         }
-        int nRewardCredit = sellPlayers.GetPlayerSellReward(out bCaution);
+        int nRewardCredit = sellPlayers.GetPlayerSellReward(ref bCaution);
         int nRewardEmployTicket = sellPlayers.GetEmployTicketNum();
         bool isOK = true;
         if (nRewardCredit + GameData.Instance.selfData.nCredit > 99999999 || nRewardEmployTicket + GameData.Instance.selfData.nEmployTicket > 99999)

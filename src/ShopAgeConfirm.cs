@@ -1,10 +1,10 @@
 using UnityEngine;
 
-class ShopAgeConfirm : ZENNEDEXWindowBase
+class ShopAgeConfirm : KTUIWindowBase
 {
 	public GameObject objExplain;
 	public GameObject objWarning;
-    public ZENNEDEXButton[] arButtons;
+    public KTUIButton[] arButtons;
 	public GameObject[]	arTexts;
     public GameObject receiverObject;
 	public string     callbackFunc;

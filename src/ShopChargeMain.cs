@@ -235,7 +235,7 @@ public class ShopChargeMain : KTUIWindowBase
 		this.scriptList.isRender = true;
 		
 		// 年齢確認がまだの場合は表示する
-		if(GameData.Instance.shopData.eStatus == ShopData.AgeConfirmation.Before)
+		if(GameData.Instance.shopData.eStatus == ShopData.E_RESTRICTION_STATUS.INVALID)
 		{
 			var age = GameObject.Instantiate( this.ageConfirm ) as GameObject;
 			age.GetComponent<ShopAgeConfirm>().receiverObject = this.gameObject;

@@ -3,7 +3,7 @@ using System.Collections;
 
 public class ShopCreditMain : SceneMainBase
 {
-	public ZENNEDEXButton[]			tabs;
+	public KTUIButton[]			tabs;
 	public GameObject			shopList;
 	public GameObject			objParent;
 	public GameObject			objShopDetail;
@@ -99,7 +99,7 @@ public class ShopCreditMain : SceneMainBase
 		//素材IDを探す
 		System.Collections.Generic.List<int> materialIds = new System.Collections.Generic.List<int>();
 		for(int i=0;i<ConstData.Instance.equipMaterialTable.Length;i++){
-			ConstEquipMaterialData data = ConstData.Instance.equipMaterialTable[i];
+			ConstEquipMaterialTable data = ConstData.Instance.equipMaterialTable[i];
 			if(data != null){
 				if(data.baseMaterial > 0 && !materialIds.Contains(data.baseMaterial))
 					materialIds.Add(data.baseMaterial);
@@ -330,12 +330,12 @@ public class ShopCreditMain : SceneMainBase
 				break;
 			}
 
-			ZENNEDEXYesNo.Blocked yesNo = new ZENNEDEXYesNo.Blocked();;
+			KTUIYesNo.Blocked yesNo = new KTUIYesNo.Blocked();;
 
 			LimitBreakWindow.Blocked playerLimitBreak = new LimitBreakWindow.Blocked();
 			yield return StartCoroutine(playerLimitBreak.LimitBreakWindow(LimitBreakWindow.E_KIND.eItem));
 
-			if(playerLimitBreak.eSelect == LimitBreakWindow.Blocked.E_SELECT.eCancel)
+			if(playerLimitBreak.eSelect == LimitBreakWindow.Blocked.E_SELECT.eNo)
 			{
 				result.isOK = false;
 				break;
@@ -366,7 +366,7 @@ public class ShopCreditMain : SceneMainBase
 				result.isOK = false;
 				break;
 			}
-			ShopBillingYesNo yesNoWindow= ZENNEDEXRoot.PaymentYesNo( ShopData.E_PAYMENT_TYPE.SHOP_ITEM, ShopItem, gameObject, null );
+			ShopBillingYesNo yesNoWindow= KTUIRoot.PaymentYesNo( ShopData.E_PAYMENT_TYPE.SHOP_ITEM, ShopItem, gameObject, null );
 			yesNoWindow.resultReciever = yesNo;
 			while (!yesNo.isSelect) {
 				// 決定を押されていない間は処理しない
@@ -508,7 +508,7 @@ public class ShopCreditMain : SceneMainBase
 			// they are.
 			string getMsg = itemData.name + "\n" + nNum + "個を購入しました。".Localize();
 
-			ZENNEDEXYesNo.Blocked yesNo = new ZENNEDEXYesNo.Blocked();
+			KTUIYesNo.Blocked yesNo = new KTUIYesNo.Blocked();
 			yield return StartCoroutine(yesNo.Message(getMsg));
 
 			RefreshList();
@@ -556,7 +556,7 @@ public class ShopCreditMain : SceneMainBase
 			// Equipment is always bought one at a time; nNum applies only to consumables.
 			string getMsg = itemName + "\n1個を購入しました。".Localize();
 
-			ZENNEDEXYesNo.Blocked yesNo = new ZENNEDEXYesNo.Blocked();
+			KTUIYesNo.Blocked yesNo = new KTUIYesNo.Blocked();
 			yield return StartCoroutine(yesNo.Message(getMsg));
 
 			RefreshList();
@@ -747,35 +747,35 @@ public class ShopCreditMain : SceneMainBase
 					else
 						szDirect += "▲";
 
-					objSortButton.GetComponent<ZENNEDEXButton>().SetButtonText( szDirect );
+					objSortButton.GetComponent<KTUIButton>().SetButtonText( szDirect );
 
 					// On the consumable tab only the special filter marks the button as selected.
 					// On the other tabs it is the narrow type or the weapon category, where a
-					// value above NONE and other than ALL counts as filtering.
+					// value above 0 and other than All counts as filtering.
 					if(eListType == ShopSelectMain.E_LIST_TYPE.CONSUMABLE){
 						if(nFilter > 0){
 							objSortButton.FindFromNameInChild("Selected").SetActive(true);
-							objSortButton.GetComponent<ZENNEDEXButton>().textObject.SetObjectColor( GameColor.Dark );
+							objSortButton.GetComponent<KTUIButton>().textObject.SetObjectColor( GameColor.Dark );
 						}else{
 							objSortButton.FindFromNameInChild("Selected").SetActive(false);
-							objSortButton.GetComponent<ZENNEDEXButton>().textObject.SetObjectColor( GameColor.FixText );
+							objSortButton.GetComponent<KTUIButton>().textObject.SetObjectColor( GameColor.FixText );
 						}
 					}else{
 						bool bSelect = false; //選択しているかどうか
 						int nNarrow = currentSortSetting.nNarrowType; //絞り込み条件
-						if(nNarrow > (int)ShopSelectMain.E_NARROW.NONE && nNarrow != (int)ShopSelectMain.E_NARROW.ALL){
+						if(nNarrow > (int)SortSetting.NarrowType.INVALID && nNarrow != (int)SortSetting.NarrowType.All){
 							bSelect |= bFilter;
 						}
-						if(currentSortSetting.nWeaponCategory > (int)ShopSelectMain.E_WEAPON_NARROW.NONE &&
-						   currentSortSetting.nWeaponCategory != (int)ShopSelectMain.E_WEAPON_NARROW.ALL){
+						if(currentSortSetting.nWeaponCategory > (int)SortSetting.EquipCategoryType.Start &&
+						   currentSortSetting.nWeaponCategory != (int)SortSetting.EquipCategoryType.All){
 							bSelect |= bFilter;
 						}
 						if(bSelect){
 							objSortButton.FindFromNameInChild("Selected").SetActive(true);
-							objSortButton.GetComponent<ZENNEDEXButton>().textObject.SetObjectColor( GameColor.Dark );
+							objSortButton.GetComponent<KTUIButton>().textObject.SetObjectColor( GameColor.Dark );
 						}else{
 							objSortButton.FindFromNameInChild("Selected").SetActive(false);
-							objSortButton.GetComponent<ZENNEDEXButton>().textObject.SetObjectColor( GameColor.FixText );
+							objSortButton.GetComponent<KTUIButton>().textObject.SetObjectColor( GameColor.FixText );
 						}
 
 					}
@@ -821,13 +821,13 @@ public class ShopCreditMain : SceneMainBase
 				// next scene passes true.
 				if(GameController.Instance.sceneWithNext == GameController.GameScene.ShopCredit){bSell = false;}
 
-				sortSetting = ZENNEDEXRoot.ShopSortSetting( gameObject, currentSortSetting.nSortType, currentSortSetting.isReverseSort, bSell, aList );				
+				sortSetting = KTUIRoot.ShopSortSetting( gameObject, currentSortSetting.nSortType, currentSortSetting.isReverseSort, bSell, aList );				
 			}else if(eListType == ShopSelectMain.E_LIST_TYPE.WEAPON){
-				sortSetting = ZENNEDEXRoot.EquipSortSetting (gameObject, currentSortSetting.nSortType, currentSortSetting.nNarrowType, currentSortSetting.nWeaponCategory, 
+				sortSetting = KTUIRoot.EquipSortSetting (gameObject, currentSortSetting.nSortType, currentSortSetting.nNarrowType, currentSortSetting.nWeaponCategory, 
 				                                   currentSortSetting.isReverseSort, aList);
 
 			}else{ //防具のみ
-				sortSetting = ZENNEDEXRoot.SortSetting( gameObject, currentSortSetting.nSortType, currentSortSetting.nNarrowType,
+				sortSetting = KTUIRoot.SortSetting( gameObject, currentSortSetting.nSortType, currentSortSetting.nNarrowType,
 				                              currentSortSetting.isReverseSort, aList );
 			}
 			sortSetting.objectHide = null;

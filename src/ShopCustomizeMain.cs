@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityExtension;
 
 /// <summary>
 /// Shop scene that walks through four horizontally laid out pages: pick a weapon, pick a

@@ -4,7 +4,7 @@ using UnityEngine;
 /// One weapon row in the shop or sell list. It shows name, icon, customize level, price and usable
 /// jobs, and greys out rows that cannot be acted on.
 /// </summary>
-public class ShopSelectWeaponItem : ZENNEDEXListButton
+public class ShopSelectWeaponItem : KTUIListButton
 {
 	/// <summary>
 	/// Local x the job icons move to when the price column is hidden in the owned-item list.
@@ -138,12 +138,12 @@ public class ShopSelectWeaponItem : ZENNEDEXListButton
 	protected override void OnMouseEvent_LongTouch( MouseManager_EventParam p )
 	{
 		if( isBuy == true ) {
-			ZENNEDEXRoot.ItemStatusList( parent.weaponList.ToArray(), weaponData );
+			KTUIRoot.ItemStatusList( parent.weaponList.ToArray(), weaponData );
 		}
 		else {
 			// In sell mode the parent must be a SellSelectMain; any other parent makes this cast
 			// null and the call throws.
-			ZENNEDEXRoot.ItemStatusList( ( parent as SellSelectMain ).weaponList.ToArray(), itemData, parent.gameObject );
+			KTUIRoot.ItemStatusList( ( parent as SellSelectMain ).weaponList.ToArray(), itemData, parent.gameObject );
 		}
 	}
 }

@@ -605,29 +605,29 @@ public class ShopSellMain :  ShopCreditMain
 
     protected override void InitSortSettings()
     {
-        weaponSortList.Add(new ShopCreditMain.SortTypeInfo((int)ItemInfo.SortType.PROTATE, "保護".Localize()));
-        weaponSortList.Add(new ShopCreditMain.SortTypeInfo((int)ItemInfo.SortType.ID, "入手順".Localize()));
-        weaponSortList.Add(new ShopCreditMain.SortTypeInfo((int)ItemInfo.SortType.KIND, "種類".Localize()));
-        weaponSortList.Add(new ShopCreditMain.SortTypeInfo((int)ItemInfo.SortType.PRICE, "価格".Localize()));
-        weaponSortList.Add(new ShopCreditMain.SortTypeInfo((int)ItemInfo.SortType.POWER, "威力".Localize()));
-        weaponSortList.Add(new ShopCreditMain.SortTypeInfo((int)ItemInfo.SortType.SKILLGAGE, "装填速度".Localize()));
-        weaponSortList.Add(new ShopCreditMain.SortTypeInfo((int)ItemInfo.SortType.CUSTOMIZE, "改造".Localize()));
-        weaponSortList.Add(new ShopCreditMain.SortTypeInfo((int)ItemInfo.SortType.CUSTOMIZEMAX, "改造上限".Localize()));
+        weaponSortList.Add(new ShopCreditMain.SortTypeInfo((int)WeaponSelectMain.SortType.Favorite, "保護".Localize()));
+        weaponSortList.Add(new ShopCreditMain.SortTypeInfo((int)WeaponSelectMain.SortType.GetTime, "入手順".Localize()));
+        weaponSortList.Add(new ShopCreditMain.SortTypeInfo((int)WeaponSelectMain.SortType.Kind, "種類".Localize()));
+        weaponSortList.Add(new ShopCreditMain.SortTypeInfo((int)WeaponSelectMain.SortType.Price, "価格".Localize()));
+        weaponSortList.Add(new ShopCreditMain.SortTypeInfo((int)WeaponSelectMain.SortType.Weapon_Power, "威力".Localize()));
+        weaponSortList.Add(new ShopCreditMain.SortTypeInfo((int)WeaponSelectMain.SortType.Weapon_Wait, "装填速度".Localize()));
+        weaponSortList.Add(new ShopCreditMain.SortTypeInfo((int)WeaponSelectMain.SortType.AddParam, "改造".Localize()));
+        weaponSortList.Add(new ShopCreditMain.SortTypeInfo((int)WeaponSelectMain.SortType.Weapon_Max, "改造上限".Localize()));
         
-        equipSortList.Add(new ShopCreditMain.SortTypeInfo((int)ItemInfo.SortType.PROTATE, "保護".Localize()));
-        equipSortList.Add(new ShopCreditMain.SortTypeInfo((int)ItemInfo.SortType.ID, "入手順".Localize()));
-        equipSortList.Add(new ShopCreditMain.SortTypeInfo((int)ItemInfo.SortType.KIND, "種類".Localize()));
-        equipSortList.Add(new ShopCreditMain.SortTypeInfo((int)ItemInfo.SortType.PRICE, "価格".Localize()));
-        equipSortList.Add(new ShopCreditMain.SortTypeInfo((int)ItemInfo.SortType.LEVEL, "強化".Localize()));
-        equipSortList.Add(new ShopCreditMain.SortTypeInfo((int)ItemInfo.SortType.LIFE, "生命力".Localize()));
-        equipSortList.Add(new ShopCreditMain.SortTypeInfo((int)ItemInfo.SortType.ATTACK, "攻撃力".Localize()));
-        equipSortList.Add(new ShopCreditMain.SortTypeInfo((int)ItemInfo.SortType.SPEED, "敏捷性".Localize()));
+        equipSortList.Add(new ShopCreditMain.SortTypeInfo((int)WeaponSelectMain.SortType.Favorite, "保護".Localize()));
+        equipSortList.Add(new ShopCreditMain.SortTypeInfo((int)WeaponSelectMain.SortType.GetTime, "入手順".Localize()));
+        equipSortList.Add(new ShopCreditMain.SortTypeInfo((int)WeaponSelectMain.SortType.Kind, "種類".Localize()));
+        equipSortList.Add(new ShopCreditMain.SortTypeInfo((int)WeaponSelectMain.SortType.Price, "価格".Localize()));
+        equipSortList.Add(new ShopCreditMain.SortTypeInfo((int)WeaponSelectMain.SortType.AddParam, "強化".Localize()));
+        equipSortList.Add(new ShopCreditMain.SortTypeInfo((int)WeaponSelectMain.SortType.HP, "生命力".Localize()));
+        equipSortList.Add(new ShopCreditMain.SortTypeInfo((int)WeaponSelectMain.SortType.Attack, "攻撃力".Localize()));
+        equipSortList.Add(new ShopCreditMain.SortTypeInfo((int)WeaponSelectMain.SortType.Speed, "敏捷性".Localize()));
         
-        consumableSortList.Add(new ShopCreditMain.SortTypeInfo((int)ItemInfo.SortType.KIND, "種類".Localize()));
-        // This entry uses the literal 2 as its sort key instead of an ItemInfo.SortType name.
+        consumableSortList.Add(new ShopCreditMain.SortTypeInfo((int)ConsumableSelectMain.SortType.None, "種類".Localize()));
+        // This entry uses the literal 2 (ConsumableSelectMain.SortType.Price) as its sort key.
         consumableSortList.Add(new ShopCreditMain.SortTypeInfo(2, "価格".Localize()));
-        consumableSortList.Add(new ShopCreditMain.SortTypeInfo((int)ItemInfo.SortType.KOUKA, "効果".Localize()));
-        consumableSortList.Add(new ShopCreditMain.SortTypeInfo((int)ItemInfo.SortType.STOCK, "所持数".Localize()));
+        consumableSortList.Add(new ShopCreditMain.SortTypeInfo((int)ConsumableSelectMain.SortType.Effect, "効果".Localize()));
+        consumableSortList.Add(new ShopCreditMain.SortTypeInfo((int)ConsumableSelectMain.SortType.Num, "所持数".Localize()));
         
         // Each list's sort setting is loaded from the one stored for the current scene, so the
         // screen opens in the last used order.

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using UnityExtension;
 
 /// <summary>
 /// Shows the chosen weapon before and after a customization or reset, with its cost, and sets isOK

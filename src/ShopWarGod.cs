@@ -66,7 +66,7 @@ public class ShopWarGod :SceneMainBase
         AsyncProcess asyncProcess = new AsyncProcess();
         KTUIRoot.ShowProcessing(true);
         asyncProcess.Add(new AsyncProcess_Network<NetworkSendData_SetData_WarGod, NetworkRecieveData_SetData> (new NetworkSendData_SetData_WarGod ()));
-        yield return this.StartCoroutine(asyncProcess.WaitEnd());
+        yield return asyncProcess.WaitEnd();
         if(!asyncProcess.isSuccess){
             KTUIRoot.HideProcessing();
             // If the send fails, the processing overlay is hidden and the game returns to the

@@ -237,7 +237,7 @@ public class SoundManager : MonoBehaviour {
 	}
 	
 	public void PlayBGM(BGM_PACK_ID ePackID, float fDebugLoopCorrect = fLoopCorrectUndefined){
-		if( ePackID <= BGM_PACK_ID.None || BGM_PACK_ID.COUNT <= ePackID )
+		if( ePackID <= BGM_PACK_ID.None || BGM_PACK_ID.Num <= ePackID )
 		{
 			return ;
 		}
@@ -284,7 +284,7 @@ public class SoundManager : MonoBehaviour {
 	{
 		// None is accepted here and means silence while this entry is active. A later entry with
 		// the same name replaces the earlier one's track.
-		if( BGM_PACK_ID.None <= ePackID && ePackID < BGM_PACK_ID.COUNT )
+		if( BGM_PACK_ID.None <= ePackID && ePackID < BGM_PACK_ID.Num )
 		{
 			int i;
 			bool bFoundName = false;
@@ -366,7 +366,7 @@ public class SoundManager : MonoBehaviour {
 			}
 		}
 
-		if( BGM_PACK_ID.None < ePackPlayID && ePackPlayID < BGM_PACK_ID.COUNT )
+		if( BGM_PACK_ID.None < ePackPlayID && ePackPlayID < BGM_PACK_ID.Num )
 		{
 			PlayBGM(ePackPlayID, fLoopCorrectUndefined);
 		}
@@ -585,7 +585,7 @@ public class SoundManager : MonoBehaviour {
 	/// <param name="fDelay">再生開始タイミング調整</param>
 	public void PlaySE(SE_ID eSE_ID, float fPitch = 1.0f, bool isLoop = false, float fDelay = 0.0f)
 	{
-		if( eSE_ID < SE_ID.START || SE_ID.END <= eSE_ID )
+		if( eSE_ID < SE_ID.ID_Start || SE_ID.NUM <= eSE_ID )
 		{
 			return ;
 		}
@@ -599,7 +599,7 @@ public class SoundManager : MonoBehaviour {
 	/// <param name="eSE_ID">停止するSE</param>
 	public void StopSE(SE_ID eSE_ID)
 	{
-		if( eSE_ID < SE_ID.START || SE_ID.END <= eSE_ID )
+		if( eSE_ID < SE_ID.ID_Start || SE_ID.NUM <= eSE_ID )
 		{
 			return ;
 		}
@@ -672,7 +672,7 @@ public class SoundManager : MonoBehaviour {
 	/// <param name="eSE_ID"></param>
 	public void PreLoadSE(SE_ID eSE_ID)
 	{
-		if( eSE_ID < SE_ID.START || SE_ID.END <= eSE_ID )
+		if( eSE_ID < SE_ID.ID_Start || SE_ID.NUM <= eSE_ID )
 		{
 			return ;
 		}

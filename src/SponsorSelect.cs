@@ -439,11 +439,11 @@ public class SponsorSelect : SelectDlgBase<SponsorSelectItem, SponsorSelectItem.
                         result = (item.sponsor.nRewardType - itemComp.sponsor.nRewardType);
                         // Ties on reward type are broken by bonus value, except for item drops,
                         // which go by the consumable's sort ID in descending order.
-                        if (result == 0 && itemComp.sponsor.nRewardType == (int)ConstSponsorData.REWARD_TYPE.ePowerup_Gold)
+                        if (result == 0 && itemComp.sponsor.nRewardType == (int)ConstSponsorData.RewardType.Credit)
                         {
                             result = (item.sponsor.nBonusValue - itemComp.sponsor.nBonusValue);
                         }
-                        else if (result == 0 && itemComp.sponsor.nRewardType == (int)ConstSponsorData.REWARD_TYPE.eDrop_Item)
+                        else if (result == 0 && itemComp.sponsor.nRewardType == (int)ConstSponsorData.RewardType.Item)
                         {
                             result = (ConstData.Instance.consumablesData[itemComp.sponsor.sponsor.partnerRewardParam2].nSortID - ConstData.Instance.consumablesData[item.sponsor.sponsor.partnerRewardParam2].nSortID);
                         }
@@ -455,13 +455,13 @@ public class SponsorSelect : SelectDlgBase<SponsorSelectItem, SponsorSelectItem.
                     case SortType.SponsorItemID:
                         // Non-item sponsors come before item-drop sponsors; sponsors that both
                         // drop items compare by consumable sort ID.
-                        if (item.sponsor.nRewardType == (int)ConstSponsorData.REWARD_TYPE.eDrop_Item || itemComp.sponsor.nRewardType == (int)ConstSponsorData.REWARD_TYPE.eDrop_Item)
+                        if (item.sponsor.nRewardType == (int)ConstSponsorData.RewardType.Item || itemComp.sponsor.nRewardType == (int)ConstSponsorData.RewardType.Item)
                         {
-                            if (item.sponsor.nRewardType != (int)ConstSponsorData.REWARD_TYPE.eDrop_Item)
+                            if (item.sponsor.nRewardType != (int)ConstSponsorData.RewardType.Item)
                             {
                                 result = -1;
                             }
-                            else if (itemComp.sponsor.nRewardType != (int)ConstSponsorData.REWARD_TYPE.eDrop_Item)
+                            else if (itemComp.sponsor.nRewardType != (int)ConstSponsorData.RewardType.Item)
                             {
                                 result = 1;
                             }

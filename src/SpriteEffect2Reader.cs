@@ -4,11 +4,6 @@
 
 using UnityEngine;
 using System;
-using MyXMLController;
-using MD5Object;
-using GlobalWork;
-using GlobalDefine;
-using CriWare;
 
 public class SpriteEffect2Reader : ResourceManager<GameObject,GameObject>
 {

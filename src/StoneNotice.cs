@@ -28,7 +28,7 @@ public class StoneNotice : KTUIWindowBase {
             // Reset before opening, so an instance reused from an earlier answer does not return
             // immediately.
             isSelect = false;
-            StoneNotice stoneNotice = KTUIRoot.StoneNotice(message, useStoneNum, haveStoneNum, se_Open:(isErrorSE ? SE_ID.Sys_CommandFailed : SE_ID.None));
+            StoneNotice stoneNotice = KTUIRoot.StoneNotice(message, useStoneNum, haveStoneNum, null, null, se:(isErrorSE ? SE_ID.ButtonError : SE_ID.None));
             if(parent != null)
 			{
                 stoneNotice.gameObject.ToChildObjectNCTrans(parent);

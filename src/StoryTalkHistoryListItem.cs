@@ -21,16 +21,16 @@ protected override void OnChangeItemData()
 				objTalkerBack.SetActive(false);
 			}
 			if(objTalker != null) {
-				objTalker.GetComponent<ZENNEDEXDrawFont>().dispLength = itemData.szTalker.Length;
+				objTalker.GetComponent<KTUIDrawFont>().dispLength = itemData.szTalker.Length;
 				objTalker.ChangeText(itemData.szTalker);
 			}
 			if(objMessage != null) {
-				objMessage.GetComponent<ZENNEDEXDrawFont>().dispLength = itemData.szMessage.Length;
+				objMessage.GetComponent<KTUIDrawFont>().dispLength = itemData.szMessage.Length;
 				objMessage.ChangeText(itemData.szMessage);
 				// System messages are tinted a pale cyan (182,230,230).
 				if(itemData.bSystemMessage)
 				{
-					objMessage.GetComponent<ZENNEDEXDrawFont>().cTextColor = new Color(182.0f/255.0f, 230.0f/255.0f, 230.0f/255.0f);
+					objMessage.GetComponent<KTUIDrawFont>().cTextColor = new Color(182.0f/255.0f, 230.0f/255.0f, 230.0f/255.0f);
 				}
 			}
 	}

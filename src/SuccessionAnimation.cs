@@ -413,7 +413,7 @@ public class SuccessionAnimation : AnimationBase
 
         // エフェクト
         string effectName = "eff_p_0057";
-        StartCoroutine(DispEffect(effectName, posColling, gameObject));
+        StartCoroutine(DispEffect(effectName, posColling, gameObject, 0.0f));
 
         // SE
         SoundManager.Instance.PlaySE(SE_ID.SwordFight, 1.0f + Random.Range(-1, 1) * 0.1f);

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using UnityEngine.UI;
 using System;
 using ICSharpCode.SharpZipLib.Zip;
-using ICSharpCode.SharpZipLib.Checksums;
 using LitJson;
 
 public class TitleMain : CameraBase
@@ -1131,7 +1130,7 @@ public class TitleMain : CameraBase
 		// Set before Instantiate for the same reason. The window reads the message at the current
 		// index.
 		Blacklist.szMessage = aszBlacklistMessages[nBlacklistCheckIndex];
-		GameObject objLicense = (GameObject)Instantiate(prefabBlacklist.gameObject);
+		GameObject objLicense = (GameObject)Instantiate((GameObject)prefabBlacklist);
 		Blacklist scriptLicense = objLicense.GetComponent<Blacklist>();
 		if(scriptLicense != null)
 		{
@@ -1202,7 +1201,7 @@ public class TitleMain : CameraBase
 			// Error 99999 and send failures count as connection problems and only show a retry
 			// message. Any other error returns to the title.
 			if (process.m_nErrorCode == 99999 ||
-				process.m_nErrorCode == (int)ConstantValue.SERVER_ERROR.SND_FAILED)
+				process.m_nErrorCode == (int)ConstValue.SERVER_ERROR.SND_FAILED)
 			{
 				KTUIRoot.Message("画像提供一覧が読み込めませんでした。\n通信環境が良い場所で、お試しください。".Localize(), null, null);
 			}

@@ -227,7 +227,7 @@ protected override void OnUpdate()
 	{
 		DataRW data = dataParent.CreateSub();
 		{
-			ZENNEDEXDrawFont text = obj.AddTextComponect(string.Empty);
+			KTUIDrawFont text = obj.AddTextComponect(string.Empty);
 			
 			text.eFontType = (FontType)data.RW_MSU(0);
 			text.eAnchor = (TextAnchor)data.RW_MSU(4);
@@ -250,7 +250,7 @@ protected override void OnUpdate()
 			text.IsUseRect = data.RW(false);
 			text.IsKinsoku = data.RW(true);
 
-			text.eRectType = (ZENNEDEXDrawFontSetting.RectType)data.RW_MSU(1);
+			text.eRectType = (KTUIDrawFontSetting.RectType)data.RW_MSU(1);
 			float wx = data.RW(1.0f);
 			float wy = data.RW(1.0f);
 			text.cTextRect = new Vector2(wx,wy);
@@ -351,7 +351,7 @@ protected override void OnUpdate()
 			}
 			else
 			{
-				ZENNEDEXDrawFontSetting setting = obj.GetComponent<ZENNEDEXDrawFontSetting>();
+				KTUIDrawFontSetting setting = obj.GetComponent<KTUIDrawFontSetting>();
 				if(setting!=null)
 				{
 					setting.Text = ProcessText(setting.Text);

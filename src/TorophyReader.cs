@@ -5,9 +5,6 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using MyXMLController;
-using MD5Object;
-using CriWare;
 
 
 

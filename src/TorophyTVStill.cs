@@ -23,7 +23,7 @@ public class TorophyTVStill : ExMonoBehaviour
 	public Texture2D texture;
 	public RenderTexture renderTexture;
 	
-	private ZENNEDEXEffectedSprite_Noise noiseScript;
+	private KTUIEffectedSprite_Noise noiseScript;
 	
 	private State state = State.Reading;
 	private float m_fTime = 0.0f;
@@ -54,7 +54,7 @@ protected override void OnAwake()
 {
 	base.OnAwake();
 
-	noiseScript = GetComponent<ZENNEDEXEffectedSprite_Noise>();
+	noiseScript = GetComponent<KTUIEffectedSprite_Noise>();
 	ltScaleOrg = loadingText.transform.localScale;
 	scaleOrg = transform.localScale;
 

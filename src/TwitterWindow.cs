@@ -4,7 +4,7 @@ using System;
 /// <summary>
 /// Posting dialog with a preview of the still and editable tweet text.
 /// </summary>
-public class TwitterWindow : ZENNEDEXWindowBase
+public class TwitterWindow : KTUIWindowBase
 {
 	public TorophyData torophyData { get; set; }
 	public Texture2D texture;
@@ -36,7 +36,7 @@ protected override void OnStart()
 		// Line breaks are removed from the news text and a hashtag suffix is appended.
 		tweetMsg = tweetMsg.Replace("\n", string.Empty);
 		tweetMsg += " - 信長201X速報 #201x_news".Localize();
-		textInput.GetComponent<ZENNEDEXEditBox>().text = tweetMsg;
+		textInput.GetComponent<KTUIEditBox>().text = tweetMsg;
 	}
 
 	SpriteRenderer spriteRenderer = gameObject.FindFromNameInChild("TVStill",Int32.MaxValue).GetComponent<SpriteRenderer>();
@@ -57,24 +57,24 @@ public void OnPushButton(string name)
 
 	if(name=="Button_Send")
 	{
-		ZENNEDEXRoot.ShowProcessing(true);
+		KTUIRoot.ShowProcessing(true);
 		// The processing indicator stays up until one of the request callbacks hides it.
-		Prime31.TwitterAndroid.postStatusUpdate(textInput.GetComponent<ZENNEDEXEditBox>().text,texture.EncodeToPNG());
+		Prime31.TwitterAndroid.postStatusUpdate(textInput.GetComponent<KTUIEditBox>().text,texture.EncodeToPNG());
 	}
 }
 
 public void RequestSuccess(object obj)
 {
-	ZENNEDEXRoot.HideProcessing();
-	ZENNEDEXRoot.Message("投稿しました。".Localize());
+	KTUIRoot.HideProcessing();
+	KTUIRoot.Message("投稿しました。".Localize());
 	Exit();
 }
 
 public void RequestFail(string msg)
 {
-	ZENNEDEXRoot.HideProcessing();
+	KTUIRoot.HideProcessing();
 	// On failure, the window stays open so the user can send again.
-	ZENNEDEXRoot.Message("送信失敗しました。".Localize());
+	KTUIRoot.Message("送信失敗しました。".Localize());
 }
 
 protected override void OnExit()

@@ -4,7 +4,7 @@ using System.Collections;
 /// <summary>
 /// Yes/no dialog whose text follows the tweet mode, plus a Logout button with its own confirmation.
 /// </summary>
-class TwitterYesNoLogout : ZENNEDEXYesNo
+class TwitterYesNoLogout : KTUIYesNo
 {
 	public const string TrophyText = "報道をTwitterに投稿します\nよろしいですか？\n\n※投稿は「報道履歴」から\n いつでも行うことができます";
 	public const string LeaderText = "リーダー武将をTwitterに投稿します。よろしいですか？\n\n※現在設定しているリーダー武将を変更しても、今回のツイート内容はタイムラインに残ります";
@@ -69,7 +69,7 @@ public override void OnPushButton(string name)
 public  IEnumerator LogoutConfirmation()
 {
 	//アラートウィンドをだす
-	ZENNEDEXYesNo.Blocked yesNo = new ZENNEDEXYesNo.Blocked();
+	KTUIYesNo.Blocked yesNo = new KTUIYesNo.Blocked();
 	yield return StartCoroutine(yesNo.YesNo("Twitterからログアウトします\nよろしいですか？".Localize(),null,ButtonID.Yes));
 
 	// Choosing No leaves this dialog open.

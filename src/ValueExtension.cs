@@ -55,15 +55,15 @@ public static class ValueExtension
 	}
 
 	/// <summary>
-	/// Sets every element to null. A null array is ignored.
+	/// Sets every element to its default (null). A null array is ignored.
 	/// </summary>
-	public static void Clear( this object[] array )
+	public static void Clear<T>( this T[] array )
 	{
 		if( array != null )
 		{
 			for( int i = 0; i < array.Length; i++ )
 			{
-				array[i] = null;
+				array[i] = default(T);
 			}
 		}
 	}

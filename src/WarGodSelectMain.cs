@@ -210,7 +210,7 @@ public class WarGodSelectMain : SelectDlgBase<WarGodFrame, ConstWarGodData> {
         if( this.warGodStatus == null && data != null ) {
             WarGodData d = WarGodDataExtension.Get( GameData.Instance.warGodData, data.id);
             if( d != null ) {
-                this.warGodStatus = ZENNEDEXRoot.WarGodStatusList( this.SortedData, d, true, this.gameObject, this.mode == Mode.ShowAll);
+                this.warGodStatus = KTUIRoot.WarGodStatusList( this.SortedData, d, true, this.gameObject, this.mode == Mode.ShowAll);
                 this.warGodStatus.warGodStatus.gameObject.Open();
             }
         }

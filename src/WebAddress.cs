@@ -103,7 +103,7 @@ public class WebAddress
 	/// <summary>
 	/// ニュース詳細URL
 	/// </summary>
-	public static string News(int nID,int nNo)
+	public static string News(int nID,int nNo = 0)
 	{
         // Same page as Notice, with id and no added to pick one article.
         return NetConf.Instance.INFO_URL + "news/sp_news.php?id=" + nID + "&no=" + nNo + "&version=" + NetConf.Instance.VERSION + "&platform=android";

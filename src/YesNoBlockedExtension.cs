@@ -10,7 +10,7 @@ public static class YesNoBlockedExtension
     public static IEnumerator YesNoRecover(this KTUIYesNo.Blocked blocked, string message, string recover, string recoversub, string recoversub2, GameObject parent = null, KTUIYesNo.ButtonID active = KTUIYesNo.ButtonID.Yes)
     {
         blocked.isSelect = false;
-        KTUIRecoverEnergyYesNo yesNo = KTUIRoot.YesNoRecover(message, recover, recoversub, recoversub2, null, null, null, blocked.isErrorSE ? SE_ID.ERROR : SE_ID.UNKNOWN, active);
+        KTUIRecoverEnergyYesNo yesNo = KTUIRoot.YesNoRecover(message, recover, recoversub, recoversub2, null, null, null, blocked.isErrorSE ? SE_ID.ButtonError : SE_ID.None, active);
 
         if (parent != null)
         {

@@ -1,7 +1,4 @@
 using UnityEngine;
-using KTMobileLib;
-using Data;
-using Server.Util;
 
 
 // 決定戻るダイアログ（顔付き）

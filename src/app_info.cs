@@ -32,6 +32,10 @@ public enum E_ERROR : int
 	/// </summary>
 	SYSTEM_ERROR = -1,
 	NO_ERROR = 0,
+	/// <summary>
+	/// NONE is BuyBillingItem's success result, the same 0.
+	/// </summary>
+	NONE = 0,
 	RETRY_CONNECTION = 1,
 	INVALID_AUTH = 2,
 	INVALID_DATA = 3,
@@ -96,7 +100,14 @@ public enum E_ERROR : int
 	PURCHASED = 62,
 	DATE_CHANGE = 63,
 	/// <summary>
-	/// A separate block starts at 10000; growing the 0 to 63 run must not reach it.
+	/// Server codes that the request loop answers itself (resend, redirect, new session, login).
+	/// </summary>
+	INVALID_CONNECTION_ID = 64,
+	INVALID_URL = 65,
+	TOKEN_INVALID = 66,
+	NOT_LOGIN = 67,
+	/// <summary>
+	/// A separate block starts at 10000; growing the 0 to 67 run must not reach it.
 	/// </summary>
 	DOWNLOAD_FAILED = 10000,
 	NOT_SUPPORT_PLAYER = 10001,

@@ -22,8 +22,8 @@ namespace BattleTurnResultAction
 			this.attackSupport = data.RW_S<AttackSupport>( this.attackSupport );	
 			return this;
 		}
-		protected override Action.ActionType GetActionTypeID(){ return Action.ActionType.AttackSupport; }
-		public override Action.ActionCategory GetActionCategory(){ return Action.ActionCategory.Support; }
+		protected override ActionType GetActionTypeID(){ return ActionType.AttackSupport; }
+		public override ActionCategory GetActionCategory(){ return ActionCategory.Support; }
 
 		/// <summary>
 		/// One target per support entry, or zero when the array is null.

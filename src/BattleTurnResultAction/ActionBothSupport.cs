@@ -22,8 +22,8 @@ namespace BattleTurnResultAction
 			this.bothSupport = data.RW_S<BothSupport>( this.bothSupport );	
 			return this;
 		}
-		protected override Action.ActionType GetActionTypeID(){ return Action.ActionType.BothSupport; }
-		public override Action.ActionCategory GetActionCategory(){ return Action.ActionCategory.Support; }
+		protected override ActionType GetActionTypeID(){ return ActionType.BothSupport; }
+		public override ActionCategory GetActionCategory(){ return ActionCategory.Support; }
 
 		/// <summary>
 		/// One target per entry, or zero when the array is null.

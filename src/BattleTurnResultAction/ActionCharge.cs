@@ -22,8 +22,8 @@ namespace BattleTurnResultAction
 			this.nCharge = data.RW_MS((ushort)this.nCharge);
 			return this;
 		}
-		protected override Action.ActionType GetActionTypeID(){ return Action.ActionType.Charge; }
-		public override Action.ActionCategory GetActionCategory(){ return Action.ActionCategory.Support; }
+		protected override ActionType GetActionTypeID(){ return ActionType.Charge; }
+		public override ActionCategory GetActionCategory(){ return ActionCategory.Support; }
 
 		public override int GetTargetActorNum()
 		{

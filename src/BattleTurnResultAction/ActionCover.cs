@@ -22,8 +22,8 @@ namespace BattleTurnResultAction
 			this.cover = data.RW_S<Cover>( this.cover );	
 			return this;
 		}
-		protected override Action.ActionType GetActionTypeID(){ return Action.ActionType.Cover; }
-		public override Action.ActionCategory GetActionCategory(){ return Action.ActionCategory.Support; }
+		protected override ActionType GetActionTypeID(){ return ActionType.Cover; }
+		public override ActionCategory GetActionCategory(){ return ActionCategory.Support; }
 
 		/// <summary>
 		/// One target per covering actor, or zero when the array is null.

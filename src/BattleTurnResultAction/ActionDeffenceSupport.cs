@@ -22,8 +22,8 @@ namespace BattleTurnResultAction
 			this.deffenceSupport = data.RW_S<DeffenceSupport>( this.deffenceSupport );	
 			return this;
 		}
-		protected override Action.ActionType GetActionTypeID(){ return Action.ActionType.DeffenceSupport; }
-		public override Action.ActionCategory GetActionCategory(){ return Action.ActionCategory.Support; }
+		protected override ActionType GetActionTypeID(){ return ActionType.DeffenceSupport; }
+		public override ActionCategory GetActionCategory(){ return ActionCategory.Support; }
 
 		/// <summary>
 		/// One target per entry, or zero when the array is null.

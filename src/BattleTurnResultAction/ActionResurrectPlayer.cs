@@ -41,7 +41,7 @@ namespace BattleTurnResultAction
 		{
 			yield return (ActorID)posID;
 		}
-		protected override Action.ActionType GetActionTypeID() { return Action.ActionType.ResurrectPlayer; }
-		public override Action.ActionCategory GetActionCategory() { return Action.ActionCategory.Heal; }
+		protected override ActionType GetActionTypeID() { return ActionType.ResurrectPlayer; }
+		public override ActionCategory GetActionCategory() { return ActionCategory.Heal; }
 	}
 }

@@ -71,17 +71,17 @@ namespace DalbeVo {
 
         private void AddAcount() {
             // Also makes the entered account the active one for the handler.
-            VelnelinVideoAdsHandler.consumer_key = appId.text;
-            VelnelinVideoAdsHandler.secret_key = secretKey.text;
-            VelnelinVideoAdsHandler.zoneIds = zoneIds.text.Split(',');
-            VelnelinVideoAdsHandler.app_name = appName.text;
+            NoahVideoAdsHandler.consumer_key = appId.text;
+            NoahVideoAdsHandler.secret_key = secretKey.text;
+            NoahVideoAdsHandler.zoneIds = zoneIds.text.Split(',');
+            NoahVideoAdsHandler.app_name = appName.text;
 
             AppDataList.AppData appData = new AppDataList.AppData();
-            appData.ConsumerKey = VelnelinVideoAdsHandler.consumer_key;
-            appData.SecretKey = VelnelinVideoAdsHandler.secret_key;
+            appData.ConsumerKey = NoahVideoAdsHandler.consumer_key;
+            appData.SecretKey = NoahVideoAdsHandler.secret_key;
             // Split then Join round-trips the text, "1,2" to ["1","2"] to "1,2".
-            appData.ZoneIds = string.Join(",", VelnelinVideoAdsHandler.zoneIds);
-            appData.AppName = VelnelinVideoAdsHandler.app_name;
+            appData.ZoneIds = string.Join(",", NoahVideoAdsHandler.zoneIds);
+            appData.AppName = NoahVideoAdsHandler.app_name;
 
             List<AppDataList.AppData> list = new List<AppDataList.AppData>();
             list.Add(appData);

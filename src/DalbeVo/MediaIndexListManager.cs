@@ -9,8 +9,8 @@ namespace DalbeVo {
 		private Action<string> acceptAction;
 
         void Start() {
-            // VelnelinVideoAdsHandler.zoneIds must be set before this Start runs.
-            foreach (string zone in VelnelinVideoAdsHandler.zoneIds) {
+            // NoahVideoAdsHandler.zoneIds must be set before this Start runs.
+            foreach (string zone in NoahVideoAdsHandler.zoneIds) {
                 // The local copy gives each closure its own zone string.
                 string str = zone;
                 SetButtonOnClick(str, ()=> 

@@ -48,10 +48,10 @@ namespace DalbeVo {
         private void SetUserKeyText() {
             // keyTextList needs at least four entries, in the order app name, consumer key, secret
             // key, zone ids.
-            this.keyTextList[0].text = VelnelinVideoAdsHandler.app_name;
-            this.keyTextList[1].text = VelnelinVideoAdsHandler.consumer_key;
-            this.keyTextList[2].text = VelnelinVideoAdsHandler.secret_key;
-            this.keyTextList[3].text = string.Join(",", VelnelinVideoAdsHandler.zoneIds);
+            this.keyTextList[0].text = NoahVideoAdsHandler.app_name;
+            this.keyTextList[1].text = NoahVideoAdsHandler.consumer_key;
+            this.keyTextList[2].text = NoahVideoAdsHandler.secret_key;
+            this.keyTextList[3].text = string.Join(",", NoahVideoAdsHandler.zoneIds);
         }
 
         public void ButtonSettingListType() {
@@ -68,7 +68,7 @@ namespace DalbeVo {
             Action<string, bool, string> _advertisingIdentifierCallback = (advertisingId, trackingEnabled, error) => {
                 Debug.Log("advertisingId=" + advertisingId + " enabled=" + trackingEnabled + " error=" + error);
                 AddLogText("advertisingId\n" + advertisingId);
-                VelnelinVideoAds.Instance.SetTestDevice(true, advertisingId);
+                NoahVideoAds.Instance.SetTestDevice(true, advertisingId);
             };
             Application.RequestAdvertisingIdentifierAsync(new Application.AdvertisingIdentifierCallback(_advertisingIdentifierCallback));
         }
@@ -79,7 +79,7 @@ namespace DalbeVo {
             // The dialog is hidden before the SDK call.
             this.selectMediaIndexDialog.GetComponent<SelectMediaIndexDiaLogManager>().SetButtonAction((string zoneId) => {
                 this.selectMediaIndexDialog.SetActive(false);
-                string log_str = "VideoAdsIsReady\n" + VelnelinVideoAds.Instance.IsReady(zoneId).ToString();
+                string log_str = "VideoAdsIsReady\n" + NoahVideoAds.Instance.IsReady(zoneId).ToString();
                 this.AddLogText(log_str);
             });
         }
@@ -88,7 +88,7 @@ namespace DalbeVo {
             this.selectMediaIndexDialog.SetActive(true);
             this.selectMediaIndexDialog.GetComponent<SelectMediaIndexDiaLogManager>().SetButtonAction((string zoneId) => {
                 this.selectMediaIndexDialog.SetActive(false);
-                VelnelinVideoAds.Instance.ShowRewardVideo(zoneId, VideoPlayCallBack, VideoRewardCallBack);
+                NoahVideoAds.Instance.ShowRewardVideo(zoneId, VideoPlayCallBack, VideoRewardCallBack);
             });
         }
 
@@ -96,23 +96,23 @@ namespace DalbeVo {
             this.selectMediaIndexDialog.SetActive(true);
             this.selectMediaIndexDialog.GetComponent<SelectMediaIndexDiaLogManager>().SetButtonAction((string zoneId) => {
                 this.selectMediaIndexDialog.SetActive(false);
-                VelnelinVideoAds.Instance.ShowInterstitialVideo(zoneId, VideoPlayCallBack);
+                NoahVideoAds.Instance.ShowInterstitialVideo(zoneId, VideoPlayCallBack);
             });
         }
 
         public void ButtonShowDebugInfo() {
             Debug.Log("button ButtonShowDebugInfo clicked");
-            string debugText = "version = " + VelnelinVideoAds.Instance.GetVersion() + "\n";
-            debugText += "consumer_key = " + VelnelinVideoAdsHandler.consumer_key + "\n";
-            debugText += "secret_key = " + VelnelinVideoAdsHandler.secret_key + "\n";
-            debugText += "zoneids = " + string.Join(",", VelnelinVideoAdsHandler.zoneIds) + "\n";
-            debugText += "connect_flag= " + VelnelinVideoAds.Instance.IsConnecting() + "\n";
-            debugText += "last error message = " + VelnelinVideoAds.Instance.GetLastErrorMessage() + "\n";
+            string debugText = "version = " + NoahVideoAds.Instance.GetVersion() + "\n";
+            debugText += "consumer_key = " + NoahVideoAdsHandler.consumer_key + "\n";
+            debugText += "secret_key = " + NoahVideoAdsHandler.secret_key + "\n";
+            debugText += "zoneids = " + string.Join(",", NoahVideoAdsHandler.zoneIds) + "\n";
+            debugText += "connect_flag= " + NoahVideoAds.Instance.IsConnecting() + "\n";
+            debugText += "last error message = " + NoahVideoAds.Instance.GetLastErrorMessage() + "\n";
             debugText += "Dialog info: ";
             // The text is shown only on Android, as a toast. On other platforms it is built and
             // then dropped.
             if (Application.platform == RuntimePlatform.Android) {
-                VelnelinVideoAdsAndroid.Toast(debugText);
+                NoahVideoAdsAndroid.Toast(debugText);
             }
         }
 
@@ -128,7 +128,7 @@ namespace DalbeVo {
         }
 
         public void Connection() {
-            VelnelinVideoAds.Instance.Connect(VelnelinVideoAdsHandler.consumer_key, VelnelinVideoAdsHandler.secret_key, VelnelinVideoAdsHandler.zoneIds, ConnectFailedCallBack, VideoAvailabilityChangeCallBack);
+            NoahVideoAds.Instance.Connect(NoahVideoAdsHandler.consumer_key, NoahVideoAdsHandler.secret_key, NoahVideoAdsHandler.zoneIds, ConnectFailedCallBack, VideoAvailabilityChangeCallBack);
         }
 
         #region callback
@@ -139,7 +139,7 @@ namespace DalbeVo {
             }
 
             // Throws if the key is missing or its value is not a FailConnectState name.
-            var reason = (VelnelinVideoAds.FailConnectState)System.Enum.Parse(typeof(VelnelinVideoAds.FailConnectState), hashTable["failConnectReason"].ToString());
+            var reason = (NoahVideoAds.FailConnectState)System.Enum.Parse(typeof(NoahVideoAds.FailConnectState), hashTable["failConnectReason"].ToString());
 
             string str = "OnConnectFailed\n" + reason;
             AddLogText(str);
@@ -167,13 +167,13 @@ namespace DalbeVo {
 
             string zoneId = hashTable["zoneId"].ToString();
             // A missing key or an unknown state name throws before the music is touched.
-            var type = (VelnelinVideoAds.VideoPlayState)System.Enum.Parse(typeof(VelnelinVideoAds.VideoPlayState), hashTable["type"].ToString());
+            var type = (NoahVideoAds.VideoPlayState)System.Enum.Parse(typeof(NoahVideoAds.VideoPlayState), hashTable["type"].ToString());
 
             // The music stops when playback starts and resumes on close. Other states are only
             // logged.
-            if (type == VelnelinVideoAds.VideoPlayState.Start) {
+            if (type == NoahVideoAds.VideoPlayState.Start) {
                 this.sampleBgm.Stop();
-            } else if (type == VelnelinVideoAds.VideoPlayState.Close) {
+            } else if (type == NoahVideoAds.VideoPlayState.Close) {
                 this.sampleBgm.Play();
             }
             string str = "OnVideoAdsPlay\n" + type;

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 namespace DalbeVo {
-	public class SampleVelnelinVideoAdsHandler : VelnelinVideoAdsHandler {
+	public class SampleVelnelinVideoAdsHandler : NoahVideoAdsHandler {
 		public void Awake() {
 			GameObject go = GameObject.Find("VelnelinVideoAds");
 

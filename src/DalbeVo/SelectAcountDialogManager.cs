@@ -22,12 +22,12 @@ namespace DalbeVo {
 
             SetButtonOnClick(acceptButton, GameStrings.Instance.GetGameStrings("ACOUNT_DIALOG_CHOICE"), () =>
             {
-                VelnelinVideoAdsHandler.consumer_key = AppDataList.editAppData.ConsumerKey;
-                VelnelinVideoAdsHandler.secret_key = AppDataList.editAppData.SecretKey;
+                NoahVideoAdsHandler.consumer_key = AppDataList.editAppData.ConsumerKey;
+                NoahVideoAdsHandler.secret_key = AppDataList.editAppData.SecretKey;
                 // Split keeps empty entries and does not trim: "a,,b" gives three zones, the
                 // middle one empty.
-                VelnelinVideoAdsHandler.zoneIds = AppDataList.editAppData.ZoneIds.Split(',');
-                VelnelinVideoAdsHandler.app_name = AppDataList.editAppData.AppName;
+                NoahVideoAdsHandler.zoneIds = AppDataList.editAppData.ZoneIds.Split(',');
+                NoahVideoAdsHandler.app_name = AppDataList.editAppData.AppName;
                 Application.LoadLevel("noahvideoadssample");
             });
 

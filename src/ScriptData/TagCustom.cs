@@ -1075,7 +1075,7 @@ namespace ScriptData
 		public override ProcessData InitProcess()
 		{
 			ScriptController.ScriptParam	param = ScriptController.Instance.GetScriptParam( m_szName );
-			// An unknown name leaves everything untouched.
+			// A name not used before starts at 0 (GetScriptParam creates it).
 			if( param != null )
 			{
 				// CountUp and None fall through without changing the value.

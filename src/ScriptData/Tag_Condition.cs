@@ -306,7 +306,7 @@ namespace ScriptData
 				if(sceneNext != GameController.GameScene.None) {
 					// そのシーンへ移行した瞬間に条件を満たす
 					if(sceneNext == m_eScene) {
-						if(m_eScene == GameController.GameScene.DungeonBattle && ClientUserData.Instance.eWorldType != WorldType.ORIGINAL) {
+						if(m_eScene == GameController.GameScene.DungeonBattle && ClientUserData.Instance.eWorldType != WorldType.Normal) {
 							return Condition_Result.False;
 						}
 						return Condition_Result.True;
@@ -317,7 +317,7 @@ namespace ScriptData
 						return Condition_Result.False;
 					}
 					if(GameController.Instance.IsSceneNow(m_eScene)) {
-						if(m_eScene == GameController.GameScene.DungeonBattle && ClientUserData.Instance.eWorldType != WorldType.ORIGINAL) {
+						if(m_eScene == GameController.GameScene.DungeonBattle && ClientUserData.Instance.eWorldType != WorldType.Normal) {
 							return Condition_Result.False;
 						}
 						return Condition_Result.True;
@@ -337,7 +337,7 @@ namespace ScriptData
 				return Condition_Result.False;
 				
 			case ParamType.PushButton:
-				if(ZENNEDEXButton.szOnlyArrowedButton != m_szCondition) {
+				if(KTUIButton.szOnlyArrowedButton != m_szCondition) {
 					return Condition_Result.True;
 				}
 				return Condition_Result.False;
@@ -397,7 +397,7 @@ namespace ScriptData
 				return (GameData.Instance.scriptFlags.isSet(m_nParam) ? Condition_Result.True : Condition_Result.False);
 				
 			case ParamType.OverlayUI:
-				return (ZENNEDEXWindowBase.isOpened() == (m_nParam == 0) ? Condition_Result.False : Condition_Result.True);
+				return (KTUIWindowBase.isOpened() == (m_nParam == 0) ? Condition_Result.False : Condition_Result.True);
 				
 			case ParamType.WaitEnd:
 				if(ScriptController.Instance.IsWaitEnd()) {
@@ -613,7 +613,7 @@ namespace ScriptData
 						m_fTime = 0;
 						process_data = new ProcessData_WaitNone();
 						// フェード作成
-						ZENNEDEXFade fade = ScriptObjectMain.Instance.GetFade(false);
+						KTUIFade fade = ScriptObjectMain.Instance.GetFade(false);
 						if(fade == null) {
 							fade = ScriptObjectMain.Instance.GetFade(true);
 							fade.KeyFade();
@@ -627,7 +627,7 @@ namespace ScriptData
 					GameController.Instance.sceneOnlyArrowed = m_eScene;
 					break;
 				case ParamType.PushButton:
-					ZENNEDEXButton.szOnlyArrowedButton = m_szCondition;
+					KTUIButton.szOnlyArrowedButton = m_szCondition;
 					MouseManager_InputPlane.szOnlyArrowedButton = m_szCondition;
 					if(ScriptController.Instance.IsWaitEnd() == false) {
 						// WAIT_ENDなし
@@ -635,7 +635,7 @@ namespace ScriptData
 					}
 					break;
 				case ParamType.Weapon:
-					ZENNEDEXButton.szOnlyArrowedButton = "sysWaitWeapon_" + m_nParam.ToString();
+					KTUIButton.szOnlyArrowedButton = "sysWaitWeapon_" + m_nParam.ToString();
 					break;
 				case ParamType.WaitEnd:
 					ScriptController.Instance.SetWaitEnd(false);
@@ -661,7 +661,7 @@ namespace ScriptData
 			return true;
 		}
 		class ProcessData_WaitNone : ProcessData {
-			public ZENNEDEXFade fadeCreated;
+			public KTUIFade fadeCreated;
 		}
 		public override void FinishProcess(ProcessData data) {
 			if(m_eType == TagType.WAIT) {
@@ -678,7 +678,7 @@ namespace ScriptData
 					break;
 				case ParamType.PushButton:
 				case ParamType.Weapon:
-					ZENNEDEXButton.szOnlyArrowedButton = null;
+					KTUIButton.szOnlyArrowedButton = null;
 					MouseManager_InputPlane.szOnlyArrowedButton = null;
 					break;
 				}

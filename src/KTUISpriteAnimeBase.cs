@@ -4,7 +4,7 @@ using UnityEngine;
 /// Plays a sprite sequence after a delay. A child renderer fades in the next frame over the current
 /// one to blend between them.
 /// </summary>
-public class ZENNEDEXSpriteAnimeBase : MonoBehaviour
+public class KTUISpriteAnimeBase : MonoBehaviour
 {
 	//================================================================================
 	// インスペクタ
@@ -101,7 +101,7 @@ public class ZENNEDEXSpriteAnimeBase : MonoBehaviour
 			// A total cycle of 0 would make the modulo below fail, so it is skipped.
 			if( _animeTime + _delayTime > 0.001f ) {
 				if( isSynchroTime ) {
-					fTime			= ZENNEDEXGlobalSynchroTime.Instance.buttonAnime.Get( _animeTime + _delayTime ).GetTime();
+					fTime			= KTUIGlobalSynchroTime.Instance.buttonAnime.Get( _animeTime + _delayTime ).GetTime();
 				} else {
 					// For example, with a 2.0 s delay and 0.9 s of animation, time wraps every 2.9
 					// s.

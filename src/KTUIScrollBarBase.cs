@@ -4,7 +4,7 @@ using UnityEngine;
 /// Scroll bar track: holding it pages repeatedly, while a press that is or becomes over the knob
 /// hands the drag to the knob.
 /// </summary>
-public class ZENNEDEXScrollBarBase : ZENNEDEXButton
+public class KTUIScrollBarBase : KTUIButton
 {
 	public Vector3 pushPosGlobal;
 
@@ -32,12 +32,12 @@ public class ZENNEDEXScrollBarBase : ZENNEDEXButton
 			if (this.knobDragTrigger)
 			{
 				base.OnMouseEvent_SlideStart(p);
-				this.messageReciever.gameObject.GetComponent<ZENNEDEXScrollBar>().objBar.GetComponent<ZENNEDEXScrollBarKnob>().SendMessage("OnSlideStart", p);
+				this.messageReciever.gameObject.GetComponent<KTUIScrollBar>().objBar.GetComponent<KTUIScrollBarKnob>().SendMessage("OnSlideStart", p);
 			}
 			else
 			{
 				Vector3 p2 = CameraExtension.GlobalPixel2Pos(base.gameObject.GetCamera(), this.pushPosGlobal);
-				if (this.messageReciever.gameObject.GetComponent<ZENNEDEXScrollBar>().IsOnKnob(p2))
+				if (this.messageReciever.gameObject.GetComponent<KTUIScrollBar>().IsOnKnob(p2))
 				{
 					// The movement so far is reset so the knob drag starts from here and does not
 					// jump by the distance already slid.
@@ -55,12 +55,12 @@ public class ZENNEDEXScrollBarBase : ZENNEDEXButton
 			if (this.knobDragTrigger)
 			{
 				base.OnMouseEvent_SlideEnd(p);
-				this.messageReciever.gameObject.GetComponent<ZENNEDEXScrollBar>().objBar.GetComponent<ZENNEDEXScrollBarKnob>().SendMessage("OnSlideEnd", p);
+				this.messageReciever.gameObject.GetComponent<KTUIScrollBar>().objBar.GetComponent<KTUIScrollBarKnob>().SendMessage("OnSlideEnd", p);
 			}
 			else
 			{
 				Vector3 p2 = CameraExtension.GlobalPixel2Pos(base.gameObject.GetCamera(), this.pushPosGlobal);
-				if (this.messageReciever.gameObject.GetComponent<ZENNEDEXScrollBar>().IsOnKnob(p2))
+				if (this.messageReciever.gameObject.GetComponent<KTUIScrollBar>().IsOnKnob(p2))
 				{
 					this.knobDragTrigger = true;
 				}
@@ -75,7 +75,7 @@ public class ZENNEDEXScrollBarBase : ZENNEDEXButton
 			if (this.knobDragTrigger)
 			{
 				base.OnMouseEvent_Sliding(p);
-				this.messageReciever.gameObject.GetComponent<ZENNEDEXScrollBar>().objBar.GetComponent<ZENNEDEXScrollBarKnob>().SendMessage("OnSliding", p);
+				this.messageReciever.gameObject.GetComponent<KTUIScrollBar>().objBar.GetComponent<KTUIScrollBarKnob>().SendMessage("OnSliding", p);
 			}
 			else
 			{
@@ -83,7 +83,7 @@ public class ZENNEDEXScrollBarBase : ZENNEDEXButton
 				// the pointer.
 				this.pushPosGlobal = p.posGlobal.Duplicate();
 				Vector3 p2 = CameraExtension.GlobalPixel2Pos(base.gameObject.GetCamera(), this.pushPosGlobal);
-				if (this.messageReciever.gameObject.GetComponent<ZENNEDEXScrollBar>().IsOnKnob(p2))
+				if (this.messageReciever.gameObject.GetComponent<KTUIScrollBar>().IsOnKnob(p2))
 				{
 					p.device.ResetMove();
 					this.knobDragTrigger = true;
@@ -104,7 +104,7 @@ public class ZENNEDEXScrollBarBase : ZENNEDEXButton
 				if (this.messageReciever != null)
 				{
 					Vector3 p = CameraExtension.GlobalPixel2Pos(base.gameObject.GetCamera(), this.pushPosGlobal);
-					if (this.messageReciever.gameObject.GetComponent<ZENNEDEXScrollBar>().IsOnKnob(p))
+					if (this.messageReciever.gameObject.GetComponent<KTUIScrollBar>().IsOnKnob(p))
 					{
 						this.knobDragTrigger = true;
 					}

@@ -6,7 +6,7 @@ using UnityEngine.Rendering;
 /// Draws a unit quad centered on the origin, tinted each frame by a per-renderer property block so
 /// the shared material is never modified.
 /// </summary>
-public class ZENNEDEXQuad : MonoBehaviour
+public class KTUIQuad : MonoBehaviour
 {
 	public Color color = Color.white;
 
@@ -131,7 +131,7 @@ public class ZENNEDEXQuad : MonoBehaviour
 
 	protected virtual void SetDefaultMaterial()
 	{
-		Shader shader = Shader.Find("Custom/ZENNEDEXSimpleColor");
+		Shader shader = Shader.Find("Custom/KTUISimpleColor");
 		Material material = new Material(shader);
 		material.name = "SimpleColor";
 		base.GetComponent<Renderer>().material = material;

@@ -4,7 +4,7 @@ using UnityEngine;
 /// Runs the stone animation only for the small stone icon (ID 92). For other icons it removes the
 /// animation and gives the drawing back to ItemIcon.
 /// </summary>
-public class ZENNEDEXSpriteAnime_Stone : ZENNEDEXSpriteAnimeBase
+public class KTUISpriteAnime_Stone : KTUISpriteAnimeBase
 {
 	private ItemIcon			itemIcon			= null;
 	private Sprite				spritePrev			= null;

@@ -5,7 +5,7 @@ using UnityEngine;
 /// Bar whose fill is a horizontal slice of a sprite, rebuilt only when the sprite, rect or pivot
 /// changes.
 /// </summary>
-public class ZENNEDEXRectSprite : ZENNEDEXBar
+public class KTUIRectSprite : KTUIBar
 {
 	public Sprite sprite;
 

@@ -3,6 +3,6 @@ using UnityEngine;
 /// <summary>
 /// Marker type that lets the scroll bar base find the knob and forward drag messages to it.
 /// </summary>
-public class ZENNEDEXScrollBarKnob : ZENNEDEXDragMove
+public class KTUIScrollBarKnob : KTUIDragMove
 {
 }

@@ -1,14 +1,14 @@
 using UnityEngine;
 
-public class ZENNEDEXRecoverEnergyYesNo : ZENNEDEXYesNo
+public class KTUIRecoverEnergyYesNo : KTUIYesNo
 {
-	public ZENNEDEXButton buttonRecover;
+	public KTUIButton buttonRecover;
 
-	public ZENNEDEXDrawFont textRecover;
+	public KTUIDrawFont textRecover;
 
-	public ZENNEDEXDrawFont textRecoverSub;
+	public KTUIDrawFont textRecoverSub;
 
-	public ZENNEDEXDrawFont textRecoverSub2;
+	public KTUIDrawFont textRecoverSub2;
 
 	public Color colorRecoverSub2 = GameColor.PlusValue;
 
@@ -38,7 +38,7 @@ public class ZENNEDEXRecoverEnergyYesNo : ZENNEDEXYesNo
 		set;
 	}
 
-	public ZENNEDEXRecoverEnergyYesNo()
+	public KTUIRecoverEnergyYesNo()
 	{
 		this.strRecoverButton = "Recover";
 		this.strRecoverSubButton = "RecoverSub";
@@ -68,8 +68,8 @@ public class ZENNEDEXRecoverEnergyYesNo : ZENNEDEXYesNo
 			GameObjectExtension.ChangeText(this.textRecoverSub.gameObject, this.strRecoverSubButton);
 			GameObjectExtension.ChangeText(this.textRecoverSub2.gameObject, this.strRecoverSub2Button);
 			GameObjectExtension.SetObjectColor(this.textRecoverSub2.gameObject, this.colorRecoverSub2);
-			ZENNEDEXDrawFont component = this.textRecoverSub.gameObject.GetComponent<ZENNEDEXDrawFont>();
-			ZENNEDEXDrawFont component2 = this.textRecoverSub2.gameObject.GetComponent<ZENNEDEXDrawFont>();
+			KTUIDrawFont component = this.textRecoverSub.gameObject.GetComponent<KTUIDrawFont>();
+			KTUIDrawFont component2 = this.textRecoverSub2.gameObject.GetComponent<KTUIDrawFont>();
 			// Meshes are rebuilt first so the string widths used below match the new text.
 			component.UpdateMesh(false, false);
 			component2.UpdateMesh(false, false);

@@ -1,0 +1,6 @@
+/// <summary>
+/// ボス撃破アニメーションの目印
+/// </summary>
+public interface AnimationBossDead
+{
+}
