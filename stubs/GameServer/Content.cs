@@ -43,11 +43,18 @@ namespace GameServer
 			"AssaultDungeon", "AssaultOrder", "AssaultDungeonLevel", "AssaultDifficulty", "PlayerPromote",
 		};
 
-		// Bundles read on the way to Home (name as the readers ask for it, and the asset it holds; null = none).
+		// Bundles read on the way to Home (name as the readers ask for it, and the asset it holds, a blank one;
+		// null = none). Art is not served: the engine stand-in makes a blank placeholder of the asked type.
+		// (GameDataLoadMain, GameController's map cloud, MapSwitcher's large map, GameWorkData.ReadyBattleResource)
 		static readonly string[,] Bundles = {
 			{ "effect/pt/pt_common", null },
 			{ "effect/pt/eff_ui_high_levelmode", "eff_ui_high_levelmode.prefab" },
 			{ "effect/pt/eff_ui_demonicon", "eff_ui_demonicon.prefab" },
+			{ "effect/pt/eff_p_0068", "eff_p_0068.prefab" },
+			{ "effect/pt/eff_p_0069", "eff_p_0069.prefab" },
+			{ "effect/pt/eff_p_0106", "eff_p_0106.prefab" },
+			{ "effect/pt/eff_ui_formationline", "eff_ui_formationline.prefab" },
+			{ "effect/pt/eff_ui_formationback", "eff_ui_formationback.prefab" },
 			{ "map/ui_map_big", "ui_map_big.png" },
 		};
 
@@ -64,7 +71,7 @@ namespace GameServer
 		{
 			var tables = new List<KeyValuePair<string, byte[]>>();
 			foreach (string name in TableNames)
-				tables.Add(new KeyValuePair<string, byte[]>(name, name == "SelfData" ? Table(new ConstSelfLevelData { id = 1 }) : Table()));
+				tables.Add(new KeyValuePair<string, byte[]>(name, Table(Rows(name))));
 			string crc;
 			m_Files[ArchivePath("02")] = Archive(tables, DataPassword, out crc);
 			crcData = crc;
@@ -100,14 +107,29 @@ namespace GameServer
 			return m_Files.TryGetValue(path, out bytes) ? bytes : null;
 		}
 
-		public IEnumerable<string> Paths { get { return m_Files.Keys; } }
-
 		static string ArchivePath(string name) { return "/Server/c_data/" + DataPath + "/" + name + ".bin"; }
 
 		// The URL CachedAssetBundle.Read builds under BUNDLE_URL + DownloadPath.
 		static string BundlePath(string name)
 		{
 			return BundleRoot + DownloadPath + "/" + CachedData.GetPlatformFolder(RuntimePlatform.Android) + "/" + CachedAssetBundle.GetHashedPath(name) + ".unity3d";
+		}
+
+		// The rows the way to Home reads; every other table is there with no rows.
+		static ConstBaseData[] Rows(string table)
+		{
+			switch (table)
+			{
+				case "SelfData":
+					// The user's level (1).
+					return new ConstBaseData[] { new ConstSelfLevelData { id = 1 } };
+				case "EffectConversionTable":
+					// GameWorkData.ReadyBattleResource (Home's start) reads entries 1 to 18; these name no effect.
+					var rows = new ConstBaseData[18];
+					for (int i = 0; i < rows.Length; i++) rows[i] = new ConstEffectConversionTable { id = i + 1 };
+					return rows;
+			}
+			return new ConstBaseData[0];
 		}
 
 		// A master-data table as ConstBaseDataArray.AllocAsRootData reads it: count, (id, offset) pairs, then

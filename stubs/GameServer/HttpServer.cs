@@ -71,7 +71,12 @@ namespace GameServer
 					if (first[0] == 0x16)
 					{
 						var ssl = new SslStream(stream);
-						await ssl.AuthenticateAsServerAsync(new SslServerAuthenticationOptions { ServerCertificate = m_Certificate }, timeout.Token);
+						try { await ssl.AuthenticateAsServerAsync(new SslServerAuthenticationOptions { ServerCertificate = m_Certificate }, timeout.Token); }
+						catch (Exception e) when (e is IOException || e is AuthenticationException)
+						{
+							Console.WriteLine("GameServer: TLS handshake failed (the client must trust the certificate file, e.g. SSL_CERT_FILE): " + e.Message);
+							return;
+						}
 						stream = ssl;
 					}
 					using (stream)
@@ -145,7 +150,14 @@ namespace GameServer
 				string valueText;
 				form.TryGetValue("value", out valueText);
 				int errorCode;
-				string json = m_Api.Handle(protocol, valueText, host, out errorCode);
+				string json;
+				try { json = m_Api.Handle(protocol, valueText, host, out errorCode); }
+				catch (Exception e)
+				{
+					Console.WriteLine("GameServer: POST protocol " + protocol + " failed: " + e);
+					await Respond(stream, 500, "text/plain", new byte[0], token);
+					return;
+				}
 				Console.WriteLine("GameServer: POST protocol " + protocol + " (" + (E_PROTOCOL)protocol + ") -> errorCode " + errorCode);
 				await Respond(stream, 200, "application/json; charset=utf-8", Encoding.UTF8.GetBytes(json), token);
 			}
@@ -195,17 +207,9 @@ namespace GameServer
 		// The game trusts it through the file (SSL_CERT_FILE for the game's process).
 		public static X509Certificate2 LoadOrCreateCertificate(string path)
 		{
-			if (File.Exists(path))
-			{
-				try
-				{
-					X509Certificate2 existing = X509Certificate2.CreateFromPemFile(path);
-					if (existing.HasPrivateKey && existing.NotAfter > DateTime.Now.AddDays(1)) return existing;
-				}
-				catch (CryptographicException)
-				{
-				}
-			}
+			X509Certificate2 existing = LoadCertificate(path);
+			if (existing != null) return existing;
+			bool replace = File.Exists(path);
 			using (ECDsa key = ECDsa.Create(ECCurve.NamedCurves.nistP256))
 			{
 				var request = new CertificateRequest("CN=127.0.0.1", key, HashAlgorithmName.SHA256);
@@ -215,12 +219,30 @@ namespace GameServer
 				request.CertificateExtensions.Add(names.Build());
 				request.CertificateExtensions.Add(new X509BasicConstraintsExtension(false, false, 0, false));
 				X509Certificate2 created = request.CreateSelfSigned(DateTimeOffset.Now.AddDays(-1), DateTimeOffset.Now.AddYears(1));
-				string dir = Path.GetDirectoryName(Path.GetFullPath(path));
-				Directory.CreateDirectory(dir);
-				File.WriteAllText(path, created.ExportCertificatePem() + "\n");
-				if (!OperatingSystem.IsWindows()) File.SetUnixFileMode(path, UnixFileMode.UserRead | UnixFileMode.UserWrite);
-				File.AppendAllText(path, key.ExportPkcs8PrivateKeyPem() + "\n");
+				Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(path)));
+				string temp = path + "." + Environment.ProcessId + ".tmp";
+				File.WriteAllText(temp, created.ExportCertificatePem() + "\n");
+				if (!OperatingSystem.IsWindows()) File.SetUnixFileMode(temp, UnixFileMode.UserRead | UnixFileMode.UserWrite);
+				File.AppendAllText(temp, key.ExportPkcs8PrivateKeyPem() + "\n");
+				// A server starting at the same time may have made the file first: then both use that one.
+				try { File.Move(temp, path, replace); }
+				catch (IOException) { File.Delete(temp); }
 				return X509Certificate2.CreateFromPemFile(path);
+			}
+		}
+
+		// null when the file is absent, unreadable or about to expire.
+		static X509Certificate2 LoadCertificate(string path)
+		{
+			if (!File.Exists(path)) return null;
+			try
+			{
+				X509Certificate2 cert = X509Certificate2.CreateFromPemFile(path);
+				return cert.HasPrivateKey && cert.NotAfter > DateTime.Now.AddDays(1) ? cert : null;
+			}
+			catch (CryptographicException)
+			{
+				return null;
 			}
 		}
 	}
