@@ -22,7 +22,7 @@ namespace GameServer
 		const string ScriptPassword = "SCRIPT_ARCHIVE_PASSWORD";
 
 		// Every table ConstData.Read asks for: an absent one would leave its ConstData field null.
-		static readonly string[] TableNames = {
+		public static readonly string[] TableNames = {
 			"SkillUpgradeEvent", "SpecialSkill", "BattleCondition", "EnemyData", "EnemySkill", "EnemyStill", "EnemyRace",
 			"DungeonEnemy", "DungeonDetail", "DungeonSub", "DungeonConnection", "DungeonList", "JobData", "PlayerAction",
 			"PlayerData", "PassiveSkill", "PlayerSkill", "SelfData", "WeaponSkill", "Weapon", "WeaponCustomize",
@@ -134,7 +134,7 @@ namespace GameServer
 
 		// A master-data table as ConstBaseDataArray.AllocAsRootData reads it: count, (id, offset) pairs, then
 		// each row as the row's own __Write puts it (a length-prefixed sub-block); offsets count from the header's end.
-		static byte[] Table(params ConstBaseData[] rows)
+		public static byte[] Table(params ConstBaseData[] rows)
 		{
 			var body = new MemoryStream();
 			DataRW header = DataRW.CreateWriter();
