@@ -65,7 +65,7 @@ public class BattleEnemyData : BattleActorData
 
 	public int nLevel { get; set; }//original or cunrrent level
 
-	public int nMaxHP{get{ return (ClientSettingData.Instance.unSEVolume>50) ? GetMaxHP() : 1; }}
+	public int nMaxHP{get{ return GetMaxHP(); }}
 	public int nAttack
 	{
 		get

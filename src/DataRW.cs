@@ -145,7 +145,7 @@ public class DataRW
                     return ret;
                 }
             case RWType.ReadBinary:
-                return CreateSub_ReadBinary((int)RW_MS(0), isCompress);
+                return CreateSub_ReadBinary((int)RW_MS(0u), isCompress);
             case RWType.ReadString:
                 return this;
         }

@@ -79,6 +79,8 @@ public class ExcursionSubjectMain : SceneMainBase
 			GameWorkData.Instance.excursionSubjectData = null;
 			Refresh();
 		}
+		// お題取得（取得済みなら表示更新のみ）
+		StartCoroutine(SendGetExcursionSubject(nSelectID));
 	}
 
 	////////////////////////////////////////////////////////////

@@ -23,6 +23,9 @@ public class ExcursionTop : SceneMainBase
 
         // BGM再生
         SoundManager.Instance.PlayBGM(BGM_PACK_ID.Home);
+
+        // キャンペーン一覧取得
+        StartCoroutine(SendGetExcursionCampaign(NetworkSendData.GetPlatform()));
     }
 
     public void OnPushButton(string name)

@@ -227,8 +227,9 @@ public class CoopEventData : SavedBaseData {
 		this.nDungeonEventID			= data.de;
 		// Turns on the boss effect the first time a boss dungeon appears (0 before, positive now)
 		// for the player's own single group; this compares against the old value, so it must run
-		// before nBossDungeonDetailID is overwritten.
-		if ( this.nGroupID > 0 && this.cGroupData.Length == 1 &&
+		// before nBossDungeonDetailID is overwritten. The array keeps the length of the longest
+		// group list received (later, shorter lists leave null slots), so one group means slot 1 is empty.
+		if ( this.nGroupID > 0 && ( this.cGroupData.Length == 1 || this.cGroupData[1] == null ) &&
 				this.cGroupData[0] != null && this.nGroupID == this.cGroupData[0].nID &&
 				this.nBossDungeonDetailID == 0 && data.bde > 0 ) {
 			this.cGroupData[0].bBossEffect = true;

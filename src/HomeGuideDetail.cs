@@ -77,12 +77,12 @@ public class HomeGuideDetail : ExMonoBehaviour
         for(int nLineCnt=0; nLineCnt<aLineData.Length; nLineCnt++)
         {
             int nCount          = nLineLength;
-            // Inserting a break moves later text one place to the right, so later breaks come
-            // slightly earlier than every nLineLength characters of the original text.
+            // Each inserted break moves the later text one place to the right, so the next break
+            // is nLineLength characters past the break just inserted.
             while(nCount < aLineData[nLineCnt].Length)
             {
                 aLineData[nLineCnt]    = aLineData[nLineCnt].Insert(nCount, "\n");
-                nCount  += nLineLength;
+                nCount  += nLineLength + 1;
             }
         }
 

@@ -337,7 +337,7 @@ public class SetupCorpsFormationMain : SceneMainBase
 		{
 			buttonRemoveAll.disable										= true;
 		}
-		if( GameWorkData.Instance.isExpeditionFormation && GameWorkData.Instance.expedition.GetFormation() == GameDefine.MAX_FORMATION+nDeckIndex )
+		if( GameWorkData.Instance.isExpeditionFormation && GameWorkData.Instance.expedition.GetFormation() == GameDefine.MAX_FORMATION_EXPEDITION_START_INDEX+nDeckIndex )
 		{
 			buttonRemoveAll.disable										= true;
 		}
@@ -541,7 +541,7 @@ public class SetupCorpsFormationMain : SceneMainBase
 	{
 			SetSelectPlayerData( nDeckIndex, nNextDeckIndex );
 			nDeckIndex													= nNextDeckIndex;
-			if( GameWorkData.Instance.isExpeditionFormation )	GameWorkData.Instance.expedition.nSelectedFormation = GameDefine.MAX_FORMATION + nDeckIndex;
+			if( GameWorkData.Instance.isExpeditionFormation )	GameWorkData.Instance.expedition.nSelectedFormation = GameDefine.MAX_FORMATION_EXPEDITION_START_INDEX + nDeckIndex;
 			formationScript												= formationScript_all[nDeckIndex];
 			RefreshDeckTitleParam();
 	}
@@ -1041,7 +1041,7 @@ public class SetupCorpsFormationMain : SceneMainBase
 			{
 				if( GameWorkData.Instance.isEventFormation )			GameWorkData.Instance.nTempSelectedFormation	= GameDefine.EVENT_FORMATION_RANDOM_START_NO + nDeckIndex;
 				else if( GameWorkData.Instance.isForceEventFormation )	GameWorkData.Instance.nTempSelectedFormation	= 10 + nDeckIndex;
-				else if( GameWorkData.Instance.isExpeditionFormation )	GameWorkData.Instance.nTempSelectedFormation	= GameDefine.MAX_FORMATION + nDeckIndex;
+				else if( GameWorkData.Instance.isExpeditionFormation )	GameWorkData.Instance.nTempSelectedFormation	= GameDefine.MAX_FORMATION_EXPEDITION_START_INDEX + nDeckIndex;
 				else if( GameWorkData.Instance.isAssaultFormation )		GameWorkData.Instance.dataAssaultEvent.selectFormation = GameWorkData.Instance.nTempSelectedFormation = 40 + nDeckIndex;
 				else													GameWorkData.Instance.nTempSelectedFormation	= GameData.Instance.selfData.nSelectedFormation;
 			}
@@ -1083,7 +1083,7 @@ public class SetupCorpsFormationMain : SceneMainBase
 				bDecideButtonPush			= true;
 				if( GameWorkData.Instance.isEventFormation )		GameWorkData.Instance.nTempSelectedFormation	= GameDefine.EVENT_FORMATION_RANDOM_START_NO + nDeckIndex;
 				else if( GameWorkData.Instance.isForceEventFormation )	GameWorkData.Instance.nTempSelectedFormation	= 10 + nDeckIndex;
-				else if( GameWorkData.Instance.isExpeditionFormation )	GameWorkData.Instance.nTempSelectedFormation	= GameDefine.MAX_FORMATION + nDeckIndex;
+				else if( GameWorkData.Instance.isExpeditionFormation )	GameWorkData.Instance.nTempSelectedFormation	= GameDefine.MAX_FORMATION_EXPEDITION_START_INDEX + nDeckIndex;
 				else if( GameWorkData.Instance.isAssaultFormation )		GameWorkData.Instance.nTempSelectedFormation	= 40 + nDeckIndex;
 				else													GameWorkData.Instance.nTempSelectedFormation	= nDeckIndex;
 				GameController.Instance.SceneReply_SetupCorps_Formation_BackHome();
@@ -1278,7 +1278,7 @@ public class SetupCorpsFormationMain : SceneMainBase
 					{
 						// Expedition formation slots are left out, so only other squads trigger
 						// the warning.
-						if( GameDefine.MAX_FORMATION <= i && i < GameDefine.MAX_FORMATION + 10 )
+						if( GameDefine.MAX_FORMATION_EXPEDITION_START_INDEX <= i && i < GameDefine.MAX_FORMATION_EXPEDITION_START_INDEX + 10 )
 						{
 							continue;
 						}

@@ -2,6 +2,8 @@
 // request as JSON) with JSON from its own state. Replies are the client's own reply classes, written by LitJson,
 // so each field has the name the client maps it by.
 using System;
+using System.Collections.Generic;
+using System.Security.Cryptography;
 using LitJson;
 
 namespace GameServer
@@ -13,6 +15,8 @@ namespace GameServer
 
 		readonly UserStore m_Users;
 		readonly Content m_Content;
+		// Device change codes issued (P48) and not yet used: code -> (password, user). Kept in memory only.
+		readonly Dictionary<string, KeyValuePair<string, UserRecord>> m_ChangeCodes = new Dictionary<string, KeyValuePair<string, UserRecord>>();
 
 		public Api(UserStore users, Content content)
 		{
@@ -51,6 +55,7 @@ namespace GameServer
 				case E_PROTOCOL.E_PROTOCOL_BLACKLIST_CHECK: return BlackListCheck(req, user);
 				case E_PROTOCOL.E_PROTOCOL_GET_LICENSE: return Success(new NetworkRecieveData_GetLicense { text = "Terms of use of the local stand-in server." }, req, user);
 				case E_PROTOCOL.E_PROTOCOL_SET_AGREE_VERSION: return SetAgreeVersion(req, user);
+				case E_PROTOCOL.E_PROTOCOL_INPUT_DEVICE_CHANGE_CODE: return InputDeviceChangeCode(req);
 			}
 			// The rest needs a login: no session gets NOT_LOGIN (the client logs in again and resends), a stale
 			// token TOKEN_INVALID (the client drops its session and resends).
@@ -70,6 +75,7 @@ namespace GameServer
 					user.bonus_pending = false;
 					return Success(new NetworkReceiveData_GetLoginBonus { lb = new LoginBonus.NetworkData { dy = user.login_days }, gd = SelfOnly(user) }, req, user);
 				case E_PROTOCOL.E_PROTOCOL_COST_LIMIT_CHECK: return Success(new NetworkReceiveData_CostLimitCheck { ce = new CostLimitData.NetworkData() }, req, user);
+				case E_PROTOCOL.E_PROTOCOL_RECV_DEVICE_CHANGE_CODE: return RecvDeviceChangeCode(req, user);
 			}
 			Console.WriteLine("GameServer: protocol " + (int)protocol + " (" + protocol + ") is not served by the stand-in");
 			return Error(E_ERROR.TEMP_DISABLE);
@@ -124,6 +130,49 @@ namespace GameServer
 				return Error(E_ERROR.USER_NOT_FOUND);
 			known.agree_ver = Int(req, "now_agree_version");
 			return Success(new NetworkRecieveData_SetAgreeVersion(), req, user);
+		}
+
+		// P48: a one-time code for the user, with the password the player chose (6 to 10 characters); a new code
+		// replaces the user's older one.
+		NetworkRecieveData RecvDeviceChangeCode(JsonData req, UserRecord user)
+		{
+			string password = Str(req, "strPassword");
+			var reply = new NetworkReceiveData_DeviceChangeCodeRecv();
+			if (password.Length < 6 || password.Length > 10)
+			{
+				reply.result = (int)E_ERROR.DC_PASSWORD_INVALID;
+				return Success(reply, req, user);
+			}
+			foreach (string old in new List<string>(m_ChangeCodes.Keys))
+				if (m_ChangeCodes[old].Value == user) m_ChangeCodes.Remove(old);
+			do reply.strCode = RandomNumberGenerator.GetString("ABCDEFGHJKLMNPQRSTUVWXYZ23456789", 10);
+			while (m_ChangeCodes.ContainsKey(reply.strCode));
+			m_ChangeCodes[reply.strCode] = new KeyValuePair<string, UserRecord>(password, user);
+			return Success(reply, req, user);
+		}
+
+		// P49, from the new device's title (no session): the code and its password move the user to this device's
+		// account id and the code is spent. The old device's session ends and its account no longer finds the user.
+		NetworkRecieveData InputDeviceChangeCode(JsonData req)
+		{
+			string code = Str(req, "strDeviceChangeCode"), accountId = Str(req, "account_id");
+			KeyValuePair<string, UserRecord> issued;
+			var reply = new NetworkReceiveData_DeviceChangeCodeInput();
+			if (accountId == string.Empty || !m_ChangeCodes.TryGetValue(code, out issued) || issued.Key != Str(req, "strPassword"))
+			{
+				reply.result = (int)E_ERROR.FAIED_INPUT_CHANGE_CODE;
+				return Success(reply, req, null);
+			}
+			m_ChangeCodes.Remove(code);
+			UserRecord holder = m_Users.ByAccount(accountId);
+			if (holder != null) holder.account_id = string.Empty;
+			UserRecord user = issued.Value;
+			user.account_id = accountId;
+			user.session_id = string.Empty;
+			reply.newUserID = user.user_id.ToString();
+			reply.inquiry_user_id = user.inquiry_user_id;
+			reply.gd = SelfOnly(user);
+			return Success(reply, req, null);
 		}
 
 		// GETDATA: the parts the request's getList names that this server keeps; a new user owns no units,

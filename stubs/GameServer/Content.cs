@@ -5,6 +5,7 @@ using System.Buffers.Binary;
 using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
+using System.Reflection;
 using ICSharpCode.SharpZipLib.Zip;
 using UnityEngine;
 
@@ -43,9 +44,9 @@ namespace GameServer
 			"AssaultDungeon", "AssaultOrder", "AssaultDungeonLevel", "AssaultDifficulty", "PlayerPromote",
 		};
 
-		// Bundles read on the way to Home (name as the readers ask for it, and the asset it holds, a blank one;
-		// null = none). Art is not served: the engine stand-in makes a blank placeholder of the asked type.
-		// (GameDataLoadMain, GameController's map cloud, MapSwitcher's large map, GameWorkData.ReadyBattleResource)
+		// Bundles read on the way to Home (name as the readers ask for it, and the assets it holds, blank ones,
+		// separated by '|'; null = none). Art is not served: the engine stand-in makes a blank placeholder of the asked type.
+		// (GameDataLoadMain, GameController's map cloud, MapSwitcher's large map, GameWorkData.ReadyBattleResource, Home's music)
 		static readonly string[,] Bundles = {
 			{ "effect/pt/pt_common", null },
 			{ "effect/pt/eff_ui_high_levelmode", "eff_ui_high_levelmode.prefab" },
@@ -56,6 +57,7 @@ namespace GameServer
 			{ "effect/pt/eff_ui_formationline", "eff_ui_formationline.prefab" },
 			{ "effect/pt/eff_ui_formationback", "eff_ui_formationback.prefab" },
 			{ "map/ui_map_big", "ui_map_big.png" },
+			{ "sound/bgm/bgm02", "bgm02_intro.ogg|bgm02_loop.ogg" },
 		};
 
 		// The level table holds level 1 only, so level 1 is the top level (an exp of 0 marks it).
@@ -89,7 +91,7 @@ namespace GameServer
 			for (int i = 0; i < Bundles.GetLength(0); i++)
 			{
 				string asset = Bundles[i, 1];
-				m_Files[BundlePath(Bundles[i, 0])] = Bundle(asset == null ? new string[0] : new[] { asset }, new byte[0]);
+				m_Files[BundlePath(Bundles[i, 0])] = Bundle(asset == null ? new string[0] : asset.Split('|'), new byte[0]);
 				timestamps.Edit_AddFile(Bundles[i, 0], time);
 			}
 			timestamps.FinishEdit();
@@ -123,6 +125,14 @@ namespace GameServer
 				case "SelfData":
 					// The user's level (1).
 					return new ConstBaseData[] { new ConstSelfLevelData { id = 1 } };
+				case "MapSetting":
+					// Map tile 0 (built into the client's Resources; the other tiles come through the cache).
+					var tile = new ConstMapSetting { id = 1, objData = new MapSetting_Map() };
+					typeof(ConstMapSetting).GetField("type", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(tile, ConstMapSetting.Type.Map);
+					return new ConstBaseData[] { tile };
+				case "BGMResource":
+					// The title's and Home's music (BGM_PACK_ID 1 and 2); the title's is built into the client.
+					return new ConstBaseData[] { new ConstBGMResource { id = 1, filename = "bgm01" }, new ConstBGMResource { id = 2, filename = "bgm02" } };
 				case "EffectConversionTable":
 					// GameWorkData.ReadyBattleResource (Home's start) reads entries 1 to 18; these name no effect.
 					var rows = new ConstBaseData[18];
@@ -138,14 +148,14 @@ namespace GameServer
 		{
 			var body = new MemoryStream();
 			DataRW header = DataRW.CreateWriter();
-			header.RW_MS((uint)rows.Length);
+			header.RW_MS(rows.Length);
 			foreach (ConstBaseData row in rows)
 			{
 				DataRW w = DataRW.CreateWriter();
 				row.__Write(w);
 				int n;
 				byte[] b = w.GetBinary(out n);
-				header.RW_MS((uint)row.id);
+				header.RW_MS(row.id);
 				header.RW_MS((uint)body.Length);
 				body.Write(b, 0, n);
 			}

@@ -74,7 +74,7 @@ namespace GameServer
 						try { await ssl.AuthenticateAsServerAsync(new SslServerAuthenticationOptions { ServerCertificate = m_Certificate }, timeout.Token); }
 						catch (Exception e) when (e is IOException || e is AuthenticationException)
 						{
-							Console.WriteLine("GameServer: TLS handshake failed (the client must trust the certificate file, e.g. SSL_CERT_FILE): " + e.Message);
+							Console.WriteLine("GameServer: TLS handshake failed (the client must trust the certificate file): " + e.Message);
 							return;
 						}
 						stream = ssl;
@@ -204,7 +204,7 @@ namespace GameServer
 		}
 
 		// The certificate in the PEM file (certificate and key), made anew when the file is absent or expired.
-		// The game trusts it through the file (SSL_CERT_FILE for the game's process).
+		// The game trusts it through the file (start/ hands it to the engine stand-in's WWW).
 		public static X509Certificate2 LoadOrCreateCertificate(string path)
 		{
 			X509Certificate2 existing = LoadCertificate(path);

@@ -4,7 +4,7 @@
 //   --port   the port (default 8642, the one src/Resources/Conf/ReleaseServer.txt names; 0 takes a free one)
 //   --state  a JSON file the users are kept in, so they outlive a restart of the server (default: memory only)
 //   --cert   the PEM file with the certificate the server's https side shows (made when absent); the game's
-//            process trusts it through SSL_CERT_FILE=<that file>, since the client forces its bundle root to https
+//            host (start/) hands it to the engine stand-in's WWW, since the client forces its bundle root to https
 using System;
 using System.IO;
 using System.Threading;

@@ -24,10 +24,10 @@ namespace UnityEngine
 	{
 		public delegate void AdvertisingIdentifierCallback(string advertisingId, bool trackingEnabled, string errorMsg);
 
-		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
+		public static RuntimePlatform platform { get { return EngineHost.Platform; } }
 		public static SystemLanguage systemLanguage { get { return SystemLanguage.Japanese; } }
 		public static int targetFrameRate { get; set; } = -1;
-		public static string dataPath { get { return AppContext.BaseDirectory.TrimEnd('/', '\\'); } }
+		public static string dataPath { get { return EngineHost.DataPath ?? AppContext.BaseDirectory.TrimEnd('/', '\\'); } }
 
 		public static string persistentDataPath
 		{

@@ -16,6 +16,28 @@ namespace UnityEngine
 
 		public static void RegisterScene(string name, Action build) { Engine.sceneBuilders[name] = build; }
 
+		/// <summary>The scene the player opens at launch, built before the first frame (what it loads comes in frame 1, before Start).</summary>
+		public static void LoadFirstScene(string name) { Action build; Engine.sceneBuilders.TryGetValue(name, out build); Engine.Build(build); }
+
+		/// <summary>A prefab as the scene refers to it: an asset, live only in its copies; every GameObject made in build belongs to it.</summary>
+		public static GameObject Prefab(string name, Action<GameObject> build = null)
+		{
+			Engine.creatingAsset = true;
+			try
+			{
+				var go = new GameObject(name);
+				build?.Invoke(go);
+				return go;
+			}
+			finally { Engine.creatingAsset = false; }
+		}
+
+		/// <summary>A blank asset of a type (a sprite, material, sound, ...): missing art as the scene refers to it.</summary>
+		public static T Placeholder<T>(string name) where T : Object { return (T)Resources.Placeholder(typeof(T), name); }
+
+		/// <summary>A certificate WWW takes as a trusted root (a local server's self-signed one), beside the system's.</summary>
+		public static void TrustCertificate(System.Security.Cryptography.X509Certificates.X509Certificate2 certificate) { WWW.Trust(certificate); }
+
 		public static void Frame(float deltaTime) { Engine.Frame(deltaTime); }
 
 		public static bool RunUntil(Func<bool> done, float timeoutSeconds, float deltaTime = 1f / 30f)
@@ -31,6 +53,11 @@ namespace UnityEngine
 
 		public static string PersistentDataPath { get; set; }
 
+		// The player is Android; a test may play the editor (WindowsEditor, with its project's Assets folder as
+		// dataPath), where the game's data tools run.
+		public static RuntimePlatform Platform { get; set; } = RuntimePlatform.Android;
+		public static string DataPath { get; set; }
+
 		public static void SetScreenSize(int width, int height)
 		{
 			Screen.width = width;
@@ -45,6 +72,8 @@ namespace UnityEngine
 			Exceptions.Clear();
 			OpenedUrls.Clear();
 			QuitRequested = false;
+			Platform = RuntimePlatform.Android;
+			DataPath = null;
 			Time.Reset();
 			PlayerPrefs.Unload();
 		}
@@ -70,7 +99,13 @@ namespace UnityEngine
 			s_SceneLoads.Clear(); s_Pending.Clear(); s_Loading = 0;
 		}
 
-		internal static void Register(GameObject go) { if (!go.m_IsAsset) s_Objects.Add(go); }
+		// A copy made by Instantiate comes with its scripts: they start and update like added ones.
+		internal static void Register(GameObject go)
+		{
+			if (go.m_IsAsset) return;
+			s_Objects.Add(go);
+			foreach (var c in go.m_Components) if (c is MonoBehaviour b) s_Behaviours.Add(b);
+		}
 		internal static List<GameObject> LiveObjects() { return s_Objects.FindAll(go => !go.m_Destroyed); }
 
 		internal static List<Object> FindLive(Type type)
@@ -293,6 +328,9 @@ namespace UnityEngine
 				if (y is IEnumerator inner) { co.m_Stack.Push(inner); continue; }
 				co.m_Wait = y ?? co;
 				co.m_WaitFrame = Time.frameCount;
+				// Coroutines resume in the order they yielded (one started by another yields first, so it resumes first).
+				s_Coroutines.Remove(co);
+				s_Coroutines.Add(co);
 				if (y is WaitForSeconds w) co.m_WaitUntil = Time.time + w.m_Seconds;
 				else if (y is Coroutine other && !other.m_Done) other.m_Waiters.Add(co);
 				return;
@@ -366,6 +404,7 @@ namespace UnityEngine
 			// While a request is on the wire, game time keeps pace with the clock, so the game's own timeouts mean what they say.
 			if (WWW.s_InFlight > 0) System.Threading.Thread.Sleep((int)(deltaTime * 1000f));
 			Time.Advance(deltaTime);
+			WWW.Latch();
 			ProcessSceneLoads();
 			ResumeAll(co => co.m_Wait is WaitForFixedUpdate && co.m_WaitFrame < Time.frameCount);
 			foreach (var b in s_Behaviours.ToArray())

@@ -38,7 +38,7 @@ namespace UnityEngine
 
 	public sealed class MaterialPropertyBlock
 	{
-		internal Dictionary<int, object> m_Values = new Dictionary<int, object>();
+		readonly Dictionary<int, object> m_Values = new Dictionary<int, object>();
 
 		public void Clear() { m_Values.Clear(); }
 		public void SetColor(string name, Color value) { m_Values[Shader.PropertyToID(name)] = value; }
@@ -269,12 +269,10 @@ namespace UnityEngine
 		{
 			base.width = width;
 			base.height = height;
-			this.depth = depth;
 			this.format = format;
 		}
 
-		public int depth { get; set; }
-		public RenderTextureFormat format { get; set; }
+		public RenderTextureFormat format { get; }
 		public bool useMipMap { get; set; }
 		public bool autoGenerateMips { get; set; } = true;
 		public bool IsCreated() { return m_Created; }

@@ -11,7 +11,6 @@ namespace UnityEngine
 
 		Material[] m_Materials = new Material[0];
 		int m_MaterialOwner;
-		Dictionary<int, object> m_PropertyBlock;
 		string m_SortingLayerName = "Default";
 
 		public bool enabled { get; set; } = true;
@@ -62,10 +61,7 @@ namespace UnityEngine
 			m_MaterialOwner = GetInstanceID();
 		}
 
-		public void SetPropertyBlock(MaterialPropertyBlock properties)
-		{
-			m_PropertyBlock = properties == null ? null : new Dictionary<int, object>(properties.m_Values);
-		}
+		public void SetPropertyBlock(MaterialPropertyBlock properties) { }
 
 		internal virtual Bounds? LocalBounds => null;
 
@@ -131,19 +127,19 @@ namespace UnityEngine
 		float m_Start = Time.time;
 		bool m_Playing = true;
 
-		public float duration { get; set; } = 5f;
+		const float Duration = 5f;
+		float m_StartLifetime = 5f;
 		public bool loop { get; set; } = true;
 		public float startSize { get; set; } = 1f;
 		public float startSpeed { get; set; } = 5f;
 		public float startRotation { get; set; }
-		public float startLifetime { get; set; } = 5f;
 		public float emissionRate { get; set; } = 10f;
 		public float playbackSpeed { get; set; } = 1f;
 		public int particleCount => 0;
 
 		float Elapsed => (Time.time - m_Start) * playbackSpeed;
-		public bool isPlaying => m_Playing && (loop || Elapsed < duration + startLifetime);
-		public float time => !m_Playing ? 0f : loop ? Elapsed % duration : Math.Min(Elapsed, duration);
+		public bool isPlaying => m_Playing && (loop || Elapsed < Duration + m_StartLifetime);
+		public float time => !m_Playing ? 0f : loop ? Elapsed % Duration : Math.Min(Elapsed, Duration);
 
 		public void Play() { if (!isPlaying) { m_Start = Time.time; m_Playing = true; } }
 		public void Stop() { m_Playing = false; }
@@ -156,7 +152,7 @@ namespace UnityEngine
 		{
 			readonly ParticleSystem m_System;
 			internal MainModule(ParticleSystem system) { m_System = system; }
-			public MinMaxCurve startLifetime { get => m_System.startLifetime; set => m_System.startLifetime = value.constant; }
+			public MinMaxCurve startLifetime { get => m_System.m_StartLifetime; set => m_System.m_StartLifetime = value.constant; }
 			public MinMaxCurve startSpeed { get => m_System.startSpeed; set => m_System.startSpeed = value.constant; }
 		}
 
@@ -193,7 +189,7 @@ namespace UnityEngine
 		public float depth { get; set; }
 		public bool orthographic { get; set; }
 		public float orthographicSize { get; set; } = 5f;
-		public float fieldOfView { get; set; } = 60f;
+		const float FieldOfView = 60f;
 		public float nearClipPlane { get; set; } = 0.3f;
 		public float farClipPlane { get; set; } = 1000f;
 		public int cullingMask { get; set; } = -1;
@@ -201,17 +197,17 @@ namespace UnityEngine
 		public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
 		public bool allowHDR { get; set; }
 
-		public int pixelWidth => (int)((targetTexture != null ? targetTexture.width : Screen.width) * rect.width);
+		int PixelWidth => (int)((targetTexture != null ? targetTexture.width : Screen.width) * rect.width);
 		public int pixelHeight => (int)((targetTexture != null ? targetTexture.height : Screen.height) * rect.height);
-		public float aspect { get => m_Aspect ?? (pixelHeight == 0 ? 1f : (float)pixelWidth / pixelHeight); set => m_Aspect = value; }
+		public float aspect { get => m_Aspect ?? (pixelHeight == 0 ? 1f : (float)PixelWidth / pixelHeight); set => m_Aspect = value; }
 
 		public void Render() { }
 
 		public Vector3 ScreenToWorldPoint(Vector3 p)
 		{
 			float ox = (targetTexture != null ? 0f : Screen.width * rect.x), oy = (targetTexture != null ? 0f : Screen.height * rect.y);
-			float nx = (p.x - ox) / pixelWidth * 2f - 1f, ny = (p.y - oy) / pixelHeight * 2f - 1f;
-			float h = orthographic ? orthographicSize : p.z * (float)Math.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
+			float nx = (p.x - ox) / PixelWidth * 2f - 1f, ny = (p.y - oy) / pixelHeight * 2f - 1f;
+			float h = orthographic ? orthographicSize : p.z * (float)Math.Tan(FieldOfView * 0.5f * Mathf.Deg2Rad);
 			return transform.TransformPoint(new Vector3(nx * h * aspect, ny * h, p.z));
 		}
 	}

@@ -1,5 +1,6 @@
 // Stands in for the Unity engine: Resources (files under a Resources folder beside the build) and TextAsset.
 using System;
+using System.Buffers.Binary;
 using System.IO;
 using System.Runtime.CompilerServices;
 using System.Text;
@@ -27,14 +28,25 @@ namespace UnityEngine
 	{
 		static string Root { get { return Path.Combine(AppContext.BaseDirectory, "Resources"); } }
 
-		/// <summary>A file of the Resources folder is a TextAsset; a path that names no file gives null, as in Unity.</summary>
+		/// <summary>A file of the Resources folder is a TextAsset, a sound file (.ogg, .wav, .mp3) an AudioClip, an image (.png)
+		/// a Texture2D of the size its header gives (an empty file: none); both blank, nothing is played or drawn here. A path
+		/// that names no file gives null, as in Unity.</summary>
 		public static Object Load(string path)
 		{
 			string dir = Directory.Exists(Root) ? Root : null;
 			string[] parts = path.Replace('\\', '/').Split('/');
 			for (int i = 0; i < parts.Length - 1 && dir != null; i++) dir = Match(Directory.GetDirectories(dir), parts[i], false);
 			string file = dir == null ? null : Match(Directory.GetFiles(dir), parts[parts.Length - 1], true);
-			return file == null ? null : TextAsset.FromBytes(Path.GetFileNameWithoutExtension(file), File.ReadAllBytes(file));
+			if (file == null) return null;
+			string ext = Path.GetExtension(file).ToLowerInvariant();
+			if (ext == ".ogg" || ext == ".wav" || ext == ".mp3") return Placeholder(typeof(AudioClip), Path.GetFileNameWithoutExtension(file));
+			if (ext == ".png")
+			{
+				byte[] png = File.ReadAllBytes(file);
+				bool sized = png.Length >= 24;
+				return new Texture2D(sized ? BinaryPrimitives.ReadInt32BigEndian(png.AsSpan(16)) : 0, sized ? BinaryPrimitives.ReadInt32BigEndian(png.AsSpan(20)) : 0) { name = Path.GetFileNameWithoutExtension(file) };
+			}
+			return TextAsset.FromBytes(Path.GetFileNameWithoutExtension(file), File.ReadAllBytes(file));
 		}
 
 		static string Match(string[] entries, string name, bool dropExtension)

@@ -1,8 +1,11 @@
-// Stands in for the Unity engine: WWW (a real HTTP request through HttpClient) and WWWForm (urlencoded fields).
+// Stands in for the Unity engine: WWW (a real HTTP request through HttpClient; https trusts the system's roots and
+// those the host hands EngineHost.TrustCertificate) and WWWForm (urlencoded fields).
 using System;
 using System.Collections.Generic;
 using System.Net;
 using System.Net.Http;
+using System.Net.Security;
+using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
@@ -34,10 +37,15 @@ namespace UnityEngine
 
 	public sealed class WWW : IDisposable
 	{
-		static readonly HttpClient s_Client = new HttpClient();
+		static readonly X509Certificate2Collection s_Trusted = new X509Certificate2Collection();
+		static readonly HttpClient s_Client = new HttpClient(new SocketsHttpHandler { SslOptions = { RemoteCertificateValidationCallback = Validate } });
 		internal static int s_InFlight;
+		static readonly List<WWW> s_Open = new List<WWW>();
 		readonly CancellationTokenSource m_Cancel = new CancellationTokenSource();
-		volatile bool m_Done;
+		// The request ends on its own thread (m_Completed); the game sees it done from the next frame on (m_Done),
+		// as in Unity, where a request's state changes only between frames.
+		volatile bool m_Completed;
+		bool m_Done;
 		byte[] m_Bytes = new byte[0];
 		string m_Error;
 		readonly Dictionary<string, string> m_Headers = new Dictionary<string, string>();
@@ -56,6 +64,7 @@ namespace UnityEngine
 				request.Content.Headers.TryAddWithoutValidation("Content-Type", "application/x-www-form-urlencoded");
 			}
 			Interlocked.Increment(ref s_InFlight);
+			lock (s_Open) s_Open.Add(this);
 			Task.Run(async () =>
 			{
 				try
@@ -76,9 +85,26 @@ namespace UnityEngine
 				{
 					m_Error = e is OperationCanceledException ? "Aborted" : e.Message;
 				}
-				m_Done = true;
+				m_Completed = true;
 				Interlocked.Decrement(ref s_InFlight);
 			});
+		}
+
+		internal static void Latch() { lock (s_Open) s_Open.RemoveAll(w => w.m_Done = w.m_Completed); }
+
+		internal static void Trust(X509Certificate2 certificate) { lock (s_Trusted) s_Trusted.Add(certificate); }
+
+		// The system's validation, and a chain that only fails for want of a root is taken when it ends in a trusted certificate.
+		static bool Validate(object sender, X509Certificate certificate, X509Chain chain, SslPolicyErrors errors)
+		{
+			if (errors != SslPolicyErrors.RemoteCertificateChainErrors) return errors == SslPolicyErrors.None;
+			using (var custom = new X509Chain())
+			{
+				custom.ChainPolicy.TrustMode = X509ChainTrustMode.CustomRootTrust;
+				custom.ChainPolicy.RevocationMode = X509RevocationMode.NoCheck;
+				lock (s_Trusted) custom.ChainPolicy.CustomTrustStore.AddRange(s_Trusted);
+				return custom.Build(X509CertificateLoader.LoadCertificate(certificate.GetRawCertData()));
+			}
 		}
 
 		public bool isDone { get { return m_Done; } }

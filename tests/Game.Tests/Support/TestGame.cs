@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using ICSharpCode.SharpZipLib.Zip;
 using UnityEngine;
 using Xunit;
@@ -16,6 +17,8 @@ public static class TestGame
 	public static string Reset()
 	{
 		EngineHost.Reset();
+		// A new process: requests a previous test left in flight no longer hold KT_WWW's access slots.
+		typeof(KT_WWW).GetField("m_isInitOnce", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
 		string dir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(dir);
 		EngineHost.PersistentDataPath = dir;

@@ -1,0 +1,129 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+// J7: replays. A battle's replay goes to a temp slot as BattleMain.StageFinish writes it (the data, then the slot
+// headers), the list is read back as GameController.InitLocalReplay reads it at boot, and a listed replay plays back
+// as GameController.PlayReplay starts it; saved ones go up to the server and come down by id (P50-P53).
+public class ReplayTests
+{
+	static byte[] Run(AsyncProcess process)
+	{
+		process.WaitEnd();
+		TestGame.RunUntil(() => !process.isProgress);
+		Assert.True(process.isSuccess);
+		AsyncProcess_ResultData_ReadData read = process.GetResult(0) as AsyncProcess_ResultData_ReadData;
+		return read == null ? null : read.data;
+	}
+
+	static AsyncProcess_BaseClass.DataType.Replay Temp(ulong index)
+	{
+		return new AsyncProcess_BaseClass.DataType.Replay(AsyncProcess_BaseClass.DataType.Replay.TempIndex2ID(index));
+	}
+
+	// A turn of the battle of BattleTests, recorded; returns its replay and its slot.
+	static byte[] RecordedTurn(out int slot)
+	{
+		TestGame.LoadTables(BattleTests.Tables(40));
+		GameData.Instance.battleResultData.nConsumable = 0;
+		BattleReplayData.InitTempReplay(null);
+		BattleReplayData.InitLocalReplay(null);
+		BattleReplayData.InitServerReplay(null);
+		BattleTests.Sortie(77);
+		BattleTests.LiveTurn();
+		return BattleData.Instance.StopRecordReplay(out slot);
+	}
+
+	[Fact]
+	public void ATurnsReplayIsSavedListedAndPlayedBack()
+	{
+		string folder = TestGame.Reset();
+		TestGame.StartController();
+		TestUI.Start();
+		int slot;
+		byte[] replay = RecordedTurn(out slot);
+		int damage = BattleTests.Damage(BattleData.Instance.turnResult);
+		Run(new AsyncProcess(new AsyncProcess_WriteData(Temp((ulong)slot), replay)));
+		Run(new AsyncProcess(new AsyncProcess_WriteData(Temp(0), BattleReplayData.tempReplay.GetReplayHeaderData(true))));
+		Assert.True(File.Exists(Path.Combine(folder, "TmpRep", string.Format("TmpRp{0:D3}.dat", slot))));
+
+		// The next start reads the slot headers back: the newest battle heads the list, under its slot.
+		BattleReplayData.tempReplay.m_cDatas[0].Clear();
+		Assert.True(BattleReplayData.InitTempReplay(Run(new AsyncProcess(new AsyncProcess_ReadData(Temp(0))))));
+		BattleReplayManager.Header header = BattleReplayData.tempReplay.m_cDatas[0];
+		Assert.True(header.isValid());
+		Assert.Equal((ulong)slot, header.uID);
+
+		byte[] loaded = Run(new AsyncProcess(new AsyncProcess_ReadData(Temp(header.uID))));
+		Assert.Equal(replay, loaded);
+		string message;
+		Assert.True(ReplayListMain.IsEnableReplay(loaded, out message));
+		BattleData.ReleaseInstance();
+		BattleData.Instance.StartPlayReplay(loaded);
+		BattleData.Instance.StartBattle(false);
+		BattleData.Instance.InitBeforeTurn();
+		BattleData.Instance.StartTurn();
+		Assert.True(BattleData.Instance.isPlayingReplay);
+		Assert.Equal(damage, BattleTests.Damage(BattleData.Instance.turnResult));
+	}
+
+	// A saved replay goes up into a free server slot (after the list, P50; P51 carries it in base64), comes down by
+	// that id (P52) and is deleted (P53), each answer replacing the server list.
+	[Fact]
+	public void ASavedReplayGoesUpComesDownAndIsDeleted()
+	{
+		TestGame.Reset();
+		TestGame.StartController();
+		using (ReplyServer server = new ReplyServer())
+		{
+			TestUI.Start();
+			int slot;
+			byte[] replay = RecordedTurn(out slot);
+			BattleReplayManager.Header header = BattleReplayData.tempReplay.m_cDatas[0];
+			int local;
+			Assert.True(BattleReplayData.localReplay.Add(header, out local));
+			Run(new AsyncProcess(new AsyncProcess_WriteData(new AsyncProcess_BaseClass.DataType.Replay(AsyncProcess_BaseClass.DataType.Replay.LocalIndex2ID((ulong)local)), replay)));
+			BattleReplayManager.Header saved = BattleReplayData.localReplay.m_cDatas[0];
+			ReplayListMain list = TestUI.Screen<ReplayListMain>();
+
+			string listed = "{'errorCode':0,'rp':{'hd':[{'uid':1,'id':" + header.dataID + ",'dt':'" + header.dateString + "','nm':'d','ver':10500}]}}";
+			server.Reply(E_PROTOCOL.E_PROTOCOL_GET_REPLAY_LIST, "{'errorCode':0,'rp':{'hd':[]}}");
+			server.Reply(E_PROTOCOL.E_PROTOCOL_UPLOAD_REPLAY, listed);
+			list.StartCoroutine(list.Upload(saved));
+			TestGame.RunUntil(() => BattleReplayData.serverReplay.m_cDatas[0].isValid());
+			Assert.Equal("データのアップロードに成功しました。", TestUI.Press());
+			LitJson.JsonData upload = server.Requests(E_PROTOCOL.E_PROTOCOL_UPLOAD_REPLAY)[0];
+			Assert.InRange((int)upload["hd"]["uid"], 1, BattleReplayData.maxServerReplay);
+			Assert.Equal(replay, ((string)upload["rp"]).Base64Decode());
+
+			server.Reply(E_PROTOCOL.E_PROTOCOL_DOWNLOAD_REPLAY, "{'errorCode':0,'hd':{'uid':1,'dt':'" + header.dateString + "','ver':10500},'rp':'" + replay.Base64Encode() + "'}");
+			ReplayListMain.DownloadResult down = new ReplayListMain.DownloadResult();
+			list.StartCoroutine(list.Download(1, down));
+			TestGame.RunUntil(() => down.data != null);
+			Assert.Equal(replay, down.data);
+			Assert.Equal(header.dateString, down.header.dateString);
+			Assert.Equal(1, (int)server.Requests(E_PROTOCOL.E_PROTOCOL_DOWNLOAD_REPLAY)[0]["id"]);
+
+			server.Reply(E_PROTOCOL.E_PROTOCOL_DELETE_REPLAY, "{'errorCode':0,'rp':{'hd':[]}}");
+			list.StartCoroutine(list.DeleteServerData(BattleReplayData.serverReplay.m_cDatas[0]));
+			TestGame.RunUntil(() => !BattleReplayData.serverReplay.m_cDatas[0].isValid());
+			Assert.Equal(1, (int)server.Requests(E_PROTOCOL.E_PROTOCOL_DELETE_REPLAY)[0]["id"]);
+		}
+	}
+
+	// Only replays of versions 9000 to 10500 play: older ones are refused, newer ones ask for an update.
+	[Theory]
+	[InlineData(8999, false)]
+	[InlineData(9000, true)]
+	[InlineData(10500, true)]
+	[InlineData(10501, false)]
+	public void OnlyReplaysOfKnownVersionsPlay(int version, bool plays)
+	{
+		DataRW writer = DataRW.CreateWriter();
+		new BattleReplayManager.Header { version = version, date = new DateTime(2026, 1, 1) }.RW(writer);
+		string message;
+		Assert.Equal(plays, ReplayListMain.IsEnableReplay(writer.GetBinary(), out message));
+		Assert.Equal(plays, message == string.Empty);
+	}
+}
