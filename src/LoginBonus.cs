@@ -82,8 +82,8 @@ public class LoginBonus : SavedBaseData
 		}
 		if (data.lbn != null)
 		{
-			// The arrays are replaced by what RecieveData returns, so their length follows the
-			// server data, not the 4 or 9 slots made in the constructor.
+			// The arrays are replaced by what RecieveData returns: they grow to the server's count,
+			// and slots past a shorter reply become null (the screen shows four next days).
 			loginBonusNext = loginBonusNext.RecieveData(data.lbn);
 		}
 		if (data.sp != null)

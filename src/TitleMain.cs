@@ -407,7 +407,8 @@ public class TitleMain : CameraBase
 		ClientSettingData.Instance.nLicenseAgreeID = NetConf.AgreeVer;
 		ClientSettingData.Instance.Save();
 
-		TitleFinish();
+		// The agreement is recorded with the server, then the title finishes.
+		StartCoroutine(ConfirmAgreeLisence());
 	}
 	
 	// 使用許諾に非同意
@@ -958,6 +959,10 @@ public class TitleMain : CameraBase
 		if (!process.isSuccess)
 		{
 			GameController.Instance.SceneReply_Error_GotoTitle(process.m_nErrorCode, true);
+		}
+		else
+		{
+			TitleFinish();
 		}
 	}
 	

@@ -71,6 +71,7 @@ namespace Start
 			EngineHost.RegisterScene("MainSceneResources", MainSceneResources);
 			EngineHost.RegisterScene("Title", Title);
 			EngineHost.RegisterScene("GameDataLoad", GameDataLoad);
+			EngineHost.RegisterScene("LoginBonus", LoginBonus);
 			EngineHost.RegisterScene("Home", Home);
 			// The first scene is the notice: KTLogoScene waits on a load held back from activating, which never ends.
 			EngineHost.LoadFirstScene("GameNotice");
@@ -153,6 +154,8 @@ namespace Start
 			sprites.spriteSPBannerNumber = Blanks<Sprite>(10);
 			sprites.spriteMBannerWeek = Blanks<Sprite>(7);
 			sprites.spriteSBannerWeek = Blanks<Sprite>(7);
+			sprites.spriteStoneAnimeS = Blanks<Sprite>(4);
+			sprites.spriteStoneAnimeSS = Blanks<Sprite>(4);
 			sprites.spriteActionIcon = Blanks<Sprite>(Enum.GetValues(typeof(SpriteCorrecter.ActionType)).Length);
 			sprites.spriteActionIconRed = Blanks<Sprite>(sprites.spriteActionIcon.Length);
 			sprites.spriteBattleRank = Blanks<Sprite>((int)BattleRank.S + 1);
@@ -175,6 +178,7 @@ namespace Start
 				var bar = go.AddComponent<KTUIScrollBar>();
 				bar.scriptBar = Mesh(bar.objBar = Child(go, "Bar")).AddComponent<KTUIDrawWindow>();
 				bar.scriptBase = Mesh(bar.objBase = Child(go, "Base")).AddComponent<KTUIDrawWindow>();
+				bar.scriptBar.sprite = bar.scriptBase.sprite = WindowArt();
 				break;
 			case SpriteCorrecter.Prefab.WebView: go.AddComponent<WebViewWindow>(); break;
 			case SpriteCorrecter.Prefab.SponsorDetail: go.AddComponent<SponsorDetail>(); break;
@@ -230,6 +234,91 @@ namespace Start
 			Camera("GameDataLoad").AddComponent<GameDataLoadMain>();
 		}
 
+		// The daily bonus (LoginBonusNew: today's and the next four days' rewards, the premium stones) and the sponsor
+		// rewards and salary (LoginBonus_Sponsor), with the parts each looks for.
+		static void LoginBonus()
+		{
+			Console.WriteLine("[start] load scene LoginBonus");
+			GameObject root = Camera("LoginBonus");
+			var main = root.AddComponent<LoginBonusMain>();
+			main.sceneTitle = string.Empty;
+			main.buttonDecide = Child(root, "Decide_LoginBonus", false).AddComponent<KTUIButton>();
+			GameObject view = Child(root, "LoginBonusNew");
+			var bonus = main.loginBonus = view.AddComponent<LoginBonusNew>();
+			bonus.seLoginBonus = EngineHost.Placeholder<AudioClip>("seLoginBonus");
+			bonus.seGetItem = EngineHost.Placeholder<AudioClip>("seGetItem");
+			bonus.prefabEffectGet = EngineHost.Prefab("EffectGet");
+			bonus.prefabLoginBonusAnimation = EngineHost.Prefab("LoginBonusAnimation");
+			bonus.objLoginBonusParent = Child(view, "Animation");
+			GameObject face = Child(view, "TalkFace");
+			bonus.talkFace = face.AddComponent<ScriptTalkFace>();
+			GameObject faceIcon = Child(face, "FaceIcon");
+			faceIcon.AddComponent<SpriteRenderer>();
+			bonus.talkFace.faceIcon = faceIcon.AddComponent<FaceIcon>();
+			bonus.talkFace.renderBack = Child(face, "Back").AddComponent<SpriteRenderer>();
+			bonus.talkFace.backSprite = Blanks<Sprite>(2);
+			bonus.talkText = Mesh(Child(view, "TalkText")).AddComponent<KTUIDrawFont>();
+			bonus.bonusIcon = new LoginBonus_BonusItem[5];
+			for (int i = 0; i < bonus.bonusIcon.Length; i++)
+			{
+				var day = bonus.bonusIcon[i] = BonusItem<LoginBonus_BonusItem>(view, "Day" + i);
+				day.objDay = Mesh(Child(day.gameObject, "Day")).AddComponent<KTUIDrawFont>();
+				day.objArrow = Child(day.gameObject, "Arrow");
+			}
+			bonus.premiumStone = new LoginBonus_PremiumStone[3];
+			for (int i = 0; i < bonus.premiumStone.Length; i++)
+			{
+				var stone = bonus.premiumStone[i] = BonusItem<LoginBonus_PremiumStone>(view, "Premium" + i);
+				stone.spriteIcon = Child(stone.gameObject, "Icon").AddComponent<SpriteRenderer>();
+				stone.spritePremium = Blanks<Sprite>(6);
+			}
+			bonus.objBuyButton = Child(view, "BuyButton");
+			bonus.objExistPremium = Child(view, "ExistPremium");
+			bonus.objNotExistPremium = Child(view, "NotExistPremium");
+			bonus.buttonClose = new[] { main.buttonDecide };
+
+			GameObject sponsorView = main.sponsorMoveObj = Child(root, "Sponsor");
+			var sponsor = main.sponsorBonus = sponsorView.AddComponent<LoginBonus_Sponsor>();
+			sponsor.rewardList = Child(sponsorView, "List").AddComponent<KTUIListBox>();
+			sponsor.rewardList.objectRange = Child(sponsor.rewardList.gameObject, "Range");
+			sponsor.rewardList.objectRange.AddComponent<MeshRenderer>();
+			sponsor.prefabCategory = EngineHost.Prefab("Category", go =>
+			{
+				var category = go.AddComponent<LoginBonus_CategoryNew>();
+				category.objParent = Child(go, "Parent");
+				category.window = Mesh(Child(go, "Window")).AddComponent<KTUIDrawWindow>();
+				category.window.sprite = WindowArt();
+				category.boundObject = go.AddComponent<KTUIBoundObject>();
+			});
+			sponsor.prefabCategoryTitle = EngineHost.Prefab("CategoryTitle", go => go.AddComponent<LoginBonus_CategoryTitle>().title = Mesh(Child(go, "Title")).AddComponent<KTUIDrawFont>());
+			sponsor.prefabSponsorPlate = EngineHost.Prefab("SponsorPlate", go => go.AddComponent<LoginBonus_SponsorBonusPlate>());
+			sponsor.prefabSponsorSalary = EngineHost.Prefab("SponsorSalary", go =>
+			{
+				var salary = go.AddComponent<LoginBonus_SponsorSalary>();
+				salary.objParent = Child(go, "Parent");
+				salary.rewardTitle = Mesh(Child(salary.objParent, "Title")).AddComponent<KTUIDrawFont>();
+				salary.reward = Mesh(Child(salary.objParent, "Reward")).AddComponent<KTUIDrawFont>();
+				salary.objPremiumIcon = Child(salary.objParent, "Premium", false);
+				salary.boundObject = go.AddComponent<KTUIBoundObject>();
+			});
+			sponsor.buttonClose = Child(sponsorView, "Decide_Sponsor", false).AddComponent<KTUIButton>();
+		}
+
+		// A reward of the bonus screen: its icon (the stone's animation on it), count, cover and effect parent.
+		static T BonusItem<T>(GameObject parent, string name) where T : LoginBonus_BonusItemBase
+		{
+			GameObject go = Child(parent, name);
+			var item = go.AddComponent<T>();
+			GameObject icon = Child(go, "Icon");
+			icon.AddComponent<SpriteRenderer>();
+			item.itemIcon = icon.AddComponent<ItemIcon>();
+			item.stoneAnime = icon.AddComponent<KTUISpriteAnime_Stone>();
+			item.objNum = Mesh(Child(go, "Num")).AddComponent<KTUIDrawFont>();
+			item.objDisable = Child(go, "Disable");
+			item.objEffectParent = Child(go, "Effect");
+			return item;
+		}
+
 		static void Home()
 		{
 			Console.WriteLine("[start] load scene Home");
@@ -256,6 +345,7 @@ namespace Start
 			home.objEmergencyReportRestTime = Child(root, "EmergencyReportRestTime");
 			home.objEventParent = Child(root, "Event");
 			home.objExpeditionParent = Child(root, "Expedition");
+			home.prefabEventBanner = EngineHost.Prefab("EventBanner", go => go.AddComponent<HomeEventBunner>());
 		}
 
 		// ---- building blocks ----
@@ -329,6 +419,9 @@ namespace Start
 			return list;
 		}
 
+		// A window frame's art: the drawer cuts its corners from the sprite's texture.
+		static Sprite WindowArt() { return Sprite.Create(new Texture2D(48, 48), new Rect(0f, 0f, 48f, 48f), new Vector2(0.5f, 0.5f)); }
+
 		static CorrectedSprite Named(string name)
 		{
 			return new CorrectedSprite { name = name, sprite = EngineHost.Placeholder<Sprite>(name) };
@@ -337,7 +430,8 @@ namespace Start
 		// ---- the player ----
 
 		// Taps what a player taps on the way to Home: the title, the licence notice, the licence's agree once its
-		// text has come, the news window's close and each message window; prints each scene change.
+		// text has come, the news window's close, the login bonus's decide once it shows and each message window; prints
+		// each scene change.
 		sealed class Player
 		{
 			GameController.GameScene m_Scene = GameController.GameScene.None;
@@ -359,6 +453,7 @@ namespace Start
 				Press<LicenseNotice>(w => "Back");
 				Press<License>(w => w.gameObject.FindFromNameInChild("Button_Agree").GetComponent<KTUIButton>().enable ? "Button_Agree" : null);
 				Press<Notice>(w => "Close");
+				Press<LoginBonusMain>(w => w.buttonDecide.gameObject.activeSelf ? "Decide_LoginBonus" : null);
 				Press<KTUIYesNo>(w => w.isYesNo ? "Decide" : "Window");
 				if (gc.isChangingScene)
 				{
@@ -394,7 +489,9 @@ namespace Start
 					if (name == null) continue;
 					m_Tapped.Add(window);
 					var dialog = window as KTUIYesNo;
-					Tap(window.gameObject, name, dialog != null ? " (\"" + dialog.text.Replace("\n", " ") + "\")" : "");
+					var bonus = window as LoginBonusMain;
+					string text = dialog != null ? dialog.text : bonus != null ? bonus.loginBonus.talkText.Text : null;
+					Tap(window.gameObject, name, text != null ? " (\"" + text.Replace("\n", " ") + "\")" : "");
 				}
 			}
 

@@ -71,14 +71,30 @@ namespace GameServer
 				case E_PROTOCOL.E_PROTOCOL_NEW_USER_LOGIN_BONUS:
 					// No new-user bonus campaign runs here (lday 0); cday is the user's login day count.
 					return Success(new NetworkReceiveData_NewUserLoginBonus { cday = user.login_days, lday = 0, gd = SelfOnly(user) }, req, user);
-				case E_PROTOCOL.E_PROTOCOL_GET_LOGIN_BONUS:
-					user.bonus_pending = false;
-					return Success(new NetworkReceiveData_GetLoginBonus { lb = new LoginBonus.NetworkData { dy = user.login_days }, gd = SelfOnly(user) }, req, user);
+				case E_PROTOCOL.E_PROTOCOL_GET_LOGIN_BONUS: return GetLoginBonus(req, user);
 				case E_PROTOCOL.E_PROTOCOL_COST_LIMIT_CHECK: return Success(new NetworkReceiveData_CostLimitCheck { ce = new CostLimitData.NetworkData() }, req, user);
 				case E_PROTOCOL.E_PROTOCOL_RECV_DEVICE_CHANGE_CODE: return RecvDeviceChangeCode(req, user);
 			}
 			Console.WriteLine("GameServer: protocol " + (int)protocol + " (" + protocol + ") is not served by the stand-in");
 			return Error(E_ERROR.TEMP_DISABLE);
+		}
+
+		// P41: the login day's bonus, granted once a day (the day's first login sets the login flag), with the next four
+		// days' to show. No sponsor is contracted here: no sponsor rewards (sp/si empty) and no salary.
+		NetworkRecieveData GetLoginBonus(JsonData req, UserRecord user)
+		{
+			var lb = new LoginBonus.NetworkData { dy = user.login_days, lb = DailyBonus(user.login_days), lbn = new LoginBonusOne.NetworkData[4],
+				sp = new LoginBonusOne.NetworkData[0], si = new int[0] };
+			for (int i = 0; i < lb.lbn.Length; i++) lb.lbn[i] = DailyBonus(user.login_days + 1 + i);
+			if (user.bonus_pending) user.credit += lb.lb.n1;
+			user.bonus_pending = false;
+			return Success(new NetworkReceiveData_GetLoginBonus { lb = lb, gd = SelfOnly(user) }, req, user);
+		}
+
+		// Credits, rising over a round of five days.
+		static LoginBonusOne.NetworkData DailyBonus(int day)
+		{
+			return new LoginBonusOne.NetworkData { tp = (int)ConstSponsorData.RewardType.Credit, n1 = 1000 * (1 + (day - 1) % 5) };
 		}
 
 		// Before login (at the title) the user is known by the device's account id only.
@@ -123,12 +139,20 @@ namespace GameServer
 			return reply;
 		}
 
+		// The licence is agreed at the title, before login: a new device has no user yet, so its agreement is kept by
+		// its account id for the user made at its first login. A client that has not logged in yet agrees "unknown"
+		// (NetConf.AgreeVer_Unknown): the text it was shown, this server's version.
 		NetworkRecieveData SetAgreeVersion(JsonData req, UserRecord user)
 		{
-			UserRecord known = user ?? m_Users.ByAccount(Str(req, "account_id"));
-			if (known == null)
-				return Error(E_ERROR.USER_NOT_FOUND);
-			known.agree_ver = Int(req, "now_agree_version");
+			string accountId = Str(req, "account_id");
+			if (user == null && accountId == string.Empty)
+				return Error(E_ERROR.INVALID_AUTH);
+			int version = Math.Min(Int(req, "now_agree_version"), AgreeVersion);
+			UserRecord known = user ?? m_Users.ByAccount(accountId);
+			if (known != null)
+				known.agree_ver = version;
+			else
+				m_Users.SetDeviceAgreement(accountId, version);
 			return Success(new NetworkRecieveData_SetAgreeVersion(), req, user);
 		}
 
@@ -180,7 +204,9 @@ namespace GameServer
 		// null-checks each).
 		GameData.NetworkData GameDataOf(UserRecord user, JsonData req)
 		{
-			var gd = new GameData.NetworkData();
+			// The force event's entries come with every GETDATA (no getList code names them): no force event runs here,
+			// so no free entry is granted.
+			var gd = new GameData.NetworkData { fed = new ForceEventData.NetworkData { mfe = 1 } };
 			JsonData list = req.IsObject && req.ContainsKey("getList") ? req["getList"] : null;
 			if (list == null || !list.IsArray) return gd;
 			for (int i = 0; i < list.Count; i++)
@@ -194,9 +220,20 @@ namespace GameServer
 					case "fr": gd.fr = new FriendData.NetworkData[0]; break;
 					case "gf": gd.gf = new GiftData.NetworkData[0]; break;
 					case "ci": gd.ci = new ConsumableData.NetworkData[0]; break;
+					case "sf": gd.scf = FlagsOf(user.script_flags); break;
 				}
 			}
 			return gd;
+		}
+
+		// A flag set as GameFlags reads it: flag n is bit n % 8 of byte n / 8, the bytes in Base64.
+		static GameFlags.NetworkData FlagsOf(int[] flags)
+		{
+			int max = -1;
+			foreach (int f in flags) max = Math.Max(max, f);
+			var bytes = new byte[(max + 8) / 8];
+			foreach (int f in flags) bytes[f / 8] |= (byte)(1 << (f % 8));
+			return new GameFlags.NetworkData { fg = Convert.ToBase64String(bytes) };
 		}
 
 		GameData.NetworkData SelfOnly(UserRecord user) { return new GameData.NetworkData { slf = SelfOf(user) }; }
@@ -205,6 +242,7 @@ namespace GameServer
 		{
 			return new SelfData.NetworkData {
 				nm = user.name,
+				crt = user.credit,
 				lv = 1,
 				mlv = Content.MaxLevel,
 				// SelfData takes these arrays as they come; its slot getters index every formation division.

@@ -46,7 +46,8 @@ namespace GameServer
 
 		// Bundles read on the way to Home (name as the readers ask for it, and the assets it holds, blank ones,
 		// separated by '|'; null = none). Art is not served: the engine stand-in makes a blank placeholder of the asked type.
-		// (GameDataLoadMain, GameController's map cloud, MapSwitcher's large map, GameWorkData.ReadyBattleResource, Home's music)
+		// (GameDataLoadMain, GameController's map cloud, MapSwitcher's large map, GameWorkData.ReadyBattleResource, Home's music,
+		// the login bonus's speaker and its credit icon)
 		static readonly string[,] Bundles = {
 			{ "effect/pt/pt_common", null },
 			{ "effect/pt/eff_ui_high_levelmode", "eff_ui_high_levelmode.prefab" },
@@ -58,6 +59,8 @@ namespace GameServer
 			{ "effect/pt/eff_ui_formationback", "eff_ui_formationback.prefab" },
 			{ "map/ui_map_big", "ui_map_big.png" },
 			{ "sound/bgm/bgm02", "bgm02_intro.ogg|bgm02_loop.ogg" },
+			{ "face/stl_general_s_0001", "stl_general_s_0001.png" },
+			{ "itemicon/stl_item_s_0091", "stl_item_s_0091.png" },
 		};
 
 		// The level table holds level 1 only, so level 1 is the top level (an exp of 0 marks it).
@@ -133,6 +136,11 @@ namespace GameServer
 				case "BGMResource":
 					// The title's and Home's music (BGM_PACK_ID 1 and 2); the title's is built into the client.
 					return new ConstBaseData[] { new ConstBGMResource { id = 1, filename = "bgm01" }, new ConstBGMResource { id = 2, filename = "bgm02" } };
+				case "ItemIconKind":
+					// The login bonus's credit icon (ItemIcon 91), an item-style icon; its stones are drawn by their animation.
+					return new ConstBaseData[] {
+						new ConstItemIconKind { id = ItemIcon.CREDIT_ICON, nItemIconCategory = (int)ConstItemIconKind.eCategory.eCategory_Consumables, nItemIconKindID = ItemIcon.CREDIT_ICON },
+					};
 				case "EffectConversionTable":
 					// GameWorkData.ReadyBattleResource (Home's start) reads entries 1 to 18; these name no effect.
 					var rows = new ConstBaseData[18];

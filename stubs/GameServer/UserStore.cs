@@ -15,6 +15,7 @@ namespace GameServer
 		public string inquiry_user_id { get; set; }
 		public string name { get; set; } = string.Empty;
 		public int agree_ver { get; set; }
+		public int credit { get; set; }
 		public string session_id { get; set; } = string.Empty;
 		public string token { get; set; } = string.Empty;
 		public string prev_token { get; set; } = string.Empty;
@@ -22,6 +23,8 @@ namespace GameServer
 		public int login_days { get; set; }
 		public string last_login_day { get; set; } = string.Empty;
 		public bool bonus_pending { get; set; }
+		// The story script flags set (GETDATA "sf"), e.g. 8 and 12 once the tutorial is over.
+		public int[] script_flags { get; set; } = new int[0];
 		// The block list: 0 none, above 0 blocked (2 keeps the game at the title); the messages it shows.
 		public int block { get; set; }
 		public string[] block_messages { get; set; } = new string[0];
@@ -33,6 +36,8 @@ namespace GameServer
 		{
 			public ulong next_user_id { get; set; } = 100001;
 			public List<UserRecord> users { get; set; } = new List<UserRecord>();
+			// Licence agreements of devices that have no user yet: account id -> version.
+			public Dictionary<string, int> device_agree_ver { get; set; } = new Dictionary<string, int>();
 		}
 
 		readonly string m_Path;
@@ -60,11 +65,15 @@ namespace GameServer
 		public UserRecord Create(string accountId)
 		{
 			var user = new UserRecord { account_id = accountId, user_id = m_State.next_user_id++ };
+			int agreed;
+			if (m_State.device_agree_ver.Remove(accountId, out agreed)) user.agree_ver = agreed;
 			do user.inquiry_user_id = RandomNumberGenerator.GetInt32(100000000, 1000000000).ToString();
 			while (m_State.users.Exists(u => u.inquiry_user_id == user.inquiry_user_id));
 			m_State.users.Add(user);
 			return user;
 		}
+
+		public void SetDeviceAgreement(string accountId, int version) { m_State.device_agree_ver[accountId] = version; }
 
 		// A login opens a new session with a new token; the first login of a day counts the day.
 		public void Login(UserRecord user, DateTime now)

@@ -75,6 +75,7 @@ namespace UnityEngine
 			Platform = RuntimePlatform.Android;
 			DataPath = null;
 			Time.Reset();
+			Random.Reset();
 			PlayerPrefs.Unload();
 		}
 	}

@@ -1,4 +1,5 @@
-// Stands in for the Unity engine: PlayerPrefs, kept in a file under persistentDataPath.
+// Stands in for the Unity engine: PlayerPrefs, kept in a file of the run apart from persistentDataPath (as on a device,
+// where the game's own cache clearing of that folder leaves them): <persistent folder>-prefs/PlayerPrefs.json.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -15,7 +16,7 @@ namespace UnityEngine
 	{
 		static Dictionary<string, object> s_Values;
 
-		static string FilePath { get { return Path.Combine(Application.persistentDataPath, "PlayerPrefs.json"); } }
+		static string FilePath { get { return Path.Combine(Application.persistentDataPath.TrimEnd('/', '\\') + "-prefs", "PlayerPrefs.json"); } }
 
 		static Dictionary<string, object> Values
 		{
@@ -37,7 +38,11 @@ namespace UnityEngine
 		public static bool HasKey(string key) { return Values.ContainsKey(key); }
 		public static void DeleteKey(string key) { Values.Remove(key); }
 		public static void DeleteAll() { Values.Clear(); }
-		public static void Save() { File.WriteAllText(FilePath, JsonSerializer.Serialize(Values)); }
+		public static void Save()
+		{
+			Directory.CreateDirectory(Path.GetDirectoryName(FilePath));
+			File.WriteAllText(FilePath, JsonSerializer.Serialize(Values));
+		}
 
 		internal static void Unload() { s_Values = null; }
 	}

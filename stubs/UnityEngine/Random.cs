@@ -5,6 +5,8 @@ namespace UnityEngine
 	{
 		static uint s_State = 0x9E3779B9u;
 
+		internal static void Reset() { s_State = 0x9E3779B9u; }
+
 		static uint Next()
 		{
 			uint x = s_State;

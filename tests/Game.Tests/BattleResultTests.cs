@@ -41,7 +41,7 @@ public class BattleResultTests
 	[InlineData(8, BattleRank.E)]
 	public void TheEvaluationRanksTheClear(int turns, BattleRank rank)
 	{
-		Dictionary<string, ConstBaseData[]> rows = BattleTests.Tables(40);
+		Dictionary<string, ConstBaseData[]> rows = TestBattle.Tables(40);
 		((ConstDungeonDetail)rows["DungeonDetail"][0]).limitTurn = 10;
 		ConstBaseData[] points = new ConstBaseData[(int)BattleEvaluationData.Kind.Num - 1];
 		for (int i = 0; i < points.Length; i++)
@@ -50,15 +50,11 @@ public class BattleResultTests
 		}
 		((ConstBattleEvaluationData)points[(int)BattleEvaluationData.Kind.TotalTurn - 1]).point = new[] { 1000, 2000, 4000, 6000, 8000, 10000, 0, 0 };
 		rows["BattleEvaluationData"] = points;
-		TestGame.Reset();
-		TestGame.StartController();
-		new UnityEngine.GameObject("ScriptController").AddComponent<ScriptController>();
-		TestGame.LoadTables(rows);
-		GameData.Instance.battleResultData.nConsumable = 0;
+		TestBattle.Start(rows);
 		ClientUserData.CreateInstance();
 		GameData.Instance.dungeonClearFlags_Normal = new DungeonClearFlag(64);
-		BattleTests.Sortie(77);
-		BattleTests.LiveTurn();
+		TestBattle.Sortie(77);
+		TestBattle.LiveTurn();
 
 		BattleEvaluationData evaluation = GameWorkData.Instance.battleEvaluation;
 		evaluation.nTotalTurn = turns;

@@ -24,7 +24,7 @@ public class BillingTests
 	public void AStoneIsUnpaidTillTheStorePaysAndIsGrantedOnlyByTheServersAnswer()
 	{
 		ConstBillingItemData stone = Replies.Row(new ConstBillingItemData { id = 1, googleID = "stone10", nGooglePrice = 480, isStone = true, strNameNew = "Stone x10" });
-		using (ReplyServer server = Replies.Start(new Dictionary<string, ConstBaseData[]> { { "BillingItem", new ConstBaseData[] { stone } } }, "{" + Replies.Self("\"st\":5") + "}"))
+		using (ReplyServer server = Replies.Start("{" + Replies.Self("\"st\":5") + "}", new Dictionary<string, ConstBaseData[]> { { "BillingItem", new ConstBaseData[] { stone } } }))
 		{
 			GameObject listener = new GameObject("GoogleEventListener");
 			listener.AddComponent<GoogleEventListener>();
@@ -80,7 +80,7 @@ public class BillingTests
 	[Fact]
 	public void TheAgeGivenSetsTheMonthlySpendingLimit()
 	{
-		using (ReplyServer server = Replies.Start(new Dictionary<string, ConstBaseData[]>(), "{" + Replies.Self("\"st\":9999") + "}"))
+		using (ReplyServer server = Replies.Start("{" + Replies.Self("\"st\":9999") + "}"))
 		{
 			ChargeSelectMain list = new GameObject("ShopList").AddComponent<ChargeSelectMain>();
 			list.UI_List = TestUI.List("List");
@@ -111,7 +111,7 @@ public class BillingTests
 	public void ShopItemsAreBoughtWithStonesThroughTheServer()
 	{
 		ConstShopItemData expand = Replies.Row(new ConstShopItemData { id = 3, name = "Item slots", nKind = (int)ConstShopItemData.E_KIND.ITEM_LIMIT_LEVEL_UP, nValue = 10, nPrice = 5 });
-		using (ReplyServer server = Replies.Start(new Dictionary<string, ConstBaseData[]> { { "ShopItem", new ConstBaseData[] { expand } } }, "{" + Replies.Self("\"st\":4,\"il\":50") + "}"))
+		using (ReplyServer server = Replies.Start("{" + Replies.Self("\"st\":4,\"il\":50") + "}", new Dictionary<string, ConstBaseData[]> { { "ShopItem", new ConstBaseData[] { expand } } }))
 		{
 			new GameObject("ShopEventListener").AddComponent<ShopEventListener>();
 			KTUIRoot.Instance.paymentYesNoObject = TestUI.Dialog<ShopBillingYesNo>("PaymentYesNo");
@@ -139,7 +139,7 @@ public class BillingTests
 	[Fact]
 	public void SalePacksComeFromTheServerAndAreBoughtWithStones()
 	{
-		using (ReplyServer server = Replies.Start(new Dictionary<string, ConstBaseData[]>(), "{" + Replies.Self("\"st\":0") + "}"))
+		using (ReplyServer server = Replies.Start("{" + Replies.Self("\"st\":0") + "}"))
 		{
 			List<string> loaded = new List<string>();
 			EngineHost.RegisterScene("ShopStone", () => loaded.Add("ShopStone"));
@@ -200,7 +200,7 @@ public class BillingTests
 		ConstShopItemData premium = Replies.Row(new ConstShopItemData { id = 9, name = "Premium", nKind = (int)ConstShopItemData.E_KIND.PAYMENT_PACK, nValue = 1, nPrice = 10 });
 		string sale21 = "{\"ID\":21,\"PremiumType\":1,\"NoteDate\":" + Replies.Time(-172800) + ",\"StartDate\":" + Replies.Time(-86400) + ",\"EndDate\":" + Replies.Time(2592000) + "}";
 		string sale22 = "{\"ID\":22,\"PremiumType\":1,\"NoteDate\":" + Replies.Time(-3600) + ",\"StartDate\":" + Replies.Time(86400) + ",\"EndDate\":" + Replies.Time(2592000) + "}";
-		using (ReplyServer server = Replies.Start(new Dictionary<string, ConstBaseData[]> { { "ShopItem", new ConstBaseData[] { premium } } }, "{" + Replies.Self("\"st\":30") + ",\"psd\":{\"pss\":[" + sale21 + "]}}"))
+		using (ReplyServer server = Replies.Start("{" + Replies.Self("\"st\":30") + ",\"psd\":{\"pss\":[" + sale21 + "]}}", new Dictionary<string, ConstBaseData[]> { { "ShopItem", new ConstBaseData[] { premium } } }))
 		{
 			new GameObject("ShopEventListener").AddComponent<ShopEventListener>();
 			KTUIRoot.Instance.premiumserviceYesNoObject = TestUI.Dialog<ShopPremiumServiceYesNo>("PremiumYesNo");

@@ -3,14 +3,13 @@ using System.Reflection;
 using LitJson;
 using UnityEngine;
 using Xunit;
+using static TestParts;
 
 // J30: the debug tools. The title's debug list (its choices reach TitleMain.OnSelectList as a SimpleSelect sends
 // them): server commands over P4, switches kept on the device, the battle-log check over P86. The debug scenes and
 // the menu's hidden debug rows, behind GameController.debugMode; the debug settings page (DebugMain).
 public class DebugTests
 {
-	static GameObject Child(GameObject parent, string name) { return FriendTests.Child(parent, name); }
-
 	static void Choose(TitleMain title, int id)
 	{
 		title.gameObject.SendMessage("OnSelectList", new SelectDlgBase<SimpleSelectItem, SimpleSelect.Item>.Result(new SimpleSelect.Item(id, string.Empty)));
@@ -21,7 +20,7 @@ public class DebugTests
 	[Fact]
 	public void TheTitleDebugListSendsItsCommandsToTheServer()
 	{
-		using (ReplyServer server = FriendTests.Start())
+		using (ReplyServer server = Replies.Start())
 		{
 			TitleMain title = TestUI.Screen<TitleMain>();
 			server.Reply(E_PROTOCOL.E_PROTOCOL_DEBUG, "{'errorCode':0,'user_id':'100009','inquiry_user_id':'100000009'}");
@@ -90,34 +89,13 @@ public class DebugTests
 		});
 	}
 
-	// A one-round battle of BattleTests' tables as BattleMain records it: the seeds, the moves of each turn (the
-	// player leaves the centre cell, or stays and falls), the enemy destroyed.
-	static string Record(bool dodge)
-	{
-		BattleControlRecord record = new BattleControlRecord();
-		record.Init();
-		record.battleRandSeed = 20240601UL;
-		record.AddStageRand(0, 7UL);
-		record.Add(new PlayerMoveData());
-		PlayerMoveData move = new PlayerMoveData();
-		if (dodge) move.Add(new PlayerMoveDataOne { type = PlayerMoveDataOne.MoveType.Vertical, nLine = 1, nDir = 1 });
-		record.Add(move);
-		record.Add(new PlayerMoveData());
-		record.AddEnemyDestroyEvent();
-		return record.GetSaveString();
-	}
-
+	// The server's log (P86) of a one-round battle of TestBattle's tables: the player leaves the centre cell, or
+	// stays and falls; the enemy destroyed.
 	static string CheckLog(bool dodge)
 	{
-		return "{'errorCode':0,'c':" + JsonMapper.ToJson(new BattleData.BattleCheckData {
-			dg = BattleTests.Dungeon,
-			wd = (int)WorldType.Normal,
-			pl = new[] { new PlayerData.NetworkData_Mini { id = 1, lv = 1, jb = 1, pv = new int[0], swp = new EquipItemData.NetworkData_Sengoku_Mini[0] } },
-			ps = new[] { (int)PlayerPosID.MiddleMiddle },
-			br = new BattleResultData.NetworkData_Mini { te = new BattleTreasureEnemyData.NetworkData_Mini() },
-			cr = Record(dodge),
-			log = FileLog.GetCompressedLog("turn 1"),
-		}) + "}";
+		BattleData.BattleCheckData check = TestBattle.CheckData(TestBattle.Record(dodge, false, true), 0, PlayerPosID.MiddleMiddle);
+		check.log = FileLog.GetCompressedLog("turn 1");
+		return "{'errorCode':0,'c':" + JsonMapper.ToJson(check) + "}";
 	}
 
 	// The battle-log check asks for a log id, fetches the server's log of that battle (P86) and replays it: a battle
@@ -125,7 +103,7 @@ public class DebugTests
 	[Fact]
 	public void TheBattleLogCheckReplaysTheServersLog()
 	{
-		using (ReplyServer server = Replies.Start(BattleTests.Tables(120), "{}"))
+		using (ReplyServer server = Replies.Start("{}", TestBattle.Tables(120)))
 		{
 			GameData.Instance.battleResultData.nConsumable = 0;
 			KTUIRoot.Instance.inputTextObject = InputText();
@@ -151,7 +129,7 @@ public class DebugTests
 	[Fact]
 	public void DebugScreensOpenOnlyInDebugMode()
 	{
-		FriendTests.Start().Dispose();
+		Replies.Start().Dispose();
 		GameController controller = GameController.Instance;
 		List<string> loaded = new List<string>();
 		foreach (string scene in new[] { "DebugSound", "DebugCeremony", "BattleMain" })
@@ -185,7 +163,7 @@ public class DebugTests
 	[Fact]
 	public void DebugSettingsAreKeptOnTheDevice()
 	{
-		FriendTests.Start().Dispose();
+		Replies.Start().Dispose();
 		DebugMain page = TestUI.Screen<DebugMain>(s => {
 			foreach (string name in new[] { "Btn_AutoWeaponUse", "Btn_UseWeaponWithSkill", "Btn_TimeCost" })
 				Child(s.gameObject, name).AddComponent<KTUIButton>();

@@ -4,14 +4,13 @@ using System.Reflection;
 using System.Text;
 using UnityEngine;
 using Xunit;
+using static TestParts;
 
 // J28: device change. A code issued on one device (the menu's MenuDeviceChange, P48) moves the user to another
 // (the title's DeviceChangeInputBox, P49), run against the server stand-in; the backup page hands a user over
 // through the web view's "backup:" action (GameController.RecieveDeviceChange).
 public class DeviceChangeTests
 {
-	static GameObject Child(GameObject parent, string name) { return FriendTests.Child(parent, name); }
-
 	static GameObject Box(GameObject parent, string name)
 	{
 		GameObject box = Child(parent, name);

@@ -4,31 +4,12 @@ using System.Linq;
 using LitJson;
 using UnityEngine;
 using Xunit;
+using static TestParts;
 
 // J21-J24: map events, co-op raid, rank match and assault: each job from its entry (Home's buttons and windows)
 // against a test server, then the rules its screens rest on, with replies read by the game's own reply classes.
 public class EventTests
 {
-	// A server date as NetworkDateTime reads it: ao seconds from now, dt the same moment as text.
-	internal static string At(int seconds)
-	{
-		return "{'ao':" + seconds + ",'dt':'" + DateTime.Now.AddSeconds(seconds).ToString("yyyy/MM/dd HH:mm:ss") + "'}";
-	}
-
-	// A screen component that is never woken (no prefab behind it), to run the screen's own hooks.
-	internal static T Asleep<T>() where T : Component
-	{
-		GameObject obj = new GameObject(typeof(T).Name);
-		obj.SetActive(false);
-		return obj.AddComponent<T>();
-	}
-
-	// Calls a screen's protected hook (isEnabled, GetItemData, ...); an out argument comes back in args.
-	internal static object Hook(Component screen, string name, params object[] args)
-	{
-		return screen.GetType().GetMethod(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(screen, args);
-	}
-
 	static T Reply<T>(string json) where T : NetworkRecieveData
 	{
 		T reply = JsonMapper.ToObject<T>(json);
@@ -41,7 +22,7 @@ public class EventTests
 	[Fact]
 	public void EventButtonOpensTheEventList()
 	{
-		using (ReplyServer server = Replies.Start(new Dictionary<string, ConstBaseData[]>(), "{}"))
+		using (ReplyServer server = Replies.Start())
 		{
 			server.Reply(E_PROTOCOL.E_PROTOCOL_GET_EVENT_DUNGEON, "{'errorCode':0,'dd':{'ds':[" +
 				"{'nm':'Long','rt':3600,'st':2,'ev':11,'tp':1,'dg':[5,6]},{'nm':'Short','rt':15,'st':1,'ev':12,'tp':2}," +
@@ -58,19 +39,14 @@ public class EventTests
 			home.overlayUIRoot.objUITitlePrefab = EngineHost.Prefab("Title", title => { });
 			home.objectEventDungeonSelect = EngineHost.Prefab("EventDungeonSelect", window => {
 				HomeEventDungeonSelect list = window.AddComponent<HomeEventDungeonSelect>();
-				GameObject box = FriendTests.Child(window, "ListBox");
-				box.AddComponent<Camera>();
-				list.listUI = box.AddComponent<KTUIListBox>();
-				list.listUI.objectRange = FriendTests.Child(box, "Range");
-				list.listUI.objectRange.AddComponent<MeshRenderer>();
-				list.listUI.isShowScroll = false;
+				list.listUI = ListBox(window);
 				list.objectItem = EngineHost.Prefab("EventRow", row => {
 					HomeEventDungeonSelectItem item = row.AddComponent<HomeEventDungeonSelectItem>();
 					foreach (var field in typeof(HomeEventDungeonSelectItem).GetFields())
 						if (field.FieldType == typeof(GameObject) && field.DeclaringType == typeof(HomeEventDungeonSelectItem))
-							field.SetValue(item, FriendTests.Child(row, field.Name));
+							field.SetValue(item, Child(row, field.Name));
 					item.boundObject = row.AddComponent<KTUIBoundObject>();
-					item.eventBannerIcon = FriendTests.Child(row, "Banner").AddComponent<EventBannerIcon>();
+					item.eventBannerIcon = Child(row, "Banner").AddComponent<EventBannerIcon>();
 					item.eventBannerIcon.enabled = false;
 				});
 			});
@@ -130,6 +106,7 @@ public class EventTests
 	[Fact]
 	public void RaidLocksCountTheClearedStages()
 	{
+		TestGame.Reset();
 		var reply = Reply<NetworkRecieveData_EventWorkCommand>("{'errorCode':0,'gd':{'evw':{'mtds':3,'mtl':[2,5,0,1,0,0,0]}}}");
 		GameData.Instance.RecieveData(reply.gd);
 		EventWorkData raid = GameData.Instance.eventWorkData;
@@ -148,6 +125,7 @@ public class EventTests
 	[Fact]
 	public void ForceEventEntriesRefillOnceAWeek()
 	{
+		TestGame.Reset();
 		GameData.Instance.InitSaveData();
 		ForceEventData force = GameData.Instance.forceEventData;
 		GameData.Instance.RecieveData(Reply<NetworkReceiveData_ForceEventEntry>("{'errorCode':0,'gd':{'fed':{'re':2,'wfe':2,'mfe':3,'pt':40,'cd':6}}}").gd);
@@ -155,11 +133,11 @@ public class EventTests
 		Assert.Equal(40, force.nPoint);
 		Assert.Equal(6, force.nCurrentDungeonID);
 
-		GameData.Instance.RecieveData(Reply<NetworkReceiveData_ForceEventRetreatAll>("{'errorCode':0,'gd':{'fed':{'re':2,'wfe':2,'mfe':3,'egd':" + At(-8 * 86400) + "}}}").gd);
+		GameData.Instance.RecieveData(Reply<NetworkReceiveData_ForceEventRetreatAll>("{'errorCode':0,'gd':{'fed':{'re':2,'wfe':2,'mfe':3,'egd':" + Replies.Time(-8 * 86400) + "}}}").gd);
 		Assert.Equal(3, force.GetEntries());
 		Assert.Equal(0, force.nCurrentDungeonID);
 
-		GameData.Instance.RecieveData(Reply<NetworkReceiveData_ForceEventEntry>("{'errorCode':0,'gd':{'fed':{'re':0,'wfe':2,'mfe':3,'egd':" + At(0) + "}}}").gd);
+		GameData.Instance.RecieveData(Reply<NetworkReceiveData_ForceEventEntry>("{'errorCode':0,'gd':{'fed':{'re':0,'wfe':2,'mfe':3,'egd':" + Replies.Time(0) + "}}}").gd);
 		Assert.Equal(0, force.GetEntries());
 	}
 
@@ -235,7 +213,7 @@ public class EventTests
 	[Fact]
 	public void RankingsFromTheServer()
 	{
-		using (ReplyServer server = Replies.Start(new Dictionary<string, ConstBaseData[]>(), "{}"))
+		using (ReplyServer server = Replies.Start())
 		{
 			server.Reply(E_PROTOCOL.E_PROTOCOL_GET_RANKING, "{'errorCode':0,'rd':{'sr':2,'sc':80,'sa':true,'tr':1,'rl':[" +
 				"{'nm':'A','sc':90},{'nm':'Me','sc':80,'sf':true},{'nm':'B','sc':80},{'nm':'C','sc':70}]}}");
@@ -243,16 +221,12 @@ public class EventTests
 				"'rd':{'rid':8,'psc':120,'pgid':3,'rl':[{'id':2,'nm':'East','sc':900},{'id':3,'nm':'West','sc':700}]}," +
 				"'drd':{'rid':8,'pgid':3,'rl':[{'id':3,'nm':'West','rb':2}]}}");
 			RankingData ranking = new RankingData();
-			bool done = false;
-			GameController.Instance.StartCoroutine(Then(ranking.GetRanking(true, 0, false, false, 8), () => done = true));
-			TestGame.RunUntil(() => done);
+			TestGame.Run(ranking.GetRanking(true, 0, false, false, 8));
 			Assert.Equal(8, (int)server.Requests(E_PROTOCOL.E_PROTOCOL_GET_RANKING)[0]["rid"]);
 			Assert.Equal(new[] { "A:1", "Me:2", "B:2", "C:4" }, Array.ConvertAll(ranking.ranking, r => r == null ? null : r.name + ":" + r.rank).Where(r => r != null));
 			Assert.Equal("圏外", RankingData.GetRankString(21, RankingData.MAX_RANKING_LIST, false));
 
-			done = false;
-			GameController.Instance.StartCoroutine(Then(GameWorkData.Instance.UpdateGroupRankingData(8), () => done = true));
-			TestGame.RunUntil(() => done);
+			TestGame.Run(GameWorkData.Instance.UpdateGroupRankingData(8));
 			GroupRankingManager groups = GameWorkData.Instance.groupRankingManager[8];
 			Assert.True(groups.isValid());
 			Assert.Equal("West", groups.GetGroupOwn().name);
@@ -262,25 +236,19 @@ public class EventTests
 		}
 	}
 
-	static System.Collections.IEnumerator Then(System.Collections.IEnumerator run, Action done)
-	{
-		yield return GameController.Instance.StartCoroutine(run);
-		done();
-	}
-
 	// J22: claiming the group's reward (P90) on the group select window once the battle is over: the message
 	// tells success and the reward (base plus group reward), and the window keeps only the reward button.
 	[Fact]
 	public void CoopRaidRewardIsClaimedFromTheGroupWindow()
 	{
-		using (ReplyServer server = Replies.Start(new Dictionary<string, ConstBaseData[]>(), "{}"))
+		using (ReplyServer server = Replies.Start())
 		{
-			string ended = "'sd':" + At(-7200) + ",'ed':" + At(-60) + ",'edr':" + At(86400);
+			string ended = "'sd':" + Replies.Time(-7200) + ",'ed':" + Replies.Time(-60) + ",'edr':" + Replies.Time(86400);
 			GameWorkData.Instance.dataCoopEvent.RecieveData(Reply<NetworkReceiveData_CoopEventGetData>("{'errorCode':0,'ced':{'en':'Raid','gi':3,'rr':true," + ended + "}}").ced);
 			CoopGroupSelectMain window = TestUI.Screen<CoopGroupSelectMain>(w => {
-				w.objRewardButton = FriendTests.Child(w.gameObject, "Button_RewardGet");
+				w.objRewardButton = Child(w.gameObject, "Button_RewardGet");
 				w.objRewardButton.AddComponent<KTUIButton>();
-				w.objCreateButton = FriendTests.Child(w.gameObject, "Button_CreateGroup");
+				w.objCreateButton = Child(w.gameObject, "Button_CreateGroup");
 				w.objCreateButton.AddComponent<KTUIButton>();
 				w.PrefabEffectCongrats = EngineHost.Prefab("Congrats", effect => { });
 			});
@@ -301,15 +269,13 @@ public class EventTests
 	[Fact]
 	public void CoopRaidDataAndPeriods()
 	{
-		using (ReplyServer server = Replies.Start(new Dictionary<string, ConstBaseData[]>(), "{}"))
+		using (ReplyServer server = Replies.Start())
 		{
 			server.Reply(E_PROTOCOL.E_PROTOCOL_COOPEVENT_GET_DATA, "{'errorCode':0,'ced':{'en':'Raid','gi':1,'cp':5,'cpt':9," +
-				"'sd':" + At(-3600) + ",'ed':" + At(1200) + ",'edr':" + At(86400) + ",'de':900,'nd':55," +
+				"'sd':" + Replies.Time(-3600) + ",'ed':" + Replies.Time(1200) + ",'edr':" + Replies.Time(86400) + ",'de':900,'nd':55," +
 				"'grp':[{'id':1,'btl':true,'mn':3},{'id':2,'btl':false}],'sdi':[101,102],'sdl':[2,5]}}");
 			CoopEventData coop = GameWorkData.Instance.dataCoopEvent = new CoopEventData();
-			bool done = false;
-			GameController.Instance.StartCoroutine(Then(coop.RequestCoopEventData(null), () => done = true));
-			TestGame.RunUntil(() => done);
+			TestGame.Run(coop.RequestCoopEventData(null));
 			Assert.True(coop.isValid() && coop.isValidBattle());
 			Assert.False(coop.isCreateGroup());
 			Assert.Equal(5, coop.GetDungeonAddLevelByID(102));
@@ -328,11 +294,11 @@ public class EventTests
 		CoopEventData raid = GameWorkData.Instance.dataCoopEvent;
 		Assert.False(raid.cGroupData[0].bBossEffect);
 		raid.RecieveData(Reply<NetworkReceiveData_CoopEventGetData>("{'errorCode':0,'ced':{'gi':1,'bde':77," +
-			"'sd':" + At(-3600) + ",'ed':" + At(7200) + ",'edr':" + At(86400) + ",'grp':[{'id':1,'btl':true}]}}").ced);
+			"'sd':" + Replies.Time(-3600) + ",'ed':" + Replies.Time(7200) + ",'edr':" + Replies.Time(86400) + ",'grp':[{'id':1,'btl':true}]}}").ced);
 		Assert.True(raid.isCreateGroup());
 		Assert.True(raid.cGroupData[0].bBossEffect);
 
-		raid.RecieveData(Reply<NetworkReceiveData_CoopEventGetData>("{'errorCode':0,'ced':{'sd':" + At(-7200) + ",'ed':" + At(-3600) + ",'edr':" + At(-60) + "}}").ced);
+		raid.RecieveData(Reply<NetworkReceiveData_CoopEventGetData>("{'errorCode':0,'ced':{'sd':" + Replies.Time(-7200) + ",'ed':" + Replies.Time(-3600) + ",'edr':" + Replies.Time(-60) + "}}").ced);
 		Assert.False(raid.isValid());
 		Assert.Null(raid.CreateEventDungeonDataOne());
 	}
@@ -342,15 +308,15 @@ public class EventTests
 	[Fact]
 	public void RankMatchWindowEntersTheNextSession()
 	{
-		using (ReplyServer server = Replies.Start(new Dictionary<string, ConstBaseData[]>(), "{}"))
+		using (ReplyServer server = Replies.Start())
 		{
-			string rmd = "'en':'Rank','re':3,'et':30,'mt':5,'bt':45,'sd':" + At(-86400) + ",'ed':" + At(86400) + ",'ssd':[{'id':100,'st':" + At(-7200) + "},{'id':101,'st':" + At(1200);
+			string rmd = "'en':'Rank','re':3,'et':30,'mt':5,'bt':45,'sd':" + Replies.Time(-86400) + ",'ed':" + Replies.Time(86400) + ",'ssd':[{'id':100,'st':" + Replies.Time(-7200) + "},{'id':101,'st':" + Replies.Time(1200);
 			GameWorkData.Instance.rankMatchEvent = new RankMatchData();
 			server.Reply(E_PROTOCOL.E_PROTOCOL_GET_EVENT_DUNGEON, "{'errorCode':0,'dd':{'ds':[]},'rmd':{" + rmd + "}]}}");
 			RankMatchEventDetail window = TestUI.Screen<RankMatchEventDetail>(w => {
-				w.eventBannerParent = FriendTests.Child(w.gameObject, "Banner");
-				w.btnEntry = FriendTests.Child(w.gameObject, "Entry").AddComponent<KTUIButton>();
-				w.prefabEntryYesNo = TestUI.Dialog<RankMatchEntryYesNo>("EntryYesNo", d => d.btnNotifications = FriendTests.Child(d.gameObject, "Notify").AddComponent<KTUISwitchButton>());
+				w.eventBannerParent = Child(w.gameObject, "Banner");
+				w.btnEntry = Child(w.gameObject, "Entry").AddComponent<KTUIButton>();
+				w.prefabEntryYesNo = TestUI.Dialog<RankMatchEntryYesNo>("EntryYesNo", d => d.btnNotifications = Child(d.gameObject, "Notify").AddComponent<KTUISwitchButton>());
 			});
 			TestGame.RunUntil(() => GameWorkData.Instance.rankMatchEvent.isValid());
 			Assert.Equal("EntryPeriod", Hook(window, "get_CurrentStatus").ToString());
@@ -372,10 +338,11 @@ public class EventTests
 	[Fact]
 	public void RankMatchSessionsFromTheReply()
 	{
+		TestGame.Reset();
 		var reply = Reply<NetworkReceiveData_GetEventDungeon>("{'errorCode':0,'rmd':{'en':'Rank','rnk':3,'et':30,'mt':5,'bt':45," +
-			"'sd':" + At(-86400) + ",'ed':" + At(86400) + ",'bid':1,'ebid':2,'ssd':[" +
-			"{'id':100,'st':" + At(-7200) + ",'en':true,'rp':true},{'id':101,'st':" + At(-600) + ",'en':true}," +
-			"{'id':102,'st':" + At(600) + "},{'id':103,'st':" + At(240) + "},{'id':104,'st':" + At(3600) + "}]}}");
+			"'sd':" + Replies.Time(-86400) + ",'ed':" + Replies.Time(86400) + ",'bid':1,'ebid':2,'ssd':[" +
+			"{'id':100,'st':" + Replies.Time(-7200) + ",'en':true,'rp':true},{'id':101,'st':" + Replies.Time(-600) + ",'en':true}," +
+			"{'id':102,'st':" + Replies.Time(600) + "},{'id':103,'st':" + Replies.Time(240) + "},{'id':104,'st':" + Replies.Time(3600) + "}]}}");
 		RankMatchData rank = GameWorkData.Instance.rankMatchEvent;
 		rank.RecieveData(reply.rmd);
 		Assert.True(rank.isValid());
@@ -393,8 +360,8 @@ public class EventTests
 		Assert.Equal("Battle", Hook(detail, "get_CurrentStatus").ToString());
 
 		// Past the last session the end banner is shown.
-		rank.RecieveData(Reply<NetworkReceiveData_GetEventDungeon>("{'errorCode':0,'rmd':{'bt':45,'sd':" + At(-86400) + ",'ed':" + At(600) +
-			",'bid':1,'ebid':2,'ssd':[{'id':100,'st':" + At(-7200) + "}]}}").rmd);
+		rank.RecieveData(Reply<NetworkReceiveData_GetEventDungeon>("{'errorCode':0,'rmd':{'bt':45,'sd':" + Replies.Time(-86400) + ",'ed':" + Replies.Time(600) +
+			",'bid':1,'ebid':2,'ssd':[{'id':100,'st':" + Replies.Time(-7200) + "}]}}").rmd);
 		Assert.Null(rank.rCurrentSession);
 		Assert.Null(rank.rPendingSession);
 		Assert.Equal(2, rank.nBannerID);
@@ -408,13 +375,13 @@ public class EventTests
 	{
 		var rows = new Dictionary<string, ConstBaseData[]> { { "AssaultDungeon", new ConstBaseData[] {
 			new ConstAssaultDungeon { id = 3, name = "Tower", nRemain = 5, nSort = 2 }, new ConstAssaultDungeon { id = 4, name = "Keep", nRemain = 5, nSort = 1 } } } };
-		using (ReplyServer server = Replies.Start(rows, "{}"))
+		using (ReplyServer server = Replies.Start("{}", rows))
 		{
 			ClientUserData.CreateInstance();
 			ClientUserData.Instance.Init();
 			GameWorkData.Instance.dataAssaultEvent = new AssaultEventData();
 			GameWorkData.Instance.dataAssaultEvent.RecieveData(Reply<NetworkReceiveData_GetEventDungeon>("{'errorCode':0,'aed':{'ae':[" +
-				"{'id':3,'start':" + At(-60) + ",'end':" + At(3600) + "},{'id':4,'start':" + At(-60) + ",'end':" + At(3600) + "}]}}").aed);
+				"{'id':3,'start':" + Replies.Time(-60) + ",'end':" + Replies.Time(3600) + "},{'id':4,'start':" + Replies.Time(-60) + ",'end':" + Replies.Time(3600) + "}]}}").aed);
 			server.Reply(E_PROTOCOL.E_PROTOCOL_ASSAULT_EVENT_USER, "{'errorCode':0,'dae':{'eid':3,'rem':2}}");
 			HomeMain home = Asleep<HomeMain>();
 			home.overlayUIRoot = Asleep<HomeOverlayUIRoot>();
@@ -423,22 +390,17 @@ public class EventTests
 			home.objectAssaultEventSelect = EngineHost.Prefab("AssaultEventSelect", window => {
 				HomeAssaultEventSelect list = window.AddComponent<HomeAssaultEventSelect>();
 				foreach (string button in new[] { "AssaultShop", "AssaultStop", "AssaultFormation", "AssaultNews" })
-					FriendTests.Child(window, button).AddComponent<KTUIButton>().gameObject.SetActive(false);
-				GameObject box = FriendTests.Child(window, "ListBox");
-				box.AddComponent<Camera>();
-				list.listUI = box.AddComponent<KTUIListBox>();
-				list.listUI.objectRange = FriendTests.Child(box, "Range");
-				list.listUI.objectRange.AddComponent<MeshRenderer>();
-				list.listUI.isShowScroll = false;
+					Child(window, button).AddComponent<KTUIButton>().gameObject.SetActive(false);
+				list.listUI = ListBox(window);
 				list.objectItem = EngineHost.Prefab("AssaultRow", row => {
 					HomeAssaultEventSelectItem item = row.AddComponent<HomeAssaultEventSelectItem>();
 					foreach (var field in typeof(HomeAssaultEventSelectItem).GetFields())
 						if (field.FieldType == typeof(GameObject) && field.DeclaringType == typeof(HomeAssaultEventSelectItem))
 						{
-							field.SetValue(item, FriendTests.Child(row, field.Name));
+							field.SetValue(item, Child(row, field.Name));
 							((GameObject)field.GetValue(item)).SetActive(false);
 						}
-					item.mapRenderer = FriendTests.Child(row, "Map").AddComponent<SpriteRenderer>();
+					item.mapRenderer = Child(row, "Map").AddComponent<SpriteRenderer>();
 					item.boundObject = row.AddComponent<KTUIBoundObject>();
 				});
 			});
@@ -465,7 +427,7 @@ public class EventTests
 	{
 		TestGame.Reset();
 		var reply = Reply<NetworkReceiveData_GetEventDungeon>("{'errorCode':0,'aed':{'ae':[" +
-			"{'id':3,'wid':44,'start':" + At(-60) + ",'end':" + At(3600) + "},{'id':4,'start':" + At(-7200) + ",'end':" + At(-60) + "}]}}");
+			"{'id':3,'wid':44,'start':" + Replies.Time(-60) + ",'end':" + Replies.Time(3600) + "},{'id':4,'start':" + Replies.Time(-7200) + ",'end':" + Replies.Time(-60) + "}]}}");
 		AssaultEventData assault = GameWorkData.Instance.dataAssaultEvent;
 		assault.RecieveData(reply.aed);
 		assault.dbAssaultData.RecieveData(Reply<NetworkReceiveData_AssaultEvent>("{'errorCode':0,'dae':{'eid':3,'rem':2,'oid1':11,'oid4':14,'df2':1}}").dae);

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using LitJson;
 using UnityEngine;
 using Xunit;
+using static TestParts;
 
 // J26: linked campaigns: the campaign top fetches its list when it starts (P68); subjects (P69) as
 // ExcursionSubjectMain stores them, and the rules its lists and reward lines rest on.
@@ -13,25 +14,20 @@ public class ExcursionTests
 	[Fact]
 	public void CampaignTopFetchesTheCampaignsWhenItStarts()
 	{
-		using (ReplyServer server = Replies.Start(new Dictionary<string, ConstBaseData[]>(), "{}"))
+		using (ReplyServer server = Replies.Start())
 		{
 			server.Reply(E_PROTOCOL.E_PROTOCOL_GET_EXCURSION_CAMPAIGN, "{'errorCode':0,'arEC':[{'ID':1,'Name':'Linked'},{'ID':5,'Name':'Spring','BannerID':3}]}");
 			ExcursionCampaignSelect list = null;
 			ExcursionTop top = TestUI.Screen<ExcursionTop>(s => {
-				s.noDataObj = FriendTests.Child(s.gameObject, "NoData");
-				GameObject go = FriendTests.Child(s.gameObject, "List");
+				s.noDataObj = Child(s.gameObject, "NoData");
+				GameObject go = Child(s.gameObject, "List");
 				go.SetActive(false);
 				list = s.selectDlg = go.AddComponent<ExcursionCampaignSelect>();
 				list.enabled = false;
-				GameObject box = FriendTests.Child(go, "ListBox");
-				box.AddComponent<Camera>();
-				list.listUI = box.AddComponent<KTUIListBox>();
-				list.listUI.objectRange = FriendTests.Child(box, "Range");
-				list.listUI.objectRange.AddComponent<MeshRenderer>();
-				list.listUI.isShowScroll = false;
+				list.listUI = ListBox(go);
 				list.objectItem = EngineHost.Prefab("CampaignRow", row => {
 					row.AddComponent<ExcursionCampaignSelectItem>();
-					FriendTests.Child(row, "Banner").AddComponent<ExcursionBannerIcon>().enabled = false;
+					Child(row, "Banner").AddComponent<ExcursionBannerIcon>().enabled = false;
 				});
 				go.SetActive(true);
 			});
@@ -68,16 +64,16 @@ public class ExcursionTests
 		Assert.True(GameWorkData.Instance.excursionSubjectData[0].isComplete);
 
 		// The campaign list leaves out campaign 1; the open and the received lists split the subjects.
-		ExcursionCampaignSelect campaignList = EventTests.Asleep<ExcursionCampaignSelect>();
-		Assert.Null(EventTests.Hook(campaignList, "GetItemData", 0));
-		Assert.Same(spring, EventTests.Hook(campaignList, "GetItemData", 1));
-		ExcursionSubjectSelect open = EventTests.Asleep<ExcursionSubjectSelect>();
-		ExcursionSubjectSelect received = EventTests.Asleep<ExcursionSubjectSelect>();
+		ExcursionCampaignSelect campaignList = Asleep<ExcursionCampaignSelect>();
+		Assert.Null(Hook(campaignList, "GetItemData", 0));
+		Assert.Same(spring, Hook(campaignList, "GetItemData", 1));
+		ExcursionSubjectSelect open = Asleep<ExcursionSubjectSelect>();
+		ExcursionSubjectSelect received = Asleep<ExcursionSubjectSelect>();
 		received.isClearList = true;
-		Assert.Same(GameWorkData.Instance.excursionSubjectData[0], EventTests.Hook(open, "GetItemData", 0));
-		Assert.Null(EventTests.Hook(open, "GetItemData", 1));
-		Assert.Null(EventTests.Hook(received, "GetItemData", 0));
-		Assert.Same(GameWorkData.Instance.excursionSubjectData[1], EventTests.Hook(received, "GetItemData", 1));
+		Assert.Same(GameWorkData.Instance.excursionSubjectData[0], Hook(open, "GetItemData", 0));
+		Assert.Null(Hook(open, "GetItemData", 1));
+		Assert.Null(Hook(received, "GetItemData", 0));
+		Assert.Same(GameWorkData.Instance.excursionSubjectData[1], Hook(received, "GetItemData", 1));
 	}
 
 	// The reward line of a subject: currencies show their own name and unit; a single item shows no count.

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using LitJson;
 using UnityEngine;
 using Xunit;
+using static TestParts;
 
 // J25: expeditions: Home's expedition button and the destination list (P98), then the rules the select, wait
 // and special dungeon screens take from the reply as HomeMain stores it (a new ExpeditionData, RecieveData).
@@ -24,35 +25,30 @@ public class ExpeditionTests
 	{
 		var rows = new Dictionary<string, ConstBaseData[]> { { "ExpeditionDungeon", new ConstBaseData[] {
 			new ConstExpeditionDungeon { id = 70, name = "North" }, new ConstExpeditionDungeon { id = 71, name = "South" } } } };
-		using (ReplyServer server = Replies.Start(rows, "{}"))
+		using (ReplyServer server = Replies.Start("{}", rows))
 		{
-			string slots = "{'sort_id':2,'category':1,'dungeon_id':71,'start_time':" + EventTests.At(0) + "},{'sort_id':1,'category':1,'dungeon_id':70,'start_time':" + EventTests.At(0) + "}";
+			string slots = "{'sort_id':2,'category':1,'dungeon_id':71,'start_time':" + Replies.Time(0) + "},{'sort_id':1,'category':1,'dungeon_id':70,'start_time':" + Replies.Time(0) + "}";
 			for (int i = 2; i < ExpeditionData.MAX_EXPEDITION; i++)
-				slots += ",{'start_time':" + EventTests.At(0) + "}";
+				slots += ",{'start_time':" + Replies.Time(0) + "}";
 			server.Reply(E_PROTOCOL.E_PROTOCOL_EXPEDITION_COMMAND, "{'errorCode':0,'client':0,'ed':{'es':[" + slots + "],'selectedFormation':30,'formationNum':1}}");
 			ClientUserData.CreateInstance();
 			ClientUserData.Instance.Init();
 			GameWorkData.Instance.expedition = null;
-			HomeMain home = EventTests.Asleep<HomeMain>();
-			home.overlayUIRoot = EventTests.Asleep<HomeOverlayUIRoot>();
+			HomeMain home = Asleep<HomeMain>();
+			home.overlayUIRoot = Asleep<HomeOverlayUIRoot>();
 			home.overlayUIRoot.objParent = new GameObject("Overlay");
 			home.overlayUIRoot.objUITitlePrefab = EngineHost.Prefab("Title", title => { });
 			home.objExpeditionRestTime = new GameObject("RestTime");
 			home.objExpeditionMarkParent = new GameObject("Mark");
 			home.objectExpeditionSelect = EngineHost.Prefab("ExpeditionSelect", window => {
 				HomeExpeditionSelect list = window.AddComponent<HomeExpeditionSelect>();
-				FriendTests.Child(window, "ShowExpeditionNewsButton").AddComponent<KTUIButton>();
-				GameObject box = FriendTests.Child(window, "ListBox");
-				box.AddComponent<Camera>();
-				list.listUI = box.AddComponent<KTUIListBox>();
-				list.listUI.objectRange = FriendTests.Child(box, "Range");
-				list.listUI.objectRange.AddComponent<MeshRenderer>();
-				list.listUI.isShowScroll = false;
+				Child(window, "ShowExpeditionNewsButton").AddComponent<KTUIButton>();
+				list.listUI = ListBox(window);
 				list.objectItem = EngineHost.Prefab("DestinationRow", row => {
 					HomeExpeditionSelectItem item = row.AddComponent<HomeExpeditionSelectItem>();
-					item.mapRenderer = FriendTests.Child(row, "Map").AddComponent<SpriteRenderer>();
+					item.mapRenderer = Child(row, "Map").AddComponent<SpriteRenderer>();
 					foreach (string name in new[] { "objTextName", "objTextBonus1", "objTextBonus2Group", "objTextDiscoverRate", "objTextBlock", "objTextRule" })
-						typeof(HomeExpeditionSelectItem).GetField(name).SetValue(item, FriendTests.Child(row, name));
+						typeof(HomeExpeditionSelectItem).GetField(name).SetValue(item, Child(row, name));
 				});
 			});
 			GameController.Instance.StartCoroutine(home.OnExpeditionButton());
@@ -76,8 +72,8 @@ public class ExpeditionTests
 		TestGame.Reset();
 		TestGame.StartController();
 		ExpeditionData expedition = Receive("{'es':[" +
-			"{'sort_id':1,'category':2,'dungeon_id':70,'start_time':" + EventTests.At(0) + "}," +
-			"{'sort_id':2,'category':3,'dungeon_id':71,'difficulty_id':3,'start_time':" + EventTests.At(-600) + ",'formation':31,'stone_cost':12,'evaluation':5,'block':'North'}]," +
+			"{'sort_id':1,'category':2,'dungeon_id':70,'start_time':" + Replies.Time(0) + "}," +
+			"{'sort_id':2,'category':3,'dungeon_id':71,'difficulty_id':3,'start_time':" + Replies.Time(-600) + ",'formation':31,'stone_cost':12,'evaluation':5,'block':'North'}]," +
 			"'em':[{'category':3,'special_dungeon_rate':25}],'selectedFormation':31,'formationNum':2}");
 		Assert.True(expedition.onExpedition());
 		Assert.False(expedition.onBattle());
@@ -100,8 +96,8 @@ public class ExpeditionTests
 		TestGame.Reset();
 		TestGame.StartController();
 		// Nothing running: the select screen; a found special dungeon comes first.
-		ExpeditionData idle = Receive("{'es':[{'dungeon_id':70,'start_time':" + EventTests.At(0) + "}," +
-			"{'dungeon_id':71,'special_dungeon_id':500,'on_battle':1,'discovery_time':'2024/01/02 03:04:05','start_time':" + EventTests.At(0) + "}]," +
+		ExpeditionData idle = Receive("{'es':[{'dungeon_id':70,'start_time':" + Replies.Time(0) + "}," +
+			"{'dungeon_id':71,'special_dungeon_id':500,'on_battle':1,'discovery_time':'2024/01/02 03:04:05','start_time':" + Replies.Time(0) + "}]," +
 			"'bc':[{'dungeon_id':0,'player_id':9},{'dungeon_id':71,'player_id':8}],'selectedFormation':47}");
 		Assert.False(idle.onExpedition());
 		Assert.True(idle.onBattle());

@@ -7,17 +7,10 @@ using Xunit;
 // invite codes, and the counts, statuses and search codes the friend screens rest on.
 public class FriendTests
 {
-	internal static GameObject Child(GameObject parent, string name)
-	{
-		GameObject go = new GameObject(name);
-		go.transform.parent = parent.transform;
-		return go;
-	}
-
 	// A text as the screen shows it, left asleep (no font here): the test reads what the screen wrote.
 	internal static GameObject Text(GameObject parent, string name)
 	{
-		GameObject text = Child(parent, name);
+		GameObject text = TestParts.Child(parent, name);
 		text.SetActive(false);
 		text.AddComponent<KTUIDrawFontSetting>();
 		return text;
@@ -26,16 +19,6 @@ public class FriendTests
 	internal static string Shown(GameObject text)
 	{
 		return text.GetComponent<KTUIDrawFontSetting>().Text;
-	}
-
-	// The game with a test server, the main scene's UI, these rows and this game data; the device has seen nothing.
-	internal static ReplyServer Start(string gd = "{}", Dictionary<string, ConstBaseData[]> rows = null)
-	{
-		ReplyServer server = Replies.Start(rows ?? new Dictionary<string, ConstBaseData[]>(), gd);
-		KTUIRoot.Instance.fadeWindow = EngineHost.Prefab("Fade", f => { f.AddComponent<MeshRenderer>(); f.AddComponent<KTUIFade>(); });
-		LocalNewInfoData.Instance.arGiftIDList.Clear();
-		LocalNewInfoData.Instance.arFriendIDList.Clear();
-		return server;
 	}
 
 	static string Msg(int id, int sender, string text)
@@ -48,7 +31,7 @@ public class FriendTests
 	[Fact]
 	public void FriendTopBadgesUnreadMessagesAndUnseenRequests()
 	{
-		using (ReplyServer server = Start())
+		using (ReplyServer server = Replies.Start())
 		{
 			LocalNewInfoData.Instance.arGiftIDList.Add(22);
 			LocalNewInfoData.Instance.arFriendIDList.Add(6);
@@ -57,8 +40,8 @@ public class FriendTests
 			GameObject badge = null;
 			TestUI.Screen<FriendMain>(s => {
 				s.sceneButtons = new[] { new SceneMain_MenuItem { buttonName = "Button_FriendSummary" }, new SceneMain_MenuItem { buttonName = "Button_FriendReceiveMessage" }, new SceneMain_MenuItem { buttonName = "Button_FriendInvitation" } };
-				Child(s.gameObject, "Item_1");
-				badge = Child(s.gameObject, "NewMsg");
+				TestParts.Child(s.gameObject, "Item_1");
+				badge = TestParts.Child(s.gameObject, "NewMsg");
 				badge.SetActive(false);
 				Text(badge, "Text");
 			});
@@ -77,14 +60,14 @@ public class FriendTests
 	[Fact]
 	public void MessagesAndRequestsGoToTheServer()
 	{
-		using (ReplyServer server = Start("{'fr':[{'uid':5,'nm':'Mori','st':1,'ld':{}},{'uid':6,'nm':'Oda','st':2,'ld':{}},{'uid':7,'nm':'Date','st':3,'ld':{}}],'gf':[" + Msg(9, 2, "aGk=") + "]}"))
+		using (ReplyServer server = Replies.Start("{'fr':[{'uid':5,'nm':'Mori','st':1,'ld':{}},{'uid':6,'nm':'Oda','st':2,'ld':{}},{'uid':7,'nm':'Date','st':3,'ld':{}}],'gf':[" + Msg(9, 2, "aGk=") + "]}"))
 		{
 			GiftData message = GameData.Instance.giftData[0];
 			Assert.Equal("hi", message.strMsg);
 			Assert.Equal("Mori", message.senderInfo.name);
 
 			KTUIEditBox input = null;
-			FriendInfo info = TestUI.Screen<FriendInfo>(w => { input = Child(w.gameObject, "InputBox").AddComponent<KTUIEditBox>(); w.inputBox = input.gameObject; Child(w.gameObject, "WindowParent"); });
+			FriendInfo info = TestUI.Screen<FriendInfo>(w => { input = TestParts.Child(w.gameObject, "InputBox").AddComponent<KTUIEditBox>(); w.inputBox = input.gameObject; TestParts.Child(w.gameObject, "WindowParent"); });
 			info.friendData = GameData.Instance.friendData[0];
 			input.text = "Hello";
 			server.Reply(E_PROTOCOL.E_PROTOCOL_SEND_MESSAGE, "{'errorCode':0,'gd':{}}");
@@ -94,7 +77,7 @@ public class FriendTests
 			Assert.Equal(5, (int)sent["uid"]);
 			Assert.Equal("SGVsbG8=", (string)sent["msg"]);
 
-			FriendInfo request = TestUI.Screen<FriendInfo>(w => Child(w.gameObject, "WindowParent"));
+			FriendInfo request = TestUI.Screen<FriendInfo>(w => TestParts.Child(w.gameObject, "WindowParent"));
 			request.friendData = GameData.Instance.friendData[1];
 			request.parent = new GameObject("List");
 			server.Reply(E_PROTOCOL.E_PROTOCOL_FRIEND_COMMAND, "{'errorCode':0,'gd':{'fr':[{'uid':5,'nm':'Mori','st':1,'ld':{}},{'uid':7,'nm':'Date','st':3,'ld':{}}]}}");
@@ -103,14 +86,14 @@ public class FriendTests
 			Assert.Equal("Odaへの友人申請を取り下げました。", TestUI.Press());
 			Assert.Equal(1, GameData.Instance.friendData.GetFriendAndRequestNum());
 
-			FriendInfo received = TestUI.Screen<FriendInfo>(w => Child(w.gameObject, "WindowParent"));
+			FriendInfo received = TestUI.Screen<FriendInfo>(w => TestParts.Child(w.gameObject, "WindowParent"));
 			received.friendData = GameData.Instance.friendData[1];
 			server.Reply(E_PROTOCOL.E_PROTOCOL_FRIEND_COMMAND, "{'errorCode':" + (int)E_ERROR.SELF_FRIEND_MAX_OUT + "}");
 			received.OnPushButton("Button_Accept");
 			TestUI.Press();
 			Assert.Equal("友人枠が上限に達しています。", TestUI.Press());
 
-			FriendInfo stranger = TestUI.Screen<FriendInfo>(w => Child(w.gameObject, "WindowParent"));
+			FriendInfo stranger = TestUI.Screen<FriendInfo>(w => TestParts.Child(w.gameObject, "WindowParent"));
 			stranger.friendData = new FriendData();
 			stranger.friendData.RecieveData(JsonMapper.ToObject<FriendData.NetworkData>("{'uid':40,'st':0,'ld':{}}"));
 			server.Reply(E_PROTOCOL.E_PROTOCOL_FRIEND_COMMAND, "{'errorCode':" + (int)E_ERROR.TARGET_FRIEND_MAX_OUT + "}");
@@ -121,7 +104,7 @@ public class FriendTests
 			Assert.Equal(new[] { "rm 6", "ac 7", "rq 40" }, commands.ConvertAll(c => (string)c["cm"] + " " + (int)c["uid"]).ToArray());
 			Assert.Equal(1, GameData.Instance.friendData.GetPendingNum());
 
-			MsgInfo read = TestUI.Screen<MsgInfo>(w => Child(w.gameObject, "WindowParent"));
+			MsgInfo read = TestUI.Screen<MsgInfo>(w => TestParts.Child(w.gameObject, "WindowParent"));
 			read.giftData = message;
 			read.parent = new GameObject("Messages");
 			server.Reply(E_PROTOCOL.E_PROTOCOL_DELETE_MSG, "{'errorCode':0,'gd':{'gf':[]}}");
@@ -138,19 +121,19 @@ public class FriendTests
 	[Fact]
 	public void MessageScreenCountsMessagesAndRequests()
 	{
-		Start("{'fr':[{'uid':5,'st':3,'ld':{}},{'uid':6,'st':3,'ld':{}},{'uid':7,'st':2,'ld':{}}],'gf':[" + Msg(21, 1, "") + "," + Msg(22, 2, "") + "]}").Dispose();
+		Replies.Start("{'fr':[{'uid':5,'st':3,'ld':{}},{'uid':6,'st':3,'ld':{}},{'uid':7,'st':2,'ld':{}}],'gf':[" + Msg(21, 1, "") + "," + Msg(22, 2, "") + "]}").Dispose();
 		LocalNewInfoData.Instance.arGiftIDList.Add(21);
 		FriendMsgMain screen = TestUI.Screen<FriendMsgMain>(s => {
-			s.objTab2 = Child(s.gameObject, "Tab2");
+			s.objTab2 = TestParts.Child(s.gameObject, "Tab2");
 			foreach (string[] tab in new[] { new[] { "Tab_Msg", "MsgParent" }, new[] { "Tab_FriendReq", "FriendReqParent" } })
 			{
-				GameObject button = Child(s.objTab2, tab[0]);
+				GameObject button = TestParts.Child(s.objTab2, tab[0]);
 				button.AddComponent<KTUIButton>();
-				Child(button, "Text");
-				Text(Child(button, tab[1]), "Text");
+				TestParts.Child(button, "Text");
+				Text(TestParts.Child(button, tab[1]), "Text");
 			}
-			s.objMsgList = Child(s.gameObject, "MsgList");
-			s.objFriendReqList = Child(s.gameObject, "FriendReqList");
+			s.objMsgList = TestParts.Child(s.gameObject, "MsgList");
+			s.objFriendReqList = TestParts.Child(s.gameObject, "FriendReqList");
 			foreach (string name in new[] { "Count_Title", "Count_Param", "Count_Max" }) Text(s.gameObject, name);
 		});
 		GameObject tabs = screen.objTab2;
@@ -169,13 +152,13 @@ public class FriendTests
 	[Fact]
 	public void InviteCodesHaveEightCharacters()
 	{
-		using (ReplyServer server = Start("{'iv':{'iv':'AB12CD34','bi':0,'ic':3}}"))
+		using (ReplyServer server = Replies.Start("{'iv':{'iv':'AB12CD34','bi':0,'ic':3}}"))
 		{
 			Assert.Equal(7, GameData.Instance.inviteData.nCanInvite);
 			KTUIEditBox input = null;
 			FriendInviteMain invite = TestUI.Screen<FriendInviteMain>(s => {
-				foreach (string name in new[] { "CodeInput", "BaseWindow", "Explain" }) Child(s.gameObject, name);
-				input = Child(s.gameObject, "InputBox").AddComponent<KTUIEditBox>();
+				foreach (string name in new[] { "CodeInput", "BaseWindow", "Explain" }) TestParts.Child(s.gameObject, name);
+				input = TestParts.Child(s.gameObject, "InputBox").AddComponent<KTUIEditBox>();
 			});
 			input.text = "ZZ99YY8";
 			invite.gameObject.SendMessage("OnPushButton", "Button_Input");
@@ -201,7 +184,7 @@ public class FriendTests
 	[Fact]
 	public void CountsStatusesAndSearchCodes()
 	{
-		Start("{'fr':[{'uid':5,'st':1,'ld':{}},{'uid':6,'st':2,'ld':{}},{'uid':7,'st':3,'ld':{}},{'uid':8,'st':3,'ld':{}},{'uid':9,'st':1,'ld':{}}]}").Dispose();
+		Replies.Start("{'fr':[{'uid':5,'st':1,'ld':{}},{'uid':6,'st':2,'ld':{}},{'uid':7,'st':3,'ld':{}},{'uid':8,'st':3,'ld':{}},{'uid':9,'st':1,'ld':{}}]}").Dispose();
 		LocalNewInfoData.Instance.arFriendIDList.Add(8);
 		FriendData[] friends = GameData.Instance.friendData;
 		Assert.Equal(2, friends.GetFriendNum());

@@ -10,7 +10,7 @@ public class GachaTests
 	[Fact]
 	public void AScoutDrawTakesItsResultsFromTheServer()
 	{
-		using (ReplyServer server = Replies.Start(new Dictionary<string, ConstBaseData[]>(), "{" + Replies.Self("\"fp\":150") + "}"))
+		using (ReplyServer server = Replies.Start("{" + Replies.Self("\"fp\":150") + "}"))
 		{
 			List<string> loaded = new List<string>();
 			EngineHost.RegisterScene("Search", () => loaded.Add("Search"));
@@ -46,7 +46,7 @@ public class GachaTests
 	[Fact]
 	public void ADrawThatHasEndedReturnsToTheTitle()
 	{
-		using (ReplyServer server = Replies.Start(new Dictionary<string, ConstBaseData[]>(), "{}"))
+		using (ReplyServer server = Replies.Start())
 		{
 			server.Reply(E_PROTOCOL.E_PROTOCOL_SEARCH_INFO, "{\"errorCode\":0,\"result\":[{\"nID\":3}]}");
 			GameController.Instance.StartCoroutine(GameWorkData.Instance.MoveSearchScene(4));
@@ -58,7 +58,7 @@ public class GachaTests
 	[Fact]
 	public void LotteryDrawsArePaidForAndTheirRewardsComeFromTheServer()
 	{
-		using (ReplyServer server = Replies.Start(new Dictionary<string, ConstBaseData[]>(), "{" + Replies.Self("\"il\":50,\"et\":12") + "}"))
+		using (ReplyServer server = Replies.Start("{" + Replies.Self("\"il\":50,\"et\":12") + "}"))
 		{
 			List<string> loaded = new List<string>();
 			EngineHost.RegisterScene("LotteryGachaResult", () => loaded.Add("LotteryGachaResult"));

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using LitJson;
 using UnityEngine;
 using Xunit;
+using static TestParts;
 
 // J19: the gift box's claims (P16) within the holding limits, serial codes checked by the server (P34), and the
 // serials issued for collaborations (P76) with the menu rows that lead to both screens.
@@ -12,7 +13,6 @@ public class GiftTests
 		return "{'id':" + id + ",'st':1,'gt':" + type + ",'gd':" + detail + ",'gn':" + num + ",'msg':'','sd':'2026/01/01 0:00:00','ed':'2026/02/01 0:00:00'}";
 	}
 
-	static GameObject Child(GameObject parent, string name) { return FriendTests.Child(parent, name); }
 
 	// The gift box with its list: a row shows one gift (or "no data") and is wired as the screen's prefab holds it.
 	static MenuGiftBoxMain GiftBox()
@@ -23,12 +23,7 @@ public class GiftTests
 			s.giftSelect = list.AddComponent<GiftListSelectMulti>();
 			s.giftSelect.enabled = false;
 			s.giftSelect.objectDecide = Child(list, "Decide");
-			GameObject box = Child(list, "ListBox");
-			box.AddComponent<Camera>();
-			s.giftSelect.listUI = box.AddComponent<KTUIListBox>();
-			s.giftSelect.listUI.objectRange = Child(box, "Range");
-			s.giftSelect.listUI.objectRange.AddComponent<MeshRenderer>();
-			s.giftSelect.listUI.isShowScroll = false;
+			s.giftSelect.listUI = ListBox(list);
 			s.giftSelect.objectItem = EngineHost.Prefab("GiftRow", row => {
 				GiftButtonMulti button = row.AddComponent<GiftButtonMulti>();
 				button.objMainParts = Child(row, "Main");
@@ -52,7 +47,7 @@ public class GiftTests
 	public void ClaimAllTakesEveryListedGift()
 	{
 		string message = "{'id':13,'st':1,'gt':0,'msg':'','sd':'2026/01/01 0:00:00','ed':'2026/02/01 0:00:00'}";
-		using (ReplyServer server = FriendTests.Start("{" + Replies.Self("'st':9999,'crt':10") + ",'gf':[" + Gift(11, 1, 2, 5) + "," + Gift(12, 1, 1, 100) + "," + message + "]}"))
+		using (ReplyServer server = Replies.Start("{" + Replies.Self("'st':9999,'crt':10") + ",'gf':[" + Gift(11, 1, 2, 5) + "," + Gift(12, 1, 1, 100) + "," + message + "]}"))
 		{
 			MenuGiftBoxMain box = GiftBox();
 			Assert.Equal(1, GameData.Instance.giftData.GetCollectableGiftNum());
@@ -80,7 +75,7 @@ public class GiftTests
 	[Fact]
 	public void HoldingLimitsAndFilters()
 	{
-		FriendTests.Start("{" + Replies.Self("'st':9990,'crt':99999999,'il':3,'pl':1") + ",'pl':[],'eq':[],'ci':[{'id':5,'nm':2}]}", new Dictionary<string, ConstBaseData[]> {
+		Replies.Start("{" + Replies.Self("'st':9990,'crt':99999999,'il':3,'pl':1") + ",'pl':[],'eq':[],'ci':[{'id':5,'nm':2}]}", new Dictionary<string, ConstBaseData[]> {
 			{ "Consumables", new ConstBaseData[] { Replies.Row(new ConstConsumablesData { id = 5, nEnableStackNum = 5 }), Replies.Row(new ConstConsumablesData { id = 6, nEnableStackNum = 5 }) } } }).Dispose();
 		Assert.Equal(9, GiftData.CanGetNum(GiftData.E_GIFT_TYPE.RESOURCE, (int)GiftData.E_RESOURCE_TYPE.STONE));
 		Assert.True(new GiftData(GiftData.E_GIFT_TYPE.RESOURCE, (int)GiftData.E_RESOURCE_TYPE.STONE, 50).isCollectable());
@@ -111,7 +106,7 @@ public class GiftTests
 	[Fact]
 	public void SerialCodesAreCheckedByTheServer()
 	{
-		using (ReplyServer server = FriendTests.Start())
+		using (ReplyServer server = Replies.Start())
 		{
 			KTUIEditBox input = null;
 			MenuSerialInputMain screen = TestUI.Screen<MenuSerialInputMain>(s => {
@@ -155,7 +150,7 @@ public class GiftTests
 	[Fact]
 	public void IssuedSerialsFromTheMenu()
 	{
-		using (ReplyServer server = FriendTests.Start())
+		using (ReplyServer server = Replies.Start())
 		{
 			NetConf.Instance.SaveSerialCodeFlag(false);
 			NetConf.Instance.SaveIssueSerialCodeFlag(true);

@@ -2,13 +2,12 @@ using System.Collections.Generic;
 using LitJson;
 using UnityEngine;
 using Xunit;
+using static TestParts;
 
 // J27: the menu's profile (age P28, name P45/P46), options kept on the device, history (chronicle P55, trophy
-// scrapbook P44), guides (P100) and support.
+// scrapbook P44), guides (P100), support and the library of generals.
 public class MenuTests
 {
-	static GameObject Child(GameObject parent, string name) { return FriendTests.Child(parent, name); }
-
 	// A text as the screens hold it (a mesh drawn with a font).
 	static GameObject Label(GameObject parent, string name) { return Font<KTUIDrawFontSetting>(parent, name).gameObject; }
 
@@ -59,7 +58,7 @@ public class MenuTests
 	[Fact]
 	public void TheProfileFromTheMenuSetsTheAgeAndTheName()
 	{
-		using (ReplyServer server = FriendTests.Start("{" + Replies.Self("'nm':'Nobu'") + "}"))
+		using (ReplyServer server = Replies.Start("{" + Replies.Self("'nm':'Nobu'") + "}"))
 		{
 			MenuProfileMain profile = null;
 			EngineHost.RegisterScene("MenuProfile", () => (profile = Profile()).enabled = true);
@@ -85,6 +84,7 @@ public class MenuTests
 			TestGame.RunUntil(() => Text(profile, "Name") == "Oda");
 			Assert.Equal("Oda", (string)server.Requests(E_PROTOCOL.E_PROTOCOL_GUSER_NAME_CHECK)[0]["strName"]);
 			Assert.True((bool)server.Requests(E_PROTOCOL.E_PROTOCOL_GUSER_NAME_REGIST)[0]["ac"]);
+			Assert.Empty(EngineHost.Exceptions);
 		}
 	}
 
@@ -134,7 +134,7 @@ public class MenuTests
 	[Fact]
 	public void OptionsAreKeptOnTheDeviceAndPaged()
 	{
-		using (ReplyServer server = FriendTests.Start())
+		using (ReplyServer server = Replies.Start())
 		{
 			GameData.Instance.scriptFlags = new GameFlags(64);
 			GameData.Instance.scriptFlags.Set(8);
@@ -179,7 +179,7 @@ public class MenuTests
 	[Fact]
 	public void TheOptionWindowGrowsWithItsOptions()
 	{
-		FriendTests.Start().Dispose();
+		Replies.Start().Dispose();
 		Vector3[] slots = { new Vector3(0f, -1f, 0f), new Vector3(0f, -2f, 0f), new Vector3(0f, -3f, 0f) };
 		MenuOptionRoot root = TestUI.Screen<MenuOptionRoot>(r => {
 			r.objNormalWindow = Child(r.gameObject, "Window");
@@ -198,16 +198,6 @@ public class MenuTests
 
 	static Sprite Art() { return Sprite.Create(new Texture2D(30, 30), new Rect(0f, 0f, 30f, 30f), new Vector2(0.5f, 0.5f)); }
 
-	static KTUIListBox ListBox(GameObject parent)
-	{
-		GameObject box = Child(parent, "ListBox");
-		box.AddComponent<Camera>();
-		KTUIListBox list = box.AddComponent<KTUIListBox>();
-		list.objectRange = Child(box, "Range");
-		list.objectRange.AddComponent<MeshRenderer>();
-		list.isShowScroll = false;
-		return list;
-	}
 
 	static GameObject DateLabel(GameObject parent)
 	{
@@ -291,7 +281,7 @@ public class MenuTests
 		won.telop = new string[ConstRewardOneShotTorophy.nMaxTelop];
 		for (int i = 0; i < won.telop.Length; i++) won.telop[i] = string.Empty;
 		Dictionary<string, ConstBaseData[]> rows = new Dictionary<string, ConstBaseData[]> { { "Chronology", new ConstBaseData[] { start, rank } }, { "RewardOneShotTorophy", new ConstBaseData[] { won } } };
-		using (ReplyServer server = FriendTests.Start("{" + Replies.Self("'nm':'Nobu'") + "}", rows))
+		using (ReplyServer server = Replies.Start("{" + Replies.Self("'nm':'Nobu'") + "}", rows))
 		{
 			int year = System.DateTime.Now.Year;
 			server.Reply(E_PROTOCOL.E_PROTOCOL_GET_CHRONOLOGY, "{'errorCode':0,'nStartYear':" + (year - 2) + ",'nEndYear':" + year + ",'chrono':[" +
@@ -368,7 +358,7 @@ public class MenuTests
 				Row(new ConstGuideData { id = 4 }, "category", 3, "sort", 0, "title", "Training") } },
 			{ "GuideDetail", new ConstBaseData[] { Row(new ConstGuideDetail { id = 2 }, "text", "Move your units across the grid and attack the enemy.\nGood luck") } } };
 		// Guide 1 opened and read, 2 opened, 3 closed, 4 opened: two bits a guide from bit 2.
-		using (ReplyServer server = FriendTests.Start("{'gdf':{'fg':'HAE=','fl':2}}", rows))
+		using (ReplyServer server = Replies.Start("{'gdf':{'fg':'HAE=','fl':2}}", rows))
 		{
 			Assert.Equal(3, GameData.Instance.guideFlags.GetGuideFlag(1));
 			Assert.Equal(2, GameData.Instance.guideFlags.GetNewCount());
@@ -404,7 +394,7 @@ public class MenuTests
 	[Fact]
 	public void SupportOpensTheInquiryFormWithThePlayersDetails()
 	{
-		FriendTests.Start("{" + Replies.Self("'nm':'Oda & Co'") + "}").Dispose();
+		Replies.Start("{" + Replies.Self("'nm':'Oda & Co'") + "}").Dispose();
 		MenuSupportMain support = TestUI.Screen<MenuSupportMain>();
 		support.OnPushButton("Button_MenuSupportInquiry");
 		Assert.Equal("アプリケーションを中断し、\n外部サイトに接続します。\nよろしいですか？", TestUI.Press("Cancel"));
@@ -428,7 +418,7 @@ public class MenuTests
 			Replies.Row(new ConstPlayerData { id = 4, name = "D", nSortID = 3, isShowOnlyHave = true }),
 			Replies.Row(new ConstPlayerData { id = 5, name = "E", nSortID = 4, nShowPlatform = 1 }) };
 		// Collected: 1 and 3 (bits 1 and 3).
-		using (ReplyServer server = FriendTests.Start("{'cpf':{'fg':'Cg==','fl':1}}", new Dictionary<string, ConstBaseData[]> { { "PlayerData", generals } }))
+		using (ReplyServer server = Replies.Start("{'cpf':{'fg':'Cg==','fl':1}}", new Dictionary<string, ConstBaseData[]> { { "PlayerData", generals } }))
 		{
 			MenuLibraryBushouMain library = null;
 			EngineHost.RegisterScene("MenuLibraryBushou", () => (library = TestUI.Screen<MenuLibraryBushouMain>(s => s.objectBushouSelect = EngineHost.Prefab("BushouSelect", go => {

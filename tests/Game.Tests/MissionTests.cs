@@ -3,13 +3,12 @@ using System.Reflection;
 using LitJson;
 using UnityEngine;
 using Xunit;
+using static TestParts;
 
 // J20: missions (P61 refresh, P62 claims) with their progress, prerequisites, expiry and order, and collaboration
 // missions (P101: list, join with the player ID, tasks and their rewards).
 public class MissionTests
 {
-	static GameObject Child(GameObject parent, string name) { return FriendTests.Child(parent, name); }
-
 	static Dictionary<string, ConstBaseData[]> Rows()
 	{
 		return new Dictionary<string, ConstBaseData[]> {
@@ -47,12 +46,7 @@ public class MissionTests
 		go.SetActive(false);
 		T list = go.AddComponent<T>();
 		list.enabled = false;
-		GameObject box = Child(go, "ListBox");
-		box.AddComponent<Camera>();
-		KTUIListBox listBox = box.AddComponent<KTUIListBox>();
-		listBox.objectRange = Child(box, "Range");
-		listBox.objectRange.AddComponent<MeshRenderer>();
-		listBox.isShowScroll = false;
+		KTUIListBox listBox = ListBox(go);
 		typeof(T).GetField("listUI").SetValue(list, listBox);
 		go.SetActive(true);
 		return list;
@@ -72,12 +66,12 @@ public class MissionTests
 	public void MissionsRefreshWithTheExecFlags()
 	{
 		string limited = "'emd':{'lms':[{'id':1,'prm2':3,'sdt':'2020/01/01 00:00:00','edt':'2099/01/01 00:00:00'},{'id':2,'prm2':3,'sdt':'2099/01/01 00:00:00','edt':'2099/02/01 00:00:00'}]}";
-		using (ReplyServer server = FriendTests.Start("{" + limited + "}", Rows()))
+		using (ReplyServer server = Replies.Start("{" + limited + "}", Rows()))
 		{
 			ClientUserData.CreateInstance();
 			ClientUserData.Instance.Init();
 			server.Reply(E_PROTOCOL.E_PROTOCOL_GET_MISSION_DATA, "{'errorCode':0,'md':{'ms':[{'id':1,'nm':3},{'id':2,'nm':10},{'id':3,'nm':6}]}," +
-				"'wmd':{'ms':[{'id':1,'nm':2}],'et':" + EventTests.At(3600) + "},'emd':{'ms':[{'id':1,'nm':4},{'id':2,'nm':9}]}}");
+				"'wmd':{'ms':[{'id':1,'nm':2}],'et':" + Replies.Time(3600) + "},'emd':{'ms':[{'id':1,'nm':4},{'id':2,'nm':9}]}}");
 			ClientUserData.Instance.SetExecFlag(ClientUserData.ExecFlag.OpenHistory);
 			ClientUserData.Instance.SetExecFlag(ClientUserData.ExecFlag.OpenHistory);
 			TestGame.RunUntil(() => GameWorkData.Instance.missionData[2] != null && GameWorkData.Instance.missionData[2].num == 6);
@@ -96,7 +90,7 @@ public class MissionTests
 
 			normal.RecieveData(JsonMapper.ToObject<MissionData.NetworkData>("{'ms':[{'id':1,'nm':3,'gr':true},{'id':2,'nm':10},{'id':3,'nm':7}]}"));
 			Assert.Equal(2, normal.GetCompleteNum());
-			GameWorkData.Instance.weeklyMissionData.RecieveData(JsonMapper.ToObject<MissionData.NetworkData>("{'et':" + EventTests.At(-60) + "}"));
+			GameWorkData.Instance.weeklyMissionData.RecieveData(JsonMapper.ToObject<MissionData.NetworkData>("{'et':" + Replies.Time(-60) + "}"));
 			Assert.Equal(0, GameWorkData.Instance.weeklyMissionData.GetTotalMissionNumber());
 		}
 	}
@@ -106,7 +100,7 @@ public class MissionTests
 	[Fact]
 	public void ClaimsOnTheMissionScreen()
 	{
-		using (ReplyServer server = FriendTests.Start("{" + Replies.Self("'st':10,'lv':1") + "}", Rows()))
+		using (ReplyServer server = Replies.Start("{" + Replies.Self("'st':10,'lv':1") + "}", Rows()))
 		{
 			GameWorkData.Instance.missionData.RecieveData(JsonMapper.ToObject<MissionData.NetworkData>("{'ms':[{'id':1,'nm':3},{'id':3,'nm':9}]}"));
 			GameWorkData.Instance.weeklyMissionData.RecieveData(JsonMapper.ToObject<MissionData.NetworkData>("{'ms':[{'id':1,'nm':2}]}"));
@@ -149,12 +143,12 @@ public class MissionTests
 	[Fact]
 	public void MissionOrder()
 	{
-		FriendTests.Start("{}", Rows()).Dispose();
+		Replies.Start("{}", Rows()).Dispose();
 		MissionData normal = GameWorkData.Instance.missionData;
 		normal.RecieveData(JsonMapper.ToObject<MissionData.NetworkData>("{'ms':[{'id':1,'nm':3},{'id':2,'nm':0},{'id':3,'nm':0}]}"));
-		GameWorkData.Instance.weeklyMissionData.RecieveData(JsonMapper.ToObject<MissionData.NetworkData>("{'ms':[{'id':1,'nm':0}],'et':" + EventTests.At(3600) + "}"));
-		MissionSelect list = EventTests.Asleep<MissionSelect>();
-		System.Func<MissionDataOne, MissionDataOne, int> order = (a, b) => (int)EventTests.Hook(list, "GetItemSortResult", a, b);
+		GameWorkData.Instance.weeklyMissionData.RecieveData(JsonMapper.ToObject<MissionData.NetworkData>("{'ms':[{'id':1,'nm':0}],'et':" + Replies.Time(3600) + "}"));
+		MissionSelect list = Asleep<MissionSelect>();
+		System.Func<MissionDataOne, MissionDataOne, int> order = (a, b) => (int)Hook(list, "GetItemSortResult", a, b);
 		Assert.True(order(normal[1], normal[0]) < 0);
 		Assert.True(order(normal[1], GameWorkData.Instance.weeklyMissionData[0]) < 0);
 		ConstData.Instance.rewardOneShotMission[3].sortID = 9;
@@ -167,9 +161,9 @@ public class MissionTests
 	[Fact]
 	public void CollaborationMissions()
 	{
-		string when = EventTests.At(86400);
+		string when = Replies.Time(86400);
 		string mission = "{'ID':7,'SortID':1,'CampaignCode':'C7','Explanation':'','SubjectStartDate':" + when + ",'SubjectEndDate':" + when + ",'RewardStartDate':" + when + ",'RewardEndDate':" + when + ",'CloseJoin':0}";
-		using (ReplyServer server = FriendTests.Start("{" + Replies.Self("'st':10,'lv':1") + "}", Rows()))
+		using (ReplyServer server = Replies.Start("{" + Replies.Self("'st':10,'lv':1") + "}", Rows()))
 		{
 			NetConf.Instance.SaveInquiryUserID("IQ123");
 			GameWorkData.Instance.collaboMission = new CollaboMissionData();

@@ -22,16 +22,16 @@ public class ReplayTests
 		return new AsyncProcess_BaseClass.DataType.Replay(AsyncProcess_BaseClass.DataType.Replay.TempIndex2ID(index));
 	}
 
-	// A turn of the battle of BattleTests, recorded; returns its replay and its slot.
+	// A turn of TestBattle's battle, recorded; returns its replay and its slot.
 	static byte[] RecordedTurn(out int slot)
 	{
-		TestGame.LoadTables(BattleTests.Tables(40));
+		TestGame.LoadTables(TestBattle.Tables(40));
 		GameData.Instance.battleResultData.nConsumable = 0;
 		BattleReplayData.InitTempReplay(null);
 		BattleReplayData.InitLocalReplay(null);
 		BattleReplayData.InitServerReplay(null);
-		BattleTests.Sortie(77);
-		BattleTests.LiveTurn();
+		TestBattle.Sortie(77);
+		TestBattle.LiveTurn();
 		return BattleData.Instance.StopRecordReplay(out slot);
 	}
 
@@ -43,7 +43,7 @@ public class ReplayTests
 		TestUI.Start();
 		int slot;
 		byte[] replay = RecordedTurn(out slot);
-		int damage = BattleTests.Damage(BattleData.Instance.turnResult);
+		int damage = TestBattle.Damage(BattleData.Instance.turnResult);
 		Run(new AsyncProcess(new AsyncProcess_WriteData(Temp((ulong)slot), replay)));
 		Run(new AsyncProcess(new AsyncProcess_WriteData(Temp(0), BattleReplayData.tempReplay.GetReplayHeaderData(true))));
 		Assert.True(File.Exists(Path.Combine(folder, "TmpRep", string.Format("TmpRp{0:D3}.dat", slot))));
@@ -65,7 +65,7 @@ public class ReplayTests
 		BattleData.Instance.InitBeforeTurn();
 		BattleData.Instance.StartTurn();
 		Assert.True(BattleData.Instance.isPlayingReplay);
-		Assert.Equal(damage, BattleTests.Damage(BattleData.Instance.turnResult));
+		Assert.Equal(damage, TestBattle.Damage(BattleData.Instance.turnResult));
 	}
 
 	// A saved replay goes up into a free server slot (after the list, P50; P51 carries it in base64), comes down by

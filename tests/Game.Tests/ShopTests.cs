@@ -19,8 +19,8 @@ public class ShopTests
 	{
 		ConstConsumablesData potionRow = Replies.Row(new ConstConsumablesData { id = 5, name = "Potion", nPrice = 150, nEnableStackNum = 99 });
 		ConstWeaponData bladeRow = Replies.Row(new ConstWeaponData { id = 7, name = "Blade", nPrice = 1234 });
-		using (ReplyServer server = Replies.Start(new Dictionary<string, ConstBaseData[]> { { "Consumables", new ConstBaseData[] { potionRow } }, { "Weapon", new ConstBaseData[] { bladeRow } } },
-			"{" + Replies.Self("\"crt\":1000,\"il\":50") + ",\"ci\":[],\"eq\":[],\"sh\":{\"co\":[],\"we\":[],\"se\":[],\"nipt\":" + Replies.Now + "}}"))
+		using (ReplyServer server = Replies.Start("{" + Replies.Self("\"crt\":1000,\"il\":50") + ",\"ci\":[],\"eq\":[],\"sh\":{\"co\":[],\"we\":[],\"se\":[],\"nipt\":" + Replies.Now + "}}",
+			new Dictionary<string, ConstBaseData[]> { { "Consumables", new ConstBaseData[] { potionRow } }, { "Weapon", new ConstBaseData[] { bladeRow } } }))
 		{
 			ConstConsumablesData potion = ConstData.Instance.consumablesData[5];
 			ConstWeaponData blade = ConstData.Instance.weaponData[7];
@@ -82,12 +82,12 @@ public class ShopTests
 			level.baseNum[0] = 1;
 			levels.Add(level);
 		}
-		using (Replies.Start(new Dictionary<string, ConstBaseData[]> {
+		using (Replies.Start("{" + Replies.Self("\"crt\":" + credit) + ",\"ci\":[{\"id\":60,\"nm\":" + ore + "}],\"eq\":[{\"tp\":2,\"uid\":5,\"id\":40}]}",
+			new Dictionary<string, ConstBaseData[]> {
 			{ "SengokuEquip", new ConstBaseData[] { Replies.Row(new ConstSengokuEquipData { id = 40, name = "Helm", nMaxLevel = 5, nMaterialType = 1 }) } },
 			{ "EquipMaterialTable", new ConstBaseData[] { new ConstEquipMaterialTable { id = 1, materialCountID = 1, baseMaterial = 60 } } },
 			{ "EquipLevelTable", levels.ToArray() },
-			{ "Consumables", new ConstBaseData[] { Replies.Row(new ConstConsumablesData { id = 60, name = "Ore" }) } } },
-			"{" + Replies.Self("\"crt\":" + credit) + ",\"ci\":[{\"id\":60,\"nm\":" + ore + "}],\"eq\":[{\"tp\":2,\"uid\":5,\"id\":40}]}"))
+			{ "Consumables", new ConstBaseData[] { Replies.Row(new ConstConsumablesData { id = 60, name = "Ore" }) } } }))
 		{
 			// The upgrade panel with its level buttons; the rest of it is art (it does not start).
 			GameObject panel = new GameObject("Target");
@@ -125,8 +125,8 @@ public class ShopTests
 	{
 		ConstPlayerData nobu = Replies.Row(new ConstPlayerData { id = 31, name = "Nobu" });
 		ConstJewelPlayerData offer = Replies.Row(new ConstJewelPlayerData { id = 4, playerID = 31, price = 100, exchangeMax = 5 });
-		using (ReplyServer server = Replies.Start(new Dictionary<string, ConstBaseData[]> { { "PlayerData", new ConstBaseData[] { nobu } }, { "JewelPlayer", new ConstBaseData[] { offer } } },
-			"{" + Replies.Self("\"et\":250,\"pl\":10") + ",\"pl\":[],\"sh\":{\"je\":[4],\"jeid\":[4],\"jec\":[4],\"nipt\":" + Replies.Now + "}}"))
+		using (ReplyServer server = Replies.Start("{" + Replies.Self("\"et\":250,\"pl\":10") + ",\"pl\":[],\"sh\":{\"je\":[4],\"jeid\":[4],\"jec\":[4],\"nipt\":" + Replies.Now + "}}",
+			new Dictionary<string, ConstBaseData[]> { { "PlayerData", new ConstBaseData[] { nobu } }, { "JewelPlayer", new ConstBaseData[] { offer } } }))
 		{
 			// 250 jewels buy two at 100, but only one of the five allowed is left: no count is asked.
 			ShopJewelMain jewel = TestUI.Screen<ShopJewelMain>();
@@ -161,7 +161,7 @@ public class ShopTests
 	public void SponsorsAreContractedAndInvestedInThroughTheServer()
 	{
 		ConstSponsorData acme = Replies.Row(new ConstSponsorData { id = 2, name = "Acme", nMaxLevel = 5 });
-		using (ReplyServer server = Replies.Start(new Dictionary<string, ConstBaseData[]> { { "Sponsor", new ConstBaseData[] { acme } } }, "{" + Replies.Self("\"crt\":5000,\"st\":10") + "}"))
+		using (ReplyServer server = Replies.Start("{" + Replies.Self("\"crt\":5000,\"st\":10") + "}", new Dictionary<string, ConstBaseData[]> { { "Sponsor", new ConstBaseData[] { acme } } }))
 		{
 			List<string> loaded = new List<string>();
 			EngineHost.RegisterScene("SetupSponsor", () => loaded.Add("SetupSponsor"));

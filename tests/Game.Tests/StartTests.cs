@@ -47,7 +47,7 @@ public class StartTests
 	}
 
 	// One start of the game: start/ as a process of its own, with the device's folder, against the server.
-	static string StartGame(GameServer.HttpServer server, string device, string cert)
+	internal static string StartGame(GameServer.HttpServer server, string device, string cert)
 	{
 		var info = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true, RedirectStandardError = true };
 		foreach (string arg in new[] { Path.Combine(AppContext.BaseDirectory, "Start.dll"), "--port", server.Port.ToString(), "--data", device, "--cert", cert, "--timeout", "120" })

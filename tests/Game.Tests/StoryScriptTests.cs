@@ -6,6 +6,7 @@ using LitJson;
 using ScriptData;
 using UnityEngine;
 using Xunit;
+using static TestParts;
 
 // J8: story scripts compiled by ScriptAnalizer, loaded as the game loads them, started by the scene change and
 // run through ScriptController; the rules they rest on.
@@ -333,13 +334,6 @@ public class StoryScriptTests
 		script.objectSkipButton = EngineHost.Prefab("SkipButton", go => go.AddComponent<ScriptSkipButton>());
 		script.objectSkipFadeOut = EngineHost.Prefab("SkipFadeOut", go => { go.AddComponent<MeshRenderer>(); go.AddComponent<KTUISimpleColor>(); });
 		return controller;
-	}
-
-	static GameObject Child(GameObject parent, string name)
-	{
-		GameObject obj = new GameObject(name);
-		obj.transform.parent = parent.transform;
-		return obj;
 	}
 
 	// Types a name into the name box open now and presses its decide button.

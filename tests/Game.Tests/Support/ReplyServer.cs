@@ -105,17 +105,14 @@ public static class Replies
 		return row;
 	}
 
-	// A fresh game with its main scene, the server for the test, these rows and this game data (JSON).
-	public static ReplyServer Start(Dictionary<string, ConstBaseData[]> rows, string gd)
+	// A fresh game with its main scene, the server for the test, this game data (JSON) and these rows.
+	public static ReplyServer Start(string gd = "{}", Dictionary<string, ConstBaseData[]> rows = null)
 	{
 		TestGame.Reset();
-		// The game's data as a new process has it (the singletons outlive the engine's reset).
-		foreach (Type singleton in new[] { typeof(GameData), typeof(GameWorkData) })
-			singleton.GetField("__Instance", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, null);
 		TestGame.StartController();
 		ReplyServer server = new ReplyServer();
 		TestUI.Start();
-		TestGame.LoadTables(rows);
+		TestGame.LoadTables(rows ?? new Dictionary<string, ConstBaseData[]>());
 		GameData.Instance.RecieveData(JsonMapper.ToObject<GameData.NetworkData>(gd));
 		return server;
 	}

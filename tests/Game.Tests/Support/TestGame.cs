@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using ICSharpCode.SharpZipLib.Zip;
 using UnityEngine;
 using Xunit;
@@ -13,12 +14,33 @@ using Xunit;
 // game's coroutines and requests on, and master-data tables made from rows with the game's own writer.
 public static class TestGame
 {
-	// A fresh engine; returns the persistent data folder (empty).
+	// The game's and the SDK stand-ins' statics as a new process starts with them, read before any test ran: for each,
+	// its start value (a value, a text or null), a copy of its start array, or a new object as its initializer made.
+	static readonly List<KeyValuePair<FieldInfo, Func<object>>> s_Statics = new List<KeyValuePair<FieldInfo, Func<object>>>();
+
+	[ModuleInitializer]
+	internal static void ReadStatics()
+	{
+		foreach (Assembly assembly in new[] { typeof(GameController).Assembly, typeof(Prime31.GoogleIAB).Assembly })
+			foreach (Type type in assembly.GetTypes())
+				if (!type.ContainsGenericParameters && !type.Name.StartsWith("<"))
+					foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+						if (!field.IsLiteral && !field.IsInitOnly)
+						{
+							object start = field.GetValue(null);
+							Array array = start as Array;
+							s_Statics.Add(new KeyValuePair<FieldInfo, Func<object>>(field, start == null || start is ValueType || start is string ? () => start
+								: array != null ? () => array.Clone() : () => Activator.CreateInstance(start.GetType(), true)));
+						}
+	}
+
+	// A fresh engine and the game's statics as a new process has them (they outlive the engine: singletons such as
+	// GameData and ConstData, the readers' caches, flags, counters); returns the persistent data folder (empty).
 	public static string Reset()
 	{
 		EngineHost.Reset();
-		// A new process: requests a previous test left in flight no longer hold KT_WWW's access slots.
-		typeof(KT_WWW).GetField("m_isInitOnce", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+		foreach (KeyValuePair<FieldInfo, Func<object>> start in s_Statics)
+			start.Key.SetValue(null, start.Value());
 		string dir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(dir);
 		EngineHost.PersistentDataPath = dir;
@@ -34,10 +56,32 @@ public static class TestGame
 		return controller;
 	}
 
-	// Runs frames until done, failing the test on a time-out (game time).
+	// Runs frames until done, failing the test on a time-out (game time). Work on the game's own threads (files) takes
+	// time on the clock: past the time-out, frames go on at the clock's pace until it has passed on the clock too.
 	public static void RunUntil(Func<bool> done, float timeoutSeconds = 60f)
 	{
-		Assert.True(EngineHost.RunUntil(done, timeoutSeconds), "timed out");
+		System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
+		bool ok = EngineHost.RunUntil(done, timeoutSeconds);
+		while (!ok && clock.Elapsed.TotalSeconds < timeoutSeconds)
+		{
+			System.Threading.Thread.Sleep(33);
+			ok = EngineHost.RunUntil(done, 1f / 30f);
+		}
+		Assert.True(ok, "timed out");
+	}
+
+	// Runs a coroutine of the game on the controller to its end.
+	public static void Run(System.Collections.IEnumerator routine)
+	{
+		bool done = false;
+		GameController.Instance.StartCoroutine(Ended(routine, () => done = true));
+		RunUntil(() => done);
+	}
+
+	static System.Collections.IEnumerator Ended(System.Collections.IEnumerator routine, Action ended)
+	{
+		yield return GameController.Instance.StartCoroutine(routine);
+		ended();
 	}
 
 	// Loads every master-data table into ConstData: the given rows, the rest empty.

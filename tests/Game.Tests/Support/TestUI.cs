@@ -29,6 +29,7 @@ public static class TestUI
 		root.yesNoObject = Dialog<KTUIYesNo>("YesNo");
 		root.msgPopupObject = Dialog<KTUIYesNo>("Message");
 		root.msgPopupLObject = Dialog<KTUIYesNo>("MessageL");
+		root.fadeWindow = EngineHost.Prefab("Fade", f => { f.AddComponent<MeshRenderer>(); f.AddComponent<KTUIFade>(); });
 		rootObject.SetActive(true);
 		GameController controller = GameController.Instance;
 		controller.fadeOut = new GameObject("FadeOut").AddComponent<KTUIFadeOut>();
