@@ -601,12 +601,15 @@ public class BattleData : SavedBaseData
 		// バトル用エネミー・プレイヤーデータ読み書き
 		if (save.isBattleProgressBeforeBattle() == false)
 		{
-			enemyData = enemyData.RW(data, param);
-			__playerData = __playerData.RW(data, param);
-			__subPlayerData = __subPlayerData.RW(data, param);
+			// Turn data holds only what a turn changes (actions, gauges, positions), so it is read into
+			// the actors as they stand rather than into new ones.
+			bool isClearArray = (save.isBattleTurnData() == false);
+			enemyData = enemyData.RW(data, param, -1, isClearArray);
+			__playerData = __playerData.RW(data, param, -1, isClearArray);
+			__subPlayerData = __subPlayerData.RW(data, param, -1, isClearArray);
 			if (save.m_nVersion >= 15)
 			{
-				__deadPlayerData = __deadPlayerData.RW(data, param);
+				__deadPlayerData = __deadPlayerData.RW(data, param, -1, isClearArray);
 			}
 
 		}

@@ -702,12 +702,13 @@ public class BattleMain : CameraBase
 				{
 					SetKeyDisable(false);
 					playerSet.FinishInput();
-					BattleData.Instance.CreateTurnData();
-					state = State.StartBattleTurn_DispEffect;
 					// Both counters move together here; ClearEveryTurn and ClearEveryBattle decide
-					// which one is reset when.
+					// which one is reset when. They move before the turn is made, so the progress
+					// it saves (resumed past this state) counts the turn.
 					GameWorkData.Instance.battleEvaluation.nTotalTurn++;
 					GameWorkData.Instance.battleEvaluation.nPassedTurn++;
+					BattleData.Instance.CreateTurnData();
+					state = State.StartBattleTurn_DispEffect;
 				}
 				break;
 				case State.StartBattleTurn_BreakedBattle_DispEffect:

@@ -539,7 +539,7 @@ public class LotteryGachaResult : SceneMainBase
             break;
         case GiftData.E_GIFT_TYPE.WARGOD: // 戦神
             scriptItemDetail.objWarGod.SetActive(true);
-            WarGodFrame scriptWargod = scriptItemDetail.objPlayer.GetComponent<WarGodFrame>();
+            WarGodFrame scriptWargod = scriptItemDetail.objWarGod.GetComponent<WarGodFrame>();
             if (arLotteryGachaData[nOpenRewardIndex].dtl <= 0)
             {
                 yield break;

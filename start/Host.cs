@@ -143,6 +143,12 @@ namespace Start
 			Camera("CameraMain").AddComponent<CameraMain>();
 			Blank(Child(root, "ScriptController").AddComponent<ScriptController>());
 
+			Sprites();
+		}
+
+		// The sprite corrector with the main scene's icons, art and prefabs (each with the game's component its callers look for).
+		public static SpriteCorrecter Sprites()
+		{
 			var sprites = new GameObject("SpriteCorrecter").AddComponent<SpriteCorrecter>();
 			sprites.sprites = new[] { Named("White"), Named("Particle00") };
 			var icons = new List<SpriteCorrecter.IconSprite>();
@@ -159,6 +165,8 @@ namespace Start
 			sprites.spriteActionIcon = Blanks<Sprite>(Enum.GetValues(typeof(SpriteCorrecter.ActionType)).Length);
 			sprites.spriteActionIconRed = Blanks<Sprite>(sprites.spriteActionIcon.Length);
 			sprites.spriteBattleRank = Blanks<Sprite>((int)BattleRank.S + 1);
+			sprites.spriteBattleWeaponIcon = Blanks<Sprite>(3);
+			sprites.spriteEnemyRaceIcon = Blanks<Sprite>(2);
 			sprites.spriteExpeditionEval = Blanks<Sprite>((int)BattleRank.S + 1);
 			sprites.materials = Blanks<Material>(Enum.GetValues(typeof(SpriteCorrecter.MaterialID)).Length);
 			sprites.textures = Blanks<Texture2D>(Enum.GetValues(typeof(SpriteCorrecter.TextureID)).Length);
@@ -168,6 +176,7 @@ namespace Start
 			for (int i = 0; i < prefabs.prefabs.Length; i++)
 				prefabs.prefabs[i] = EngineHost.Prefab(((SpriteCorrecter.Prefab)i).ToString(), CorrectorPrefab);
 			sprites.prefabCorrector = prefabs;
+			return sprites;
 		}
 
 		static void CorrectorPrefab(GameObject go)
@@ -183,10 +192,11 @@ namespace Start
 			case SpriteCorrecter.Prefab.WebView: go.AddComponent<WebViewWindow>(); break;
 			case SpriteCorrecter.Prefab.SponsorDetail: go.AddComponent<SponsorDetail>(); break;
 			case SpriteCorrecter.Prefab.SceneMenuRoot: go.AddComponent<SceneMenuRoot>(); break;
+			case SpriteCorrecter.Prefab.StartBattleEffect_Fade: Animation(go); break;
 			}
 		}
 
-		static void MainSceneResources()
+		public static void MainSceneResources()
 		{
 			Console.WriteLine("[start] load scene MainSceneResources");
 			var root = new GameObject("MainSceneResources");
@@ -358,14 +368,14 @@ namespace Start
 		}
 
 		// An object drawn as a mesh (the game's text, window and fade drawers build theirs on it).
-		static GameObject Mesh(GameObject go)
+		public static GameObject Mesh(GameObject go)
 		{
 			go.AddComponent<MeshFilter>();
 			go.AddComponent<MeshRenderer>();
 			return go;
 		}
 
-		static GameObject Child(GameObject parent, string name, bool active = true)
+		public static GameObject Child(GameObject parent, string name, bool active = true)
 		{
 			var go = new GameObject(name);
 			go.transform.parent = parent.transform;
@@ -401,7 +411,7 @@ namespace Start
 		}
 
 		// Every art and prefab field of a component as blank ones (named after the field).
-		static void Blank(Component c)
+		public static void Blank(Component c)
 		{
 			foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly))
 			{
@@ -412,11 +422,18 @@ namespace Start
 			}
 		}
 
-		static T[] Blanks<T>(int count) where T : UnityEngine.Object
+		public static T[] Blanks<T>(int count) where T : UnityEngine.Object
 		{
 			var list = new T[count];
 			for (int i = 0; i < count; i++) list[i] = EngineHost.Placeholder<T>(typeof(T).Name + i);
 			return list;
+		}
+
+		// A SpriteStudio animation (an effect, a telop) on go: its root part with the clips the game plays by name.
+		public static GameObject Animation(GameObject go)
+		{
+			Child(go, "Root").AddComponent<Script_SpriteStudio_PartsRoot>().AnimationNames = new[] { "anime_start", "anime_loop", "anime_end" };
+			return go;
 		}
 
 		// A window frame's art: the drawer cuts its corners from the sprite's texture.

@@ -157,8 +157,9 @@ namespace UnityEngine
 			return (Object)map[original];
 		}
 
-		// A script keeps what Unity serializes (public or [SerializeField] fields of serializable types); the rest starts
-		// as a new instance has it, so state built at run time (e.g. registration flags) is not carried over.
+		// A script keeps what Unity serializes (public or [SerializeField] fields of serializable types; arrays of one
+		// dimension only); the rest starts as a new instance has it, so state built at run time (e.g. registration flags)
+		// is not carried over.
 		static void CopySerialized(object from, object to, Dictionary<object, object> map)
 		{
 			for (Type t = from.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
@@ -166,7 +167,7 @@ namespace UnityEngine
 				{
 					Type ft = f.FieldType;
 					if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false) || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false))) continue;
-					if (!(ft.IsValueType || ft == typeof(string) || ft.IsArray || typeof(Object).IsAssignableFrom(ft)
+					if (!(ft.IsValueType || ft == typeof(string) || (ft.IsArray && ft.GetArrayRank() == 1) || typeof(Object).IsAssignableFrom(ft)
 						|| (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) || Serializable(ft))) continue;
 					f.SetValue(to, Remap(f.GetValue(from), map, 0));
 				}

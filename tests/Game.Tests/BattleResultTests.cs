@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using LitJson;
 using Xunit;
 
@@ -41,16 +40,7 @@ public class BattleResultTests
 	[InlineData(8, BattleRank.E)]
 	public void TheEvaluationRanksTheClear(int turns, BattleRank rank)
 	{
-		Dictionary<string, ConstBaseData[]> rows = TestBattle.Tables(40);
-		((ConstDungeonDetail)rows["DungeonDetail"][0]).limitTurn = 10;
-		ConstBaseData[] points = new ConstBaseData[(int)BattleEvaluationData.Kind.Num - 1];
-		for (int i = 0; i < points.Length; i++)
-		{
-			points[i] = new ConstBattleEvaluationData { id = i + 1 };
-		}
-		((ConstBattleEvaluationData)points[(int)BattleEvaluationData.Kind.TotalTurn - 1]).point = new[] { 1000, 2000, 4000, 6000, 8000, 10000, 0, 0 };
-		rows["BattleEvaluationData"] = points;
-		TestBattle.Start(rows);
+		TestBattle.Start(TestBattle.Evaluated(TestBattle.Tables(40), new[] { 1000, 2000, 4000, 6000, 8000, 10000, 0, 0 }));
 		ClientUserData.CreateInstance();
 		GameData.Instance.dungeonClearFlags_Normal = new DungeonClearFlag(64);
 		TestBattle.Sortie(77);

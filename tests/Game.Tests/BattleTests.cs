@@ -1,39 +1,102 @@
+using System.Collections.Generic;
 using System.Linq;
 using LitJson;
+using UnityEngine;
 using Xunit;
 
-// J5: sortie and battle. A battle is its seeds and moves (BattleControlRecord): BattleData.CheckData replays them as
-// the server checks a result, and the turn loop BattleMain runs (StartBattle, StartTurn, CreateTurnData) records the
-// same battle as it goes, with the progress a broken battle resumes from (its replay bytes: ReplayTests).
+// J5: sortie and battle. The battle scene (BattleScenes) runs a sortie from GameController to its result, and a lost
+// battle on with a continue. A battle is its seeds and moves (BattleControlRecord), which the scene records as it goes
+// and BattleData.CheckData replays as the server checks a result.
 public class BattleTests
 {
-	// A live turn that fells the enemy (40 HP) leaves the control record the server re-checks (P20's cr) and the
-	// progress a broken battle resumes from (BattleProgress100, read back as GameController.BreakedBattleContinue does).
+	// J5/J6: a sortie through GameController (P19) loads the battle scene, which plays itself (its Auto button, shown by
+	// the debug battle menu), is broken off and resumed, and sends the result (P20) with the battle's record, which the
+	// server's check replays; the report shows the drop, which is sold (P110) before going Home.
 	[Fact]
-	public void LiveTurnLeavesTheRecordTheServerChecksAndTheProgressToResume()
+	public void ASortiePlaysTheBattleSceneToTheReportWhereADropIsSold()
 	{
-		TestBattle.Start(TestBattle.Tables(40));
-		BattleReplayData.InitTempReplay(null);
-		TestBattle.Sortie(77);
-		TestBattle.LiveTurn();
-		BattleData battle = BattleData.Instance;
-		Assert.True(battle.enemyDataResult[0].isDead);
-		int damage = TestBattle.Damage(battle.turnResult);
-		PlayerData player = battle.playerData[0].playerData;
-		string record = GameWorkData.Instance.battleControlRecord.GetSaveString();
+		using (ReplyServer server = BattleScenes.Start())
+		{
+			List<string> loaded = SceneFlowTests.Scenes("Home");
+			server.Reply(E_PROTOCOL.E_PROTOCOL_GETBATTLERESULTDATA, TestBattle.SortieReply(77));
+			server.Reply(E_PROTOCOL.E_PROTOCOL_SETBATTLERESULTDATA, TestBattle.Cleared("'pl':[" + TestBattle.Player(11, 1) + "," + TestBattle.Player(21, 2) + "],", 21));
+			server.Reply(E_PROTOCOL.E_PROTOCOL_SELL_MULTI, "{'errorCode':0,'gd':{'pl':[" + TestBattle.Player(11, 1) + "]}}");
+			server.Reply(E_PROTOCOL.E_PROTOCOL_BLACKLIST_CHECK, "{'errorCode':0,'block':0}");
+			GameController gc = GameController.Instance;
+			DebugData.Instance.isDebugBattleMenu = true;
+			gc.SceneReply_DungeonSelect_SelectDungeon(TestBattle.Dungeon, WorldType.Normal);
+			TestGame.RunUntil(() => BattleMain.Instance != null && BattleMain.Instance.GetState() == BattleMain.State.WaitFormationChange);
+			Assert.True(BattleMain.Instance.btnAuto.activeSelf);
+			BattleMain.Instance.gameObject.SendMessage("OnPushButton", "Auto");
 
-		Assert.Equal(77u, GameController.Instance.GetBreakedBattleID());
-		BattleData.ReleaseInstance();
-		BattleData.Instance.LoadProgressData(GameController.Instance.ReadLocalData(GameController.keyBattleProgressData), 100);
-		Assert.Equal(SaveDataRWStatus.Mode.BattleProgressAfterTurnData, GameWorkData.Instance.battleBreakedStatus);
-		Assert.Equal(PlayerPosID.MiddleMiddle, BattleData.Instance.playerData[0].posID);
-		Assert.Equal(damage, TestBattle.Damage(BattleData.Instance.turnResult));
+			// The app stops as the turn plays; started again, it resumes the battle from the progress the turn saved
+			// (BattleProgress100), as Home offers it, and shows the turn to the clear.
+			TestGame.RunUntil(() => GameWorkData.Instance.battleEvaluation.nTotalTurn == 1);
+			Object.DestroyImmediate(BattleMain.Instance.gameObject);
+			BattleData.ReleaseInstance();
+			Assert.Equal(77u, gc.GetBreakedBattleID());
+			gc.StartCoroutine(gc.BreakedBattleContinue());
+			TestGame.RunUntil(() => BattleController.Instance != null);
+			Assert.Equal(BattleMain.State.StartBattleTurn_BreakedBattle_DispEffect, BattleController.Instance.startState);
+			TestGame.RunUntil(() => gc.scene == GameController.GameScene.BattleResult1);
 
-		BattleData.BattleCheckData check = TestBattle.CheckData(record, 0, PlayerPosID.MiddleMiddle);
-		check.pl[0] = player.CreateSendData_Mini();
-		BattleData.ReleaseInstance();
-		Assert.Null(BattleData.Instance.CheckData(check));
-		Assert.Equal(damage, TestBattle.Damage(BattleData.Instance.turnResult));
+			BattleReport_Main report = Object.FindObjectOfType<BattleReport_Main>();
+			TestGame.RunUntil(() => report.objStartButton != null && report.objStartButton.GetComponent<KTUIButton>().enable);
+			Assert.Equal("+300", report.objRewardCreditParam.GetComponent<KTUIDrawFontSetting>().Text);
+			Assert.Equal("1", report.objDropPlayerNum.GetComponent<KTUIDrawFontSetting>().Text);
+			report.switchSell.OnMouseEvent_MouseDown(null);
+			report.SendMessage("OnPushButton", "PlayerFrameSN1");
+			report.SendMessage("OnPushButton", "Cancel");
+			Object.FindObjectOfType<BattleRewardSelectYesNo>().OnPushButton("Decide");
+			TestGame.RunUntil(() => gc.scene == GameController.GameScene.Home);
+			Assert.Equal(21, (int)server.Requests(E_PROTOCOL.E_PROTOCOL_SELL_MULTI)[0]["aunPUID"][0]);
+			Assert.Null(GameData.Instance.playerData.GetPlayerFromUniqueID(21));
+			Assert.Equal(new[] { "Home" }, loaded);
+			Assert.Empty(EngineHost.Exceptions);
+
+			JsonData result = server.Requests(E_PROTOCOL.E_PROTOCOL_SETBATTLERESULTDATA)[0];
+			Assert.Equal(TestBattle.Dungeon, (int)result["nDungeon"]);
+			Assert.True((bool)result["gd"]["bre"]["cl"][0]);
+			BattleData.ReleaseInstance();
+			Assert.Null(BattleData.Instance.CheckData(TestBattle.CheckData((string)result["cr"], 0, PlayerPosID.MiddleMiddle)));
+		}
+	}
+
+	// A lost battle goes on for 5 stones (P47): the player stays in the centre (its Decide button), which the enemy (120
+	// HP) strikes; the party falls in the second turn, the player pays, stands again and wins in the third; the record
+	// the result sends (P20) holds the continue, as the server's check asks.
+	[Fact]
+	public void ALostBattleContinuesForStones()
+	{
+		using (ReplyServer server = BattleScenes.Start(120))
+		{
+			new GameObject("ShopEventListener").AddComponent<ShopEventListener>();
+			KTUIRoot.Instance.paymentYesNoObject = TestUI.Dialog<ShopBillingYesNo>("PaymentYesNo");
+			List<string> loaded = SceneFlowTests.Scenes("BattleResult1");
+			server.Reply(E_PROTOCOL.E_PROTOCOL_GETBATTLERESULTDATA, TestBattle.SortieReply(78));
+			server.Reply(E_PROTOCOL.E_PROTOCOL_BATTLE_CONTINUE, "{'errorCode':0,'gd':{" + Replies.Self("'lv':1,'st':0") + "}}");
+			server.Reply(E_PROTOCOL.E_PROTOCOL_SETBATTLERESULTDATA, TestBattle.Cleared(""));
+			GameController gc = GameController.Instance;
+			gc.SceneReply_DungeonSelect_SelectDungeon(TestBattle.Dungeon, WorldType.Normal);
+			for (int turn = 1; turn <= 3; turn++)
+			{
+				if (turn == 3)
+				{
+					Assert.Equal("コンティニューしますか？", ((ShopBillingYesNo)TestUI.Open()).strTop);
+					TestUI.Press();
+				}
+				TestGame.RunUntil(() => BattleMain.Instance != null && BattleMain.Instance.GetState() == BattleMain.State.WaitFormationChange);
+				PlayerSet.Instance.gameObject.SendMessage("OnPushButton", "Decide");
+			}
+			TestGame.RunUntil(() => gc.scene == GameController.GameScene.BattleResult1);
+			Assert.Single(server.Requests(E_PROTOCOL.E_PROTOCOL_BATTLE_CONTINUE));
+			Assert.Equal(0, GameData.Instance.selfData.nStone);
+			Assert.Equal(new[] { "BattleResult1" }, loaded);
+			Assert.Empty(EngineHost.Exceptions);
+			BattleData.ReleaseInstance();
+			string record = (string)server.Requests(E_PROTOCOL.E_PROTOCOL_SETBATTLERESULTDATA)[0]["cr"];
+			Assert.Null(BattleData.Instance.CheckData(TestBattle.CheckData(record, 1, PlayerPosID.MiddleMiddle)));
+		}
 	}
 
 	// A battle given up (lost without a continue, or dropped from Home) is cleared on the server (P56) with the

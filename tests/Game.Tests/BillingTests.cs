@@ -7,9 +7,11 @@ using LitJson;
 using Prime31;
 using UnityEngine;
 using Xunit;
+using static TestParts;
 
 // J15: premium stones bought through the store (billing answers unpaid unless a test pays), the age gate and the
-// monthly spending limit, and shop items and packs bought with stones.
+// monthly spending limit, shop items and packs bought with stones, exchange items with their prize list, and the
+// new-player pack.
 public class BillingTests
 {
 	// The stone shop with its list (which rests: its rows are art).
@@ -73,6 +75,87 @@ public class BillingTests
 				GoogleIABManager.consumePurchaseSucceededEvent -= count;
 				UnityEngine.Object.DestroyImmediate(listener);
 			}
+		}
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	// P111: an item sold in the store that exchanges for generals first asks the server for its prizes; the buy dialog
+	// says what the item does and lists them. A second look at the same item shows the list it has.
+	[Fact]
+	public void AnExchangeItemShowsItsPrizesFromTheServerBeforeItIsBought()
+	{
+		ConstConsumablesUseData use = new ConstConsumablesUseData { id = 70 };
+		typeof(ConstConsumablesUseData).GetField("nUseEffect", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(use, (int)ConstConsumablesUseData.UseEffect.TicketExchange);
+		using (ReplyServer server = Replies.Start("{}", new Dictionary<string, ConstBaseData[]> {
+			{ "BillingItem", new ConstBaseData[] { Replies.Row(new ConstBillingItemData { id = 2, googleID = "ticket", strNameNew = "Scout pass", nConsumablesID = 70, nConsumablesNum = 1 }) } },
+			{ "Consumables", new ConstBaseData[] { Replies.Row(new ConstConsumablesData { id = 0 }), Replies.Row(new ConstConsumablesData { id = 70, name = "Pass" }) } },
+			{ "ConsumablesUse", new ConstBaseData[] { use } },
+			{ "PlayerData", new ConstBaseData[] { Replies.Row(new ConstPlayerData { id = 31, name = "Nobu", nRare = 3 }), Replies.Row(new ConstPlayerData { id = 32, name = "Hide", nRare = 1 }) } },
+			{ "JobData", new ConstBaseData[] { Replies.Row(new ConstJobData { id = 0 }) } } }))
+		{
+			MainScene();
+			ShopChargeMain charge = TestUI.Screen<ShopChargeMain>(w => {
+				w.objPartsRoot = new GameObject("PartsRoot");
+				// The dialog's prize list, its rows with the general's frame and name.
+				w.infoYesNoWindow = TestUI.Dialog("ChargeInfoYesNo", typeof(ShopChargeMain).Assembly.GetType("ShopChargeInfoYesNo"), dialog => {
+					GameObject list = Child(dialog.gameObject, "List");
+					KTUIDisplayList prizes = list.AddComponent<KTUIDisplayList>();
+					prizes.listUI = ListBox(list);
+					prizes.objectItem = EngineHost.Prefab("Prize", row => {
+						KTUIGiftSelect_Item prize = row.AddComponent<KTUIGiftSelect_Item>();
+						prize.objName = Label(row, "Name");
+						Parts(prize);
+					});
+					dialog.GetType().GetField("listObj").SetValue(dialog, list);
+				});
+			});
+			string prizesJson = "[{\"nType\":" + (int)GiftData.E_GIFT_TYPE.PLAYER + ",\"nID\":31,\"nNum\":1},{\"nType\":" + (int)GiftData.E_GIFT_TYPE.PLAYER + ",\"nID\":32,\"nNum\":1}]";
+			server.Reply(E_PROTOCOL.E_PROTOCOL_GET_EXCHANGE_DATA, "{\"errorCode\":0,\"ed\":" + prizesJson + "}");
+			ConstBillingItemData pass = ConstData.Instance.billingData[2];
+			GameController.Instance.StartCoroutine(charge.Buy(pass));
+			KTUIYesNo shown = TestUI.Open();
+			EngineHost.Frame(0f);
+			Assert.Equal(70, (int)server.Requests(E_PROTOCOL.E_PROTOCOL_GET_EXCHANGE_DATA)[0]["id"]);
+			Assert.Equal("購入したアイテムは「調達」の\n「アイテム一覧」から使用でき、\n使用すると以下の武将の\nいずれかをスカウトできます。\n", shown.GetType().GetProperty("strExplain").GetValue(shown));
+			Assert.Equal(new[] { "Nobu × 1", "Hide × 1" }, shown.GetComponentsInChildren<KTUIGiftSelect_Item>().Select(row => Shown(row.objName)));
+			TestUI.Press("Cancel");
+			GameController.Instance.StartCoroutine(charge.Buy(pass));
+			TestUI.Press("Cancel");
+			Assert.Single(server.Requests(E_PROTOCOL.E_PROTOCOL_GET_EXCHANGE_DATA));
+		}
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	// P95: the new-player pack shows first on the new-player bonus screen, with the banner the server names (its art
+	// as the server serves it) and its title animation; closing it shows the bonus list.
+	[Fact]
+	public void TheNewPlayerPackShowsTheServersBannerBeforeTheBonusList()
+	{
+		using (ReplyServer server = Replies.Start())
+		{
+			MainScene();
+			server.Bundle("banner/stl_bgnpack_0007", "stl_bgnpack_0007.png");
+			GameWorkData.Instance.specialRule.isShowNewAgentPack = true;
+			NewUserLoginBonusMain main = TestUI.Screen<NewUserLoginBonusMain>(w => {
+				w.prefObjNewPlayerPackInfo = EngineHost.Prefab("NewPlayerPack", p => {
+					NewPlayerPack pack = p.AddComponent<NewPlayerPack>();
+					Parts(pack).objBanner.gameObject.SetActive(false);
+				});
+				// The bonus list rests until it is shown.
+				w.newLoginBonus = Child(w.gameObject, "BonusList").AddComponent<NewUserLoginBonusList>();
+				w.newLoginBonus.enabled = false;
+				w.newLoginBonus.gameObject.SetActive(false);
+			});
+			server.Reply(E_PROTOCOL.E_PROTOCOL_NEW_PLAYER_BONUS_BANNER, "{\"errorCode\":0,\"bb\":[{\"ID\":1,\"BannerID\":7,\"DateStart\":\"\",\"DateEnd\":\"\"}]}");
+			NewPlayerPack shown = main.objNewPlayerPackInfo.GetComponent<NewPlayerPack>();
+			TestGame.RunUntil(() => shown.objBanner.gameObject.activeSelf && shown.objTitleParent.GetComponentInChildren<EffectSpriteStudio>() != null);
+			Assert.Single(server.Requests(E_PROTOCOL.E_PROTOCOL_NEW_PLAYER_BONUS_BANNER));
+			Assert.NotNull(shown.objBanner.sprite);
+			Assert.False(main.newLoginBonus.gameObject.activeSelf);
+			shown.SendMessage("OnPushButton", "Close");
+			EngineHost.Frame(0f);
+			Assert.True(main.objNewPlayerPackInfo == null && main.newLoginBonus.gameObject.activeSelf);
+			Assert.False(GameWorkData.Instance.specialRule.isShowNewAgentPack);
 		}
 		Assert.Empty(EngineHost.Exceptions);
 	}

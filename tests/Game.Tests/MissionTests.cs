@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Reflection;
 using LitJson;
 using UnityEngine;
 using Xunit;
@@ -18,26 +17,6 @@ public class MissionTests
 				Replies.Row(new ConstRewardOneShotMission { id = 2, conditionParam = 10, dispCondition_MissionID = 1 }),
 				Replies.Row(new ConstRewardOneShotMission { id = 3, conditionParam = 5, conditionParamStart = 2 }) } },
 			{ "RewardOneShotWeekly", new ConstBaseData[] { Replies.Row(new ConstRewardOneShotWeekly { id = 1, conditionParam = 2 }) } } };
-	}
-
-	// The top bar the claim screens refresh, with the parts it draws.
-	static void TopBar()
-	{
-		GameObject bar = new GameObject("CommonTopBar");
-		bar.SetActive(false);
-		CommonTopBar top = bar.AddComponent<CommonTopBar>();
-		foreach (FieldInfo field in typeof(CommonTopBar).GetFields())
-		{
-			if (field.FieldType == typeof(GameObject))
-			{
-				GameObject part = Child(bar, field.Name);
-				part.AddComponent<SpriteRenderer>();
-				part.AddComponent<KTUIBar>();
-				field.SetValue(top, part);
-			}
-			if (field.FieldType == typeof(Sprite[])) field.SetValue(top, new Sprite[3]);
-		}
-		bar.SetActive(true);
 	}
 
 	static T List<T>(GameObject parent, string name) where T : MonoBehaviour

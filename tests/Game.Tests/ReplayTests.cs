@@ -1,11 +1,12 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using Xunit;
 
 // J7: replays. A battle's replay goes to a temp slot as BattleMain.StageFinish writes it (the data, then the slot
 // headers), the list is read back as GameController.InitLocalReplay reads it at boot, and a listed replay plays back
-// as GameController.PlayReplay starts it; saved ones go up to the server and come down by id (P50-P53).
+// through GameController.PlayReplay in the battle scene; saved ones go up to the server and come down by id (P50-P53).
 public class ReplayTests
 {
 	static byte[] Run(AsyncProcess process)
@@ -22,10 +23,9 @@ public class ReplayTests
 		return new AsyncProcess_BaseClass.DataType.Replay(AsyncProcess_BaseClass.DataType.Replay.TempIndex2ID(index));
 	}
 
-	// A turn of TestBattle's battle, recorded; returns its replay and its slot.
+	// A turn of the battle of the tables loaded, recorded; returns its replay and its slot.
 	static byte[] RecordedTurn(out int slot)
 	{
-		TestGame.LoadTables(TestBattle.Tables(40));
 		GameData.Instance.battleResultData.nConsumable = 0;
 		BattleReplayData.InitTempReplay(null);
 		BattleReplayData.InitLocalReplay(null);
@@ -38,34 +38,38 @@ public class ReplayTests
 	[Fact]
 	public void ATurnsReplayIsSavedListedAndPlayedBack()
 	{
-		string folder = TestGame.Reset();
-		TestGame.StartController();
-		TestUI.Start();
-		int slot;
-		byte[] replay = RecordedTurn(out slot);
-		int damage = TestBattle.Damage(BattleData.Instance.turnResult);
-		Run(new AsyncProcess(new AsyncProcess_WriteData(Temp((ulong)slot), replay)));
-		Run(new AsyncProcess(new AsyncProcess_WriteData(Temp(0), BattleReplayData.tempReplay.GetReplayHeaderData(true))));
-		Assert.True(File.Exists(Path.Combine(folder, "TmpRep", string.Format("TmpRp{0:D3}.dat", slot))));
+		using (ReplyServer server = BattleScenes.Start())
+		{
+			int slot;
+			byte[] replay = RecordedTurn(out slot);
+			int damage = TestBattle.Damage(BattleData.Instance.turnResult);
+			Run(new AsyncProcess(new AsyncProcess_WriteData(Temp((ulong)slot), replay)));
+			Run(new AsyncProcess(new AsyncProcess_WriteData(Temp(0), BattleReplayData.tempReplay.GetReplayHeaderData(true))));
+			Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "TmpRep", string.Format("TmpRp{0:D3}.dat", slot))));
 
-		// The next start reads the slot headers back: the newest battle heads the list, under its slot.
-		BattleReplayData.tempReplay.m_cDatas[0].Clear();
-		Assert.True(BattleReplayData.InitTempReplay(Run(new AsyncProcess(new AsyncProcess_ReadData(Temp(0))))));
-		BattleReplayManager.Header header = BattleReplayData.tempReplay.m_cDatas[0];
-		Assert.True(header.isValid());
-		Assert.Equal((ulong)slot, header.uID);
+			// The next start reads the slot headers back: the newest battle heads the list, under its slot.
+			BattleReplayData.tempReplay.m_cDatas[0].Clear();
+			Assert.True(BattleReplayData.InitTempReplay(Run(new AsyncProcess(new AsyncProcess_ReadData(Temp(0))))));
+			BattleReplayManager.Header header = BattleReplayData.tempReplay.m_cDatas[0];
+			Assert.True(header.isValid());
+			Assert.Equal((ulong)slot, header.uID);
 
-		byte[] loaded = Run(new AsyncProcess(new AsyncProcess_ReadData(Temp(header.uID))));
-		Assert.Equal(replay, loaded);
-		string message;
-		Assert.True(ReplayListMain.IsEnableReplay(loaded, out message));
-		BattleData.ReleaseInstance();
-		BattleData.Instance.StartPlayReplay(loaded);
-		BattleData.Instance.StartBattle(false);
-		BattleData.Instance.InitBeforeTurn();
-		BattleData.Instance.StartTurn();
-		Assert.True(BattleData.Instance.isPlayingReplay);
-		Assert.Equal(damage, TestBattle.Damage(BattleData.Instance.turnResult));
+			// Played from the list, the battle scene replays the turn (the same strike) to the end, then opens the replay
+			// menu.
+			byte[] loaded = Run(new AsyncProcess(new AsyncProcess_ReadData(Temp(header.uID))));
+			Assert.Equal(replay, loaded);
+			string message;
+			Assert.True(ReplayListMain.IsEnableReplay(loaded, out message));
+			List<string> scenes = SceneFlowTests.Scenes("Replay");
+			GameController.Instance.PlayReplay(loaded);
+			TestGame.RunUntil(() => BattleMain.Instance != null && BattleMain.Instance.GetState() == BattleMain.State.BeforeEndTurn);
+			Assert.True(BattleData.Instance.isPlayingReplay);
+			Assert.Equal(damage, TestBattle.Damage(BattleData.Instance.turnResult));
+			Assert.True(BattleData.Instance.enemyData[0].isValid() && BattleData.Instance.enemyData[0].isDead);
+			TestGame.RunUntil(() => GameController.Instance.scene == GameController.GameScene.Replay);
+			Assert.Equal(new[] { "Replay" }, scenes);
+			Assert.Empty(EngineHost.Exceptions);
+		}
 	}
 
 	// A saved replay goes up into a free server slot (after the list, P50; P51 carries it in base64), comes down by
@@ -73,11 +77,8 @@ public class ReplayTests
 	[Fact]
 	public void ASavedReplayGoesUpComesDownAndIsDeleted()
 	{
-		TestGame.Reset();
-		TestGame.StartController();
-		using (ReplyServer server = new ReplyServer())
+		using (ReplyServer server = Replies.Start("{}", TestBattle.Tables(40)))
 		{
-			TestUI.Start();
 			int slot;
 			byte[] replay = RecordedTurn(out slot);
 			BattleReplayManager.Header header = BattleReplayData.tempReplay.m_cDatas[0];

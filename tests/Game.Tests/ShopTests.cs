@@ -1,10 +1,13 @@
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using LitJson;
 using UnityEngine;
 using Xunit;
+using static TestParts;
 
-// J14: the item shop (buy and sell for credit, jewel and force-ticket exchanges) and J17: sponsors.
+// J14: the item shop (buy and sell for credit, strengthening and customizing with their result animation, the war god,
+// jewel and force-ticket exchanges) and J17: sponsors.
 public class ShopTests
 {
 	static GameObject Counts(GameObject screen)
@@ -75,19 +78,7 @@ public class ShopTests
 	[InlineData(1000, 9, 5, 5)]
 	public void StrengtheningGoesAsFarAsCreditAndMaterialsAllow(int credit, int ore, int upgradable, int selectable)
 	{
-		List<ConstBaseData> levels = new List<ConstBaseData>();
-		for (int lv = 1; lv <= 5; lv++)
-		{
-			ConstEquipLevelTable level = new ConstEquipLevelTable { id = lv, credit = 100 };
-			level.baseNum[0] = 1;
-			levels.Add(level);
-		}
-		using (Replies.Start("{" + Replies.Self("\"crt\":" + credit) + ",\"ci\":[{\"id\":60,\"nm\":" + ore + "}],\"eq\":[{\"tp\":2,\"uid\":5,\"id\":40}]}",
-			new Dictionary<string, ConstBaseData[]> {
-			{ "SengokuEquip", new ConstBaseData[] { Replies.Row(new ConstSengokuEquipData { id = 40, name = "Helm", nMaxLevel = 5, nMaterialType = 1 }) } },
-			{ "EquipMaterialTable", new ConstBaseData[] { new ConstEquipMaterialTable { id = 1, materialCountID = 1, baseMaterial = 60 } } },
-			{ "EquipLevelTable", levels.ToArray() },
-			{ "Consumables", new ConstBaseData[] { Replies.Row(new ConstConsumablesData { id = 60, name = "Ore" }) } } }))
+		using (Replies.Start(Helm(credit, ore), HelmRows()))
 		{
 			// The upgrade panel with its level buttons; the rest of it is art (it does not start).
 			GameObject panel = new GameObject("Target");
@@ -110,6 +101,257 @@ public class ShopTests
 			Assert.Equal(upgradable == selectable, buttons["Button_Plus"].disable);
 			target.nLevel = selectable;
 			Assert.True(buttons["Button_Plus"].disable);
+		}
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	// The strengthening tables: the helm gains 3 attack a level up to 5, each level costing 100 credits and one ore.
+	static Dictionary<string, ConstBaseData[]> HelmRows()
+	{
+		List<ConstBaseData> levels = new List<ConstBaseData>();
+		for (int lv = 1; lv <= 5; lv++)
+		{
+			ConstEquipLevelTable level = new ConstEquipLevelTable { id = lv, credit = 100 };
+			level.baseNum[0] = 1;
+			levels.Add(level);
+		}
+		return new Dictionary<string, ConstBaseData[]> {
+			{ "SengokuEquip", new ConstBaseData[] { Replies.Row(new ConstSengokuEquipData { id = 40, name = "Helm", nMaxLevel = 5, nMaterialType = 1, nChangeAttack = 10, nAttackGrowth = 3 }) } },
+			{ "EquipMaterialTable", new ConstBaseData[] { new ConstEquipMaterialTable { id = 1, materialCountID = 1, baseMaterial = 60 } } },
+			{ "EquipLevelTable", levels.ToArray() },
+			{ "Consumables", new ConstBaseData[] { Replies.Row(new ConstConsumablesData { id = 60, name = "Ore" }) } } };
+	}
+
+	// The player's data with the helm (uid 5) at this level, credit and ore.
+	static string Helm(int credit, int ore, int level = 0)
+	{
+		return "{" + Replies.Self("\"crt\":" + credit) + ",\"ci\":[{\"id\":60,\"nm\":" + ore + "}],\"eq\":[{\"tp\":2,\"uid\":5,\"id\":40,\"lv\":" + level + "}]}";
+	}
+
+	// What the result animation reads besides the item: the player's level (the top bar) and its music.
+	static Dictionary<string, ConstBaseData[]> WithResult(Dictionary<string, ConstBaseData[]> rows)
+	{
+		rows["SelfData"] = new ConstBaseData[] { new ConstSelfLevelData { id = 0, uExp = 100 } };
+		rows["BGMResource"] = new ConstBaseData[] { new ConstBGMResource { id = (int)BGM_PACK_ID.Reinforce, filename = "bgm10" } };
+		return rows;
+	}
+
+	// A strengthening or customizing screen as its scene holds it, awake and started: the title menu (resting: its
+	// buttons are art), the top bar and the bottom menu (resting: its messages are art) with their parts, and what
+	// wire adds. The server serves the result's music and effects; the effects are in the cache as the game's earlier
+	// reads leave them.
+	static T ResultScreen<T>(ReplyServer server, Action<T> wire) where T : SceneMainBase
+	{
+		MainScene();
+		server.Bundle("sound/bgm/bgm10", "bgm10_intro.ogg", "bgm10_loop.ogg");
+		server.Bundle("effect/pt/pt_common");
+		foreach (string effect in new[] { "eff_p_0061", "eff_ui_halo2" })
+		{
+			server.Bundle("effect/pt/" + effect, effect + ".prefab");
+			ResourceManager<GameObject, GameObject>.ResourceReadAsync read = SpriteEffectReader.Instance.Get(effect);
+			TestGame.RunUntil(() => read.isFinish);
+		}
+		T screen = TestUI.Screen<T>(w => {
+			GameObject menu = Child(w.gameObject, "SceneMenuRoot");
+			SceneMenuRoot root = menu.AddComponent<SceneMenuRoot>();
+			root.enabled = false;
+			root.objTitleText = Label(menu, "Title");
+			typeof(SceneMainBase).GetField("objSceneMenuRoot", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(w, menu);
+			TopBar();
+			CommonMenu bottom = Parts(Asleep<CommonMenu>());
+			bottom.enabled = false;
+			CommonMenu.Instance = bottom;
+			wire(w);
+			Parts(w);
+		});
+		screen.enabled = true;
+		EngineHost.Frame(0f);
+		return screen;
+	}
+
+	// The result page of strengthening and customizing: its effects are animations, the item shows as a frame with its
+	// icon, the stats as texts revealed one after another.
+	static GameObject ResultPage(GameObject screen)
+	{
+		ShopStrentheningResultAnimation page = Child(screen, "EffectPage").AddComponent<ShopStrentheningResultAnimation>();
+		page.objAnimation = page.objAnimation_top = page.objAnimation_top2 = page.objAnimationBG = page.prefabTapHere = Animation("Effect");
+		page.objWeaponFrame = EngineHost.Prefab("WeaponFrame", f => { f.AddComponent<SetSortingLayer>(); Part(f, "Icon").AddComponent<ItemIcon>(); });
+		page.icon = Child(page.gameObject, "Icon");
+		Part(page.icon, "Item").AddComponent<ItemIcon>();
+		page.objParam = Child(page.gameObject, "Param");
+		foreach (string name in new[] { "InfoWindow", "BaseParam", "Arrows", "Improve", "Param_Atk", "Param_HP", "Param_Spd", "Param_After_HP", "Param_After_Spd" })
+			Part(page.objParam, name);
+		Label(page.objParam, "Param_After_Atk");
+		page.objWeaponParam = new[] { StatRow(page.gameObject), StatRow(page.gameObject) };
+		return Parts(page).gameObject;
+	}
+
+	// Runs the result animation to its end (the stats revealed one by one) and taps it away.
+	static void TapAwayResult(GameObject page)
+	{
+		TestGame.RunUntil(() => page.FindFromNameInChild("Improve").activeSelf);
+		EngineHost.Frame(0.1f);
+		page.GetComponent<ShopStrentheningResultAnimation>().OnMouseEvent_MouseDown(null);
+	}
+
+	// A weapon's stat row, before and after.
+	static ShopTargetWeaponParam StatRow(GameObject parent)
+	{
+		ShopTargetWeaponParam row = Child(parent, "Stat").AddComponent<ShopTargetWeaponParam>();
+		row.objParamText = Label(row.gameObject, "Now");
+		row.objParamAfText = Label(row.gameObject, "After");
+		return Parts(row);
+	}
+
+	// An equipment frame with its icon.
+	static EquipItemFrame_SS Frame(GameObject parent, string name)
+	{
+		return Parts(Child(parent, name).AddComponent<EquipItemFrame_SS>());
+	}
+
+	// A weapon frame (the list's rows, the weapon customized) with its parts.
+	static WeaponFrame Weapon(GameObject go)
+	{
+		Child(go, "Frame");
+		return Parts(go.AddComponent<WeaponFrame>());
+	}
+
+	// A target panel's cost: the material template (its icon and count) and the box its copies go in.
+	static GameObject Material(GameObject panel)
+	{
+		GameObject material = Child(panel, "Material");
+		Part(material, "Icon").AddComponent<ItemIcon>();
+		Part(material, "Param_Num");
+		Child(panel, "CostBox");
+		return material;
+	}
+
+	// A list the screen picks from, awake with its box; its rows are made from the item prefab.
+	static T Picker<T>(GameObject screen, GameObject item) where T : MonoBehaviour
+	{
+		T list = Child(screen, typeof(T).Name).AddComponent<T>();
+		typeof(T).GetField("listUI").SetValue(list, ListBox(list.gameObject));
+		typeof(T).GetField("objectItem").SetValue(list, item);
+		return list;
+	}
+
+	// P17: the strengthening screen sends the level chosen; the menus hide while the result animation shows the stats
+	// before and after, the reply's data is taken, and the tap that ends it brings the menus back with the item at its
+	// new level.
+	[Fact]
+	public void AStrengtheningIsSentAndShownByItsResultAnimation()
+	{
+		using (ReplyServer server = Replies.Start(Helm(1000, 9), WithResult(HelmRows())))
+		{
+			ShopStrengtheningMain main = ResultScreen<ShopStrengtheningMain>(server, w => {
+				// The target panel with the parts it fills, its level buttons and level.
+				ShopTargetItem target = Child(w.gameObject, "Target").AddComponent<ShopTargetItem>();
+				target.txtIcon = Frame(target.gameObject, "TargetItem").gameObject;
+				target.objImprovedItem = Frame(target.gameObject, "ImprovedItem").gameObject;
+				target.objMaterial = Material(target.gameObject);
+				foreach (string name in new[] { "Button_Min", "Button_Minus", "Button_Max", "Button_Plus", "Decide" })
+					Child(target.gameObject, name).AddComponent<KTUIButton>();
+				target.objButtonDecide = target.gameObject.FindFromNameInChild("Decide");
+				target.objParamLv = Label(target.gameObject, "Param_Lv");
+				w.objTarget = Parts(target);
+				w.objSelection = Picker<WeaponSelectMain>(w.gameObject, EngineHost.Prefab("WeaponFrame", f => Weapon(f)));
+				w.effectPage = ResultPage(w.gameObject);
+			});
+			main.SendMessage("OnSelectTarget", new SelectDlgBase<WeaponFrame, EquipItemData>.Result(GameData.Instance.equipItemData.GetItemFromUniqueID(5)));
+			main.objTarget.SendMessage("OnPushButton", "Button_Plus");
+			server.Reply(E_PROTOCOL.E_PROTOCOL_STRENGTHENING, "{\"errorCode\":0,\"gd\":" + Helm(800, 7, 2) + "}");
+			main.SendMessage("OnPushButton", "Button_Confirm");
+			TestGame.RunUntil(() => main.effectPage.activeSelf);
+			JsonData sent = server.Requests(E_PROTOCOL.E_PROTOCOL_STRENGTHENING)[0];
+			Assert.Equal(new[] { 5, 2 }, new[] { (int)sent["unTargetUID"], (int)sent["nLevel"] });
+			Assert.False(CommonTopBar.Instance.gameObject.activeSelf);
+			// Attack 10 with 3 a level: 16 after two levels.
+			Assert.Equal("+16", Shown(main.effectPage.FindFromNameInChild("Param_After_Atk")));
+			TapAwayResult(main.effectPage);
+			Assert.False(main.effectPage.activeSelf);
+			Assert.True(CommonTopBar.Instance.gameObject.activeSelf);
+			Assert.Equal("+2", Shown(main.objTarget.objParamLv));
+			Assert.Equal(new[] { 800, 7 }, new[] { GameData.Instance.selfData.nCredit, GameData.Instance.consumableData.GetConsumableCount(60) });
+		}
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	// P77: a customization is sent for the weapon and the one picked; its result shows the attack before and after
+	// (50 and 70 with +20), and the weapon with nothing more to customize goes back to the weapon list.
+	[Fact]
+	public void ACustomizationIsSentAndShownByItsResultAnimation()
+	{
+		ConstWeaponCustomizeData bore = Replies.Row(new ConstWeaponCustomizeData { id = 3, name = "Bore" });
+		bore.anItemID[0] = 61;
+		bore.anItemCount[0] = 1;
+		bore.anUpgradeID[0] = (int)ConstWeaponCustomizeData.UpgradeType.AttackFlat;
+		bore.anUpgradeValue[0] = 20;
+		using (ReplyServer server = Replies.Start("{" + Replies.Self("\"crt\":5000") + ",\"ci\":[{\"id\":61,\"nm\":1}],\"eq\":[{\"tp\":1,\"uid\":8,\"id\":7}]}", WithResult(new Dictionary<string, ConstBaseData[]> {
+			{ "Weapon", new ConstBaseData[] { Replies.Row(new ConstWeaponData { id = 7, name = "Rifle", nIcon = 5, nAttack = 50, nCustomizeLimit = 3 }) } },
+			{ "ItemIconKind", new ConstBaseData[] { new ConstItemIconKind { id = 5, nItemIconCategory = (int)ConstItemIconKind.eCategory.eCategory_Weapon, nItemIconKindID = 5 } } },
+			{ "WeaponCustomize", new ConstBaseData[] { bore } },
+			{ "Consumables", new ConstBaseData[] { Replies.Row(new ConstConsumablesData { id = 61, name = "Barrel" }) } } })))
+		{
+			ShopCustomizeMain main = ResultScreen<ShopCustomizeMain>(server, w => {
+				ShopTargetWeapon target = Child(w.gameObject, "Target").AddComponent<ShopTargetWeapon>();
+				target.objWeaponFrameNow = Frame(target.gameObject, "WeaponFrameNow");
+				target.objWeaponFrameAf = Frame(target.gameObject, "WeaponFrameAf");
+				target.objWeaponParam = new[] { StatRow(target.gameObject), StatRow(target.gameObject) };
+				target.objMaterial = Material(target.gameObject);
+				w.objTarget = Parts(target);
+				w.objSelection = Picker<WeaponSelectMain>(w.gameObject, EngineHost.Prefab("WeaponFrame", f => Weapon(f)));
+				w.objCustomization = Picker<ShopCustomizeSelect>(w.gameObject, EngineHost.Prefab("Customize", f => Parts(f.AddComponent<ShopCustomizeItem>())));
+				w.objCustomizeWeapon = Weapon(Child(w.gameObject, "Weapon"));
+				w.effectPage = ResultPage(w.gameObject);
+			});
+			main.SendMessage("OnSelectTarget", new SelectDlgBase<WeaponFrame, EquipItemData>.Result(GameData.Instance.equipItemData.GetItemFromUniqueID(8)));
+			main.SendMessage("OnSelectCustomize", new SelectDlgBase<ShopCustomizeItem, ShopCustomizeSelect.Item>.Result(new ShopCustomizeSelect.Item { nCustomizeID = 3 }));
+			Assert.True(main.objButtonConfirm.enable);
+			server.Reply(E_PROTOCOL.E_PROTOCOL_CUSTOMIZE, "{\"errorCode\":0,\"gd\":{" + Replies.Self("\"crt\":2300") + ",\"ci\":[],\"eq\":[{\"tp\":1,\"uid\":8,\"id\":7,\"wc\":[3]}]}}");
+			main.SendMessage("OnPushButton", "Button_Confirm");
+			TestGame.RunUntil(() => main.effectPage.activeSelf);
+			JsonData sent = server.Requests(E_PROTOCOL.E_PROTOCOL_CUSTOMIZE)[0];
+			Assert.Equal(new[] { 8, 3 }, new[] { (int)sent["unTargetUID"], (int)sent["nCustomizeID"] });
+			ShopTargetWeaponParam attack = main.effectPage.GetComponent<ShopStrentheningResultAnimation>().objWeaponParam[0];
+			Assert.Equal(new[] { "50", "70" }, new[] { Shown(attack.objParamText), Shown(attack.objParamAfText) });
+			TapAwayResult(main.effectPage);
+			Assert.True(CommonTopBar.Instance.gameObject.activeSelf);
+			Assert.Equal(70, ((EquipItemData.Weapon)GameData.Instance.equipItemData.GetItemFromUniqueID(8)).GetAttack());
+			Assert.Equal((int)ShopCustomizeMain.E_PAGES.SELECTION, typeof(ShopCustomizeMain).GetField("nCurrentPage", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(main));
+		}
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	// P99: the war god screen opens its list; the one picked and confirmed is kept as the one chosen, which the list
+	// then shows in use, and is sent.
+	[Fact]
+	public void AWarGodPickedFromTheListIsSent()
+	{
+		using (ReplyServer server = Replies.Start("{\"wg\":[{\"id\":1,\"lv\":3}]}", new Dictionary<string, ConstBaseData[]> { { "WarGod", new ConstBaseData[] {
+			new ConstWarGodData { id = 1, name = "Ares", rubi = "", effect = "", lore = "", nSortID = 1 }, new ConstWarGodData { id = 2, name = "Zeus", rubi = "", effect = "", lore = "", nSortID = 2 } } } }))
+		{
+			MainScene();
+			ShopWarGod main = TestUI.Screen<ShopWarGod>(w => w.prefabPlayerSelectSObject = EngineHost.Prefab("WarGodSelect", p => {
+				WarGodSelectMain list = p.AddComponent<WarGodSelectMain>();
+				list.mode = WarGodSelectMain.Mode.ShowAll;
+				list.listUI = ListBox(p);
+				list.objectItem = EngineHost.Prefab("WarGodFrame", f => {
+					WarGodFrame frame = f.AddComponent<WarGodFrame>();
+					frame.objDisableText = Label(f, "DisableText");
+					Parts(frame);
+				});
+				Parts(list);
+			}));
+			main.enabled = true;
+			EngineHost.Frame(0f);
+			WarGodSelectMain select = UnityEngine.Object.FindObjectOfType<WarGodSelectMain>();
+			select.SendMessage("OnPushButton", "Item_1");
+			server.Reply(E_PROTOCOL.E_PROTOCOL_SET_WARGOD, "{\"errorCode\":0,\"gd\":{}}");
+			select.SendMessage("OnPushButton", "Button_Confirm");
+			TestGame.RunUntil(() => server.Requests(E_PROTOCOL.E_PROTOCOL_SET_WARGOD).Count > 0 && !KTUIRoot.isProcessingActive());
+			Assert.Equal(1, (int)server.Requests(E_PROTOCOL.E_PROTOCOL_SET_WARGOD)[0]["wg"]);
+			Assert.Equal(1, GameWorkData.Instance.nSelectedWarGod);
+			Assert.Equal("選択中", Shown(select.listUI.gameObject.FindFromNameInChild("Item_1").FindFromNameInChild("DisableText")));
 		}
 		Assert.Empty(EngineHost.Exceptions);
 	}

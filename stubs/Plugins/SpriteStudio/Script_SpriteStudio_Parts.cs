@@ -1,6 +1,6 @@
 // Stands in for the SpriteStudio Unity player: the part components (root, NULL part, 2- and 4-triangle parts).
-// A renderer: state only. The root keeps the play state; a clip has no frames here (no art), so a played clip
-// ends at the next Update and reports its end through FunctionPlayEnd.
+// A renderer: state only. The root keeps the play state; a clip has no frames here (no art), so a clip played a number
+// of times ends at the next Update and reports its end through FunctionPlayEnd; one played 0 times loops until stopped.
 using System;
 using UnityEngine;
 using Library_SpriteStudio;
@@ -18,6 +18,7 @@ public class Script_SpriteStudio_PartsRoot : PartsBase
 	public Action<GameObject, string, AnimationData, int, int, int, ValueUser> FunctionUserData;
 	public int FrameNoNow { get; private set; }
 	bool isPlaying, isPause;
+	int timesPlay;
 
 	public int AnimationGetIndexNo(string name) { return Array.IndexOf(AnimationNames, name); }
 
@@ -25,6 +26,7 @@ public class Script_SpriteStudio_PartsRoot : PartsBase
 	{
 		FrameNoNow = frameStart;
 		isPlaying = true;
+		this.timesPlay = timesPlay;
 	}
 
 	public void AnimationStop() { isPlaying = false; }
@@ -33,7 +35,7 @@ public class Script_SpriteStudio_PartsRoot : PartsBase
 
 	void Update()
 	{
-		if (!isPlaying || isPause) return;
+		if (!isPlaying || isPause || timesPlay <= 0) return;
 		isPlaying = false;
 		if (FunctionPlayEnd != null) FunctionPlayEnd(gameObject);
 	}

@@ -1,17 +1,20 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.IO.Compression;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
 using LitJson;
 
 // The game server for a test: an HTTP server on 127.0.0.1 that answers each form POST (protocol, value) with the
-// reply JSON the test set for that protocol, and keeps the requests it got. It points NetConf's URL at itself.
+// reply JSON the test set for that protocol, and keeps the requests it got; a GET gets the bundle the test set for its
+// path (404 else). It points NetConf's URL and bundle root at itself.
 public sealed class ReplyServer : IDisposable
 {
 	readonly HttpListener m_Listener = new HttpListener();
 	readonly Dictionary<E_PROTOCOL, Queue<string>> m_Replies = new Dictionary<E_PROTOCOL, Queue<string>>();
+	readonly Dictionary<string, byte[]> m_Bundles = new Dictionary<string, byte[]>();
 	readonly List<KeyValuePair<E_PROTOCOL, JsonData>> m_Requests = new List<KeyValuePair<E_PROTOCOL, JsonData>>();
 
 	public ReplyServer()
@@ -25,6 +28,17 @@ public sealed class ReplyServer : IDisposable
 		m_Listener.Start();
 		new Thread(Serve) { IsBackground = true }.Start();
 		NetConf.Instance.SetURL(url);
+		NetConf.Instance.SaveDownloadRoot(url);
+	}
+
+	// The bundle the readers ask for by this name (CachedAssetBundle's hashed path), holding these assets (blank: the
+	// engine stand-in makes a placeholder of the asked type, as the server stand-in serves its art).
+	public void Bundle(string name, params string[] assets)
+	{
+		MemoryStream ms = new MemoryStream();
+		using (ZipArchive zip = new ZipArchive(ms, ZipArchiveMode.Create, true))
+			foreach (string asset in assets) zip.CreateEntry(asset);
+		lock (m_Bundles) m_Bundles["/" + CachedAssetBundle.GetHashedPath(name) + ".unity3d"] = ms.ToArray();
 	}
 
 	// The next request of this protocol gets this reply (JSON as the server writes it); replies queue up.
@@ -50,6 +64,17 @@ public sealed class ReplyServer : IDisposable
 			HttpListenerContext context;
 			try { context = m_Listener.GetContext(); }
 			catch (Exception) { return; }
+			if (context.Request.HttpMethod == "GET")
+			{
+				byte[] bundle = null;
+				lock (m_Bundles)
+					foreach (KeyValuePair<string, byte[]> b in m_Bundles)
+						if (context.Request.Url.AbsolutePath.EndsWith(b.Key)) bundle = b.Value;
+				if (bundle == null) context.Response.StatusCode = 404;
+				else context.Response.OutputStream.Write(bundle, 0, bundle.Length);
+				context.Response.Close();
+				continue;
+			}
 			string body = new StreamReader(context.Request.InputStream).ReadToEnd();
 			Dictionary<string, string> form = new Dictionary<string, string>();
 			foreach (string pair in body.Split('&'))

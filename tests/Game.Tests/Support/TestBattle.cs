@@ -98,6 +98,21 @@ public static class TestBattle
 		return rows;
 	}
 
+	// The clear's evaluation as the tables rank it: a limit of 10 turns, the points for the turns taken (the only points
+	// the tables give, by the rate of turns left; 10000 ranks S, none E).
+	public static Dictionary<string, ConstBaseData[]> Evaluated(Dictionary<string, ConstBaseData[]> rows, int[] turnPoints)
+	{
+		((ConstDungeonDetail)rows["DungeonDetail"][0]).limitTurn = 10;
+		ConstBaseData[] points = new ConstBaseData[(int)BattleEvaluationData.Kind.Num - 1];
+		for (int i = 0; i < points.Length; i++)
+		{
+			points[i] = new ConstBattleEvaluationData { id = i + 1 };
+		}
+		((ConstBattleEvaluationData)points[(int)BattleEvaluationData.Kind.TotalTurn - 1]).point = turnPoints;
+		rows["BattleEvaluationData"] = points;
+		return rows;
+	}
+
 	static void Set(object row, string name, object value)
 	{
 		const BindingFlags any = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
@@ -162,15 +177,25 @@ public static class TestBattle
 		return record.GetSaveString();
 	}
 
-	// The server's answer to the sortie (P19) for the tables' player in the centre of formation 0, as
-	// GameController.GoBattle_ReadData applies it: the battle's result to come, the battle id.
+	// The server's answer to the sortie (P19) for the tables' player in the centre of formation 0: the battle's result
+	// to come, the battle id.
+	public static string SortieReply(uint battleID)
+	{
+		return "{'errorCode':0,'bid':" + battleID + ",'gd':{'pl':[" + Player(11, 1) + "],"
+			+ "'fm':[{'f_index':0,'fm':[{'pid':11,'pos':" + (int)PlayerPosID.MiddleMiddle + "}]}]," + Result(Dungeon) + "}}";
+	}
+
+	// An owned player (unique id, player id of the tables) as the server sends it.
+	public static string Player(int uid, int id)
+	{
+		return "{'uid':" + uid + ",'id':" + id + ",'lv':1,'job_id':" + id + ",'pv':[0,0,0,0,0],'fpv':[false,false,false,false,false],'swp':[0,0],'tm':''}";
+	}
+
+	// The sortie's answer applied as GameController.GoBattle_ReadData applies it.
 	public static void Sortie(uint battleID)
 	{
 		GameWorkData.Instance.Init(Dungeon, WorldType.Normal);
-		NetworkRecieveData_GetBattleResultData reply = JsonMapper.ToObject<NetworkRecieveData_GetBattleResultData>(
-			"{'errorCode':0,'bid':" + battleID + ",'gd':{"
-			+ "'pl':[{'uid':11,'id':1,'lv':1,'job_id':1,'pv':[0,0,0,0,0],'fpv':[false,false,false,false,false],'swp':[0,0],'tm':''}],"
-			+ "'fm':[{'f_index':0,'fm':[{'pid':11,'pos':" + (int)PlayerPosID.MiddleMiddle + "}]}]," + Result(Dungeon) + "}}");
+		NetworkRecieveData_GetBattleResultData reply = JsonMapper.ToObject<NetworkRecieveData_GetBattleResultData>(SortieReply(battleID));
 		GameData.Instance.RecieveData(reply.gd);
 		GameWorkData.Instance.battleBreakedInfo.uBattleID = reply.bid;
 	}
@@ -180,6 +205,15 @@ public static class TestBattle
 	{
 		string none = "{'pid':[0,0,0,0,0,0,0,0],'wid':[0,0,0,0,0,0,0,0],'eid':[0,0,0,0,0,0,0,0],'cid':[0,0,0,0,0,0,0,0]}";
 		return "'br':{'du':" + dungeon + ",'br':[" + string.Join(",", Enumerable.Repeat(none, 8)) + "],'te':" + none + "}";
+	}
+
+	// The server's answer to a clear of the first round (P20): this game data, and the report with these units dropped
+	// (unique ids, none new) and 300 credits.
+	public static string Cleared(string gd, params int[] drops)
+	{
+		string none = string.Join(",", Enumerable.Repeat("false", drops.Length));
+		return "{'errorCode':0,'gd':{" + gd + "'bre':{'cl':[true,false,false,false,false,false,false,false],'pu':[" + string.Join(",", drops) + "],'pn':[" + none
+			+ "],'pdt':[" + string.Join(",", Enumerable.Repeat(1, drops.Length)) + "],'iu':[],'it':[],'inum':[],'inew':[],'idt':[],'il':[],'wgad':[],'wgamt':[],'acre':300}}}";
 	}
 
 	// One turn as BattleMain runs it (BattleController starts the battle; BeforeTurn, then StartBattleTurn).
