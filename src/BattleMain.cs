@@ -714,7 +714,8 @@ public class BattleMain : CameraBase
 				case State.StartBattleTurn_BreakedBattle_DispEffect:
 				{
 					playerOverlayIcon.StartTurn();
-					state = State.StartBattleTurn_DispEffect;
+					// The resumed battle is announced to the server (P84) before its turn effects play.
+					state = State.StartBattleTurn_SendToBreakedBattle;
 				}
 				break;
 				case State.StartBattleTurn_SendToBreakedBattle:

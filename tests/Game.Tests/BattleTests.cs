@@ -10,7 +10,7 @@ using Xunit;
 public class BattleTests
 {
 	// J5/J6: a sortie through GameController (P19) loads the battle scene, which plays itself (its Auto button, shown by
-	// the debug battle menu), is broken off and resumed, and sends the result (P20) with the battle's record, which the
+	// the debug battle menu), is broken off and resumed (P84), and sends the result (P20) with the battle's record, which the
 	// server's check replays; the report shows the drop, which is sold (P110) before going Home.
 	[Fact]
 	public void ASortiePlaysTheBattleSceneToTheReportWhereADropIsSold()
@@ -20,6 +20,7 @@ public class BattleTests
 			List<string> loaded = SceneFlowTests.Scenes("Home");
 			server.Reply(E_PROTOCOL.E_PROTOCOL_GETBATTLERESULTDATA, TestBattle.SortieReply(77));
 			server.Reply(E_PROTOCOL.E_PROTOCOL_SETBATTLERESULTDATA, TestBattle.Cleared("'pl':[" + TestBattle.Player(11, 1) + "," + TestBattle.Player(21, 2) + "],", 21));
+			server.Reply(E_PROTOCOL.E_PROTOCOL_BREAKED_BATTLE_CONTINUE, "{'errorCode':0,'ok':true,'bi':88}");
 			server.Reply(E_PROTOCOL.E_PROTOCOL_SELL_MULTI, "{'errorCode':0,'gd':{'pl':[" + TestBattle.Player(11, 1) + "]}}");
 			server.Reply(E_PROTOCOL.E_PROTOCOL_BLACKLIST_CHECK, "{'errorCode':0,'block':0}");
 			GameController gc = GameController.Instance;
@@ -39,6 +40,9 @@ public class BattleTests
 			TestGame.RunUntil(() => BattleController.Instance != null);
 			Assert.Equal(BattleMain.State.StartBattleTurn_BreakedBattle_DispEffect, BattleController.Instance.startState);
 			TestGame.RunUntil(() => gc.scene == GameController.GameScene.BattleResult1);
+			JsonData resumed = server.Requests(E_PROTOCOL.E_PROTOCOL_BREAKED_BATTLE_CONTINUE)[0];
+			Assert.Equal(77, (int)resumed["bi"]);
+			Assert.False((bool)resumed["ck"]);
 
 			BattleReport_Main report = Object.FindObjectOfType<BattleReport_Main>();
 			TestGame.RunUntil(() => report.objStartButton != null && report.objStartButton.GetComponent<KTUIButton>().enable);
