@@ -579,7 +579,15 @@ public partial class HomeMain : CameraBase
         UpdateGuideButton();
     }
 
-    void UpdateGuideButton() { }
+    /// <summary>
+    /// Shows the count of opened but unread guides beside the guide button, hidden at 0.
+    /// </summary>
+    void UpdateGuideButton()
+    {
+        int nCount = GameData.Instance.guideFlags.GetNewCount();
+        objGuideNewNum.ChangeText(nCount.ToString().Localize());
+        objGuideNewNum.SetActive(nCount > 0);
+    }
 
     /// <summary>
     /// 攻略ガイド選択を作成

@@ -460,6 +460,9 @@ public partial class HomeMain : CameraBase
             m_bHaveGift = false;
         }
 
+        // Guides whose conditions are now met are opened with the server, then their unread count is shown.
+        StartCoroutine(UpdateOpenedGuideFlags());
+
         // 記録ボタンを表示
         if (ProgressManager.IsEventDungeonEnabled())
         {

@@ -349,6 +349,7 @@ namespace Start
 			home.objBunner = Child(root, "Banner");
 			home.objGiftParent = Child(root, "Gift", false);
 			home.objGiftNum = Child(home.objGiftParent, "Num");
+			home.objGuideNewNum = Child(root, "GuideNewNum", false);
 			home.objMissionButton = Child(root, "Button_Mission", false);
 			home.objMissionButton.AddComponent<KTUIButton>();
 			home.buttonEmergencyReport = Child(root, "Button_EmergencyReport").AddComponent<KTUIButton>();

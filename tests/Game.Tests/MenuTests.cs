@@ -385,6 +385,17 @@ public class MenuTests
 			EngineHost.Frame(0f);
 			Assert.Single(server.Requests(E_PROTOCOL.E_PROTOCOL_UPDATE_GUIDE_FLAG));
 			Assert.Equal(1, GameData.Instance.guideFlags.GetNewCount());
+
+			// Home, as it starts, opens the guides whose conditions are met (3 has none: P100 id * 10 + 1) and shows
+			// the unread count beside the guide button.
+			HomeMain home = Asleep<HomeMain>();
+			home.objGuideNewNum = Label(home.gameObject, "GuideNewNum");
+			home.objGuideNewNum.SetActive(false);
+			server.Reply(E_PROTOCOL.E_PROTOCOL_UPDATE_GUIDE_FLAG, "{'errorCode':0,'gd':{'gdf':{'fg':'fAE=','fl':2}}}");
+			GameController.Instance.StartCoroutine((System.Collections.IEnumerator)Hook(home, "UpdateOpenedGuideFlags"));
+			TestGame.RunUntil(() => home.objGuideNewNum.activeSelf);
+			Assert.Equal(new[] { 31 }, JsonMapper.ToObject<int[]>(server.Requests(E_PROTOCOL.E_PROTOCOL_UPDATE_GUIDE_FLAG)[1]["gdf"].ToJson()));
+			Assert.Equal("2", Shown(home.objGuideNewNum));
 			Assert.Empty(EngineHost.Exceptions);
 		}
 	}
