@@ -856,7 +856,7 @@ public partial class HomeMain : CameraBase
 			GameWorkData.Instance.eventDungeon = new EventDungeonData();
 			GameWorkData.Instance.eventDungeon.RecieveData( result.recieveData.dd );
 			if ( result.recieveData.rkil != null ) {
-				GameWorkData.Instance.rankingInfoList.RecieveData< RankingInfo , RankingInfo.NetworkData >( result.recieveData.rkil );
+				GameWorkData.Instance.rankingInfoList = GameWorkData.Instance.rankingInfoList.RecieveData< RankingInfo , RankingInfo.NetworkData >( result.recieveData.rkil );
 			}
 
 			//レイドイベント情報の更新

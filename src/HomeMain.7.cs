@@ -69,7 +69,7 @@ public partial class HomeMain : CameraBase
 	/// Stores the chosen difficulty before SetupExpeditionFormation and before saving the IDs, so
 	/// both read the new choice; the UI is rebuilt last.
 	/// </summary>
-	IEnumerator CoroutineWindowOpenExpeditionDifficultySelect(SelectDlgBase<HomeExpeditionDifficultySelectItem, ConstExpeditionDifficulty>.Result result)
+	public IEnumerator OnSelectExpeditionDifficulty(SelectDlgBase<HomeExpeditionDifficultySelectItem, ConstExpeditionDifficulty>.Result result)
 	{
 		cSelectedExpeditionDifficulty = result.item;
 		SetupExpeditionFormation();

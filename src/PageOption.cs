@@ -405,8 +405,8 @@ public class PageOption : ExMonoBehaviour
 		}
 
 		// ユーザーデータを書き換え
-		ClientSettingData.Instance.unBGMVolume = (uint)(sliderBGMVolume.value * 100);
-		ClientSettingData.Instance.unSEVolume = (uint)(sliderSEVolume.value * 100);
+		ClientSettingData.Instance.unBGMVolume = (uint)(sliderBGMVolume.value * 100 + 0.5f);
+		ClientSettingData.Instance.unSEVolume = (uint)(sliderSEVolume.value * 100 + 0.5f);
 		ClientSettingData.Instance.isFPS_High = buttonFPS.isOn;
 		ClientSettingData.Instance.isRakutenRewardOn = buttonRakutenReward.isOn;
 		ClientSettingData.Instance.isBattleSpeedUp = buttonBattleSpeed.isOn;
@@ -414,8 +414,8 @@ public class PageOption : ExMonoBehaviour
 		ClientSettingData.Instance.isBattleShowBattleNum = buttonBattleNum.isOn;
 		ClientSettingData.Instance.isFullscreen = buttonFullscreen.isOn;
 		ClientSettingData.Instance.isOptimizedList = buttonOptimizeList.isOn;
-		ClientSettingData.Instance.unAutoSpeed = (uint)(sliderAutoBar.value * 100);
-		ClientSettingData.Instance.unWaitSpeed = (uint)(sliderWaitBar.value * 100);
+		ClientSettingData.Instance.unAutoSpeed = (uint)(sliderAutoBar.value * 100 + 0.5f);
+		ClientSettingData.Instance.unWaitSpeed = (uint)(sliderWaitBar.value * 100 + 0.5f);
 
 		// 送る
 		if (ClientSettingData.isSaveToDB)

@@ -236,7 +236,7 @@ public class RankMatchEventDetail : ExMonoBehaviour
 
             if (resultData.recieveData.rkil != null)
             {
-                GameWorkData.Instance.rankingInfoList.RecieveData(resultData.recieveData.rkil);
+                GameWorkData.Instance.rankingInfoList = GameWorkData.Instance.rankingInfoList.RecieveData(resultData.recieveData.rkil);
             }
 
             GameData.NetworkData d = new GameData.NetworkData();

@@ -121,8 +121,8 @@ public class ReplayListMain : SceneMainBase {
 			if(result.data != null) {
 				string errorMsg;
 				if(IsEnableReplay(result.data, out errorMsg)) {
-					BattleData.Instance.replayStageName = header.dungeonName;
 					GameController.Instance.PlayReplay(result.data);
+					BattleData.Instance.replayStageName = header.dungeonName;
 				}
 				else {
 					KTUIYesNo.Blocked yesno = new KTUIYesNo.Blocked();
@@ -137,8 +137,8 @@ public class ReplayListMain : SceneMainBase {
 			if(result.data != null) {
 				string errorMsg;
 				if(IsEnableReplay(result.data, out errorMsg)) {
-					BattleData.Instance.replayStageName = header.dungeonName;
 					GameController.Instance.PlayReplay(result.data);
+					BattleData.Instance.replayStageName = header.dungeonName;
 				}
 				else {
 					KTUIYesNo.Blocked yesno = new KTUIYesNo.Blocked();
@@ -153,8 +153,8 @@ public class ReplayListMain : SceneMainBase {
 			if(result.data != null) {
 				string errorMsg;
 				if(IsEnableReplay(result.data, out errorMsg)) {
-					BattleData.Instance.replayStageName = header.dungeonName;
 					GameController.Instance.PlayReplay(result.data);
+					BattleData.Instance.replayStageName = header.dungeonName;
 				}
 				else {
 					KTUIYesNo.Blocked yesno = new KTUIYesNo.Blocked();

@@ -112,7 +112,7 @@ public class ShopEventListener : ExMonoBehaviour
 				// Server data is applied even when the result carries an error code.
 				GameData.Instance.RecieveData(result.recieveData.gd);
 
-				if (result.recieveData.result != (int)E_ERROR.NO_ERROR) {
+				if (result.recieveData.result != (int)E_ERROR.NONE) {
 					
 					string errMessage = "失敗しました。".Localize();
 					switch((E_ERROR)result.recieveData.result) {

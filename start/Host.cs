@@ -168,6 +168,7 @@ namespace Start
 			sprites.spriteBattleWeaponIcon = Blanks<Sprite>(3);
 			sprites.spriteEnemyRaceIcon = Blanks<Sprite>(2);
 			sprites.spriteExpeditionEval = Blanks<Sprite>((int)BattleRank.S + 1);
+			sprites.spriteRankMatchRank = Blanks<Sprite>(10);
 			sprites.materials = Blanks<Material>(Enum.GetValues(typeof(SpriteCorrecter.MaterialID)).Length);
 			sprites.textures = Blanks<Texture2D>(Enum.GetValues(typeof(SpriteCorrecter.TextureID)).Length);
 			// The prefabs the game takes from the corrector, each with the game's component its callers look for.
@@ -447,9 +448,9 @@ namespace Start
 
 		// ---- the player ----
 
-		// Taps what a player taps on the way to Home: the title, the licence notice, the licence's agree once its
-		// text has come, the news window's close, the login bonus's decide once it shows and each message window; prints
-		// each scene change.
+		// Taps what a player taps on the way to Home: the title, each block-list window's close, the licence notice, the
+		// licence's agree once its text has come, the news window's close, the login bonus's decide once it shows and each
+		// message window; prints each scene change.
 		sealed class Player
 		{
 			GameController.GameScene m_Scene = GameController.GameScene.None;
@@ -468,6 +469,7 @@ namespace Start
 					m_Scene = gc.sceneWithNext;
 					Console.WriteLine("[start] scene change -> " + m_Scene);
 				}
+				Press<Blacklist>(w => "Button_Close");
 				Press<LicenseNotice>(w => "Back");
 				Press<License>(w => w.gameObject.FindFromNameInChild("Button_Agree").GetComponent<KTUIButton>().enable ? "Button_Agree" : null);
 				Press<Notice>(w => "Close");
@@ -481,6 +483,8 @@ namespace Start
 				if (gc.scene == GameController.GameScene.Title)
 				{
 					if (m_LeftTitle) return "back at the title";
+					if (m_TitleTapped && TitleMain.nBlacklistType == 2 && TitleMain.nBlacklistCheckIndex >= TitleMain.aszBlacklistMessages.Length
+						&& UnityEngine.Object.FindObjectOfType<Blacklist>() == null) return "held at the title by the block list";
 					TitleMain title = UnityEngine.Object.FindObjectOfType<TitleMain>();
 					if (!m_TitleTapped && title != null && gc.fadeOut.isFinish)
 					{

@@ -22,6 +22,7 @@ namespace UnityEngine
 		/// <summary>A prefab as the scene refers to it: an asset, live only in its copies; every GameObject made in build belongs to it.</summary>
 		public static GameObject Prefab(string name, Action<GameObject> build = null)
 		{
+			bool outer = Engine.creatingAsset;
 			Engine.creatingAsset = true;
 			try
 			{
@@ -29,7 +30,7 @@ namespace UnityEngine
 				build?.Invoke(go);
 				return go;
 			}
-			finally { Engine.creatingAsset = false; }
+			finally { Engine.creatingAsset = outer; }
 		}
 
 		/// <summary>A blank asset of a type (a sprite, material, sound, ...): missing art as the scene refers to it.</summary>

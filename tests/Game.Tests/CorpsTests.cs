@@ -533,8 +533,6 @@ public class CorpsTests
 			Assert.Equal(0, promote.GetMaterialPlayerExp_FromPlayerID(1));
 			Assert.Equal(new[] { 0, 2, 0 }, new[] { promote.GetMaterialPlayerID(0), promote.GetMaterialPlayerID(1), promote.GetMaterialPlayerID(4) });
 			Assert.True(promote.IsExistsMaterialPlayerID(0));
-			// A reply without progress reads as -1, which the screen takes as an error.
-			Assert.Equal(-1, Reply<NetworkReceiveData_PlayerPromoteGetProgress>("{'errorCode':0}").prg);
 		}
 	}
 

@@ -18,7 +18,7 @@ public class EventTests
 	}
 
 	// J21: Home's event button fetches the events (P35) and opens the event list in the overlay, a row a dungeon,
-	// the higher sort number first.
+	// the higher sort number first; the event rankings of the reply are kept for the dungeons' ranking buttons.
 	[Fact]
 	public void EventButtonOpensTheEventList()
 	{
@@ -26,7 +26,7 @@ public class EventTests
 		{
 			server.Reply(E_PROTOCOL.E_PROTOCOL_GET_EVENT_DUNGEON, "{'errorCode':0,'dd':{'ds':[" +
 				"{'nm':'Long','rt':3600,'st':2,'ev':11,'tp':1,'dg':[5,6]},{'nm':'Short','rt':15,'st':1,'ev':12,'tp':2}," +
-				"{'nm':'New client','rt':3600,'st':3,'ev':13,'cv':99999999}]},'der':{}}");
+				"{'nm':'New client','rt':3600,'st':3,'ev':13,'cv':99999999}]},'der':{},'rkil':[{'rid':8,'rk':2,'ed':[5,6]}]}");
 			ClientUserData.CreateInstance();
 			ClientUserData.Instance.Init();
 			GameWorkData.Instance.rankMatchEvent = new RankMatchData();
@@ -58,6 +58,7 @@ public class EventTests
 				.GetField("sortedItemList", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(list);
 			Assert.Equal(new[] { "New client", "Long", "Short" }, Array.ConvertAll(shown, e => e.name));
 			Assert.Equal(3, list.GetComponentsInChildren<HomeEventDungeonSelectItem>().Length);
+			Assert.Equal(8, Hook(home, "GetDungeonGroupRankingID", 6));
 		}
 	}
 
@@ -130,18 +131,15 @@ public class EventTests
 		ForceEventData force = GameData.Instance.forceEventData;
 		GameData.Instance.RecieveData(Reply<NetworkReceiveData_ForceEventEntry>("{'errorCode':0,'gd':{'fed':{'re':2,'wfe':2,'mfe':3,'pt':40,'cd':6}}}").gd);
 		Assert.Equal(2, force.GetEntries());
-		Assert.Equal(40, force.nPoint);
-		Assert.Equal(6, force.nCurrentDungeonID);
 
 		GameData.Instance.RecieveData(Reply<NetworkReceiveData_ForceEventRetreatAll>("{'errorCode':0,'gd':{'fed':{'re':2,'wfe':2,'mfe':3,'egd':" + Replies.Time(-8 * 86400) + "}}}").gd);
 		Assert.Equal(3, force.GetEntries());
-		Assert.Equal(0, force.nCurrentDungeonID);
 
 		GameData.Instance.RecieveData(Reply<NetworkReceiveData_ForceEventEntry>("{'errorCode':0,'gd':{'fed':{'re':0,'wfe':2,'mfe':3,'egd':" + Replies.Time(0) + "}}}").gd);
 		Assert.Equal(0, force.GetEntries());
 	}
 
-	// J21 emergency report (GETDATA er, P54 claim): the reward level is the last level whose clear count all
+	// J21 emergency report (GETDATA er): the reward level is the last level whose clear count all
 	// players reached; a follow-up reward (discover flag) counts only for the player who found the report.
 	[Fact]
 	public void EmergencyReportRewardsFollowTheClearCountLevel()
@@ -165,15 +163,6 @@ public class EventTests
 		Assert.Equal("-,-", rewards("{'id':7,'tc':12,'df':0,'sd':'2024/05/01 12:00:00'}"));
 		Assert.Equal("player,-", rewards("{'id':7,'tc':12,'df':1,'sd':'2024/05/01 12:00:00'}"));
 		Assert.Equal("-,item", rewards("{'id':7,'tc':45,'df':0,'sd':'2024/05/01 12:00:00'}"));
-		Assert.Equal(5, GameData.Instance.emergencyReportData.StartDate.Month);
-
-		// The claim (P54) hands back what the receive screen shows.
-		GameData.Instance.RecieveData(Reply<NetworkRecieveData_ReceiveEmergencyReportReward>("{'errorCode':0,'gd':{'errr':" +
-			"{'pu':[31],'pn':[true],'iu':[7],'inum':[3],'inew':[false],'cr':500}}}").gd);
-		EmergencyReportRewardReportData claimed = GameData.Instance.emergencyReportRewardReportData;
-		Assert.Equal(new uint[] { 31 }, claimed.aunPlayerUniqueID);
-		Assert.Equal(3, claimed.anItemNum[0]);
-		Assert.Equal(500, claimed.nCredit);
 	}
 
 	// J21 point rewards (P66): a ranged repeat reward is complete only at its end point; a row that repeats

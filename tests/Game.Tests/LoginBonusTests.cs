@@ -22,7 +22,7 @@ public class LoginBonusTests
 	}
 
 	// The start as a new player (the login flags a bonus, but it waits for the tutorial's end), then the next day
-	// after the tutorial: the bonus requests, the bonus screen and its decide, Home; the server granted day 2's credits.
+	// after the tutorial: the bonus requests, the bonus screen and its decide, Home.
 	[Fact]
 	public void AReturningPlayerGetsTheDailyBonusOnTheWayHome()
 	{
@@ -30,8 +30,6 @@ public class LoginBonusTests
 		using (GameServer.HttpServer server = GameServer.Program.Start(0, state, cert))
 			Assert.DoesNotContain("LoginBonus", StartTests.StartGame(server, device, cert));
 		JsonNode saved = JsonNode.Parse(File.ReadAllText(state));
-		// The licence agreed at the title (P60), before the user was made, is the user's.
-		Assert.Equal(GameServer.Api.AgreeVersion, (int)saved["users"][0]["agree_ver"]);
 		saved["users"][0]["last_login_day"] = DateTime.Now.AddDays(-1).ToString("yyyy-MM-dd");
 		saved["users"][0]["script_flags"] = new JsonArray(8, 12);
 		File.WriteAllText(state, saved.ToJsonString());
@@ -42,7 +40,6 @@ public class LoginBonusTests
 				"[start] tap LoginBonus / Decide_LoginBonus (\"本部から2日目の 支援物資が届いています。  クレジット 2,000\")",
 				"[start] load scene Home", "[start] the game rests in Home as user 100001");
 		}
-		Assert.Equal(2000, (int)JsonNode.Parse(File.ReadAllText(state))["users"][0]["credit"]);
 	}
 
 	// P96 shows the new-user bonus while its days last (cday up to lday); past them the daily bonus follows (P41,

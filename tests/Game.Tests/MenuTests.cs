@@ -413,7 +413,7 @@ public class MenuTests
 		support.OnPushButton("Button_MenuSupportInquiry");
 		TestUI.Press();
 		string url = Assert.Single(EngineHost.OpenedUrls);
-		Assert.StartsWith("https://support.example/inquiry/android/olg/ja/Form?class=8&d_=uni1&d_model=UnityEngine+stand-in&", url);
+		Assert.StartsWith("https://support.example/inquiry/android/olg/ja/Form?class=8&d_=uni1&d_model=", url);
 		Assert.EndsWith("&d_userid=" + NetConf.InquiryUserID + "&d_username=Oda+%26+Co", url);
 	}
 

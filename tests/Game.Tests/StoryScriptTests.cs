@@ -267,7 +267,7 @@ public class StoryScriptTests
 	// returns the index (__Scripts) and the script file.
 	static KeyValuePair<byte[], byte[]> Compile(string name, string text)
 	{
-		string project = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+		string project = EngineHost.PersistentDataPath + "-editor";
 		Directory.CreateDirectory(Path.Combine(project, "Project", "Assets"));
 		Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(project, "TutorialScript", name)));
 		File.WriteAllText(Path.Combine(project, "TutorialScript", name + ".sc8"), text);

@@ -18,9 +18,14 @@ public static class TestGame
 	// its start value (a value, a text or null), a copy of its start array, or a new object as its initializer made.
 	static readonly List<KeyValuePair<FieldInfo, Func<object>>> s_Statics = new List<KeyValuePair<FieldInfo, Func<object>>>();
 
+	// The run's temp folder, removed at the end of the run; each Reset removes what the tests left in it but the folder
+	// in use and the files beside it (a test may start the game again on its folder after a Reset).
+	static readonly string s_Run = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+
 	[ModuleInitializer]
 	internal static void ReadStatics()
 	{
+		AppDomain.CurrentDomain.ProcessExit += (sender, e) => Directory.Delete(s_Run, true);
 		foreach (Assembly assembly in new[] { typeof(GameController).Assembly, typeof(Prime31.GoogleIAB).Assembly })
 			foreach (Type type in assembly.GetTypes())
 				if (!type.ContainsGenericParameters && !type.Name.StartsWith("<"))
@@ -38,10 +43,17 @@ public static class TestGame
 	// GameData and ConstData, the readers' caches, flags, counters); returns the persistent data folder (empty).
 	public static string Reset()
 	{
+		string inUse = EngineHost.PersistentDataPath;
+		foreach (string left in Directory.Exists(s_Run) ? Directory.GetFileSystemEntries(s_Run) : new string[0])
+			if (inUse == null || !left.StartsWith(inUse))
+			{
+				if (Directory.Exists(left)) Directory.Delete(left, true);
+				else File.Delete(left);
+			}
 		EngineHost.Reset();
 		foreach (KeyValuePair<FieldInfo, Func<object>> start in s_Statics)
 			start.Key.SetValue(null, start.Value());
-		string dir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+		string dir = Path.Combine(s_Run, Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(dir);
 		EngineHost.PersistentDataPath = dir;
 		return dir;
