@@ -4,9 +4,10 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-// J7: replays. A battle's replay goes to a temp slot as BattleMain.StageFinish writes it (the data, then the slot
-// headers), the list is read back as GameController.InitLocalReplay reads it at boot, and a listed replay plays back
-// through GameController.PlayReplay in the battle scene; saved ones go up to the server and come down by id (P50-P53).
+// J7: replays. The battle scene records a battle's replay, which BattleMain.StageFinish writes to a temp slot (the
+// data, then the slot headers); the list is read back as GameController.InitLocalReplay reads it at boot, and a listed
+// replay plays back through GameController.PlayReplay in the battle scene; saved ones go up to the server and come
+// down by id (P50-P53).
 public class ReplayTests
 {
 	static byte[] Run(AsyncProcess process)
@@ -35,39 +36,49 @@ public class ReplayTests
 		return BattleData.Instance.StopRecordReplay(out slot);
 	}
 
+	// J7: a sortie through GameController (P19) plays the battle scene (its Auto button) to the clear, where
+	// BattleMain.StageFinish writes the battle's replay to its temp slot, then the slot headers, before the result
+	// (P20); the next start lists it, and played from the temp list it shows the same strike, then returns to the list.
 	[Fact]
 	public void ATurnsReplayIsSavedListedAndPlayedBack()
 	{
 		using (ReplyServer server = BattleScenes.Start())
 		{
-			int slot;
-			byte[] replay = RecordedTurn(out slot);
+			server.Reply(E_PROTOCOL.E_PROTOCOL_GETBATTLERESULTDATA, TestBattle.SortieReply(77));
+			server.Reply(E_PROTOCOL.E_PROTOCOL_SETBATTLERESULTDATA, TestBattle.Cleared(""));
+			GameController gc = GameController.Instance;
+			DebugData.Instance.isDebugBattleMenu = true;
+			gc.SceneReply_DungeonSelect_SelectDungeon(TestBattle.Dungeon, WorldType.Normal);
+			TestGame.RunUntil(() => BattleMain.Instance != null && BattleMain.Instance.GetState() == BattleMain.State.WaitFormationChange);
+			BattleMain.Instance.gameObject.SendMessage("OnPushButton", "Auto");
+			TestGame.RunUntil(() => GameWorkData.Instance.battleEvaluation.nTotalTurn == 1);
 			int damage = TestBattle.Damage(BattleData.Instance.turnResult);
-			Run(new AsyncProcess(new AsyncProcess_WriteData(Temp((ulong)slot), replay)));
-			Run(new AsyncProcess(new AsyncProcess_WriteData(Temp(0), BattleReplayData.tempReplay.GetReplayHeaderData(true))));
-			Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "TmpRep", string.Format("TmpRp{0:D3}.dat", slot))));
+			TestGame.RunUntil(() => gc.scene == GameController.GameScene.BattleResult1);
 
 			// The next start reads the slot headers back: the newest battle heads the list, under its slot.
+			ulong slot = BattleReplayData.tempReplay.m_cDatas[0].uID;
 			BattleReplayData.tempReplay.m_cDatas[0].Clear();
 			Assert.True(BattleReplayData.InitTempReplay(Run(new AsyncProcess(new AsyncProcess_ReadData(Temp(0))))));
 			BattleReplayManager.Header header = BattleReplayData.tempReplay.m_cDatas[0];
 			Assert.True(header.isValid());
-			Assert.Equal((ulong)slot, header.uID);
+			Assert.Equal(slot, header.uID);
+			Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "TmpRep", string.Format("TmpRp{0:D3}.dat", slot))));
 
-			// Played from the list, the battle scene replays the turn (the same strike) to the end, then opens the replay
-			// menu.
+			// Played from the temp list (the replay menu's button opens it), the battle scene replays the turn (the same
+			// strike) to the end, then goes back to the list.
+			List<string> scenes = SceneFlowTests.Scenes("ReplayList");
+			gc.SceneReply_Replay_TempList();
+			TestGame.RunUntil(() => gc.scene == GameController.GameScene.ReplayList_Temp && !gc.isChangingScene);
 			byte[] loaded = Run(new AsyncProcess(new AsyncProcess_ReadData(Temp(header.uID))));
-			Assert.Equal(replay, loaded);
 			string message;
 			Assert.True(ReplayListMain.IsEnableReplay(loaded, out message));
-			List<string> scenes = SceneFlowTests.Scenes("Replay");
-			GameController.Instance.PlayReplay(loaded);
+			gc.PlayReplay(loaded);
 			TestGame.RunUntil(() => BattleMain.Instance != null && BattleMain.Instance.GetState() == BattleMain.State.BeforeEndTurn);
 			Assert.True(BattleData.Instance.isPlayingReplay);
 			Assert.Equal(damage, TestBattle.Damage(BattleData.Instance.turnResult));
 			Assert.True(BattleData.Instance.enemyData[0].isValid() && BattleData.Instance.enemyData[0].isDead);
-			TestGame.RunUntil(() => GameController.Instance.scene == GameController.GameScene.Replay);
-			Assert.Equal(new[] { "Replay" }, scenes);
+			TestGame.RunUntil(() => BattleMain.Instance == null && gc.scene == GameController.GameScene.ReplayList_Temp);
+			Assert.Equal(new[] { "ReplayList", "ReplayList" }, scenes);
 			Assert.Empty(EngineHost.Exceptions);
 		}
 	}
