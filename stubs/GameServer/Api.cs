@@ -97,15 +97,24 @@ namespace GameServer
 			return new LoginBonusOne.NetworkData { tp = (int)ConstSponsorData.RewardType.Credit, n1 = 1000 * (1 + (day - 1) % 5) };
 		}
 
-		// Before login (at the title) the user is known by the device's account id only.
+		// Before login (at the title) the user is known by the device's account id only. The title's check (type 0)
+		// delivers the block and its messages; the check before Home (type 1) reports the block only while it is 2 or
+		// a message has not been delivered by a title check.
 		NetworkRecieveData BlackListCheck(JsonData req, UserRecord user)
 		{
 			UserRecord known = user ?? m_Users.ByAccount(Str(req, "account_id"));
 			var reply = new NetworkReceiveData_BlackListCheck { block = 0, messages = new string[0] };
 			if (known != null)
 			{
-				reply.block = known.block;
-				reply.messages = known.block_messages ?? new string[0];
+				string[] messages = known.block_messages ?? new string[0], delivered = known.block_delivered ?? new string[0];
+				bool atTitle = Int(req, "type") == 0;
+				if (atTitle)
+					known.block_delivered = messages;
+				if (atTitle || known.block == 2 || !Array.TrueForAll(messages, m => Array.IndexOf(delivered, m) >= 0))
+				{
+					reply.block = known.block;
+					reply.messages = messages;
+				}
 			}
 			return Success(reply, req, user);
 		}

@@ -28,6 +28,8 @@ namespace GameServer
 		// The block list: 0 none, above 0 blocked (2 keeps the game at the title); the messages it shows.
 		public int block { get; set; }
 		public string[] block_messages { get; set; } = new string[0];
+		// The messages the title's check has delivered.
+		public string[] block_delivered { get; set; } = new string[0];
 	}
 
 	public sealed class UserStore

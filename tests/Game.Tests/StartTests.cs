@@ -28,21 +28,22 @@ public class StartTests
 	}
 
 	[Fact]
-	public void ABlockedPlayerIsSentBackToTheTitleBeforeHome()
+	public void AWarnedPlayerGoesOnToHomeAndAStoppedPlayerIsHeldAtTheTitle()
 	{
 		string device = TestGame.Reset();
 		PlayerPrefs.SetString("ACCOUNT_ID", "device-1");
 		PlayerPrefs.Save();
 		string state = device + ".json", cert = device + ".pem";
-		File.WriteAllText(state, "{\"next_user_id\":100002,\"users\":[{\"account_id\":\"device-1\",\"user_id\":100001,\"inquiry_user_id\":\"100000001\",\"block\":1}]}");
-		using (GameServer.HttpServer server = GameServer.Program.Start(0, state, cert))
+		foreach (int block in new[] { 1, 2 })
 		{
-			// The title's check lets a block without messages pass; the check before Home sends the game back.
-			string run = StartGame(server, device, cert);
-			Assert.Contains("[start] scene change -> GameDataLoad", run);
-			Assert.Contains("/ Window (\"新たなメッセージを受信しました。一度タイトル画面に戻ります\")", run);
-			Assert.DoesNotContain("load scene Home", run);
-			Assert.EndsWith("[start] back at the title", run.TrimEnd());
+			File.WriteAllText(state, "{\"next_user_id\":100002,\"users\":[{\"account_id\":\"device-1\",\"user_id\":100001,\"inquiry_user_id\":\"100000001\",\"block\":" + block + ",\"block_messages\":[\"Warned\"]}]}");
+			using (GameServer.HttpServer server = GameServer.Program.Start(0, state, cert))
+			{
+				// The title shows the message; once it is closed a warning (1) lets the game on, a stop (2) keeps it there.
+				string run = StartGame(server, device, cert);
+				Assert.Contains("[start] tap Blacklist(Clone) / Button_Close", run);
+				Assert.EndsWith(block == 1 ? "[start] the game rests in Home as user 100001" : "[start] held at the title by the block list", run.TrimEnd());
+			}
 		}
 	}
 
