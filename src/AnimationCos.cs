@@ -57,6 +57,7 @@ public class AnimationCos : AnimationCombineChild
 		{
 			synchroTime	= null;			//同期を外す処理
 			m_fTime += Time.deltaTime;
+			if( m_fTime >= m_fCycle ){ m_iNowLoopIndex++; }
 			// A zero cycle here gives NaN.
 			m_fTime %= m_fCycle;
 		}
