@@ -45,9 +45,9 @@ public class AnimationSlide : AnimationCombineChild
 	public void UpdateProcess()
 	{
 		float num = this.m_fTime - this.animeDelay;
-		if (num < 0f)
+		if (num < 0f && !this.isReverse)
 		{
-			// Before the delay the offsets are held, so the object waits at the start pose.
+			// Before the delay forward mode holds the offsets, so the object waits at the start pose.
 			this.position = this.posAnime;
 			this.scale = new Vector3(1f + this.scaleAnime.x, 1f + this.scaleAnime.y, 1f);
 			if (this.isColorAnime)
@@ -55,7 +55,7 @@ public class AnimationSlide : AnimationCombineChild
 				this.color = this.colorAnime;
 			}
 		}
-		else if (num < this.animeLength)
+		else if (num >= 0f && num < this.animeLength)
 		{
 			float num2;
 			if (this.isPowAnime)
@@ -81,7 +81,7 @@ public class AnimationSlide : AnimationCombineChild
 				this.color = Color.Lerp(Color.white, this.colorAnime, num2);
 			}
 		}
-		else if (this.isReverse)
+		else if (this.isReverse && num >= 0f)
 		{
 			this.position = this.posAnime;
 			this.scale = new Vector3(1f + this.scaleAnime.x, 1f + this.scaleAnime.y, 1f);
