@@ -197,7 +197,7 @@ public class AnimationSprite : AnimationBase
 
 					// float.Parse and int.Parse throw on malformed numbers, which aborts the rest
 					// of the string and the sort below.
-					float time					= float.Parse(param[1].Trim());
+					float time					= float.Parse(param[1].Trim(), System.Globalization.CultureInfo.InvariantCulture);
 					if(param[2] == "KeyDisable")			type	= AnimationEventType.KeyDisable;
 					else if(param[2] == "SkipFrame")		type	= AnimationEventType.SkipFrame;
 					else if(param[2] == "Disp")				type	= AnimationEventType.Disp;
@@ -245,8 +245,8 @@ public class AnimationSprite : AnimationBase
 						type3	= KeyFrameType.ColorB;
 					}
 
-					float time	= float.Parse(param[1].Trim());
-					float val	= float.Parse(param[2].Trim());
+					float time	= float.Parse(param[1].Trim(), System.Globalization.CultureInfo.InvariantCulture);
+					float val	= float.Parse(param[2].Trim(), System.Globalization.CultureInfo.InvariantCulture);
 					// Unknown keyframe names leave all three types Invalid, so the entry is
 					// ignored after its numbers are parsed.
 					if(type1 != KeyFrameType.Invalid)
