@@ -84,8 +84,8 @@ public class AnimationTime
 	public void		ReverseTime()
 	{
 		if(!isPause){
-			// Reverse runs only after a forward step was blocked this frame, i.e. once per frame.
-			if(isUpdateTime && !isReverseTime)
+			// Reverse runs at most once per frame.
+			if(!isReverseTime)
 			{// 再生
 				if(isAbsoluteTime)
 				{
