@@ -14,7 +14,7 @@ public class NetworkRecieveData
 	/// Kept as object so a missing or non-boolean value in the reply cannot fail the mapping;
 	/// isGift is true only for a real boolean true.
 	/// </summary>
-	private System.Object gift;			//プレゼント有無フラグ
+	public System.Object gift;			//プレゼント有無フラグ
 	public bool login;
 	public int emergency;
 	public int max_rank;
@@ -424,8 +424,9 @@ public class AsyncProcess_Network<SendType, RecieveType> : AsyncProcess_BaseClas
 				else {
 					int nErrorCode = cResultData.errorCode;
 					if (cResultData.errorCode == (int)E_ERROR.INVALID_CONNECTION_ID) {
-						// The server rejected the connection ID; SetAuthInfo was not rerun, so the
-						// resend has the same ID.
+						// The server rejected the connection ID; SetAuthInfo is rerun, so the
+						// resend has a new ID.
+						this.m_cSendData.SetAuthInfo();
 						continue;
 					}
 					else if (cResultData.errorCode == (int)E_ERROR.INVALID_URL && cResultData.recieveData.param != null && cResultData.recieveData.param.Length >= 2) {
