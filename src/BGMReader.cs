@@ -141,10 +141,13 @@ public class BGMReader : ResourceManager<BGMResourceData, BGMResourceData>
 			}
 		}
 
-		// The loop is loaded by its bare name even for intro-only packs, where that name is null.
-		request = bundle.LoadAssetAsync(GetName(nID, false), typeof(AudioClip));
-		while(!request.isDone) yield return null;
-		result.resource.loop = request.asset as AudioClip;
+		// The loop is loaded by its bare name; intro-only packs have no loop name and skip it.
+		string loopName = GetName(nID, false);
+		if (loopName != null) {
+			request = bundle.LoadAssetAsync(loopName, typeof(AudioClip));
+			while(!request.isDone) yield return null;
+			result.resource.loop = request.asset as AudioClip;
+		}
 	}
 
 	protected override string GetResourceName(int nID) {
