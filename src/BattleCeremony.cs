@@ -965,8 +965,9 @@ public class BattleCeremony : KTUIWindowBase
 			}
 			else
 			{
-				// If no general character is unlocked, the count is 0 and this pick has no valid
-				// entry.
+				// If no general character is unlocked, the count is 0 and no present-day character
+				// is shown.
+				if(nValidCommonIndexCount <= 0) { return false; }
 				nSelectCommonCharacter = aValidCommonIndex[GameMath.rand(nValidCommonIndexCount)];		// ランダムな１つを選択
 			}
 			int nCeremonyMsgID1 = GameMath.rand(5);				// ランダムな１つを選択
