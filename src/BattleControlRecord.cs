@@ -570,8 +570,9 @@ public class BattleControlRecord : SavedBaseData
         {
             writer.Write(m_moveRecord[i], nMoveDataLengthBitLength);
         }
-        writer.Write((uint)eventList.Count, nEventListLengthBitLength);
-        for (int i = 0; i < eventList.Count; ++i)
+        int nEventCount = Mathf.Min(eventList.Count, (1 << nEventListLengthBitLength) - 1);
+        writer.Write((uint)nEventCount, nEventListLengthBitLength);
+        for (int i = 0; i < nEventCount; ++i)
         {
             eventList[i].Write(writer);
         }
