@@ -1259,7 +1259,7 @@ public class BattleData : SavedBaseData
 					}
 				}
 
-				nStartingPlayerNum = i + 1;
+				nStartingPlayerNum = i + ((helpplayerdata != null && helpplayerdata.id > 0) ? 1 : 0);
 
 				int subPlayerNum = GameData.Instance.formationData[nFormationDataIndex].subMemberValidCount();
 				if (subPlayerNum > 0)
@@ -1294,7 +1294,10 @@ public class BattleData : SavedBaseData
 			{
 				__playerData = GameWorkData.Instance.playerDataBring;
 				__subPlayerData = GameWorkData.Instance.subPlayerDataBring;
-				__deadPlayerData = GameWorkData.Instance.deadPlayerDataBring;
+				if (GameWorkData.Instance.deadPlayerDataBring != null)
+				{
+					__deadPlayerData = GameWorkData.Instance.deadPlayerDataBring;
+				}
 				nStartingPlayerNum = 0;
 				foreach (BattlePlayerData w in __playerData)
 				{
