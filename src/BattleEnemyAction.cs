@@ -71,6 +71,9 @@ public class BattleEnemyAction : SavedBaseData, ICloneable
 	public bool SetAction(BattleEnemyData selfData, EnemyAlgoOne algo)
 	{
 		actionID = algo.actionID;
+		if(skill == null){
+			return false;
+		}
 		// Only skills with a valid target get a position; if not, pos and the lists stay as they
 		// were before.
 		if(skill.target != null && skill.target.isValid()){
