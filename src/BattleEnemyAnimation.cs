@@ -246,7 +246,7 @@ public class BattleEnemyAnimation : AnimationCombineChild
 				// given the attack image mesh.
 				if(objAnimation == null){
 					CreateAnimationObject(5);
-					int nLoop = objAnimation.Length;
+					int nLoop = objAnimation != null ? objAnimation.Length : 0;
 					for(int i = 0;i < nLoop;i++){
 						objAnimation[i].GetComponent<EnemySpriteRenderer>().enemyMesh = enemyPiece.GetMesh(imageAttack);
 					}
