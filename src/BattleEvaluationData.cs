@@ -573,10 +573,10 @@ public class BattleEvaluationData : SavedBaseData
 								nEnemyTotalNum				= nEnemyDestroyNum;
 							}
 
-							// This can divide by zero if both the enemy total and nEnemyDestroyNum
-							// are 0. Example: 27 kills out of 30 enemies gives x = 90, which takes
+							// The divisor is kept at 1 or more, so no kills and no total gives x = 0.
+							// Example: 27 kills out of 30 enemies gives x = 90, which takes
 							// the top tier.
-							int	 x = nEnemyDestroyNum * 100 / nEnemyTotalNum;
+							int	 x = nEnemyDestroyNum * 100 / Mathf.Max( nEnemyTotalNum, 1 );
 							if( x >= 90 )
 							{
 								anValue[(int)Kind.TotalKill] = ConstData.Instance.battleEvaluationData[(int)Kind.TotalKill].point[5];
@@ -1467,10 +1467,15 @@ public class BattleEvaluationData : SavedBaseData
 		nEnemyCorpseDestroyNum= nd.ecd;
 		nEnemyBeastDestroyNum= nd.ebd;
 
-		// The arrays are taken over by reference and may be null or shorter than
-		// ENEMY_DESTROY_ARRAY_MAX. RWInside indexes them up to that maximum.
-		anEnemyDestroyIDList = nd.edidx;
-		anEnemyDestroyNumList= nd.edcnt;
+		// The received arrays may be null or shorter than ENEMY_DESTROY_ARRAY_MAX, so they are
+		// copied into full-size arrays padded with ENEMY_DESTROY_ARRAY_NULL.
+		anEnemyDestroyIDList = new int[ENEMY_DESTROY_ARRAY_MAX];
+		anEnemyDestroyNumList= new int[ENEMY_DESTROY_ARRAY_MAX];
+		for( int i = 0; i < ENEMY_DESTROY_ARRAY_MAX; i++ )
+		{
+			anEnemyDestroyIDList[i]		= ( nd.edidx != null && i < nd.edidx.Length ) ? nd.edidx[i] : ENEMY_DESTROY_ARRAY_NULL;
+			anEnemyDestroyNumList[i]	= ( nd.edcnt != null && i < nd.edcnt.Length ) ? nd.edcnt[i] : ENEMY_DESTROY_ARRAY_NULL;
+		}
 
         return this;
 	}
