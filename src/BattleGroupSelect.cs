@@ -2475,7 +2475,7 @@ public class BattleGroupSelect : ExMonoBehaviour
                         isExist = true;
 
                         // Only the last main member checked before a failure decides the result.
-                        // The sub-member loop below can overwrite it.
+                        // The sub-member loop below can only set it to true.
                         isOverLevelLimit = !GameData.Instance.formationData[nIndex].formation[nNo].player.CanEnterForceEventDungeon(detail);
                         if (isOverLevelLimit == true)
                         {
@@ -2489,7 +2489,7 @@ public class BattleGroupSelect : ExMonoBehaviour
                     PlayerData submember = GameData.Instance.formationData[nIndex].getSubMember(nNo);
                     if (submember != null)
                     {
-                        isOverLevelLimit = !submember.CanEnterForceEventDungeon(detail);
+                        isOverLevelLimit = isOverLevelLimit || !submember.CanEnterForceEventDungeon(detail);
                         if (isOverLevelLimit == true)
                         {
                             break;
