@@ -1128,9 +1128,9 @@ public class BattleMain : CameraBase
 			expeditionDetail = ConstData.Instance.expeditionSpecialDungeon[GameWorkData.Instance.stage.dungeonDetail.nExpeditionSpecialID];
 			if(expeditionDetail.nRule == 1)
 			{
-				// The replay enemy tally for earlier stages is built only once; a non-zero count
-				// from an earlier call is kept.
-				if(BattleData.Instance.isPlayingReplay == true && nStageEnemyCount == 0)
+				// The replay enemy tally for earlier stages is rebuilt on every call, since Init
+				// runs again for each stage.
+				if(BattleData.Instance.isPlayingReplay == true)
 				{
 					// リプレイの場合、戦闘トロフィー等の確認を行うために
 					// 本来のやり方でカウントできないので格納に使う
@@ -1450,9 +1450,9 @@ public class BattleMain : CameraBase
 				{
 					// Counter sprites are indexed by the stage numbers themselves, so battle
 					// counts must stay within the sprite array.
-					script.Add(new EffectSpriteStudio.AddObject("dummy_figure_molecule", OtherExtension.CreateGameObject(spriteBattleCounter[total], "BattleNum"), EffectSpriteStudio.AddObject.AddType.None, EffectSpriteStudioParts_Base.Flags.None));
+					script.Add(new EffectSpriteStudio.AddObject("dummy_figure_molecule", OtherExtension.CreateGameObject(spriteBattleCounter[currt], "BattleNum"), EffectSpriteStudio.AddObject.AddType.None, EffectSpriteStudioParts_Base.Flags.None));
 					script.Add(new EffectSpriteStudio.AddObject("dummy_figure_slush", OtherExtension.CreateGameObject(spriteBattleCounterSlash, "BattleNum"), EffectSpriteStudio.AddObject.AddType.None, EffectSpriteStudioParts_Base.Flags.None));
-					script.Add(new EffectSpriteStudio.AddObject("dummy_figure_denominator", OtherExtension.CreateGameObject(spriteBattleCounter[currt], "BattleNum"), EffectSpriteStudio.AddObject.AddType.None, EffectSpriteStudioParts_Base.Flags.None));
+					script.Add(new EffectSpriteStudio.AddObject("dummy_figure_denominator", OtherExtension.CreateGameObject(spriteBattleCounter[total], "BattleNum"), EffectSpriteStudio.AddObject.AddType.None, EffectSpriteStudioParts_Base.Flags.None));
 				}
 
 				if (isFirstBattle == false)

@@ -103,6 +103,24 @@ public class BattleTests
 		}
 	}
 
+	// The counter telop as the first of three rounds starts shows the round over the rounds: 1/3.
+	[Fact]
+	public void TheRoundCounterShowsTheRoundOverTheRounds()
+	{
+		using (ReplyServer server = BattleScenes.Start())
+		{
+			server.Reply(E_PROTOCOL.E_PROTOCOL_GETBATTLERESULTDATA, TestBattle.SortieReply(77));
+			ConstData.Instance.dungeonDetail[TestBattle.Dungeon].battleNum = 3;
+			GameController.Instance.SceneReply_DungeonSelect_SelectDungeon(TestBattle.Dungeon, WorldType.Normal);
+			Transform telop = null;
+			TestGame.RunUntil(() => (telop = Object.FindObjectsOfType<EffectSpriteStudio>().Select(e => e.transform.Find("Root/dummy_figure_molecule/BattleNum"))
+				.FirstOrDefault(t => t != null)) != null);
+			Sprite[] figures = BattleMain.Instance.spriteBattleCounter;
+			Assert.Same(figures[1], telop.GetComponent<SpriteRenderer>().sprite);
+			Assert.Same(figures[3], telop.parent.parent.Find("dummy_figure_denominator/BattleNum").GetComponent<SpriteRenderer>().sprite);
+		}
+	}
+
 	// A battle given up (lost without a continue, or dropped from Home) is cleared on the server (P56) with the
 	// fallen members; the answer's game data replaces the battle's result.
 	[Fact]

@@ -192,7 +192,14 @@ public static class BattleScenes
 		main.spriteBattleCounter = Blanks<Sprite>(10);
 		main.spriteRaceIcon = Blanks<Sprite>(2);
 		main.spriteBattleCounterSlash = EngineHost.Placeholder<Sprite>("Slash");
-		foreach (string telop in new[] { "objectBattleCounter", "objectFloorCounter", "objectRemainCounter", "objectBossAppearance", "objectBossAppearance2",
+		// The round counter's telop (its clips, the loop held for its time) with the parts its figures go on.
+		main.objectBattleCounter = EngineHost.Prefab("objectBattleCounter", go =>
+		{
+			GameObject parts = Animation(go).transform.Find("Root").gameObject;
+			foreach (string part in new[] { "dummy_figure_molecule", "dummy_figure_slush", "dummy_figure_denominator" })
+				Child(parts, part);
+		});
+		foreach (string telop in new[] { "objectFloorCounter", "objectRemainCounter", "objectBossAppearance", "objectBossAppearance2",
 			"objectBossDestroy", "objectTurnStart", "objectBattleStart", "objectClearAnime", "objectWinAnime", "objectReachAnime", "objectNiohClearAnime",
 			"objectLoseAnime", "objectRetreatAnime", "objectNiohRetreatAnime", "objectExpeditionClearAnime" })
 			typeof(BattleMain).GetField(telop).SetValue(main, Anime(telop));
