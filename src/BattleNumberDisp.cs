@@ -202,7 +202,9 @@ public class BattleNumberDisp : MonoBehaviour {
 		int nLength = GetLength();
 		int nNumber = GetNumber();
 		int[] nNumbers = new int[nLength];
-		nNumbers[nLength-1] = 0;
+		if(nLength > 0){
+			nNumbers[nLength-1] = 0;
+		}
 		// Fills from the least significant digit at the end of the array, so index 0 is the
 		// leading digit.
 		for(int i = nLength; i-- > 0; nNumber /= MAX_SEPARATE_VALUE){
