@@ -356,7 +356,7 @@ public class BattleReport_Assault : ExMonoBehaviour
 			uint unUniqueID = brd.aunPlayerUniqueID[ iIndex ];
 			if ( unUniqueID > 0 && IsShowDropType( brd.anPlayerDropType[ iIndex ] ) )
 			{
-				if ( nLopCount == nOpenIndex )
+				if ( i == nOpenIndex )
 				{
 					// Created far off screen at x = -10000 so it is not visible before the list
 					// box places it.
@@ -460,7 +460,7 @@ public class BattleReport_Assault : ExMonoBehaviour
 			{
 				// Item positions start after the player count, which matches the ordering used by
 				// GetDropNextIndex.
-				if ( nLopCount + nPlayerCount == nOpenIndex )
+				if ( i + nPlayerCount == nOpenIndex )
 				{
 					// Item types up to 2 use the equipment frame, and every other type uses the
 					// consumable frame. For consumables the unique ID is used as the consumable
