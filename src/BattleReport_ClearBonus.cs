@@ -619,13 +619,13 @@ public class BattleReport_ClearBonus : ExMonoBehaviour
 			else
 			{
 				// While a dialog from the last drop is still open, the state is kept and this
-				// branch repeats every frame, calling ShowWarGodTicketMessage each time.
+				// branch repeats every frame; ShowWarGodTicketMessage runs once on leaving.
 				if(!m_bWait)
 				{
 					m_fTime = 0f;
 					m_eState = State.Num;
+					ShowWarGodTicketMessage();
 				}
-				ShowWarGodTicketMessage();
 			}
 			break;
 
@@ -782,8 +782,8 @@ public class BattleReport_ClearBonus : ExMonoBehaviour
 	// ドロップアイテムを表示する
 	void OpenDropItem(int nOpenIndex, bool isSkip=false)
 	{
-		// nOpenIndex counts shown entries only. The loops below walk every entry and fire on the
-		// one whose shown position (nCheck) matches.
+		// nOpenIndex is the shared drop index from GetDropNextIndex. The loops below walk every
+		// entry and fire on the shown one whose index matches.
 		if(m_eMode == Mode.WarGod)
 		{
 			int nCount = brd.GetWarGodCount(eDropType);
@@ -885,7 +885,7 @@ public class BattleReport_ClearBonus : ExMonoBehaviour
 				if(unPlayerUniqueID > 0 &&
 					IsShowDropType(brd.anPlayerDropType[nPlayerIndex])
 				){
-					if(nCheck == nOpenIndex)
+					if(nIndex == nOpenIndex)
 					{
 						GameObject obj = (GameObject)Instantiate( playerDropListItem , new Vector3( -10000f, 0.0f, 0.0f ), Quaternion.identity );
 						obj.name = "PlayerFrameSN"+(nIndex+1);
@@ -974,8 +974,8 @@ public class BattleReport_ClearBonus : ExMonoBehaviour
 				   IsShowDropType(brd.anItemDropType[nItemIndex])
 				){
 					// Item positions follow all player positions in the shared index, so nCount is
-					// added to the item's shown position.
-					if(nCheck + nCount == nOpenIndex)
+					// added to the item's index.
+					if(nIndex + nCount == nOpenIndex)
 					{
 						// Item types 0 to 2 use the equipment frame; anything higher uses the
 						// consumable frame.
