@@ -713,7 +713,7 @@ public class BattleReport_Event : ExMonoBehaviour
             obj.GetComponent<BattleReport_EventEvaluationListMain>();
 
         // 対象リストのメインスクリプトに引数を渡す.
-        main.methodCanceled = "OnCancelEventEvaluationList";
+        main.methodCanceled = "OnCancelEvaluationList";
         main.objectReciever =
             gameObject;
 
