@@ -826,11 +826,11 @@ public class BattleReport_Main : ExMonoBehaviour
 			while (dispUser.nRestExp <= 0)
 			{
 				// The first pass subtracts nSelfNextExp, the threshold for the starting level. The
-				// next threshold comes from selfLevelData[num13]. Later passes still subtract
-				// nSelfNextExp, so these values line up only if selfLevelData[n].uExp holds the
-				// exp needed to leave level n.
-				dispUser.nNowExp -= GameWorkData.Instance.battleReportWork.nSelfNextExp;
-				dispUser.fNowExp -= GameWorkData.Instance.battleReportWork.nSelfNextExp;
+				// next threshold comes from selfLevelData[num13]. Later passes subtract
+				// selfLevelData[num12].uExp, the threshold of the level being left.
+				int num20 = (num12 == GameWorkData.Instance.battleReportWork.nSelfLevel) ? GameWorkData.Instance.battleReportWork.nSelfNextExp : (int)ConstData.Instance.selfLevelData[num12].uExp;
+				dispUser.nNowExp -= num20;
+				dispUser.fNowExp -= num20;
 				dispUser.nRestExp = (int)ConstData.Instance.selfLevelData[num13].uExp - dispUser.nNowExp;
 				num12++;
 				num13++;
@@ -2330,10 +2330,13 @@ public class BattleReport_Main : ExMonoBehaviour
 				objPlayerList[num] = base.gameObject.FindFromNameInChild("PlayerFrameSN" + (num + 1));
 			}
 			GameObject gameObject2 = objPlayerList[num];
-			PlayerFrameSN component2 = gameObject2.GetComponent<PlayerFrameSN>();
-			if (component2.playerData != null)
+			if (gameObject2 != null)
 			{
-				component2.UpdateItem();
+				PlayerFrameSN component2 = gameObject2.GetComponent<PlayerFrameSN>();
+				if (component2.playerData != null)
+				{
+					component2.UpdateItem();
+				}
 			}
 			num++;
 		}
@@ -2349,10 +2352,13 @@ public class BattleReport_Main : ExMonoBehaviour
 				objPlayerList[num] = base.gameObject.FindFromNameInChild("PlayerFrameSN" + (num + 1));
 			}
 			GameObject gameObject = objPlayerList[num];
-			PlayerFrameSN component = gameObject.GetComponent<PlayerFrameSN>();
-			if (component.playerData != null)
+			if (gameObject != null)
 			{
-				component.UpdateItem();
+				PlayerFrameSN component = gameObject.GetComponent<PlayerFrameSN>();
+				if (component.playerData != null)
+				{
+					component.UpdateItem();
+				}
 			}
 		}
 		num = 0;
