@@ -179,7 +179,12 @@ public class BattleSkillPos : SavedBaseData
     // Create runs with no player data, so passive bonuses do not apply while refilling up to
     // nMaxSkillPos.
     while( nPos < nMaxSkillPos )
+    {
+      int nPrev = nPos;
       Create();
+      if( nPos == nPrev )
+        break;
+    }
   }
 
   // スキルマス判定
