@@ -644,9 +644,9 @@ public class BattleStageData : SavedBaseData
 					{
 						for (int j = 0; j < passiveCount; j++)
 						{
-							// rand(candidates.Count - 1) is used with an int argument, unlike the
+							// rand(candidates.Count) is used with an int argument, unlike the
 							// uint calls elsewhere.
-							int pick = this.cRandBattleEnemy.rand(candidates.Count - 1);
+							int pick = this.cRandBattleEnemy.rand(candidates.Count);
 							enemyList[candidates[pick]].nDungeonPassiveID = this.dungeonDetail.nPassiveID;
 							candidates.RemoveAt(pick);
 						}
