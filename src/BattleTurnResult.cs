@@ -2817,9 +2817,9 @@ public class BattleTurnResult : SavedBaseData {
 		attacker.Reset(action.nID);
 
 		int nCurrMaxHP = attacker.GetMaxHP();
-		// After Reset, HP is raised to the new current max. Because of this, the scaled value only
-		// shows through when it exceeds that max.
-		if (nCurrMaxHP > action.nHP) {
+		// After Reset, HP is capped at the new current max, so the scaled value is kept when it
+		// fits within that max.
+		if (action.nHP > nCurrMaxHP) {
 			action.nHP = nCurrMaxHP;
 		}
 		attacker.nHP = action.nHP;
@@ -2925,8 +2925,8 @@ public class BattleTurnResult : SavedBaseData {
 			}
 		}
 
-		// btlRand(dead.Length-1) is used as the index. Its exact range is defined elsewhere.
-		BattlePlayerData resurrectPlayer = dead[GameMath.btlRand(dead.Length-1)];
+		// btlRand(dead.Length) is used as the index, so any dead player can be chosen.
+		BattlePlayerData resurrectPlayer = dead[GameMath.btlRand(dead.Length)];
 
 		BattleTurnResultAction.ActionResurrectPlayer action = new BattleTurnResultAction.ActionResurrectPlayer();
 		// With fewer living normal players than started, the revived player returns to the field.
