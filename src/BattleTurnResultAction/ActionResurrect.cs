@@ -16,7 +16,9 @@ namespace BattleTurnResultAction
         public ActionResurrect()
         {
             resurrect = null;
-            userActor.Invalid();
+            ActorID     work = userActor;
+            work.Invalid();
+            userActor = work;
             nHPCost = 0;
         }
         
