@@ -58,9 +58,8 @@ public class Blacklist : MonoBehaviour {
 		
 		GameObject obj 				= gameObject.FindFromNameInChild("PCBrowser_TextArea");
 		PCBrowserTextArea textArea 	= obj.GetComponent<PCBrowserTextArea>();
-		// The user ID goes in before localisation, so the placeholder must survive Localize.
-		szMessage = szMessage.Replace("%userid%", NetConf.InquiryUserID );
-		textArea.SetText(szMessage.Localize());
+		// The user ID goes in after localisation, so the placeholder is taken from the localized text.
+		textArea.SetText(szMessage.Localize().Replace("%userid%", NetConf.InquiryUserID ));
 	}
 
 	public static string szMessage = string.Empty;
