@@ -231,7 +231,7 @@ public class CameraBase : ExMonoBehaviour
 			Renderer targetRenderer = objScreen.GetComponent<Renderer>();
 			// The exact type is checked, so a subclass of SpriteRenderer goes to the 100-unit
 			// branch.
-			if(targetRenderer.GetType() == typeof(SpriteRenderer))
+			if(targetRenderer != null && targetRenderer.GetType() == typeof(SpriteRenderer))
 			{
 				SpriteRenderer renderer = targetRenderer as SpriteRenderer;
 				wx = objScreen.transform.localScale.x * (float)renderer.sprite.rect.width;
