@@ -428,13 +428,13 @@ public class CameraMain : MonoBehaviour
     }
 
     static Rect rectCache = new Rect(0, 0, 1, 1);
-    static float timeCache = 0;
+    static float timeCache = -1f;
 
     static Rect rectCacheScreen = new Rect(0, 0, 1, 1);
-    static float timeCacheScreen = 0;
+    static float timeCacheScreen = -1f;
 
     static Rect rectCacheFull = new Rect(0, 0, 1, 1);
-    static float timeCacheFull = 0;
+    static float timeCacheFull = -1f;
 
     /// <summary>
     /// 画面全体枠
