@@ -487,9 +487,9 @@ class ChronologyMain : SceneMainBase
         int line_cnt = new Regex(Regex.Escape("\n")).Matches(msg).Count;
 
         ref Vector2 size = ref objItem.GetComponentInChildren<KTUIDrawWindow>().size;
-        // The prefab height is for one line and is multiplied by the line count, so 3 lines give
-        // three times the height.
-        size.y = size.y * (line_cnt + 1);
+        // The prefab height is for two lines; each line beyond two adds half of it, so 3 lines give
+        // one and a half times the height.
+        size.y = size.y * Math.Max(2, line_cnt + 1) / 2f;
     }
 
     /** ヘルプ説明文を返す

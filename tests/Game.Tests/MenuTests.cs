@@ -297,7 +297,7 @@ public class MenuTests
 				if (text.transform.parent.GetComponent<ChronoDate>() == null) texts.Add(text.Text);
 			Assert.Equal(new[] { "Nobu took office", "Rank up\nagain", "Rank up\nagain" }, texts.ToArray());
 			Assert.Equal("03/", Text(chronicle.GetComponentsInChildren<ChronoDate>()[0], "YearMonth").Substring(5));
-			Assert.Equal(1f, chronicle.GetComponentsInChildren<KTUIDrawWindow>()[1].size.y);
+			Assert.Equal(0.5f, chronicle.GetComponentsInChildren<KTUIDrawWindow>()[1].size.y);
 			Assert.Equal(3, chronicle.gameObject.FindFromNameInChild("PagerParts").GetComponentsInChildren<SpriteRenderer>().Length);
 
 			server.Reply(E_PROTOCOL.E_PROTOCOL_GET_CHRONOLOGY, "{'errorCode':0,'nStartYear':" + (year - 2) + ",'nEndYear':" + year + ",'chrono':[" + Chrono(1, (year - 1) + "/12/31 23:00:00") + "]}");
