@@ -463,6 +463,11 @@ public class ClientSettingData : SavedBaseData
 			if(sorts != null)
 			{
 				sortSetting = sorts;
+				if(sortSetting.Length < (int)E_SORT_KIND.NUM_SORT_KIND)
+				{
+					Array.Resize(ref sortSetting, (int)E_SORT_KIND.NUM_SORT_KIND);
+					InitSortSetting();
+				}
 			}
 
 			isBattleSpeedUp = data.RW(isBattleSpeedUp);
@@ -536,12 +541,17 @@ public class ClientSettingData : SavedBaseData
 			}
 
 			// Level range and sex for the first filter set are stored here rather than inside
-			// FilterSetting.RWInside, and this loop assumes filterSetting has at least
-			// PlayerSortKind.Length non-null entries after loading.
-			for(int k = 0; k < PlayerSortKind.Length; ++k)
+			// FilterSetting.RWInside; this loop covers every loaded entry, and any entries missing
+			// for the current player sort kinds are then added with defaults.
+			for(int k = 0; k < filterSetting.Length; ++k)
 			{
 				filterSetting[k].nLevelRange = data.RW_MSU(filterSetting[k].nLevelRange);
 				filterSetting[k].nSex = data.RW_MSU(filterSetting[k].nSex);
+			}
+			if(filterSetting.Length < PlayerSortKind.Length)
+			{
+				Array.Resize(ref filterSetting, PlayerSortKind.Length);
+				InitSortSetting();
 			}
 
 			nLastGachaInspectID = data.RW_MS(nLastGachaInspectID);
