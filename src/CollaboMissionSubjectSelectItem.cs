@@ -53,11 +53,12 @@ public class CollaboMissionSubjectSelectItem : SelectDlgItemBase<CollaboMissionS
 		// A null receiver means faces in rows do not forward long presses.
 		CollaboMissionSubjectDetail.SetRewardInfo (itemData, itemIcon, objFaceParent, prefabPlayerFace, null, out rewardName,out rewardNum, out rewardUnit);
 
-		// objRewardNum is never hidden again here, so a reused row may keep an old count when the
-		// new count is 0.
+		// objRewardNum is hidden when the new count is 0, so a reused row does not keep an old count.
 		if (rewardNum > 0) {
 			objRewardNum.SetActive(true);
 			objRewardNum.ChangeText( rewardNum.ToString() );
+		} else {
+			objRewardNum.SetActive(false);
 		}
 	}
 }

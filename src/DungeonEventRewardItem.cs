@@ -57,9 +57,11 @@ public class DungeonEventRewardItem : SelectDlgItemBase<DungeonEventRewardItemDa
             
             //数表示は2以上のみ
             if ( rewardNum > 1 ) {
-                // Counts of one are not shown; the object is only turned on here and never off.
+                // Counts of one are not shown; the object is turned off for them.
                 objRewardNum.SetActive(true);
                 objRewardNum.ChangeText ( rewardNum.ToString() );
+            } else {
+                objRewardNum.SetActive(false);
             }
         }
     }

@@ -47,12 +47,16 @@ public class ExcursionSubjectSelectItem : SelectDlgItemBase<ExcursionSubjectData
 		int nRewardNum;
 		string strRewardUnit;
 		ExcursionSubjectDetail.SetRewardInfo(itemData,itemIcon,objFaceParent,prefabPlayerFace,out strRewardName,out nRewardNum,out strRewardUnit);
-		// objRewardNum is never turned off here, so a reused item can still show the previous
-		// number when the count is 0.
+		// objRewardNum is hidden when the count is 0, so a reused item does not keep the previous
+		// number.
 		if(nRewardNum>0)
 		{
 			objRewardNum.SetActive(true);
 			objRewardNum.ChangeText(nRewardNum.ToString());
+		}
+		else
+		{
+			objRewardNum.SetActive(false);
 		}
 	}
 }
