@@ -65,7 +65,8 @@ public class CollaboMissionTitlePage : KTUIWindowBase
 			
 			//タイトルSTLM表示
 			if(	collaboMissionDataOne.nSTLMID == 0		||
-				GameWorkData.Instance.collaboMission.collaboMissionUser.szPairPlayerID	!=	string.Empty	)
+				(	GameWorkData.Instance.collaboMission.collaboMissionUser	!=	null	&&
+					GameWorkData.Instance.collaboMission.collaboMissionUser.szPairPlayerID	!=	string.Empty	)	)
 			{
 				titleSTLM.gameObject.SetActive(	false	);
 				
