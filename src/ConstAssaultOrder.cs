@@ -102,7 +102,7 @@ public class ConstAssaultOrder : ConstBaseData
 		case 1:
 			// 特定の武将を出陣させる
 			if(isBattle && GameData.Instance.battleResultData == null ) break;
-			int nGropIndex = GameData.Instance.battleResultData.nGroupIndex;
+			int nGropIndex = isBattle ? GameData.Instance.battleResultData.nGroupIndex : 0;
 			if(!isBattle){
 				nGropIndex = GameWorkData.Instance.dataAssaultEvent.selectFormation;
 				// Indices below 40 are shifted up by 40, so the event uses formation slots from 40
@@ -120,7 +120,7 @@ public class ConstAssaultOrder : ConstBaseData
 		case 2:
 			// 男性男装or女性女装だけで戦う
 			if(isBattle && GameData.Instance.battleResultData == null ) break;
-			int nGropIndexSex = GameData.Instance.battleResultData.nGroupIndex;
+			int nGropIndexSex = isBattle ? GameData.Instance.battleResultData.nGroupIndex : 0;
 			if(!isBattle){
 				nGropIndexSex = GameWorkData.Instance.dataAssaultEvent.selectFormation;
 				if(nGropIndexSex < 40){
@@ -142,7 +142,7 @@ public class ConstAssaultOrder : ConstBaseData
 		case 3:
 			// 同じ人気の武将で戦え
 			if(isBattle && GameData.Instance.battleResultData == null ) break;
-			int nGroupIndexPower = GameData.Instance.battleResultData.nGroupIndex;
+			int nGroupIndexPower = isBattle ? GameData.Instance.battleResultData.nGroupIndex : 0;
 			if(!isBattle){
 				nGroupIndexPower = GameWorkData.Instance.dataAssaultEvent.selectFormation;
 				if(nGroupIndexPower < 40){
@@ -213,7 +213,7 @@ public class ConstAssaultOrder : ConstBaseData
 		case 11:
 			// 人数制限
 			if(isBattle && GameData.Instance.battleResultData == null ) break;
-			int index = GameData.Instance.battleResultData.nGroupIndex;
+			int index = isBattle ? GameData.Instance.battleResultData.nGroupIndex : 0;
 			if(!isBattle){
 				index = GameWorkData.Instance.dataAssaultEvent.selectFormation;
 				if(index < 40){
