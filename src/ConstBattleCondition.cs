@@ -774,7 +774,7 @@ public class ConstBattleCondition : ConstBaseData
             // Both halves of OR are always evaluated so that each list can be merged; the result
             // is still a logical OR.
             targetResult = ConstData.Instance.battleCondition[ targetParam1 ].isConditionTrueInside( playerData, enemyData, selfData, parentData, targetActor, out targetListA, isNeedTargetList, randVal );
-            targetResult = targetResult || ConstData.Instance.battleCondition[ targetParam2 ].isConditionTrueInside( playerData, enemyData, selfData, parentData, targetActor, out targetListB, isNeedTargetList, randVal );
+            targetResult = targetResult | ConstData.Instance.battleCondition[ targetParam2 ].isConditionTrueInside( playerData, enemyData, selfData, parentData, targetActor, out targetListB, isNeedTargetList, randVal );
 
             if( isNeedTargetList == true )
             {
