@@ -285,7 +285,7 @@ public class ConstDungeonSub : ConstBaseData {
 			return true;
 		}
 		
-		if( eWorldType.ConvAuto() == WorldType.Hell && !this.isExistHell ){
+		if( eWorldType.ConvAuto() == WorldType.Hell && !this.isExistHell && !this.isForceEvent ){
 			return this.isPlayable( eWorldType, true );
 		}
 		
@@ -419,6 +419,9 @@ public class ConstDungeonSub : ConstBaseData {
 	}
 	
 	public bool isDungeonDetail( int nDetailID ){
+		if( this.detailList == null ){
+			return false;
+		}
 		for( int i = 0; i < this.detailList.Length; i++ ){
 			if( this.detailList[i] == nDetailID ){
 				return true;
