@@ -86,6 +86,8 @@ public class ConstPassiveSkill:ConstBaseData
 		{
 			name   = passive.name;
 			explain = passive.explain;
+			rarity = passive.rarity;
+			flag = passive.flag;
 			condition   = new Condition();
 			condition.nID	= passive.condition.nID;
 
