@@ -127,7 +127,7 @@ public class ConstPlayerSkill : ConstBaseData
 				// 条件分岐による行動判定
 				ConstBattleCondition condition = ConstData.Instance.battleCondition[ this.nConditionID ];
 				if( condition != null ){
-					return condition.isConditionTrue( playerData, enemyData, selfData, selfData, null, out targetList, -1 );
+					return condition.isConditionTrue( playerData, enemyData, selfData, selfData, null, out targetList, this.nConditionRand );
 				}
 			}
 			return true;
@@ -261,9 +261,8 @@ public class ConstPlayerSkill : ConstBaseData
 
 					// 特殊効果を取得して、空いている特殊効果枠に設定
 					int nNullNum = 0;
-					// Added effects are written in order from the first free slot onward. Free
-					// slots after a used slot are not tracked, so an effect can overwrite a
-					// non-empty slot that sits between the free ones.
+					// Added effects are written in order from the first free slot onward. Used
+					// slots that sit between the free ones are skipped.
 					int nNullStart = specialEffect.Length;		// 一番最初の空きindex
 					for( int i = 0; i < specialEffect.Length; i++ ){
 						if( specialEffect[i] == ConstSpecialEffect.NULL ){
@@ -291,6 +290,7 @@ public class ConstPlayerSkill : ConstBaseData
 							effect.param2 = nWeaponCombo;
 						}
 
+						while( specialEffect[nNullStart] != null && specialEffect[nNullStart] != ConstSpecialEffect.NULL ) nNullStart++;
 						specialEffect[nNullStart++] = effect;
 					}
 
