@@ -172,6 +172,8 @@ public class ConstSponsorData : ConstBaseData
 			case ConstSponsorData.RewardType.Player:
 				__partnerRewardParam2 = nTempParam2;
 				break;
+			case ConstSponsorData.RewardType.Item:
+				break;
 			default:
 				__partnerRewardParam2 = 0;
 				break;
@@ -260,7 +262,7 @@ public class ConstSponsorData : ConstBaseData
 			// Linear from param1 at level 1 to param1Max at partnerRewardParam1MaxLevel, flat
 			// above it. Example: param1 1, max 3, max level 4, Stone, level 2: 100 + 2 × 1 × 100 /
 			// 3 = 166, shown as "1～2".
-			if(nLevel > partnerRewardParam1MaxLevel)
+			if(nLevel >= partnerRewardParam1MaxLevel)
 			{
 				//最大値に達した
 				return partnerRewardParam1Max * multiply;
