@@ -80,7 +80,7 @@ public class ConstSubClassArray<Type> where Type : ConstSubClass,new()
 						// 要素生成
 						arrayData[nIndex] = null;
 					}
-					subdata.FinishSub();
+					if( subdata != null ) subdata.FinishSub();
 				}
 			}
 			else
@@ -160,7 +160,7 @@ public static class ConstSubClass_Extension {
 						// 要素生成
 						netArray[nIndex] = null;
 					}
-					subdata.FinishSub();
+					if( subdata != null ) subdata.FinishSub();
 				}
 				return netArray;
 			}
