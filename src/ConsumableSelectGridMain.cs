@@ -93,8 +93,9 @@ public class ConsumableSelectGridMain : SelectDlgBase<ConsumableFrame_SS, Consum
         sortSetting.nNarrowType = nNarrowType;
         sortSetting.isReverseSort = isReverseSort;
 
-        // Always saved under the sell key, even in select mode.
-        ClientSettingData.Instance.SetSortSetting (ClientSettingData.E_SORT_KIND.eSellConsumable, sortSetting);
+        // Saved under the key of the current mode.
+        ClientSettingData.E_SORT_KIND eSort = (mode == Mode.SelectConsumable) ? ClientSettingData.E_SORT_KIND.eListConsumable : ClientSettingData.E_SORT_KIND.eSellConsumable;
+        ClientSettingData.Instance.SetSortSetting (eSort, sortSetting);
         ClientSettingData.Instance.Save ();
     }
 
@@ -251,6 +252,9 @@ public class ConsumableSelectGridMain : SelectDlgBase<ConsumableFrame_SS, Consum
         if (sortedItemList.Length < 1) {
             return false;
         }
+        if (nLastIndex >= sortedItemList.Length) {
+            return false;
+        }
         if (sortedItemList[nLastIndex] == null) {
             return false;
         }
@@ -265,6 +269,10 @@ public class ConsumableSelectGridMain : SelectDlgBase<ConsumableFrame_SS, Consum
 
         int nIndex = GetNextIndex (isRight);
         nLastIndex = nIndex;
+        while (sortedItemList[nIndex] == null) {
+            nIndex = GetNextIndex (isRight);
+            nLastIndex = nIndex;
+        }
 
         return sortedItemList[nIndex].consumable;
     }
