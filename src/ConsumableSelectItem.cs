@@ -27,6 +27,7 @@ public class ConsumableSelectItem : SelectDlgItemBase<ConsumableData> {
             objectItemExplain.GetComponent<Renderer> ().enabled = false;
 
         } else {
+            objectIcon.SetActive(true);
             consumableFrameSS = objectIcon.GetComponent<ConsumableFrame_SS> ();
             consumableFrameSS.consumableData = itemData;
             consumableFrameSS.SetNum (0);
