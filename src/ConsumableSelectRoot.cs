@@ -22,6 +22,7 @@ public class ConsumableSelectRoot : KTUIWindowBase
     protected ConsumableData selectedConsumableData; // 選択してるアイテムのデータ
 
     private int nCurrentTab; // 現在表示しているタブ
+    private bool bFavoritesPending; // お気に入りタブの再構築待ち
 
 
     [HideInInspector]
@@ -180,8 +181,9 @@ public class ConsumableSelectRoot : KTUIWindowBase
                     {
                         bUpdateSettings = false;
                         bUpdateFavorites = false;
-                        // Both flags are cleared here, so the next tab opened will not see this
-                        // change.
+                        // Both flags are cleared here, so the Favorites list is marked to be
+                        // rebuilt the next time it is opened.
+                        bFavoritesPending = true;
                         objSelect[nTab].SetSettings();
                         objSelect[nTab].UpdateList();
                     }
@@ -195,8 +197,9 @@ public class ConsumableSelectRoot : KTUIWindowBase
             case "Tab_Favorites":
                 if (objSelect[nTab].mode == ConsumableSelectMain.Mode.SelectFavorites)
                 {
-                    if (bUpdateSettings == true || bUpdateFavorites == true)
+                    if (bUpdateSettings == true || bUpdateFavorites == true || bFavoritesPending == true)
                     {
+                        bFavoritesPending = false;
                         bUpdateSettings = false;
                         bUpdateFavorites = false;
                         objSelect[nTab].SetSettings();
