@@ -340,8 +340,8 @@ public class DungeonConditionDetail : KTUIWindowBase
         // クライアントバージョンチェック
         if (target.nClientVersion <= NetConf.Instance.VERSION)
         {
-            // eWorldType is not passed on, so CreateMessage uses its Auto default.
-            CreateMessage(target);
+            // eWorldType is passed on to CreateMessage.
+            CreateMessage(target, eWorldType);
 
             // The suffix is added only when something was listed, so an empty list yields an empty
             // explanation.
@@ -363,8 +363,8 @@ public class DungeonConditionDetail : KTUIWindowBase
     */
     public void UpdateMessage(ConstDungeonSub target, WorldType eWorldType = WorldType.Auto)
     {
-        // As with categories, eWorldType is not forwarded and CreateMessage runs with Auto.
-        CreateMessage(target);
+        // As with categories, eWorldType is forwarded to CreateMessage.
+        CreateMessage(target, eWorldType);
 
         if (szExplain.Length > 0) {
             //別世界対応
@@ -427,7 +427,7 @@ public class DungeonConditionDetail : KTUIWindowBase
             return;
         }
 
-        CreateMessage(target);
+        CreateMessage(target, eWorldType);
 
         // With no detail condition and the parent sub itself locked, the sub's explanation is
         // shown instead and this method stops here.
