@@ -99,9 +99,9 @@ public class DungeonEventData : SavedBaseData
 			if (data.limitEventData == null) { continue; }
 			if (data.limitEventData.nKind != (int)type) { continue; }
 
-			// Skips entries that have ended and, as coded, those for which IsStart() reports true.
+			// Skips entries that have ended or have not yet started.
 			if (data.dtEndDate.IsEnd()) { continue; }
-			if (data.dtEndDate.IsStart()) { continue; }
+			if (!data.dtStartDate.IsStart()) { continue; }
 			
 			// Entries whose percent would have no effect for this kind are skipped; the first
 			// remaining match wins.
