@@ -291,7 +291,7 @@ public class DungeonSelectMain : CameraBase
     
     public void OnPushButton( string name )
 	{	
-		if( name == "Back" )
+		if( name == "Back" || name == "CancelDungeonSelect" )
 		{
 			// Back steps one screen up. From category select, it leaves the scene.
 			switch( state )
