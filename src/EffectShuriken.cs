@@ -56,7 +56,7 @@ public class EffectShuriken : AnimationBase
 				m_cParticles[i].startSize *= transform.localScale.x;
 				m_cParticles[i].startSpeed *= transform.localScale.x;
 				m_cParticles[i].emissionRate *= transform.localScale.x;
-				m_cParticles[i].startRotation += transform.eulerAngles.z;
+				m_cParticles[i].startRotation += transform.eulerAngles.z * Mathf.Deg2Rad;
 
 				if( m_cParticles[i].gameObject != null )
 				{
