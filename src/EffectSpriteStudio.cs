@@ -985,6 +985,9 @@ public class EffectSpriteStudio : AnimationBase
 					}
 				}
 
+                if (obj == null) {
+                    continue;
+                }
                 GameObject shurikenObj = AppendObject(new AddObject(replace.replace, obj));
                 if (replace is ReplaceShuriken) {
                     ReplaceShuriken rs = (replace as ReplaceShuriken);
