@@ -114,6 +114,7 @@ public class EmergencyReport : ExMonoBehaviour
 			GameObject playerName = this.gameObject.FindFromNameInChildWithCache("PlayerName", ref objPlayerName);
 			playerName.ChangeText(ConstData.Instance.playerData[dropPlayerId].name);
 		}
+		if (dropPlayerId > 0)
 		{
 			this.gameObject.FindFromNameInChildWithCache("PlayerFace1", ref aObjPlayerFace[0]);
 			PlayerFace comp = aObjPlayerFace[0].GetComponent<PlayerFace>();	
