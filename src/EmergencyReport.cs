@@ -68,6 +68,7 @@ public class EmergencyReport : ExMonoBehaviour
 					nextLevelClearCount = ConstData.Instance.emergencyReportLevel[i].nNeedClearCount;
 					break;
 				}
+				currentLevel = i;
 			}
 		}
 		

@@ -14,6 +14,7 @@ public class EmergencyReportEnd : ExMonoBehaviour
 	private GameObject objEmergencyReportRewardReceiveUI = null;
 
 	private bool isEndReward = false;
+	private bool isReceiveSuccess = false;
 
 	public GameObject objectReciever { get; set; }
 
@@ -40,7 +41,7 @@ public class EmergencyReportEnd : ExMonoBehaviour
 		int nNeedCount = 0;
 		// Finds the reached level: the first entry whose required clear count exceeds
 		// TotalClearCount, minus one. A zero requirement past index 0 marks the end of the table.
-		// If the loop never breaks, nLevel stays 0 and nNeedCount stays 0.
+		// If the loop never breaks, nLevel ends at the last row and nNeedCount stays 0.
 		for (int lp = 0; lp < ConstData.Instance.emergencyReportLevel.Length; ++lp)
 		{
 			if (ConstData.Instance.emergencyReportLevel[lp] != null)
@@ -59,6 +60,7 @@ public class EmergencyReportEnd : ExMonoBehaviour
 					nNeedCount = ConstData.Instance.emergencyReportLevel[lp].nNeedClearCount;
 					break;
 				}
+				nLevel = lp;
 			}
 		}
 		gameObject.FindFromNameInChild("RewardLevel_Param").ChangeText(nLevel.ToString());
@@ -124,10 +126,11 @@ public class EmergencyReportEnd : ExMonoBehaviour
 	}
 	/// <summary>
 	/// Claims the reward for the current report ID. On failure it shows an error popup and returns
-	/// without touching GameData; the caller still goes on afterwards.
+	/// without touching GameData; the caller checks isReceiveSuccess afterwards.
 	/// </summary>
 	IEnumerator ReceiveEmergencyReportReward()
 	{
+		isReceiveSuccess = false;
 		AsyncProcess pkAsyncProcess = null;
 		pkAsyncProcess = new AsyncProcess(new AsyncProcess_Network<NetworkSendData_ReceiveEmergencyReportReward, NetworkRecieveData_ReceiveEmergencyReportReward>(
 			new NetworkSendData_ReceiveEmergencyReportReward(GameData.Instance.emergencyReportData.ID)
@@ -148,6 +151,7 @@ public class EmergencyReportEnd : ExMonoBehaviour
 		// Server data is merged into GameData here; the receive screen built next reads
 		// emergencyReportRewardReportData from it.
 		GameData.Instance.RecieveData(pkResult.recieveData.gd);
+		isReceiveSuccess = true;
 	}
 
 	/// <summary>
@@ -175,6 +179,7 @@ public class EmergencyReportEnd : ExMonoBehaviour
 					nLevel = lp - 1;	// 配列添字からレベルにする
 					break;
 				}
+				nLevel = lp;
 			}
 		}
 
@@ -261,7 +266,8 @@ public class EmergencyReportEnd : ExMonoBehaviour
 				// 報酬をサーバーに送る
 				yield return StartCoroutine(ReceiveEmergencyReportReward());
 
-				OnStartButtonNext();
+				if (isReceiveSuccess)
+					OnStartButtonNext();
 			}
 		}
 		else if (name == "Back")

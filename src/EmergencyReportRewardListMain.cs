@@ -150,6 +150,7 @@ public class EmergencyReportRewardListMain : SelectDlgBase<EmergencyReportReward
                                 currentLevel = i - 1;
                                 break;
                             }
+                            currentLevel = i;
                         }
                     }
                     if (emergencyReportReward.nLevel > currentLevel)
