@@ -119,11 +119,12 @@ public class EmergencyReportRewardListItem : SelectDlgItemBase<ConstEmergencyRep
 						currentLevel = i - 1;
 						break;
 					}
+					currentLevel = i;
 				}
 			}	
 			
-			// Rows only ever turn grey and are never set back, so a reused row keeps its grey
-			// after it is given an unlocked reward.
+			// Rows turn grey for locked rewards and are set back for unlocked ones, so a reused
+			// row shows the state of its current reward.
 			if(itemData.nLevel > currentLevel)
 			{
 				objectItemName.SetObjectColor(Color.gray);
@@ -131,6 +132,14 @@ public class EmergencyReportRewardListItem : SelectDlgItemBase<ConstEmergencyRep
 				objectItemLevel.SetObjectColor(Color.gray);
 				objectItemLevel_Param.SetObjectColor(Color.gray);
 				objectItemDiscoverFlag.SetObjectColor(Color.gray);
+			}
+			else
+			{
+				objectItemName.SetObjectColor(Color.white);
+				objectItemNum.SetObjectColor(Color.white);
+				objectItemLevel.SetObjectColor(Color.white);
+				objectItemLevel_Param.SetObjectColor(Color.white);
+				objectItemDiscoverFlag.SetObjectColor(Color.white);
 			}
 		}
 	}
