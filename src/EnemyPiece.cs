@@ -622,7 +622,8 @@ public class EnemyPiece : AnimationCombineChild
 					BattleMain.Instance.OnEnemyResurrect();
 
 					// 当たり判定を戻す.
-					this.gameObject.GetComponent<MouseCollider>().enabled = true;
+					MouseCollider mouseCollider = this.gameObject.GetComponent<MouseCollider>();
+					if ( mouseCollider != null ) { mouseCollider.enabled = true; }
 				}else{
 					script.ForceFinish();
 				}
