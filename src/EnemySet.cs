@@ -96,7 +96,7 @@ public class EnemySet : CameraBase
 		if(work != null){
 			// The background is moved under the enemy parent before base.OnStart, so zoom and
 			// shake applied to that parent also carry it.
-			objScreen.transform.parent = objEnemyParent.transform;
+			work.transform.parent = objEnemyParent.transform;
 		}
 		base.OnStart();
 
@@ -309,12 +309,14 @@ public class EnemySet : CameraBase
 		int allEnemies = 0;
 		int allBosses = 0;
 		int allTrashes = 0;
+		int[] enemySlot = new int[BattleData.Instance.enemyData.Length];
 		for( i=0; i<BattleData.Instance.enemyData.Length; i++ ) {
 			if( BattleData.Instance.enemyData[i] != null && BattleData.Instance.enemyData[i].isValid() ) {
 				AddEnemy(i);
 				// nLineOrg is used directly as an index into a 3-slot array, so it must map to
 				// 0..2.
 				nLineEnemyNum[(int)BattleData.Instance.enemyData[i].nLineOrg]++;
+				enemySlot[allEnemies] = i;
 				allEnemies++;
 				if(BattleData.Instance.enemyData[i].isBoss) {
 					allBosses++;
@@ -354,18 +356,19 @@ public class EnemySet : CameraBase
 				appears = new AnimationEnemyAppear[allEnemies];
 				//	登場アニメーション
 				for( i=0; i<allEnemies; i++ ) {
-					appears[i] = objEnemy[i].FindFromNameInChild("EnemyMesh", int.MaxValue).AddComponent<AnimationEnemyAppear>();
-					appears[i].enemyData = enemyScript[i].enemyData;
-					appears[i].enemyPiece = enemyScript[i];
-					enemyScript[i].enemyData.isAppear = false;
+					int s = enemySlot[i];
+					appears[i] = objEnemy[s].FindFromNameInChild("EnemyMesh", int.MaxValue).AddComponent<AnimationEnemyAppear>();
+					appears[i].enemyData = enemyScript[s].enemyData;
+					appears[i].enemyPiece = enemyScript[s];
+					enemyScript[s].enemyData.isAppear = false;
 					appears[i].animationTime = enemyAppearAnimationTime;
 					if(allBosses == 0) {
 						// With no bosses, each enemy's delay is its slot counted across rows front
 						// to back (row start from nLineEnemyNumSum plus nHorizon) times the pitch,
 						// after a 0.5s lead-in.
-						appears[i].fTimeOffset = appear_pitch * (enemyScript[i].enemyData.nHorizon + nLineEnemyNumSum[(int)enemyScript[i].enemyData.nLineOrg]) + 0.5f + 0.01f;
+						appears[i].fTimeOffset = appear_pitch * (enemyScript[s].enemyData.nHorizon + nLineEnemyNumSum[(int)enemyScript[s].enemyData.nLineOrg]) + 0.5f + 0.01f;
 					} else {
-						if(enemyScript[i].enemyData.isBoss) {
+						if(enemyScript[s].enemyData.isBoss) {
 							// Bosses enter one second apart in array order, and appear_end tracks
 							// when the last boss entrance finishes.
 							appears[i].fTimeOffset = (cntBoss) * 1f + 0.01f;
@@ -381,7 +384,7 @@ public class EnemySet : CameraBase
 
 					EnemyHPBar	hpBar;
 
-					hpBar = objEnemy[i].GetComponentInChildren< EnemyHPBar >();
+					hpBar = objEnemy[s].GetComponentInChildren< EnemyHPBar >();
 
 					if( hpBar != null ) {
 						hpBar.SetNameEraseTime(7f);
@@ -391,7 +394,7 @@ public class EnemySet : CameraBase
 				// all start together just after the last boss ends.
 				if(allBosses > 0) {
 					for( i=0; i<allEnemies; i++ ) {
-						if( enemyScript[i].enemyData.isBoss == false) {
+						if( enemyScript[enemySlot[i]].enemyData.isBoss == false) {
 							appears[i].fTimeOffset = appear_end + 0.01f;
 						}
 					}
