@@ -150,10 +150,10 @@ public class EnlightenConfirm : ExMonoBehaviour {
 			Int32				nAfterAtk				= battleAfterPlayer.GetAttack(false);
 			Int32				nAfterSpeed				= battleAfterPlayer.GetBattleSpeed(null);
 			// These start as the current slot 3 and 4 skill ids and are replaced only by a
-			// selected skill. Passive[3] and passive[4] are read without a null check here, unlike
-			// the display branch above.
-			Int32				nBeforePassiveId		= basePlayer.passive[3].id;
-			Int32				nBeforePassiveId2		= basePlayer.passive[4].id;
+			// selected skill. An empty passive[3] or passive[4] counts as id 0, as in the display
+			// branch above.
+			Int32				nBeforePassiveId		= basePlayer.passive[3] != null ? basePlayer.passive[3].id : 0;
+			Int32				nBeforePassiveId2		= basePlayer.passive[4] != null ? basePlayer.passive[4].id : 0;
 
 			// このカードの新しい覚醒値情報
 			Dictionary<Int32, EnlightenMaterialData> dicPlayerData = EnlightenFunc.GetNewPassiveSkillsList(basePlayer, materialPlayers);
@@ -240,7 +240,7 @@ public class EnlightenConfirm : ExMonoBehaviour {
 
 			// A skill slot counts as changed when its id differs from the current one. Unlike the
 			// stats, any change is highlighted, not only an increase.
-			if (nBeforePassiveId != basePlayer.passive[3].id)
+			if (nBeforePassiveId != (basePlayer.passive[3] != null ? basePlayer.passive[3].id : 0))
 			{
 				GameObjectExtension.SetObjectColor(GameObjectExtension.FindFromNameInChild(this.gameObject, "Param_SkillAfter"), GameColor.PlusValue);
 			}
@@ -249,7 +249,7 @@ public class EnlightenConfirm : ExMonoBehaviour {
 				GameObjectExtension.SetObjectColor(GameObjectExtension.FindFromNameInChild(this.gameObject, "Param_SkillAfter"), GameColor.NormalText);
 			}
 
-			if (nBeforePassiveId2 != basePlayer.passive[4].id)
+			if (nBeforePassiveId2 != (basePlayer.passive[4] != null ? basePlayer.passive[4].id : 0))
 			{
 				GameObjectExtension.SetObjectColor(GameObjectExtension.FindFromNameInChild(this.gameObject, "Param_SkillAfter2"), GameColor.PlusValue);
 			}
