@@ -676,6 +676,7 @@ public class EquipItemData : SavedBaseData
         {
             var data = base.CreateSendData() as NetworkData;
             data.id = nSengokuEquipID;
+            data.lv = nLevel;
             return data;
         }
 
