@@ -16,7 +16,7 @@ public class EventBonusCheck : SelectDlgBase<EventBonusCheckItem, EventBonusChec
     {
         // IDs below the player bonus count map to that list; extra IDs after it hold the
         // group-rank and item rows.
-        if (nID < rankingBonusPlayerList.Length) {
+        if (rankingBonusPlayerList != null && nID < rankingBonusPlayerList.Length) {
             RankingBonusPlayerData data =  rankingBonusPlayerList[nID];
             return new EventBonusCheckItem.ListData((EventBonusCheckItem.E_BONUS_TYPE)data.nTargetType, data.nTargetParam1, data.nTargetParam2, data.nEffectValue);
         }
