@@ -28,6 +28,7 @@ public class ExcursionSubjectSelectItem : SelectDlgItemBase<ExcursionSubjectData
 
 		objProgressText.SetActive(false);
 		objBar.gameObject.SetActive(false);
+		objComplete.SetActive(false);
 
 
 		// "達成"、"受取済"表示
