@@ -320,8 +320,8 @@ public class ExpeditionData : SavedBaseData
 	{
 		for(int i = 0; i < expeditions.Length; i++)
 		{
-			// Slots are not null-checked here, unlike the other loops.
-			if(expeditions[i].nSortID == nSlotID)
+			// Empty slots are skipped, as in the other loops.
+			if(expeditions[i] != null && expeditions[i].nSortID == nSlotID)
 			{
 				expeditions[i].nAdditionalInstructionBonus  = nAdditionalInstructionBonus;
 				expeditions[i].nAdditionalInstructionDiscovery	= nAdditionalInstructionDiscovery;
