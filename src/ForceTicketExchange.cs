@@ -111,9 +111,14 @@ public class ForceTicketExchange : SelectDlgBase<KTUIGiftSelect_Item, KTUIGiftSe
 
     protected override KTUIGiftSelect_Item.ListData GetItemData(int nID)
     {
-        if (menus != null && 0 <= nID && nID < menus.Length && menus[nID].IsAdd())
+        if (menus == null)
         {
-            return menus[nID].ToGiftListData();
+            return null;
+        }
+        ForceEventExchangeData[] aValid = Array.FindAll(menus, x => (x != null && x.IsAdd()));
+        if (0 <= nID && nID < aValid.Length)
+        {
+            return aValid[nID].ToGiftListData();
         }
         return null;
     }
