@@ -114,7 +114,7 @@ public class FriendData : SavedBaseData
         // Field order here is the stored byte layout; reading and writing share this one method,
         // so reordering, adding or removing a field breaks data already saved.
         nLevel = (int)data.RW_MS((uint)nLevel);
-        name = data.RW(name);
+        __name = data.RW(__name);
         user_id = data.RW(user_id);
         // The status is stored as its unsigned numeric value, so existing enum values must keep
         // their numbers.
