@@ -110,6 +110,10 @@ public class FriendSelectItem : SelectDlgItemBase<FriendData>
 			GameObjectExtension.FindFromNameInChildWithCache(base.gameObject, "FriendPoint_Param", ref this.objFriendPointParam, 2147483647);
 			GameObjectExtension.FindFromNameInChildWithCache(base.gameObject, "Base", ref this.objBase, 2147483647);
 			this.objTitleLevel.SetActive(true);
+			this.objFriendPoint.SetActive(true);
+			this.objFriendPointParam.SetActive(true);
+			this.objBase.SetActive(true);
+			this.objectFriendPoint.SetActive(true);
 			this.objectRank.SetActive(true);
 			GameObjectExtension.ChangeText(this.objectRank, base.itemData.nLevel.ToString());
 			// Base friend points: 5 by default, 20 for friends, 0 for computer guests, before any
