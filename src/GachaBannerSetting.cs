@@ -311,7 +311,7 @@ public class GachaBannerSetting : ExMonoBehaviour
 			this.texture.wrapMode = tex.wrapMode;
 			this.texture.filterMode = tex.filterMode;
 		}
-		else if (this.textureSmall == null || this.textureSmall.width != tex.width || this.textureSmall.height != tex.height)
+		else if (bIsSmall && (this.textureSmall == null || this.textureSmall.width != tex.width || this.textureSmall.height != tex.height))
 		{
 			this.textureSmall = new Texture2D(tex.width, tex.height, tex.format, false);
 			this.textureSmall.anisoLevel = tex.anisoLevel;
