@@ -72,6 +72,8 @@ public class GachaStillCreator : ExMonoBehaviour
 
 	private volatile bool isBreakCreate = false;
 
+	private int			createSerial = 0;
+
 	private Camera		cam;
 
 	private RenderTexture		renderTexture;
@@ -165,7 +167,7 @@ public class GachaStillCreator : ExMonoBehaviour
 
 		objEndHour.nValue		=nEndHour;
 		objEndMinute.nValue		=nEndMinute;
-		objEndWeekday.sprite	=(!this.isSmall ? SpriteCorrecter.GetMBannerWeek(( DayOfWeek )(nWeekday)) : SpriteCorrecter.GetSBannerWeek(( DayOfWeek )(nWeekday)));
+		objEndWeekday.sprite	=(!this.isSmall ? SpriteCorrecter.GetMBannerWeek(( DayOfWeek )(nWeekday % 7)) : SpriteCorrecter.GetSBannerWeek(( DayOfWeek )(nWeekday % 7)));
 		// Per-digit step to the left; the large layout uses -0.18 and the small one -0.15.
 		float	kerning			=(!isSmall ? -0.18f : -0.15f);
 
@@ -218,6 +220,7 @@ public class GachaStillCreator : ExMonoBehaviour
 	// スプライトを更新する
 	private IEnumerator UpdateSpriteInside()
 	{
+		int serial	=++createSerial;
 		// ここで入ってフレーム待ちしている間に別のところから入ってくると
 		// 2回目がおかしな結果になる可能性があるので中断する
 		if( isCreatingInside )
@@ -233,7 +236,10 @@ public class GachaStillCreator : ExMonoBehaviour
 		isCreatingInside	=true;
 		yield return StartCoroutine( RenderTexture2Texture2D() );
 
-		isCreating			=false;
+		if( serial == createSerial )
+		{
+			isCreating			=false;
+		}
 	}
 
 	// レンダーテクスチャをテクスチャ2Dに転写する

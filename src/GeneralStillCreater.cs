@@ -80,6 +80,8 @@ public class GeneralStillCreater : ExMonoBehaviour
 
 	private volatile bool isBreakCreate = false;
 
+	private int			createSerial = 0;
+
 	private RenderTexture		renderTexture;
 
 	private Texture2D			texture;
@@ -292,6 +294,7 @@ public class GeneralStillCreater : ExMonoBehaviour
 	// スプライトを更新する
 	private IEnumerator UpdateSpriteInside()
 	{
+		int serial	=++createSerial;
 		// ここで入ってフレーム待ちしている間に別のところから入ってくると
 		// 2回目がおかしな結果になる可能性があるので中断する
 		if( isCreatingInside )
@@ -307,7 +310,10 @@ public class GeneralStillCreater : ExMonoBehaviour
 		isCreatingInside	=true;
 		yield return StartCoroutine( RenderTexture2Texture2D() );
 
-		isCreating			=false;
+		if( serial == createSerial )
+		{
+			isCreating			=false;
+		}
 	}
 
 	// レンダーテクスチャをテクスチャ2Dに転写する

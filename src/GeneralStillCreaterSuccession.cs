@@ -62,6 +62,7 @@ public class GeneralStillCreaterSuccession : ExMonoBehaviour
 
     volatile bool isCreatingInside;
     volatile bool isBreakCreate;
+    int createSerial;
     protected override void OnAwake()
     {
         base.OnAwake();
@@ -328,6 +329,7 @@ public class GeneralStillCreaterSuccession : ExMonoBehaviour
     /// </summary>
     private IEnumerator UpdateSpriteInside()
     {
+        int serial = ++createSerial;
         if (isCreatingInside == true)
         {
             Debug.Log("Break Create " + id);
@@ -342,7 +344,10 @@ public class GeneralStillCreaterSuccession : ExMonoBehaviour
 
         yield return StartCoroutine(RenderTexture2Texture2D());
 
-        isCreating = false;
+        if (serial == createSerial)
+        {
+            isCreating = false;
+        }
     }
 
     IEnumerator RenderTexture2Texture2D()
