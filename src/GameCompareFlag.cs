@@ -214,7 +214,7 @@ public class GameCompareFlag
         }
 
         // 特殊ルール
-        if(ProgressManager.IsTutorialFinished())
+        if(isResult && ProgressManager.IsTutorialFinished())
         {
             // 新規ユーザのかけ放題ガチャ解放アラート
             if(GameWorkData.Instance.specialRule.isShowNewUserKakinItem == true)
