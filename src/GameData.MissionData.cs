@@ -219,6 +219,7 @@ public class MissionDataOne : SavedBaseData
 		if (eType == MissionData.Type.Limited) {
 			if (limited == null) {
 				GameController.Instance.SceneReply_Error_GotoTitle (61, true);
+				return false;
 			}
 
 			// 期間限定ミッションは開始前も見えてはいけない。
