@@ -7,8 +7,8 @@ public class OpponentData : SavedBaseData
 	public string name
 	{
 		get {
-			// With chat restriction on, every name read returns empty, including the one RWInside
-			// and CreateSendData write out.
+			// With chat restriction on, every name read returns empty, including the one
+			// CreateSendData writes out.
 			if ( GameController.Instance.m_isChatRestriction ) {
 				return String.Empty;
 			}
@@ -49,7 +49,7 @@ public class OpponentData : SavedBaseData
 	{
 		// Level is stored as unsigned; a negative level would not round-trip.
 		this.nLevel		= (int)data.RW_MS( (uint)this.nLevel );
-		this.name		= data.RW( this.name );
+		this.__name		= data.RW( this.__name );
 		this.user_id	= data.RW( this.user_id );
 		this.leaderID	= data.RW( this.leaderID );
 		this.leaderLevel= data.RW( this.leaderLevel );
