@@ -682,7 +682,7 @@ public static class GameMath
 				// crossing point lies within the edge.
 				if (sec < 0.0f) {
 					float t = (sq[jj].x - tri[i1].x)/(tri[j].x - tri[i1].x);
-					float n = tri[j].y + (tri[i1].y - tri[j].y) * t;
+					float n = tri[i1].y + (tri[j].y - tri[i1].y) * t;
 					if (n >= sq[0].y && n <= sq[1].y) {
 						// クロス発見
 						return true;
@@ -693,7 +693,7 @@ public static class GameMath
 				sec = (tri[i1].y - sq[jj].y) * (tri[j].y - sq[jj].y);
 				if (sec < 0.0f) {
 					float t = (sq[jj].y - tri[i1].y)/(tri[j].y - tri[i1].y);
-					float n = tri[j].x + (tri[i1].x - tri[j].x) * t;
+					float n = tri[i1].x + (tri[j].x - tri[i1].x) * t;
 					if (n >= sq[0].x && n <= sq[1].x) {
 						// クロス発見
 						return true;
