@@ -1561,9 +1561,8 @@ public partial class GameWorkData
     {
         request.customDone = false;
 
-        // Waits only one frame; a preload still running after that frame is not waited for
-        // further.
-        if (isReadyBattleResourceInsideProgress)
+        // Waits until an earlier preload that is still running has finished.
+        while (isReadyBattleResourceInsideProgress)
         {
             yield return null;
         }
