@@ -145,7 +145,7 @@ public class GeneralPlayerList : SelectDlgBase<SortSettingItem, SortSetting.Item
 		if (!multiSelect)
 		{
 			// Only single-select notifies per tap; multi-select changes are not reported here.
-			selectedIds[0] = item.m_nID;
+			selectedIds = new int[] { item.m_nID };
 			if (objectReciever != null)
 			{
 				objectReciever.SendMessage(methodSelected, item.m_nID, SendMessageOptions.DontRequireReceiver);
