@@ -243,15 +243,16 @@ public class GeneralStillSetting : ExMonoBehaviour
             {
                 lineArray[i] = lineArray[i].Trim();
             }
-            if (lineArray.Length > 0)
+            int parsedValue;
+            if (lineArray.Length > 0 && int.TryParse(lineArray[0], out parsedValue))
             {
-                // A non-numeric field throws from int.Parse and ends the coroutine without
-                // resetting isAutoCreating.
-                id = int.Parse(lineArray[0]);
+                // Lines whose first field is not a number are skipped; other non-numeric
+                // numeric fields fall back to 0.
+                id = parsedValue;
                 levelOverride = 0;
-                if (lineArray.Length > 1)
+                if (lineArray.Length > 1 && int.TryParse(lineArray[1], out parsedValue))
                 {
-                    levelOverride = int.Parse(lineArray[1]);
+                    levelOverride = parsedValue;
                 }
                 attention = string.Empty;
                 if (lineArray.Length > 2)
@@ -269,9 +270,9 @@ public class GeneralStillSetting : ExMonoBehaviour
                     passiveOverride = lineArray[4].Replace("\\n", "\n");
                 }
                 passiveIndex = 0;
-                if (lineArray.Length > 5)
+                if (lineArray.Length > 5 && int.TryParse(lineArray[5], out parsedValue))
                 {
-                    passiveIndex = int.Parse(lineArray[5]);
+                    passiveIndex = parsedValue;
                 }
 
                 // Waits until OnUpdate has taken the settings before asking for a save.
