@@ -296,14 +296,16 @@ public class GeneralStillSettingSuccession : ExMonoBehaviour
             {
                 lineArray[i] = lineArray[i].Trim();
             }
-            if (lineArray.Length > 0)
+            int parsedId;
+            if (lineArray.Length > 0 && int.TryParse(lineArray[0], out parsedId))
             {
-                // A non-numeric field throws from int.Parse and leaves isAutoCreating true.
-                id = int.Parse(lineArray[0]);
+                // A line whose first field is not a number is skipped.
+                id = parsedId;
                 levelOverride = 0;
-                if (lineArray.Length > 1)
+                int parsedLevel;
+                if (lineArray.Length > 1 && int.TryParse(lineArray[1], out parsedLevel))
                 {
-                    levelOverride = int.Parse(lineArray[1]);
+                    levelOverride = parsedLevel;
                 }
                 attention = string.Empty;
                 if (lineArray.Length > 2)
@@ -321,9 +323,10 @@ public class GeneralStillSettingSuccession : ExMonoBehaviour
                     passiveOverride = lineArray[4].Replace("\\n", "\n");
                 }
                 passiveIndex = 0;
-                if (lineArray.Length > 5)
+                int parsedPassive;
+                if (lineArray.Length > 5 && int.TryParse(lineArray[5], out parsedPassive))
                 {
-                    passiveIndex = int.Parse(lineArray[5]);
+                    passiveIndex = parsedPassive;
                 }
 
                 // Waits until OnUpdate has taken the settings before asking for a save.
