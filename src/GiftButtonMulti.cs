@@ -68,6 +68,11 @@ public class GiftButtonMulti : SelectDlgItemBase<GiftData>
 	}
 
 	/// <summary>
+	/// このボタンで新着として記録したプレゼントデータ
+	/// </summary>
+	private GiftData newGiftData;
+
+	/// <summary>
 	/// 表示しているプレゼントデータ
 	/// </summary>
 	public GiftData giftData
@@ -195,17 +200,18 @@ public class GiftButtonMulti : SelectDlgItemBase<GiftData>
 		}
 
 		// A gift counts as new only until its first draw; its ID is then recorded and saved, so it
-		// shows as new once only.
+		// shows as new only in the row that first drew it.
 		if(!LocalNewInfoData.Instance.arGiftIDList.Contains(this.giftData.nID))
 		{
 			// 未読のメールは「New」を表示して履歴に追加しておく
 			this.gameObject.FindFromNameInChildWithCache("New", ref this.objNew).SetActive(true);
 			LocalNewInfoData.Instance.arGiftIDList.Add(this.giftData.nID);
 			LocalNewInfoData.Instance.Save();
+			this.newGiftData = this.giftData;
 		}
 		else
 		{
-			this.gameObject.FindFromNameInChildWithCache("New", ref this.objNew).SetActive(false);
+			this.gameObject.FindFromNameInChildWithCache("New", ref this.objNew).SetActive(this.giftData == this.newGiftData);
 		}
 	}
 
