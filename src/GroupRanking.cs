@@ -112,8 +112,9 @@ public class GroupRankingManager : SavedBaseData
         player_score = param.psc;
         player_group_id = param.pgid;
 
-        // Entries are keyed by their position in the reply. Old keys at or above the new length
-        // are not removed, so a shorter reply leaves stale groups behind. A null rl throws.
+        // Entries are keyed by their position in the reply. The list is cleared first, so no
+        // entries from an earlier reply remain. A null rl throws.
+        ranking_list.Clear();
         for (int i = 0; i < param.rl.Length; i++)
         {
             GroupRankingDataOne data_one = new GroupRankingDataOne();
