@@ -31,7 +31,7 @@ public class HellConditionDetailList : MonoBehaviour
 	
 	public void Start()
 	{
-		if(dungeonList == null)
+		if(dungeonList == null || dungeonList.Length == 0)
 			return;
 
 		currDetail = CreateDetail(activeIndex);
