@@ -47,5 +47,9 @@ public class HomeAssaultEventDifficultySelectItem : SelectDlgItemBase<ConstAssau
 			objRate.SetActive( true );
             objRate.ChangeText( string.Format("ドロップ率{0:F1}倍".Localize(), itemData.nDropModifier / 100.0f) );
 		}
+		else
+		{
+			objRate.SetActive( false );
+		}
 	}
 }
