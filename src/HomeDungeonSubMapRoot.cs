@@ -1013,8 +1013,7 @@ public class HomeDungeonSubMapRoot : HomeUIRoot
            StringExtension.Localize("出撃するエリアを地図から選択してください。");
 
         // 共闘のボスが出現している場合、
-        if (GameWorkData.Instance.dataCoopEvent.cGroupData[0] != null &&
-            GameWorkData.Instance.dataCoopEvent.cGroupData[0].bBoss == true)
+        if (IsCoopEventBoss())
         {
             strMessage = StringExtension.Localize("超級幽魔が出現中です。出撃するエリアを選択してください。");
         }
