@@ -127,6 +127,7 @@ public class HomeDungeonSubMap_Map : HomeUI_BaseParts<HomeDungeonSubMapRoot> {
 			ResourceManager<Texture2D, Sprite>.ResourceReadAsync rra = DungeonMapReader.Instance.Get(this.rootScript.category.nMapStillID);
 			if (rra.isFinish) {
 				noiseScript.sprite = rra.resource;
+				rectSprite = noiseScript.sprite.textureRect;
 				m_isRead = true;
 				AddMapPoint();
 			}
