@@ -384,6 +384,7 @@ public class HomeEventBunner : ExMonoBehaviour
 	{
 		if (bunnnerInfo == null || bunnnerInfo[0] == null || bunnnerInfo[1] == null)
 		{
+			isFlick = false;
 			return;
 		}
 
@@ -446,6 +447,7 @@ public class HomeEventBunner : ExMonoBehaviour
 	{
 		if (bunnnerInfo == null || bunnnerInfo[0] == null || bunnnerInfo[1] == null)
 		{
+			isCounterFlick = false;
 			return;
 		}
 
