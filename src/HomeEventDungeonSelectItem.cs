@@ -33,6 +33,10 @@ public class HomeEventDungeonSelectItem : SelectDlgItemBase<EventDungeonDataOne>
 	private int nTimePrev = int.MinValue;
 
 	void Update() {
+		// The no-data placeholder row has no itemData.
+		if(itemData == null) {
+			return;
+		}
 		if(objRemainTime != null) {
 			int nRemainMinutes;
             float nRemainSec = itemData.remainTime;
@@ -161,9 +165,8 @@ public class HomeEventDungeonSelectItem : SelectDlgItemBase<EventDungeonDataOne>
 			}
 		}
 
-			// itemData is read here without a null check, although the branch above allows it to
-			// be null.
-			if (itemData.dungeonType == EventDungeonDataOne.DungeonType.Daily)
+			// itemData may be null here, as the branch above allows it to be.
+			if (itemData != null && itemData.dungeonType == EventDungeonDataOne.DungeonType.Daily)
 			{
 					if (GameData.Instance.selfData.nDailyDungeonClear > 0)
 					{
@@ -183,7 +186,7 @@ public class HomeEventDungeonSelectItem : SelectDlgItemBase<EventDungeonDataOne>
 			}
 
 		//ここから
-		ConstDungeonEvent data = itemData.nEventID < ConstData.Instance.dungeonEvent.Length
+		ConstDungeonEvent data = itemData != null && itemData.nEventID < ConstData.Instance.dungeonEvent.Length
 			? ConstData.Instance.dungeonEvent[itemData.nEventID]
 				: null;
 		if (data != null) {
