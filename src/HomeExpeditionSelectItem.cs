@@ -163,12 +163,22 @@ public class HomeExpeditionSelectItem : SelectDlgItemBase<ExpeditionDataOne>
 			}
 		}
 		
-		// A row with no bonus never activates the group and never resizes.
+		// A row with no bonus hides the group and restores the default banner size.
 		if ( bVisibleBonus2 )
 		{
 			objTextBonus2.ChangeText( valueBonus2 );
 			objTextBonus2Group.SetActive( true );
 			UpdateBannerBounds();
+		}
+		else
+		{
+			objTextBonus2.ChangeText( string.Empty );
+			objTextBonus2Group.SetActive( false );
+			KTUIBoundObject defaultBounds = this.gameObject.GetComponent<KTUIBoundObject> ();
+			if (defaultBounds) {
+				defaultBounds.bound.height = fDefaultBoundHeight;
+				defaultBounds.bound.y = fDefaultBoundY;
+			}
 		}
 		//適性ボーナス
 		string		szBonus = string.Empty;
@@ -207,6 +217,14 @@ public class HomeExpeditionSelectItem : SelectDlgItemBase<ExpeditionDataOne>
 		
 		objTextBlock.ChangeText( "ブロック".Localize() + itemData.szBlock );
 		string		szRule = string.Empty;
+		if ( objRuleImages != null )
+		{
+			foreach ( GameObject objRuleImage in objRuleImages )
+			{
+				if ( objRuleImage != null )
+					objRuleImage.SetActive( false );
+			}
+		}
 		
 		if ( itemData.nReservedSpecialDungeonRule > 0 )
 		{
