@@ -448,6 +448,7 @@ public partial class HomeMain : CameraBase
 	public void OnCancelAssaultEventLevel()
 	{
 		GameWorkData.Instance.dataAssaultEvent.selectedData = null;
+		GameWorkData.Instance.dataAssaultEvent.selectedFloor = 0;
 		CreateAssaultEventSelectUI( false );
 	}
 
