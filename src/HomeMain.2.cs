@@ -642,7 +642,7 @@ public partial class HomeMain : CameraBase
 			else
 			{
 				// 連合軍戦闘戻り
-				if ( GameWorkData.Instance.dataCoopEvent.isValid() && GameWorkData.Instance.dataCoopEvent.bTempSelectBossStage == true ) {
+				if ( GameWorkData.Instance.dataCoopEvent.isValid() && GameWorkData.Instance.dataCoopEvent.bTempSelectBossStage == true && cSelectedEvent != null ) {
 					if ( cSelectedEvent.dungeonType == EventDungeonDataOne.DungeonType.CoopEvent || ( nSelectedEventID > 0 && cSelectedEvent.nEventID == GameWorkData.Instance.dataCoopEvent.nDungeonEventID ) ) {
 						OnEnterCoopEventBattle( false );
 					} else {

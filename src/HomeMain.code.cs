@@ -764,6 +764,7 @@ public partial class HomeMain : CameraBase {
 		}
 		else if(GameWorkData.Instance.dataCoopEvent.isValid() == true
 				&& GameWorkData.Instance.dataCoopEvent.bTempSelectBossStage == true
+				&& cSelectedEvent != null
 				&& (cSelectedEvent.dungeonType == EventDungeonDataOne.DungeonType.CoopEvent || 0 < nSelectedEventID && cSelectedEvent.nEventID == GameWorkData.Instance.dataCoopEvent.nDungeonEventID)) {
 			
 			OnEnterCoopEventBattle(false);	// NPCマルチイベントステージ✩遷移
