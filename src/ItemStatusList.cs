@@ -127,10 +127,15 @@ public class ItemStatusList
 		{
 			return;
 		}
+		// Swiping right steps back and left steps forward, wrapping at both ends.
+		int nextIndex = ((!isRight) ? this.GetRightIndex() : this.GetLeftIndex());
+		if (this.itemList[nextIndex].GetItemType() == JointItemData.ItemType.None)
+		{
+			return;
+		}
 		this.itemStatus.SetMoveDestination((!isRight) ? (-this.displacement) : this.displacement);
 		UnityEngine.Object.Destroy(this.itemStatus.GetComponent<KTUIMostTopWindow>());
-		// Swiping right steps back and left steps forward, wrapping at both ends.
-		this.activeIndex = ((!isRight) ? this.GetRightIndex() : this.GetLeftIndex());
+		this.activeIndex = nextIndex;
 		this.itemStatus = this.CreateItemStatus(this.activeIndex, true, this.isHave);
 		this.itemStatus.parentList = this;
 		this.itemStatus.noFade = true;
