@@ -59,6 +59,7 @@ public class JewelPlayerListItem : SelectDlgItemBase<KTUIGiftSelect_Item.ListDat
 	{
 		// The frame is updated only if it already exists. Otherwise it is created lazily when the
 		// item becomes visible.
+		_playerData = null;
 		UpdatePlayerFrameSort();
 	}
 
