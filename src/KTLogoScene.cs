@@ -32,7 +32,9 @@ public class KTLogoScene : MonoBehaviour {
         // delay has passed.
         asyncMainScene.allowSceneActivation = false;
 
-        yield return asyncMainScene;
+        while( asyncMainScene.progress < 0.9f ) {
+            yield return null;
+        }
 
 
 		float fWaitTime = 2.0f - ( Time.time - fNowTime );	//２秒待つ

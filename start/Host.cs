@@ -73,7 +73,7 @@ namespace Start
 			EngineHost.RegisterScene("GameDataLoad", GameDataLoad);
 			EngineHost.RegisterScene("LoginBonus", LoginBonus);
 			EngineHost.RegisterScene("Home", Home);
-			// The first scene is the notice: KTLogoScene waits on a load held back from activating, which never ends.
+			// The first scene is the notice, which loads MainScene itself.
 			EngineHost.LoadFirstScene("GameNotice");
 			var player = new Player();
 			while (Time.time < timeoutSeconds)
