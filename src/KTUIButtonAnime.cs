@@ -40,8 +40,8 @@ public class KTUIButtonAnime : MonoBehaviour
 		fTime += Time.deltaTime;
 		switch(type){
 		case Type.Light:		UpdateLight();			break;
-		// Both has no case here, so an object set to it stays in the transparent state set in
-		// Awake.
+		// Both runs the Light and FlashOver updates in turn.
+		case Type.Both:			UpdateLight();	UpdateFlashOver();	break;
 		case Type.FlashOver:	UpdateFlashOver();		break;
 		}
 	}
