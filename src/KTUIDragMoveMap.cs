@@ -116,13 +116,13 @@ public partial class KTUIDragMoveMap : ExMonoBehaviour
 
         // m_fScaleV is a per-second zoom factor; raising it to 1/(1+5dt) each frame pulls it
         // toward 1, easing the zoom to rest.
-        if (this.m_isAutoScale || this.m_isRequestScroll)
+        if (this.m_isAutoScale || this.m_isRequestScale)
         {
             this.m_fScaleV = Mathf.Pow(this.m_fScaleV, 1f / (1.0f + Time.deltaTime * 5f));
 
             this.ProcessScale();
         }
-        if (this.m_isAutoScroll || this.m_isRequestScale)
+        if (this.m_isAutoScroll || this.m_isRequestScroll)
         {
             // 0.0001^dt keeps the decay frame-rate independent: velocity falls to 1/10000 of its
             // value per second.
