@@ -710,7 +710,7 @@ public void UpdateMesh(bool isFixedSave=false,bool isInOnValidate=false)
                             u3 = (x1 / (cFontTextureScale.x * 0.01f)) + cFontTextureOffset.x;
                             // When IsGlobalFontTexture is set, the overlay texture is mapped in
                             // mesh space across the whole string instead of per glyph.
-                            u4 = (x2 / (cFontTextureScale.x * 0.01f)) + cFontTextureOffset.y;
+                            u4 = (x2 / (cFontTextureScale.x * 0.01f)) + cFontTextureOffset.x;
                         }
                         else
                         {
@@ -737,12 +737,12 @@ public void UpdateMesh(bool isFixedSave=false,bool isInOnValidate=false)
                     if (cFontTextureScale.y > 0.001f)
                     {
                         v3 = 1.0f - c.yOffset / cFontTextureScale.y - cFontTextureOffset.y;
-                        v4 = v3 - c.height / cFontTextureScale.y - cFontTextureOffset.y;
+                        v4 = v3 - c.height / cFontTextureScale.y;
                     }
                     else
                     {
                         v3 = 1.0f - c.yOffset / 36.00f - cFontTextureOffset.y;
-                        v4 = v3 - c.height / 36.00f - cFontTextureOffset.y;
+                        v4 = v3 - c.height / 36.00f;
                     }
 
                     // Two triangles per quad, in the order 0,1,2 and 2,1,3, to match the vertex
