@@ -92,7 +92,7 @@ public class KTUIDrawWindow : ExMonoBehaviour
             CreateMesh();
             sizePrev = size;
         }
-        else if (GetComponent<Renderer>().isVisible == true)
+        else if (sprite != null && GetComponent<Renderer>().isVisible == true)
         {
             mpb.Clear();
             mpb.SetTexture("_MainTex", sprite.texture);
