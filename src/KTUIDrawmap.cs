@@ -97,7 +97,10 @@ public partial class KTUIDrawmap : ExMonoBehaviour
 		
 		// The mesh is rebuilt every frame so a texture assigned or cleared at run time shows up.
 		CreateMesh();
-		UpdateMesh();
+		if( texture != null )
+		{
+			UpdateMesh();
+		}
 		UpdateRendererState();
 	}
 
@@ -285,6 +288,8 @@ public partial class KTUIDrawmap : ExMonoBehaviour
 		// zoom, divided out by deltaTime.
 		m_fScaleV = Mathf.Pow( Mathf.Pow( 1.5f, fMove ), 1.0f / Time.deltaTime );
 		m_cScaleCenter	= center;
+		ProcessScale();
+		m_isAutoScale	= false;
 	}
 
 	private void EndScale()
