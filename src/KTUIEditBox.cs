@@ -302,7 +302,7 @@ public class KTUIEditBox : ExMonoBehaviour
 			if ( keyboard != null && keyboard.active ){
 				return;
 			}
-			if ( keyboard == null ){
+			if ( keyboard == null || !keyboard.active ){
 				TouchScreenKeyboardType type = TouchScreenKeyboardType.Default;
 				if ( IsNumberOnly ){
 					type = TouchScreenKeyboardType.NumberPad;
