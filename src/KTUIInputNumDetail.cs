@@ -218,7 +218,7 @@ public class KTUIInputNumDetail : KTUIWindowBase
 			{
 				recieveObject.SendMessage(cancelMethod, new Result(0, false), SendMessageOptions.DontRequireReceiver);
 			}
-			if (resultReciever != null)
+			if (resultReciever != null && !isSendMessage)
 			{
 				// On cancel nNum is left as it was; callers should check isDecide.
 				resultReciever.isDecide = false;
