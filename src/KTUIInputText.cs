@@ -138,7 +138,7 @@ public class KTUIInputText : KTUIWindowBase
                         SendMessageOptions.DontRequireReceiver);
             }
 
-            if (resultReciever != null)
+            if (resultReciever != null && isSendMessage == false)
             {
                 resultReciever.isDecide = false;
                 resultReciever.isSelect = true;
