@@ -377,11 +377,11 @@ public class KTUIList : ExMonoBehaviour
 		if(cameraParent != null) {
 			if(drawRect.xMin < cameraParent.rect.xMin) {
 				drawRect.width -= (cameraParent.rect.xMin - drawRect.xMin);
-				drawRect.xMin = cameraParent.rect.xMin;
+				drawRect.x = cameraParent.rect.xMin;
 			}
 			if(drawRect.yMin < cameraParent.rect.yMin) {
 				drawRect.height -= (cameraParent.rect.yMin - drawRect.yMin);
-				drawRect.yMin = cameraParent.rect.yMin;
+				drawRect.y = cameraParent.rect.yMin;
 			}
 			if(drawRect.xMax > cameraParent.rect.xMax) {
 				drawRect.width -= (drawRect.xMax - cameraParent.rect.xMax);
