@@ -46,6 +46,7 @@ public class KTUIListBox : ExMonoBehaviour
 	
 	/// <summary>すべてのオブジェクトを含んだBounds</summary>
 	Bounds boundsItems;
+	float rowBaseY = 0f;	//現在の行の配置基準
 
 	[HideInInspector]
 	public Vector2 viewportOffsetPos = Vector2.zero;
@@ -494,9 +495,10 @@ public class KTUIListBox : ExMonoBehaviour
 				// they land at -25% and +25% of that width.
 				x = (range.width - 0.24f)*(((float)nLine+0.5f)/(float)nLineItems - 0.5f);
 			}
-			// Stacks under the lowest existing item. boundsItems is refreshed only when a line
-			// fills (see below), so every item of one line gets the same y.
-			y = boundsItems.min.y - (r.yMax + itemSpace);
+			// Stacks under the lowest existing item. The base is taken from boundsItems when a line
+			// starts, so every item of one line gets the same y.
+			if(nLine == 0) rowBaseY = boundsItems.min.y;
+			y = rowBaseY - (r.yMax + itemSpace);
 		}
 		else
 		{

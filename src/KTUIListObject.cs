@@ -32,6 +32,7 @@ public class KTUIListObject : ExMonoBehaviour {
 
 	private GameObject objectDrag = null;				//ドラッグ移動オブジェクト
 	private Bounds boundsItems = new Bounds();			//アイテム配置領域
+	private float rowBaseY = 0f;						//現在の行の配置基準
 	private Bounds boundsMove = new Bounds();			//移動限界領域
 	/// <summary>
 	/// A margin kept between the item bounds and the edges of range when the move limits are
@@ -365,9 +366,10 @@ public class KTUIListObject : ExMonoBehaviour {
 			// and width 300 give columns at x -100, 0 and 100.
 			int line = nItems % lineItems;
 			x = range.width * ((line + 0.5f)/ (float)lineItems - 0.5f);
-			// Places the item's top below the lowest existing bound plus itemSpace. boundsItems is
-			// only refreshed when a row fills, so items in the same row share this y.
-			y = boundsItems.min.y - (rect.yMax + itemSpace);
+			// Places the item's top below the lowest existing bound plus itemSpace. The base is
+			// taken from boundsItems when a row starts, so items in the same row share this y.
+			if(line == 0) rowBaseY = boundsItems.min.y;
+			y = rowBaseY - (rect.yMax + itemSpace);
 		}else{
 			int line = nItems % lineItems;
 			y = range.height * ((line + 0.5f)/ (float)lineItems - 0.5f);
@@ -463,6 +465,7 @@ public class KTUIListObject : ExMonoBehaviour {
 		objectDrag.EnableCameraAll(false);
 		objectDrag.EnableRendererChildAll(false);
 		GameObject.Destroy(objectDrag);
+		boundsItems = new Bounds();
 		// CreateObjectDrag sets isUpdateListItem, so the bounds are rebuilt on the next update.
 		CreateObjectDrag();
 		nItems = 0;
