@@ -217,7 +217,7 @@ public class KTUIListBox : ExMonoBehaviour
 		viewportLayerID = nID;
 		objectViewport.layer = (int)nID;
 		cameraViewport.cullingMask = 1 << (int)nID;
-		objectDrag.layer = (int)nID;
+		objectDrag.SetLayerChildAll(objectViewport);
 	}
 	
 	/// <summary>objectDragを指定量スクロールさせる</summary>

@@ -220,7 +220,7 @@ public class KTUIScrollView : ExMonoBehaviour
 		this.objectViewport.layer = (int)nID;
 		// The viewport camera then draws only the new layer.
 		this.cameraViewport.cullingMask = 1 << (int)nID;
-		this.objectDrag.layer = (int)nID;
+		this.objectDrag.SetLayerChildAll(this.objectViewport, 0);
 	}
 
 	// ---------------------------------------
