@@ -4,7 +4,7 @@ using UnityEngine;
 public class KTUISetChildColor : MonoBehaviour {
 
     //色変更フラグ
-    private bool isColorChange = false;
+    private bool isColorChange = true;
 
     [SerializeField]
     private Color __color = Color.white;
