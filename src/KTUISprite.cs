@@ -35,6 +35,11 @@ public class KTUISprite : MonoBehaviour {
 		UpdateRendererState();
 	}
 
+	void OnDestroy()
+	{
+		OnDestroyCalled();
+	}
+
 	void OnDestroyCalled()
 	{
 		// Detach the mesh first so the filter never holds a destroyed mesh.
