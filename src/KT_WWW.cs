@@ -313,6 +313,10 @@ public class KT_WWW
 						break;
 					}
 				} else if (m_isTimeout) {
+					nRetry--;
+					if (nRetry < 0) {
+						break;
+					}
 					m_isTimeout = false;
 				} else {
 					break;
