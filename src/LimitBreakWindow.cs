@@ -378,11 +378,11 @@ public class LimitBreakWindow : KTUIWindowBase
                 break;
             case "GoodOrder":
                 {
-                    // GoodOrder sends the No message to the receiver, but the result handed back
-                    // is eOther.
-                    if (recieveObject != null && noMethod != null)
+                    // GoodOrder sends the GoodOrder message to the receiver, and the result handed
+                    // back is eOther.
+                    if (recieveObject != null && otherMethod != null)
                     {
-                        recieveObject.SendMessage(noMethod);
+                        recieveObject.SendMessage(otherMethod);
                     }
 
                     if (resultReciever != null)
