@@ -23,8 +23,8 @@ public class LotteryGachaParentData : SavedBaseData
     public LotteryGachaParentData()
     {
         nSelectID = 0;	// NWでとる
-        // Holds a single null entry until data is received. isValid returns false before that, so
-        // the entry is never read.
+        // Holds a single null entry until data is received. isValid skips null entries, so
+        // the entry is never dereferenced.
         cGachaData = new LotteryGachaData[1];
 
         bReceived = false;
@@ -39,7 +39,7 @@ public class LotteryGachaParentData : SavedBaseData
         // Valid if at least one child gacha is valid.
         foreach (LotteryGachaData _lotteryData in cGachaData)
         {
-            if (_lotteryData.isValid())
+            if (_lotteryData != null && _lotteryData.isValid())
             {
                 isAnyValid = true;
                 break;
