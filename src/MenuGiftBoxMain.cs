@@ -181,7 +181,7 @@ public class MenuGiftBoxMain : SceneMainBase
 				break;
 			}
 
-			if (GameData.Instance.giftData [i] != null && GameData.Instance.giftData[i].eGiftType == GiftData.E_GIFT_TYPE.WARGOD) {
+			if (GameData.Instance.giftData [i] != null && GameData.Instance.giftData[i].eGiftType == GiftData.E_GIFT_TYPE.WARGOD && new GiftData[] { GameData.Instance.giftData[i] }.GetGiftNum(giftSelect.GetSettings()) > 0) {
 				if(GameData.Instance.warGodData.Get(GameData.Instance.giftData[i].nGiftDetail) != null){
 					// Level 10 is treated as the maximum; at that level each unit of the gift
 					// becomes 30 of currency.
