@@ -114,9 +114,9 @@ public class MouseManager : CameraBase
         if (nDivide > 0)
         {
             float fDividRadian = Mathf.PI * 2.0f / nDivide;
-            // The offset is added here in degrees as given, while GetAngleID turns it into
-            // radians; DeltaAngle folds the result into -180..180.
-            return Mathf.DeltaAngle(0.0f, (fDividRadian * GetAngleID(v, nDivide, fAngleOffset) + fAngleOffset) * Mathf.Rad2Deg);
+            // The offset is given in degrees and turned into radians here, as in GetAngleID;
+            // DeltaAngle folds the result into -180..180.
+            return Mathf.DeltaAngle(0.0f, (fDividRadian * GetAngleID(v, nDivide, fAngleOffset) + fAngleOffset * Mathf.Deg2Rad) * Mathf.Rad2Deg);
         }
         else
         {
