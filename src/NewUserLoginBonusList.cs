@@ -74,9 +74,9 @@ public class NewUserLoginBonusList : ExMonoBehaviour {
             // starts from the next login.
             if( GameWorkData.Instance.newUserLoginBonusDay>0){
 	            objGiftText1[0].ChangeText(StringExtension.Localize("ログイン"));
-	            // This branch assumes an entry exists for today with a non-zero gift type,
-	            // otherwise todayPresentData is null here.
-	            objGiftText1[1].ChangeText(string.Format(StringExtension.Localize("{0}日目"),todayPresentData.nDay));
+	            // todayPresentData is null here when today has no entry or a gift type of zero;
+	            // the day number comes from the work data and RewardMessage accepts null.
+	            objGiftText1[1].ChangeText(string.Format(StringExtension.Localize("{0}日目"),GameWorkData.Instance.newUserLoginBonusDay));
 	            objGiftText1[2].ChangeText(StringExtension.Localize("！"));
 	            objGiftText2[0].ChangeText(StringExtension.Localize(string.Empty));
 	            objGiftText2[1].ChangeText(RewardMessage(todayPresentData,true));

@@ -103,6 +103,50 @@ public class LoginBonusTests
 		}
 	}
 
+	// A new-user bonus day without a gift (type 0): the bonus list still names the day, gives no present and tells
+	// the next one.
+	[Fact]
+	public void NewUserBonusOnAnEmptyDay()
+	{
+		using (ReplyServer server = Replies.Start())
+		{
+			List<string> loaded = SceneFlowTests.Scenes("NewUserLoginBonus");
+			GameController gc = GameController.Instance;
+			server.Reply(E_PROTOCOL.E_PROTOCOL_NEW_USER_LOGIN_BONUS, "{'errorCode':0,'login':true,'cday':2,'lday':7,'rlist':[{'da':1,'gft':1,'gfd':1,'gfn':500},{'da':2,'gft':0},{'da':3,'gft':1,'gfd':1,'gfn':1000}],'gd':{}}");
+			gc.StartCoroutine(gc.CheckNewUserLoginBonus(GameController.GameScene.Home, false));
+			TestGame.RunUntil(() => loaded.Count == 1 && !gc.isChangingScene);
+
+			GameObject go = new GameObject("BonusList");
+			go.SetActive(false);
+			var list = go.AddComponent<NewUserLoginBonusList>();
+			list.bonusIcon = new NewUserLoginBonus_BonusItem[7];
+			for (int i = 0; i < 7; i++)
+			{
+				GameObject day = TestParts.Child(go, "Day" + i);
+				var icon = list.bonusIcon[i] = day.AddComponent<NewUserLoginBonus_BonusItem>();
+				icon.itemIcon = TestParts.Child(day, "Icon").AddComponent<ItemIcon>();
+				icon.itemIcon.enabled = false;
+				icon.stoneAnime = day.AddComponent<KTUISpriteAnime_Stone>();
+				icon.stoneAnime.enabled = false;
+				icon.objNum = Font(day, "Num");
+				icon.objStamp = TestParts.Child(day, "Stamp");
+				icon.objDisable = TestParts.Child(day, "Disable");
+			}
+			// Drawn texts (a mesh), as the screen measures them.
+			Func<string, GameObject[]> texts = name => Array.ConvertAll(new[] { 0, 1, 2 }, i => { GameObject t = Start.Host.Mesh(TestParts.Child(go, name + i)); t.AddComponent<KTUIDrawFont>(); return t; });
+			list.objGiftText1 = texts("Text1");
+			list.objGiftText2 = texts("Text2");
+			list.objGiftText3 = texts("Text3");
+			TestParts.Parts(list);
+			go.SetActive(true);
+			EngineHost.Frame(0f);
+			Assert.Equal(new[] { "ログイン", "2日目", "！" }, Array.ConvertAll(list.objGiftText1, t => t.GetComponent<KTUIDrawFont>().Text));
+			Assert.Equal("", list.objGiftText2[1].GetComponent<KTUIDrawFont>().Text);
+			Assert.Equal(new[] { "次回は", "クレジット", "をプレゼント！" }, Array.ConvertAll(list.objGiftText3, t => t.GetComponent<KTUIDrawFont>().Text));
+			Assert.Empty(EngineHost.Exceptions);
+		}
+	}
+
 	// A text left asleep (no font here): the test reads what the screen wrote.
 	static KTUIDrawFont Font(GameObject parent, string name)
 	{
