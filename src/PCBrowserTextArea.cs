@@ -82,7 +82,7 @@ public class PCBrowserTextArea : ExMonoBehaviour
 			// 1.5 * 100 = 300.
 			int idx = fontDataSet.GetLineStringLength(text, nStartIndex, Mathf.RoundToInt(text_line_size.x * 1.5f * 100f), true);
 			addStr = text.Substring(nStartIndex, idx);
-			addStr.Replace("\n", string.Empty);
+			addStr = addStr.Replace("\n", string.Empty);
 
 			SetupLine(addStr);
 
