@@ -163,6 +163,21 @@ public abstract class PackImageReader : SpriteImageReader {
 		nCreatePackedImageCountFinish++;
 	}
 
+	//! Wait for the pack, then complete the result.
+	private IEnumerator WaitPackedAndGet(int nID, ResourceReadAsync result){
+		while(isCreatingPackedImage){
+			yield return null;
+		}
+		if(packedSpriteList.ContainsKey(nID)){
+			result.resource = packedSpriteList[nID];
+		}else{
+			ResourceReadAsync a = base.Get(nID);
+			yield return StartCoroutine(WaitForReadEnd(a));
+			result.resource = a.resource;
+		}
+		result.isFinish = true;
+	}
+
 
 	//! Load sprite.
 	public override ResourceReadAsync Get(int nID){
@@ -173,11 +188,12 @@ public abstract class PackImageReader : SpriteImageReader {
 			createSprite.isFinish = true;
 			return createSprite;
 		}else{
-			// While a pack is running, an empty unfinished result is returned instead of loading
-			// the image singly.
+			// While a pack is running, the result is filled in once the pack has finished.
 			if(isCreatingPackedImage){
 				//! 読み込み中で完成待ち
-				return new ResourceReadAsync();
+				ResourceReadAsync waitSprite = new ResourceReadAsync();
+				StartCoroutine(WaitPackedAndGet(nID, waitSprite));
+				return waitSprite;
 			}else{
 				return base.Get(nID);
 			}
