@@ -252,6 +252,7 @@ public class PlayerData : SavedBaseData {
 				// 素材の時
 				if(nSkillAppend > 0) {
 					__skill_bak = ConstData.Instance.playerSkill[nSkillAppend];
+					__nSkillID_bak = int.MinValue;
 				}
 				// 基本スキルのスキル
 				else if(playerData.nSkillID != __nSkillID_bak) {
