@@ -192,6 +192,8 @@ public static class PlayerDataArrayExtension
 
         foreach (PlayerData SuccessionPlayer in playerList)
         {
+            if (SuccessionPlayer == null)
+                continue;
             int PassiveChance = SuccessionPlayer.GetAssistChanceRate();
 
             for (int i = 0; i < SuccessionPlayer.nMaxPassive; i++)
