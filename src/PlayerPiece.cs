@@ -297,7 +297,7 @@ public class PlayerPiece : PlayerPieceBase
 			if (true == battlePlayerData.isDead) {
 				// Death animation waits for the damage animation to end. A piece already dead
 				// before this turn starts only after it has been dead for more than 0.1 seconds.
-				if ( false == damageScript.isActive()
+				if ( (null == damageScript || false == damageScript.isActive())
 				&&( true == battlePlayerData.willDieThisTurn || this.fDeadTime > 0.1f )
 				) {
 					//	演出開始.
