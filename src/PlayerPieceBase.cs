@@ -171,7 +171,7 @@ public class PlayerPieceBase : ExMonoBehaviour
 
 		faceScript      =       objFace.GetComponent<FaceIcon>();
 		rendererJobIcon = objJobIcon.GetComponent<Renderer>() as SpriteRenderer;
-		rendererWeapon  = objWeapon. GetComponent<Renderer>() as SpriteRenderer;
+		rendererWeapon  = objWeapon != null ? objWeapon.GetComponent<Renderer>() as SpriteRenderer : null;
 	}
 
 	protected virtual void InitChildObject(GameObject obj)
