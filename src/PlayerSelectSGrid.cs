@@ -1837,6 +1837,7 @@ public class PlayerSelectSGrid : SelectGridBase{
             	GameObjectExtension.FindFromNameInChildWithCache( gameObject, "SuccessionAssistParam", ref objFoodParam );
             	objFoodParam.SetActive(true);
             	
+            	GameObjectExtension.FindFromNameInChildWithCache( objFoodParam, "Param_PlayerNum", ref objFoodParam_Param_PlayerNum );
             	// Assist picks are shown out of 5.
             	GameObjectExtension.ChangeText( objFoodParam_Param_PlayerNum, string.Format("{0}/{1}", nIndex, 5 ) );
 
