@@ -960,6 +960,9 @@ public class PlayerSet : PlayerSetBase
 
 						int nX, nY;
 						BattleData.Instance.playerMoveData.GetPos(out nX, out nY, x, y);
+						if (animationData) {
+							animationData.GetPos(out nX, out nY, nX, nY);
+						}
 						if (data.IsMovePos(nX, nY)) {
 							if (playerScript[x, y].battlePlayerData.IsCantMove()) {
 								bIsMove = false;
