@@ -82,6 +82,7 @@ public class PlayerSet_Formation : PlayerSet_Formation_Base
 			for (int i = 0; i < 3; ++i)
 			{
 				this.subPlayer[i] = this.gameObject.FindFromNameInChildWithCache("SubPlayer" + i.ToString(), ref this.objSubPlayer[i]);
+				this.subPlayerPos[i] = this.subPlayer[i].transform.localPosition.Duplicate();
 				this.subPlayer[i].SetActive(false);
 			}
 			this.gameObject.FindFromNameInChildWithCache("SubTitle", ref this.objSubTitle).SetActive(false);
@@ -845,7 +846,7 @@ public class PlayerSet_Formation : PlayerSet_Formation_Base
 					nSpecialDungeonEvent = instruction.nSpecialDungeonDiscoveryRateUp;
 				}
 			}
-			else if (modifier.aBonusInstructions.Length > 0)
+			else if (modifier != null && modifier.aBonusInstructions.Length > 0)
 			{
 				ConstExpeditionInstruction instruction = ConstData.Instance.expeditionInstruction[modifier.aBonusInstructions[0]];
 				if (instruction != null)
@@ -867,7 +868,7 @@ public class PlayerSet_Formation : PlayerSet_Formation_Base
 				// 探索指示と、イベント効果扱いの追加
 				int nRate = nGreatSuccess1 * nCountBonus1 + nGreatSuccess2 * nCountBonus2 + nGreatSuccessEvent * nCountEvent + nBonusGreatSuccessRate;
 				// 成果報酬大成功探索報酬特殊エントリーを持っていたら表示と追加
-				if (modifier.nGreatSuccessRate > 0)
+				if (modifier != null && modifier.nGreatSuccessRate > 0)
 				{
 					nRate += modifier.nGreatSuccessRate;
 				}
@@ -875,7 +876,7 @@ public class PlayerSet_Formation : PlayerSet_Formation_Base
 				if (objTexValue != null)
 				{
 					objTexValue.ChangeText(string.Format("{0}%", Mathf.Min(100, nRate)));
-					if (modifier.nGreatSuccessRate > 0)
+					if (modifier != null && modifier.nGreatSuccessRate > 0)
 					{
 						objTexValue.SetObjectColor(GameColor.PlusValue);
 					}
