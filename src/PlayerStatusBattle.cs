@@ -350,7 +350,7 @@ public class PlayerStatusBattle : KTUIWindowBase
 			// Passive slots 0 to 2 fall back in this order: the equipped passive's name, then "-"
 			// for slots at or beyond nMaxPassive, then the name of passiveSkill[0] for an open
 			// slot that holds nothing. Colour is chosen separately, by isEnablePassive only.
-			for( index=0; index<3; index++ ) {
+			for( index=0; index<3 && index<objParam_Passive.Length; index++ ) {
 				if ( index < objParam_Passive.Length && playerData.playerData.passive[index] != null && playerData.playerData.passive[index].id != 0 ) {
 					SetParam( "Param_Passive" + (index+1).ToString(), playerData.playerData.passive[index].name, ref objParam_Passive[index] );
 				} else if ( playerData.playerData.nMaxPassive <= index ) {
