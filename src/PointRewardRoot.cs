@@ -69,7 +69,14 @@ public class PointRewardRoot : ExMonoBehaviour
 
 	public SELECT_TAB nSelectTab = SELECT_TAB.PERSONAL_TOTAL_SCORE;
 
-	private Dictionary<SELECT_TAB, bool> isShowTab = new Dictionary<SELECT_TAB, bool>();
+	private Dictionary<SELECT_TAB, bool> isShowTab = new Dictionary<SELECT_TAB, bool>
+	{
+		{ SELECT_TAB.PERSONAL_TOTAL_SCORE, false },
+		{ SELECT_TAB.PERSONAL_RANKING, false },
+		{ SELECT_TAB.GROUP_TOTAL_SCORE, false },
+		{ SELECT_TAB.GROUP_MEMBER_SCORE_RANKING, false },
+		{ SELECT_TAB.GROUP_TOTAL_SCORE_RANKING, false }
+	};
 
 	protected bool bDoAwakeAdjustment = true;
 
@@ -86,8 +93,8 @@ public class PointRewardRoot : ExMonoBehaviour
 	protected override void OnStart()
 	{
 		base.OnStart();
-		// isShowTab is filled only by InitTabs. If InitTabs returns early, the lookups below throw
-		// on missing keys while bDoAwakeAdjustment is true.
+		// isShowTab starts with every tab hidden and is filled by InitTabs. If InitTabs returns
+		// early, the lookups below see every tab as hidden.
 		InitTabs();
 		if (bDoAwakeAdjustment)
 		{
