@@ -494,9 +494,9 @@ public class RankMatchEventDetail : ExMonoBehaviour
 
                 objSessionRemainingTimeTitle.ChangeText(sRemainTitle);
 
-                // Only the Hours component is formatted, not TotalHours, so 25 hours left shows as
-                // "01:00:00". A time already past gives negative parts.
-                strRemainingInfo = string.Format("{0}:{1}:{2}".Localize(), tsRemaining.Hours.ToString("00"), tsRemaining.Minutes.ToString("00"), tsRemaining.Seconds.ToString("00"));
+                // The hour part comes from TotalHours, so 25 hours left shows as
+                // "25:00:00". A time already past gives negative parts.
+                strRemainingInfo = string.Format("{0}:{1}:{2}".Localize(), ((int)tsRemaining.TotalHours).ToString("00"), tsRemaining.Minutes.ToString("00"), tsRemaining.Seconds.ToString("00"));
                 objSessionRemainingTime.ChangeText(strRemainingInfo);
             }
 

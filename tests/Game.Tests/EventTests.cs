@@ -348,6 +348,15 @@ public class EventTests
 		RankMatchEventDetail detail = Asleep<RankMatchEventDetail>();
 		Assert.Equal("Battle", Hook(detail, "get_CurrentStatus").ToString());
 
+		// The next session more than a day ahead: the countdown to its entry shows all the hours left.
+		rank.RecieveData(Reply<NetworkReceiveData_GetEventDungeon>("{'errorCode':0,'rmd':{'et':30,'bt':45,'sd':" + Replies.Time(-86400) + ",'ed':" + Replies.Time(3 * 86400) +
+			",'ssd':[{'id':105,'st':" + Replies.Time(26 * 3600) + "}]}}").rmd);
+		detail.objSessionRemainingTime = Label(detail.gameObject, "RemainingTime");
+		Parts(detail);
+		Hook(detail, "UpdateSessionInfo");
+		Assert.Equal("Pending", Hook(detail, "get_CurrentStatus").ToString());
+		Assert.StartsWith("25:", Shown(detail.objSessionRemainingTime));
+
 		// Past the last session the end banner is shown.
 		rank.RecieveData(Reply<NetworkReceiveData_GetEventDungeon>("{'errorCode':0,'rmd':{'bt':45,'sd':" + Replies.Time(-86400) + ",'ed':" + Replies.Time(600) +
 			",'bid':1,'ebid':2,'ssd':[{'id':100,'st':" + Replies.Time(-7200) + "}]}}").rmd);
