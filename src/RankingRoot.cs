@@ -68,6 +68,10 @@ public class RankingRoot : ExMonoBehaviour
 	{
 		get
 		{
+			if (GameWorkData.Instance.rankingInfoList == null)
+			{
+				return null;
+			}
 			return System.Array.Find(GameWorkData.Instance.rankingInfoList, (x) => x != null && x.rankingID == nRankingID);
 		}
 	}
