@@ -53,11 +53,11 @@ public abstract class ResourceManager<ReadType, CreateType> : ResourceManager_Ba
 		public bool isAssetBundle;
 		public ResourceReadAsync asyncObj;
 		/// <summary>
-		/// The isAssetBundle argument is never stored, so the field keeps false;
-		/// CreateResourceAsync only sets isFinish on an existing entry and does not update this
+		/// The isAssetBundle argument is stored in the field;
+		/// CreateResourceAsync sets isFinish on an existing entry and also updates this
 		/// flag.
 		/// </summary>
-		public ResourceData(CreateType r, bool isAssetBundle) { asyncObj = new ResourceReadAsync(); asyncObj.resource = r; isUse = true; time = Time.realtimeSinceStartup; }
+		public ResourceData(CreateType r, bool isAssetBundle) { asyncObj = new ResourceReadAsync(); asyncObj.resource = r; this.isAssetBundle = isAssetBundle; isUse = true; time = Time.realtimeSinceStartup; }
 
 		public CreateType resource { get { return asyncObj.resource; } }
 		public bool isFinish { get { return asyncObj.isFinish; } }
@@ -215,6 +215,7 @@ public abstract class ResourceManager<ReadType, CreateType> : ResourceManager_Ba
 			if (dataList.ContainsKey (nID)) {
 				ResourceData data	= dataList[nID] as ResourceData;
 				data.asyncObj.resource = createResult.resource;
+				data.isAssetBundle = createResult.isAssetBundle;
 				data.asyncObj.isFinish = true;
 
 				dataList[nID]	= data;
