@@ -96,6 +96,11 @@ public static class SavedBaseDataExtension{
 
         if (recieveData != null)
         {
+            if (obj == null)
+            {
+                obj = new DataType[0];
+            }
+
             if (recieveData.Length > obj.Length)
             {
                 retVal = new DataType[recieveData.Length];
