@@ -706,15 +706,15 @@ namespace ScriptData
 			for (int i = 0; i < values.Length; i++)
 			{
 				// Only integer and char boxes are read or written, through the variable-size
-				// RW_MS. Other types pass through untouched. The cast is an unboxing, so a char or
-				// short reaching (int) throws InvalidCastException.
+				// RW_MS. Other types pass through untouched. Each value is converted for RW_MS and
+				// the result is converted back to the value's original type.
 				if (values[i] is char || values[i] is short || values[i] is int)
 				{
-					values[i] = data.RW_MS((int)values[i]);
+					values[i] = Convert.ChangeType(data.RW_MS(Convert.ToInt32(values[i])), values[i].GetType());
 				}
 				else if (values[i] is byte || values[i] is ushort || values[i] is uint)
 				{
-					values[i] = data.RW_MS((uint)values[i]);
+					values[i] = Convert.ChangeType(data.RW_MS(Convert.ToUInt32(values[i])), values[i].GetType());
 				}
 			}
 			return values;
