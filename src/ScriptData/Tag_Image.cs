@@ -875,6 +875,12 @@ namespace ScriptData
                         process.readProgressHandle = null;
                     }
 
+                    // A finished read with no sprite ends the command without drawing.
+                    if (resource == null)
+                    {
+                        return true;
+                    }
+
                     if (resource != null)
                     {
                         ScriptImage image = ScriptObjectMain.Instance.CreateImage(m_szName, resource, m_nTime * 0.01f, m_eWipeType, depth, nCharacterDepth);
