@@ -88,6 +88,9 @@ namespace ScriptData
 		public override bool Process( ProcessData data )
 		{
 			ProcessData_PopMessage processData		= data as ProcessData_PopMessage;
+			if( processData == null ) {
+				return true;
+			}
 
 			// 配置.
 			if( !processData.processImage.isCreate ) {
