@@ -59,6 +59,7 @@ public class ScriptFukidashi : ExMonoBehaviour
 		objectText.ChangeText ( message );
 		nMessageLength = objectText.GetComponent<KTUIDrawFont> ().totalLength;
 		fTime = 0.0f;
+		nPrevLength = 0;
 	}
 
 	public override void OnMouseEvent_MouseDown ( MouseManager_EventParam p )
