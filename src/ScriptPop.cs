@@ -40,6 +40,7 @@ public class ScriptPop : KTUIWindowBase {
 		// ImageOnly shows only objImage2; Message shows objImage and the message and hides
 		// objImage2.
 		if( type == ScriptData.Tag_Pop.PopType.ImageOnly ) {
+			objTitle.SetActive( false );
 			objImage.SetActive( false );
 			objMessage.SetActive( false );
 		} else {
