@@ -362,7 +362,7 @@ public class ScriptTalkWin : ExMonoBehaviour
 				string message				= this.message;
 
 				string faceName				= string.Empty;
-				if (location != TalkFaceLocate.None && faceObject[(int)location] != null)
+				if (location >= 0 && location < TalkFaceLocate.Num && faceObject[(int)location] != null)
 				{
 					faceName = faceObject[(int)location].faceName;
 				}
