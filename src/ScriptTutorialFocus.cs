@@ -120,7 +120,7 @@ public class ScriptTutorialFocus : MonoBehaviour {
 				m_nWaitCount ++;
 				if( m_nWaitCount == 3 ) {
 					// 枠の位置を戻します.
-					GameObject objCollider = ScriptObjectMain.Instance.gameObject.FindFromNameInChild( "__TutorialCircle", int.MaxValue );
+					GameObject objCollider = ( m_windowAnime != null ) ? m_windowAnime.gameObject : null;
 					if( objCollider != null ) {
 						objCollider.transform.localPosition = new Vector3( 0.0f, 0.0f, 0.1f );
 					}
