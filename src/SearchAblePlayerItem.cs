@@ -47,6 +47,13 @@ public class SearchAblePlayerItem : SelectDlgItemBase<CSearchInfoPlayerData>
             string rankName = "DecRank" + rank.ToString();
             // nRare picks both the child name and the cache slot, so it must be between 1 and
             // objDeckRank.Length.
+            foreach (var badge in objDeckRank)
+            {
+                if (badge != null)
+                {
+                    badge.SetActive(false);
+                }
+            }
             var deckRank = partsParent.FindFromNameInChildWithCache(rankName, ref objDeckRank[rank - 1]);
             deckRank.SetActive(true);
 
