@@ -128,7 +128,7 @@ public class SearchPlayerBunner : ExMonoBehaviour
 
     private void RefreshBunner()
     {
-        if (this.SearchDataBunner == null)
+        if (this.SearchDataBunner == null || this.SearchDataBunner.nPopupPlayerID.Length == 0)
         {
             this.nBunnerIndex = -1;
             this.nBunnerDataIndex = 0;
