@@ -258,6 +258,7 @@ public class SearchPlayerPremiumFile : KTUIWindowBase
     protected override void OnUpdate()
     {
         base.OnUpdate();
+        this.fTime += Time.deltaTime;
     }
 
     public void ChengeAlpha(float fAlpha)
