@@ -617,6 +617,10 @@ public abstract class SelectDlgBase<SelectDlgItem, DlgItemData> : KTUIWindowBase
                 {
                     objDummy.name = "NoData";
                 }
+                else if (bIsFilterClear)
+                {
+                    objDummy.name = "FilterClear";
+                }
                 else
                 {
                     objDummy.name = "Item_" + nID.ToString();
