@@ -285,6 +285,10 @@ public abstract class SelectDlgItemBase<DlgItemData> : MonoBehaviour
 			objDisableSpText.SetActive(false);
 			objDisableSpText.GetComponent<Renderer>().enabled = false;
 		}
+		if(objDisabler != null)
+		{
+			objDisabler.SetActive(false);
+		}
 	}
 
 	/// <summary>
