@@ -701,9 +701,9 @@ public class SelectGridBase : ExMonoBehaviour	//コスト制限のあるキャ�
 			if (nNum + i < pdFilteredList.Count) {
                 //   フィルタテキストを持ち、絞り込み後の要素の的が空の場合
 				if (bIsFiltered && pdFilteredList[nNum + i] == null) {
-					// A null in cell 0 with the release button shown is the release slot, not the
-					// filter cell, so it falls through.
-					if (!bShowReleaseButton || i != 0) {
+					// A null in the first cell of page 1 with the release button shown is the
+					// release slot, not the filter cell, so it falls through.
+					if (!bShowReleaseButton || nNum + i != 0) {
 						objPlayerFrame[i].SetActive(true);
 						objPlayerFrameSN[i].bHasFilterText = true;
 						objPlayerFrameSN[i].playerData = pdFilteredList[nNum + i];
@@ -744,9 +744,9 @@ public class SelectGridBase : ExMonoBehaviour	//コスト制限のあるキャ�
 	{
 		if(index >= 0) {
 			script.Selected(false, -1);
-			for(int i = index; i < objPlayerFrame.Length; i ++) {
-				// Renumbers the remaining selections after a removal. Only frames from the removed
-				// index onward are updated.
+			for(int i = 0; i < objPlayerFrame.Length; i ++) {
+				// Renumbers the remaining selections after a removal. Every frame on the page is
+				// updated.
 				int listindex = pdSelectedList.IndexOf(objPlayerFrameSN[i].playerData) + 1;
 				if(listindex > 0) {
 					objPlayerFrameSN[i].objSelectedText.ChangeText(listindex.ToString());
