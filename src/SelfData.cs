@@ -926,7 +926,7 @@ public class SelfData : SavedBaseData
 		// A value at or over the limit is returned unchanged. Example: 10 with a start of 250, 350
 		// client seconds and 300-second recovery gives 12.
 		int nEnergy = __nEnergy;
-		if (nEnergy < nEnergyLimit) 
+		if (nEnergy < nEnergyLimit && nEnergyRecoverSecond > 0) 
 		{
 			nEnergy += (nEnergyRecoverStarted + (int)Time.time - GameWorkData.Instance.nClientCountStarted) / nEnergyRecoverSecond;
 			
