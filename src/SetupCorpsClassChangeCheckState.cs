@@ -102,6 +102,7 @@ public class SetupCorpsClassChangeCheckState : ExMonoBehaviour
 					afterPlayer.isFixPassive[i]=playerData.isFixPassive[i];
 				}
 			}
+			nSymbolID = ConstData.Instance.jobData[afterPlayer.nJob].nIconID;
 			iconSymbol = objectJobAfter.FindFromNameInChild( "Icon_Job" ).GetComponent<SpriteRenderer>();
 			if( nSymbolID > 0 ) 
 			{
