@@ -353,6 +353,8 @@ public class SetupCorpsEnlightenMain : SceneMainBase
         {
             if (!EnlightenFunc.IsAbleChangePassiveEnlightenList(this.basePlayer, this.materialPlayer))
             {
+                this.tempMaterialPlayer = (PlayerData[])this.materialPlayer.Clone();
+                this.aTempPassiveSelect = (int[])this.aEnlightenPassiveIndex.Clone();
                 this.nBackLimit = 1;
                 this.Refresh(SetupCorpsEnlightenMain.PAGES.MaterialPlayerSelect);
                 this.ChangePage(1);
@@ -378,6 +380,8 @@ public class SetupCorpsEnlightenMain : SceneMainBase
             {
                 if (!EnlightenFunc.IsAbleChangePassiveEnlightenList(this.basePlayer, this.materialPlayer))
                 {
+                    this.tempMaterialPlayer = (PlayerData[])this.materialPlayer.Clone();
+                    this.aTempPassiveSelect = (int[])this.aEnlightenPassiveIndex.Clone();
                     this.nBackLimit = 1;
                     this.Refresh(SetupCorpsEnlightenMain.PAGES.MaterialPlayerSelect);
                     this.ChangePage(1);

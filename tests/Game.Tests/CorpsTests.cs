@@ -417,6 +417,35 @@ public class CorpsTests
 			Set(enlighten, "basePlayer", Unit(1));
 			Set(enlighten, "materialPlayer", new[] { Unit(4) });
 			Set(enlighten, "aEnlightenPassiveIndex", new int[0]);
+			// On the confirm page the status view opens the mentor page; Back returns to confirm with D still the mentor.
+			Art(server);
+			GameObject page = new GameObject("EnlightenConfirm");
+			page.SetActive(false);
+			EnlightenConfirm confirm = page.AddComponent<EnlightenConfirm>();
+			TestParts.Parts(TestParts.Part(page, "BasePlayerAvatar").AddComponent<PlayerFrameSN>());
+			TestParts.Child(TestParts.Child(page, "BasePlayer"), "Name");
+			foreach (string part in new[] { "HPAfter", "AttackAfter", "SpeedAfter", "SkillAfter", "SkillAfter2", "EnlightenAfter", "CostAfter", "Credit" })
+				TestParts.Part(page, "Param_" + part);
+			TestParts.Child(page, "Sale");
+			confirm.buttonDecide = TestParts.Child(page, "Decide").AddComponent<KTUIButton>();
+			page.SetActive(true);
+			GameObject menuRoot = new GameObject("SceneMenuRoot");
+			menuRoot.SetActive(false);
+			menuRoot.AddComponent<SceneMenuRoot>();
+			Set(enlighten, "confirmPage", confirm);
+			PlayerSelectSMain mentors = UnitList();
+			mentors.objEnlighten = TestParts.Child(mentors.gameObject, "Enlighten");
+			TestParts.Part(mentors.objEnlighten, "Param");
+			Set(enlighten, "materialPlayerSelect", mentors);
+			Set(enlighten, "objParent", new GameObject("Parent"));
+			Set(enlighten, "objSceneMenuRoot", menuRoot);
+			Set(enlighten, "strTitles", new string[5]);
+			Set(enlighten, "nCurrentPage", 4);
+			enlighten.OnPushButton("BeforeStatusButton");
+			Set(enlighten, "isMoving", false); // the page's slide ends
+			enlighten.OnPushButton("Back");
+			Set(enlighten, "isMoving", false);
+			Assert.Equal(new[] { Unit(4) }, confirm.materialPlayers);
 			server.Reply(E_PROTOCOL.E_PROTOCOL_ENLIGHTEN, J("{'errorCode':0,'oe':0,'ne':300,'gd':{'pl':[{'uid':1,'id':1,'lv':1,'job_id':2,'job_rank':2,'enlighten':300}," + B + "]}}"));
 			enlighten.OnPushButton("Decide");
 			Assert.Equal("選択した師範武将を失い、\n開眼修行を行います。\nコストが上昇するため、\n編成にて問題が生じる可能性があります。\n\n本当によろしいですか？", TestUI.Press());
