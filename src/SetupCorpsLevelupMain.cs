@@ -678,7 +678,7 @@ public class SetupCorpsLevelupMain : SceneMainBase
 	                            bchange = true;
 	                        }
 	                    }
-	                    else
+	                    if (this.Playerfood[i] != null)
 	                    {
 	                	    if(this.PlayerPowerUp.nPotentialMaxLevel > 0 && 
 	                	       this.PlayerPowerUp.nPotentialMaxLevel == this.PlayerPowerUp.nMaxLevel)
