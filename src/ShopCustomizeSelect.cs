@@ -99,11 +99,15 @@ public class ShopCustomizeSelect : SelectDlgBase<ShopCustomizeItem, ShopCustomiz
 	protected override int GetItemSortResult(Item item, Item itemComp)
 	{
 		if(item !=null && itemComp != null) {
+			// The reset row ties with every row, so the nID tie-break (not reversed) keeps it last.
+			if(item.bReset || itemComp.bReset) {
+				return 0;
+			}
 			ConstWeaponCustomizeData cData1 = ConstData.Instance.weaponCustomizeData[item.nCustomizeID];
 			ConstWeaponCustomizeData cData2 = ConstData.Instance.weaponCustomizeData[itemComp.nCustomizeID];
 			if(cData1 != null && cData2 != null) {
-				// Sorts by the first two upgrade ids in descending order; the reset row's id 0 is
-				// compared like any other.
+				// Sorts by the first two upgrade ids in descending order; the reset row is kept
+				// last above.
 				for(int i = 0; i < 2; ++i) {
 					if(cData1.anUpgradeID[i] != cData2.anUpgradeID[i]) {
 						return cData2.anUpgradeID[i] - cData1.anUpgradeID[i];
