@@ -692,7 +692,10 @@ public class ShopDetail : ExMonoBehaviour
             {
                 // The confirmed count goes to the parent by SendMessage. The parent must have
                 // ConfirmBuy or ConfirmSell, or Unity reports a missing receiver.
-                objParent.SendMessage( "ConfirmBuy", nSelectedNum );
+                if( nSelectedNum > 0 )
+                {
+                    objParent.SendMessage( "ConfirmBuy", nSelectedNum );
+                }
             }
             else
             {
