@@ -127,7 +127,7 @@ public class ShopStrengtheningMain : SceneMainBase
     {
         // The target is looked up again by unique ID so the display reflects data replaced by the
         // server response.
-        itemTarget = GameData.Instance.equipItemData.GetItemFromUniqueID(itemTarget.uniqueID) as EquipItemData.SengokuEquip;
+        itemTarget = itemTarget == null ? null : GameData.Instance.equipItemData.GetItemFromUniqueID(itemTarget.uniqueID) as EquipItemData.SengokuEquip;
 
         objTarget.itemData = itemTarget;
         objTarget.nLevel = 1;
