@@ -253,7 +253,7 @@ public class SonyNpCommerceInGameStore
 		// resume pending request if any.
 		if (m_PendingRequest != null) {
 			UnityEngine.Debug.Log("Executing pending request " + m_PendingRequest.ToString());
-			m_PendingRequest.DoRequest ();
+			_CheckError(m_PendingRequest.DoRequest ());
 		}
 		else 
 		{
@@ -450,7 +450,10 @@ public class SonyNpCommerceInGameStore
 		if (index == -1) {
 			return false;
 		}
-		// Throws if the product list exists but the detail array is null.
+		// The detail array is allocated here when the product list was fetched by another instance.
+		if (m_prodcutDetails == null) {
+			m_prodcutDetails = new ProdcutDetail[m_products.Length];
+		}
 		return null != m_prodcutDetails [index];
 	}
 
