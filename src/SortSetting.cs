@@ -106,9 +106,9 @@ public class SortSetting : SelectDlgBase<SortSettingItem, SortSetting.Item>
     {
         this.listItems = items;
         this.nSortType = sortType;
-        // Any value of Basic (15) or above, including All, falls back to Start (0), so the dialog
+        // Basic (15), or any value of Max or above, falls back to Start (0), so the dialog
         // opens with no job selected.
-        if (narrowType >= (int)NarrowType.Basic)
+        if (narrowType == (int)NarrowType.Basic || narrowType >= (int)NarrowType.Max)
         {
             narrowType = (int)NarrowType.Start;
         }
