@@ -78,6 +78,7 @@ public class SoundManager : MonoBehaviour {
 		GameObject[] objs = GameObject.FindGameObjectsWithTag("SoundManager");
 		if(objs.Length > 1){
 			Destroy(gameObject);
+			return;
 		}else{
 			DontDestroyOnLoad(gameObject);
 		}
