@@ -55,6 +55,7 @@ public class SponsorData : SavedBaseData
 		limitedContacts = limitedContacts.RW (data, param, -1, true, true);
 		// Reading and writing share this method, so the field order is the save layout.
 		nMaxNormalContacts = data.RW_MSU(nMaxNormalContacts);
+		if (isLimitedContacts == null) isLimitedContacts = new bool[limitedContacts.Length];
 		data.RWArray (isLimitedContacts);
 
 		return this;
