@@ -191,7 +191,7 @@ public class SuccessionAnimationStruggle : AnimationBase
 
 				if (fDiminishingStruggleSpeed <= 0.0f)
 					fDiminishingStruggleSpeed = 0.0f;
-				objBasePlayer.transform.Rotate(new Vector3(0.0f, 0.0f, -1.0f), 20.0f * GameMath.GetGameSpeed());
+				objBasePlayer.transform.Rotate(new Vector3(0.0f, 0.0f, 1.0f), rotationDirection * fDiminishingStruggleSpeed * GameMath.GetGameSpeed());
 			}
 			break;
 		}
