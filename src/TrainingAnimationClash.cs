@@ -193,10 +193,10 @@ public class TrainingAnimationClash : AnimationBase
 			}
 			else if (elapsed > this.fChargeTime)
 			{
-				this.objFoodPlayer.transform.localPosition = this.vFoodShortChargePoint;
+				this.objFoodPlayer.transform.localPosition = this.vFoodChargePoint;
 				if (this.isBaseCharge)
 				{
-					this.objBasePlayer.transform.localPosition = this.vBaseShortChargePoint;
+					this.objBasePlayer.transform.localPosition = this.vBaseChargePoint;
 				}
 				this.animationTime.Reset();
 				this.eState = TrainingAnimationClash.STATE.COLLIDE;
