@@ -1637,7 +1637,7 @@ public class WeaponSelectMain : SelectDlgBase<WeaponFrame, EquipItemData>
 						label = weapon.weapon.name;
 						num8 = weapon.GetCritical();
 						this.objWeapon.FindFromNameInChildWithCache("AfExp", ref this.objWeaponAfExp, 2147483647).ChangeText(text);
-						num7 = sparam;
+						num7 = weapon.GetSpeed();
 						this.objWeapon.FindFromNameInChildWithCache("AfName", ref this.objWeaponAfName, 2147483647).ChangeText(label);
 						this.objWeapon.FindFromNameInChildWithCache("AfWait", ref this.objWeaponAfWait, 2147483647).ChangeText(num2.ToString());
 						this.objWeapon.FindFromNameInChildWithCache("AfAttack", ref this.objWeaponAfAttack, 2147483647).ChangeText(num6.ToString());

@@ -66,7 +66,9 @@ public class CorpsTests
 			{ "PassiveSkill", new ConstBaseData[] { new ConstPassiveSkill { id = 0 }, new ConstPassiveSkill { id = 5, rarity = 3 }, costDown } },
 			{ "PlayerPromote", new ConstBaseData[] { new ConstPlayerPromote { id = 1, promotePlayerID = 3, materialPlayerID1 = 2, materialExp1 = 3000, materialPlayerID2 = 3, materialExp2 = 500 } } },
 			{ "Consumables", new ConstBaseData[] { Replies.Row(new ConstConsumablesData { id = 0 }), Replies.Row(new ConstConsumablesData { id = 41, name = "Elixir", nEnableStackNum = 99 }) } },
-			{ "Weapon", new ConstBaseData[] { Replies.Row(new ConstWeaponData { id = 7, name = "Blade" }) } },
+			{ "Weapon", new ConstBaseData[] { Replies.Row(new ConstWeaponData { id = 7, name = "Blade", nSkillID = 1, uEnableJob = 1, nChangeSpeed = 2 }),
+				Replies.Row(new ConstWeaponData { id = 8, name = "Spear", nSkillID = 1, uEnableJob = 1, nChangeSpeed = 5 }) } },
+			{ "WeaponSkill", new ConstBaseData[] { Replies.Row(new ConstPlayerSkill { id = 1 }) } },
 			{ "ShopItem", new ConstBaseData[] { Replies.Row(new ConstShopItemData { id = 7, name = "Unit slots", nKind = (int)ConstShopItemData.E_KIND.PLAYER_LIMIT_LEVEL_UP, nValue = 5, nPrice = 10 }) } },
 			{ "DungeonList", new ConstBaseData[] { new ConstDungeonCategory { id = 2, name = "" } } },
 			{ "EffectConversionTable", effects.ToArray() },
@@ -648,6 +650,34 @@ public class CorpsTests
 			Assert.Equal("武将枠を拡張しました。\n（現在の武将枠上限：　6人）", TestUI.Press());
 			Assert.Equal(7, (int)server.Requests(E_PROTOCOL.E_PROTOCOL_BUY_BILLING)[0]["id"]);
 			Assert.True(GameController.Instance.GeneralExpandCheck());
+		}
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	// B's weapon list (equip mode) sets the Blade that B wears beside the weapon picked: the right side shows the
+	// Spear's own speed, as a gain.
+	[Fact]
+	public void TheEquipWeaponListShowsThePickedWeaponsSpeed()
+	{
+		using (Start(",'eq':[{'tp':1,'uid':10,'id':7},{'tp':1,'uid':11,'id':8}],'pl':[" + A + ",{'uid':2,'id':2,'lv':10,'job_id':1,'job_rank':1,'wp':10}," + C + "," + D + "]"))
+		{
+			TestParts.MainScene();
+			GameObject page = new GameObject("WeaponSelect");
+			page.SetActive(false);
+			WeaponSelectMain list = page.AddComponent<WeaponSelectMain>();
+			list.objDecide = TestParts.Child(page, "Decide");
+			list.objDecide.AddComponent<KTUIButton>();
+			list.listUI = TestParts.ListBox(page);
+			list.objectItem = EngineHost.Prefab("WeaponFrame", row => { TestParts.Child(row, "Frame"); TestParts.Parts(row.AddComponent<WeaponFrame>()); });
+			list.objWeaponAfSpeed = TestParts.Label(page, "AfSpeed");
+			list.objPlayerFrame = TestParts.Parts(TestParts.Child(page, "PlayerFrame").AddComponent<PlayerFrameSN>()).gameObject;
+			TestParts.Parts(list);
+			page.SetActive(true);
+			list.SetMode_SelectEquipWeapon(Unit(2), Unit(2).equipedWeapon);
+			EngineHost.Frame(0f);
+			list.SendMessage("OnPushButton", "Item_1");
+			Assert.Equal("5", TestParts.Shown(list.objWeaponAfSpeed));
+			Assert.Equal(GameColor.PlusValue, list.objWeaponAfSpeed.GetComponent<KTUIDrawFontSetting>().cTextColor);
 		}
 		Assert.Empty(EngineHost.Exceptions);
 	}
