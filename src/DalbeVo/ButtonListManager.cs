@@ -27,15 +27,15 @@ namespace DalbeVo {
             });
 
             this.SetButtonOnClick(GameStrings.Instance.GetGameStrings("BUTTON_VIDEO_ADS_AD_STOCK"), () => {
-                sampleGUI.ButtonVelnelinVideoAdsIsReady();
+                sampleGUI.ButtonNoahVideoAdsIsReady();
             });
 
             this.SetButtonOnClick(GameStrings.Instance.GetGameStrings("BUTTON_VIDEO_ADS_SHOW_VIDEO"), () => {
-                sampleGUI.ButtonVelnelinVideoAdsShowRewardVideo();
+                sampleGUI.ButtonNoahVideoAdsShowRewardVideo();
             });
 
             this.SetButtonOnClick(GameStrings.Instance.GetGameStrings("BUTTON_VIDEO_ADS_SHOW_INTERSTITIAL_VIDEO"), () => {
-                sampleGUI.ButtonVelnelinVideoAdsShowInterstitialVideo();
+                sampleGUI.ButtonNoahVideoAdsShowInterstitialVideo();
             });
 
             this.SetButtonOnClick(GameStrings.Instance.GetGameStrings("BUTTON_SHOW_DEBUG_INFO"), () => {

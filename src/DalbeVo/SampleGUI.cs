@@ -73,7 +73,7 @@ namespace DalbeVo {
             Application.RequestAdvertisingIdentifierAsync(new Application.AdvertisingIdentifierCallback(_advertisingIdentifierCallback));
         }
 
-        public void ButtonVelnelinVideoAdsIsReady() {
+        public void ButtonNoahVideoAdsIsReady() {
             this.selectMediaIndexDialog.SetActive(true);
             // Each ad action reopens the same dialog and hands it the action for the chosen zone.
             // The dialog is hidden before the SDK call.
@@ -84,7 +84,7 @@ namespace DalbeVo {
             });
         }
 
-        public void ButtonVelnelinVideoAdsShowRewardVideo() {
+        public void ButtonNoahVideoAdsShowRewardVideo() {
             this.selectMediaIndexDialog.SetActive(true);
             this.selectMediaIndexDialog.GetComponent<SelectMediaIndexDiaLogManager>().SetButtonAction((string zoneId) => {
                 this.selectMediaIndexDialog.SetActive(false);
@@ -92,7 +92,7 @@ namespace DalbeVo {
             });
         }
 
-        public void ButtonVelnelinVideoAdsShowInterstitialVideo() {
+        public void ButtonNoahVideoAdsShowInterstitialVideo() {
             this.selectMediaIndexDialog.SetActive(true);
             this.selectMediaIndexDialog.GetComponent<SelectMediaIndexDiaLogManager>().SetButtonAction((string zoneId) => {
                 this.selectMediaIndexDialog.SetActive(false);

@@ -1,11 +1,11 @@
 using UnityEngine;
 
 namespace DalbeVo {
-	public class SampleVelnelinVideoAdsHandler : NoahVideoAdsHandler {
+	public class SampleNoahVideoAdsHandler : NoahVideoAdsHandler {
 		public void Awake() {
-			GameObject go = GameObject.Find("VelnelinVideoAds");
+			GameObject go = GameObject.Find("NoahVideoAds");
 
-			// If another object named "VelnelinVideoAds" exists, this copy destroys itself and skips
+			// If another object named "NoahVideoAds" exists, this copy destroys itself and skips
 			// base.Awake, so only one handler remains.
 			if (go != null && go != gameObject) {
 				Destroy(gameObject);
