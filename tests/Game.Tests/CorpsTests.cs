@@ -4,7 +4,7 @@ using LitJson;
 using UnityEngine;
 using Xunit;
 
-// Issue 13 (J9-J13): formation and leader, training and succession, class change / enlighten / reset, reiso and
+// J9-J13: formation and leader, training and succession, class change / enlighten / reset, reiso and
 // promote, roster and inventory. Each job runs through its screens' own decide methods: the request goes through
 // AsyncProcess_Network to the test's server, the screen applies the answer and shows its dialog or changes scene.
 // Selection pages and list rows are art: a test sets what they would hand the screen. Then the rules the jobs rest on.

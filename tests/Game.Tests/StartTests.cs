@@ -5,7 +5,7 @@ using System.Threading.Tasks;
 using UnityEngine;
 using Xunit;
 
-// Issue 9: the start (start/, one process per start, as on a device) against the server stand-in hosted here on a
+// The start (start/, one process per start, as on a device) against the server stand-in hosted here on a
 // free port: title, block list, licence, login, data, game data and banners, Home.
 public class StartTests
 {
