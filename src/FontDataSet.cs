@@ -25,7 +25,7 @@ public class FontDataSet
 			__data1 = 0;
 			__data2 = 0;
 		}
-		public UInt16 id { get { return idValue; } set { idValue = (UInt16)value; } }
+		public UInt16 id { get { return idValue; } set { idValue = value; } }
 		/// <summary>
 		/// Extracts nBit bits starting at nShift; e.g. nShift 6, nBit 6 reads bits 6..11, giving
 		/// 0..63.
@@ -47,22 +47,22 @@ public class FontDataSet
 		/// Layout of the first word: width 0-5, height 6-11, xOffset 12-17, yOffset 18-23, xNext
 		/// 24-29; each field holds 0..63.
 		/// </summary>
-		public int width { get { return GetData(__data1, (int)0, (int)6); } set { SetData(ref __data1, (int)value, (int)0, (int)6); } }
-		public int height { get { return GetData(__data1, (int)6, (int)6); } set { SetData(ref __data1, (int)value, (int)6, (int)6); } }
+		public int width { get { return GetData(__data1, 0, 6); } set { SetData(ref __data1, value, 0, 6); } }
+		public int height { get { return GetData(__data1, 6, 6); } set { SetData(ref __data1, value, 6, 6); } }
 		/// <summary>
 		/// Offsets are stored biased by 16 so they can be negative: stored 0..63 maps to -16..47;
 		/// e.g. xOffset -3 is stored as 13.
 		/// </summary>
-		public int xOffset { get { return GetData(__data1, (int)12, (int)6) - 16; } set { SetData(ref __data1, (int)value + 16, (int)12, (int)6); } }
-		public int yOffset { get { return GetData(__data1, (int)18, (int)6) - 16; } set { SetData(ref __data1, (int)value + 16, (int)18, (int)6); } }
-		public int xNext { get { return GetData(__data1, (int)24,  (int)6); } set { SetData(ref __data1, (int)value, (int)24, (int)6); } }
+		public int xOffset { get { return GetData(__data1, 12, 6) - 16; } set { SetData(ref __data1, value + 16, 12, 6); } }
+		public int yOffset { get { return GetData(__data1, 18, 6) - 16; } set { SetData(ref __data1, value + 16, 18, 6); } }
+		public int xNext { get { return GetData(__data1, 24,  6); } set { SetData(ref __data1, value, 24, 6); } }
 		/// <summary>
 		/// Second word: xImage bits 0-10 and yImage bits 11-21 (0..2047 each), channel bits 22-23
 		/// (0..3).
 		/// </summary>
-		public int xImage { get { return GetData(__data2, (int)0, (int)11); } set { SetData(ref __data2, (int)value, (int)0, (int)11); } }
-		public int yImage { get { return GetData(__data2, (int)11, (int)11); } set { SetData(ref __data2, (int)value, (int)11, (int)11); } }
-		public int channel { get { return GetData(__data2, (int)22,  (int)2); } set { SetData(ref __data2, (int)value, (int)22,  (int)2); } }
+		public int xImage { get { return GetData(__data2, 0, 11); } set { SetData(ref __data2, value, 0, 11); } }
+		public int yImage { get { return GetData(__data2, 11, 11); } set { SetData(ref __data2, value, 11, 11); } }
+		public int channel { get { return GetData(__data2, 22,  2); } set { SetData(ref __data2, value, 22,  2); } }
 
 		/// <summary>
 		/// Raw view of the whole second word; writing it overwrites xImage, yImage and channel
