@@ -14,7 +14,7 @@ public class ConstExpeditionDifficulty : ConstBaseData
 	{
 		// Field order here is the serialized layout; it must match the table data exactly.
 		id = data.RW_MSU(id);
-		name = (string)data.RW(name);
+		name = data.RW(name);
 		nExpeditionDungeonID = data.RW_MSU(nExpeditionDungeonID);
 		nDifficulty = data.RW_MSU(nDifficulty);
 		nTimeLimit = data.RW_MSU(nTimeLimit);
@@ -40,7 +40,7 @@ public class ConstExpeditionDungeon : ConstBaseData
 	protected override bool RW(DataRW data)
 	{
 		id = data.RW_MSU(id);
-		name = (string)data.RW(name);
+		name = data.RW(name);
 		nDungeonID = data.RW_MSU(nDungeonID);
 		nCategory = data.RW_MSU(nCategory);
 		return true;
@@ -73,7 +73,7 @@ public class ConstExpeditionInstruction : ConstBaseData
 	protected override bool RW(DataRW data)
 	{
 		id = data.RW_MSU(id);
-		name = (string)data.RW(name);
+		name = data.RW(name);
 		nPower = data.RW_MSU(nPower);
 		// The read order differs from the declaration order (nRareLE and the cost and level bounds
 		// come after the bonuses); the table follows this read order, not the declarations.
@@ -110,12 +110,12 @@ public class ConstExpeditionSpecialDungeon : ConstBaseData
 	protected override bool RW(DataRW data)
 	{
 		id = data.RW_MSU(id);
-		name = (string)data.RW(name);
+		name = data.RW(name);
 		nCategory = data.RW_MSU(nCategory);
 		nDifficulty = data.RW_MSU(nDifficulty);
 		nDiscoveryRate = data.RW_MSU(nDiscoveryRate);
 		nDungeonID = data.RW_MSU(nDungeonID);
-		missionName = (string)data.RW(missionName);
+		missionName = data.RW(missionName);
 		nRule = data.RW_MSU(nRule);
 		nTimeLimit = data.RW_MSU(nTimeLimit);
 		nClearMinimum = data.RW_MSU(nClearMinimum);
@@ -161,8 +161,8 @@ public class ConstExpeditionSpecialDungeonRule : ConstBaseData
 	protected override bool RW(DataRW data)
 	{
 		id = data.RW_MSU(id);
-		name = (string)data.RW(name);
-		Explanation = (string)data.RW(Explanation);
+		name = data.RW(name);
+		Explanation = data.RW(Explanation);
 		return true;
 	}
 }

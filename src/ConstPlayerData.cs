@@ -110,7 +110,7 @@ public class ConstPlayerData : ConstBaseData
 	nBaseSpeed			= data.RW_MSU( nBaseSpeed );
 
 	// An unused column is kept as 0 so the record layout stays the same.
-	data.RW_MSU( (int)0 );
+	data.RW_MSU( 0 );
 
 	nBasicSkillID		= data.RW_MSU( nBasicSkillID );
 	nMaxPassive			= data.RW_MSU( nMaxPassive );

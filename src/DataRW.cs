@@ -169,7 +169,7 @@ public class DataRW
                         parent.RW_MS((uint)(memoryStream.Length));
                         if (memoryStream.Length > 0)
                         {
-                            parent.bw.Write(memoryStream.GetBuffer(), (int)0, (int)memoryStream.Length);
+                            parent.bw.Write(memoryStream.GetBuffer(), 0, (int)memoryStream.Length);
                         }
                     }
                     break;
@@ -856,7 +856,7 @@ public class DataRW
             RW_MS((uint)ms.Length);
             if (ms.Length > 0)
             {
-                this.bw.Write(ms.GetBuffer(), (int)0, (int)ms.Length);
+                this.bw.Write(ms.GetBuffer(), 0, (int)ms.Length);
             }
         }
         else if (isRead)
