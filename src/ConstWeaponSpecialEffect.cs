@@ -35,7 +35,7 @@ public class ConstWeaponSpecialEffect : ConstBaseData
 				__nSpecialEffectID_bak = nSpecialEffectID;
 				// There is no check for an id of 0 or below here, unlike the target lookup in
 				// ConstPlayerActionFriendTarget.
-				__specialEffect_bak = ConstData.Instance.specialEffect[(int)nSpecialEffectID];
+				__specialEffect_bak = ConstData.Instance.specialEffect[nSpecialEffectID];
 			}
 			return __specialEffect_bak;
 		}

@@ -1062,14 +1062,14 @@ public class PlayerData : SavedBaseData {
 		}
 
 		// 武将
-		if(instruction.nPower > 0 && instruction.nPower != (int)nPower) {
+		if(instruction.nPower > 0 && instruction.nPower != nPower) {
 			return false;
 		}
 		// レアリティ
-		if(instruction.nRareGE > 0 && instruction.nRareGE > (int)nRare) {
+		if(instruction.nRareGE > 0 && instruction.nRareGE > nRare) {
 			return false;
 		}
-		if(instruction.nRareLE > 0 && instruction.nRareLE < (int)nRare) {
+		if(instruction.nRareLE > 0 && instruction.nRareLE < nRare) {
 			return false;
 		}
 		// 性別
@@ -1097,10 +1097,10 @@ public class PlayerData : SavedBaseData {
 			return false;
 		}
 		// Cost
-		if(instruction.nCostGE > 0 && instruction.nCostGE > (int)nCost) {
+		if(instruction.nCostGE > 0 && instruction.nCostGE > nCost) {
 			return false;
 		}
-		if(instruction.nCostLE > 0 && instruction.nCostLE < (int)nCost) {
+		if(instruction.nCostLE > 0 && instruction.nCostLE < nCost) {
 			return false;
 		}
 		// Lv
