@@ -64,7 +64,7 @@ public class EmergencyReportRewardReportData : SavedBaseData
     /// </summary>
     public int nPlayerCount {
         get {
-            return System.Array.FindAll(this.aunPlayerUniqueID, x => x != (int)0).Length;
+            return System.Array.FindAll(this.aunPlayerUniqueID, x => x != 0).Length;
         }
     }
 
@@ -73,7 +73,7 @@ public class EmergencyReportRewardReportData : SavedBaseData
     /// </summary>
     public int nItemCount {
         get {
-            return System.Array.FindAll(this.aunItemUniqueID, x => x != (int)0).Length;
+            return System.Array.FindAll(this.aunItemUniqueID, x => x != 0).Length;
         }
     }
 
