@@ -77,7 +77,7 @@ public class BattleSpecialEffectDisp_Root : MonoBehaviour
 		uint flag = actor.GetExistSpecialEffectFlag();
 
 		if (actor.GetCharge() > 0) {
-			flag |= (1<<(int)0);
+			flag |= (1<<0);
 		}
 
 		// Effects with no icon asset are dropped from the mask so they never take a display slot

@@ -41,7 +41,7 @@ public class Info_Turn : MonoBehaviour
 		m_nNow		= nNow;
 
 		// Remaining turns are clamped at zero, so turns past the limit display 0.
-		int		nTurnLimit = (int)(m_nMax - m_nNow);
+		int		nTurnLimit = m_nMax - m_nNow;
 		if(nTurnLimit < 0)nTurnLimit = 0;
 
 		objectNow.ChangeText( nTurnLimit.ToString() );
