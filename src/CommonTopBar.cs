@@ -438,9 +438,9 @@ public class CommonTopBar : ExMonoBehaviour {
 				{
 					// Days are folded into hours so a span over a day shows e.g. 49:05:30, not
 					// 01:05:30.
-					string	strHour = ((int)(leftTime.Days * 24+ leftTime.Hours)).ToString("00");
-					string	strMinute = ((int)(leftTime.Minutes)).ToString("00");
-					string	strSecond = ((int)(leftTime.Seconds)).ToString("00");
+					string	strHour = (leftTime.Days * 24+ leftTime.Hours).ToString("00");
+					string	strMinute = leftTime.Minutes.ToString("00");
+					string	strSecond = leftTime.Seconds.ToString("00");
 
 					string	str = string.Format(StringExtension.Localize("{0}:{1}:{2}"), strHour, strMinute, strSecond);
 
