@@ -2011,7 +2011,7 @@ public class PlayerSelectSGrid : SelectGridBase{
 		}
 		
 		// 素材テーブル参照して素材表示&合成ゲージ更新.
-		int nSetIndex = (int)0;
+		int nSetIndex = 0;
 		for( nSetIndex = 0; nSetIndex < objPromoteMaterialPlayerFace.Length; ++nSetIndex ){
 			// 素材情報取得.
 			int nMaterialPlayerID = cpropTable.GetMaterialPlayerID(nSetIndex + 1);

@@ -67,7 +67,7 @@ public class SetupCorpsMain : SceneMainBase {
                 int nPercentage = DungeonEventData.GetPercent(this.dungeonEventDataLevelup, 100);
                 if(nPercentage % 100 != 0)
                 {
-                    float fWork = (float)nPercentage/(float)100;
+                    float fWork = (float)nPercentage/100;
                     limit_event_disp_name += fWork.ToString( "0.0" );
                 }
                 else
@@ -108,7 +108,7 @@ public class SetupCorpsMain : SceneMainBase {
                 //ジュエル割引時、文言を「XX％OFF」にする
                 int nPercentage = DungeonEventData.GetPercent(this.dungeonEventDataEnlightenDiscount, 100);
                 // The discount is shown as the part taken off: a rate of 80 is shown as "20%OFF".
-                float fWork = (float)100-(float)nPercentage;
+                float fWork = 100-(float)nPercentage;
 
                 string limit_event_disp_name = fWork.ToString();
                 limit_event_disp_name += "%OFF".Localize();

@@ -25,7 +25,7 @@ protected override void OnStart()
 	// The aspect ratio is clamped to 1.5..1.775, and the background height is scaled against a 960
 	// base. For example, 640*1.775=1136, giving a ratio of about 1.18.
 	float screenRatio = GameMath.MinMax((float)Screen.width / (float)Screen.height,3f/2f,1.775f);
-	float windowSize = (float)640 * screenRatio;
+	float windowSize = 640 * screenRatio;
 	float windowRatio = windowSize / 960.0f;
 
 	objectBackground.transform.localScale = new Vector3(objectBackground.transform.localScale.x,
