@@ -145,32 +145,32 @@ public class KTUIRectSprite : KTUIBar
 			Rect textureRect = this.sprite.textureRect;
 			// Sprite pixels map to world units at 100 per unit, so a 200x50 sprite yields a 2x0.5
 			// quad.
-			float num = textureRect.width * 0.01f;
-			float num2 = textureRect.height * 0.01f;
-			float num3 = 1f / (float)this.sprite.texture.width;
-			float num4 = 1f / (float)this.sprite.texture.height;
-			int num5 = 0;
+			float fWidth = textureRect.width * 0.01f;
+			float fHeight = textureRect.height * 0.01f;
+			float fTexelW = 1f / (float)this.sprite.texture.width;
+			float fTexelH = 1f / (float)this.sprite.texture.height;
+			int nVertex = 0;
 			// Edges are measured from the pivot: with pivot x 0.5 and rect x 0..1 on a 2-unit
 			// sprite, x runs from -1 to 1.
-			float num6 = num * (-this.pivot.x + this.rect.xMin);
-			float num7 = num * (this.rect.xMax - this.pivot.x);
-			float num8 = num2 * (-this.pivot.y + this.rect.yMin);
-			float num9 = num2 * (this.rect.yMax - this.pivot.y);
-			this.m_cVertex[num5++] = new Vector3(num6, num9, 0f);
-			this.m_cVertex[num5++] = new Vector3(num7, num9, 0f);
-			this.m_cVertex[num5++] = new Vector3(num6, num8, 0f);
-			this.m_cVertex[num5++] = new Vector3(num7, num8, 0f);
-			int num10 = 0;
+			float fLeft = fWidth * (-this.pivot.x + this.rect.xMin);
+			float fRight = fWidth * (this.rect.xMax - this.pivot.x);
+			float fBottom = fHeight * (-this.pivot.y + this.rect.yMin);
+			float fTop = fHeight * (this.rect.yMax - this.pivot.y);
+			this.m_cVertex[nVertex++] = new Vector3(fLeft, fTop, 0f);
+			this.m_cVertex[nVertex++] = new Vector3(fRight, fTop, 0f);
+			this.m_cVertex[nVertex++] = new Vector3(fLeft, fBottom, 0f);
+			this.m_cVertex[nVertex++] = new Vector3(fRight, fBottom, 0f);
+			int nUV = 0;
 			// UVs take the same slice of the sprite's region of its atlas, normalized by the full
 			// texture size.
-			float num11 = (textureRect.xMin + textureRect.width * this.rect.xMin) * num3;
-			float num12 = (textureRect.xMin + textureRect.width * this.rect.xMax) * num3;
-			float num13 = (textureRect.yMin + textureRect.height * this.rect.yMin) * num4;
-			float num14 = (textureRect.yMin + textureRect.height * this.rect.yMax) * num4;
-			this.m_cUVs[num10++] = new Vector2(num11, num14);
-			this.m_cUVs[num10++] = new Vector2(num12, num14);
-			this.m_cUVs[num10++] = new Vector2(num11, num13);
-			this.m_cUVs[num10++] = new Vector2(num12, num13);
+			float fUVLeft = (textureRect.xMin + textureRect.width * this.rect.xMin) * fTexelW;
+			float fUVRight = (textureRect.xMin + textureRect.width * this.rect.xMax) * fTexelW;
+			float fUVBottom = (textureRect.yMin + textureRect.height * this.rect.yMin) * fTexelH;
+			float fUVTop = (textureRect.yMin + textureRect.height * this.rect.yMax) * fTexelH;
+			this.m_cUVs[nUV++] = new Vector2(fUVLeft, fUVTop);
+			this.m_cUVs[nUV++] = new Vector2(fUVRight, fUVTop);
+			this.m_cUVs[nUV++] = new Vector2(fUVLeft, fUVBottom);
+			this.m_cUVs[nUV++] = new Vector2(fUVRight, fUVBottom);
 			this.m_nTriangles = new int[6];
 			this.m_nTriangles[0] = 0;
 			this.m_nTriangles[1] = 1;
