@@ -10,50 +10,50 @@ public class PlayerSet_Formation_Base : ExMonoBehaviour
 
 	public GameObject objPlayerParent;
 
-	protected Vector3[,] playerPos = new Vector3[3, 3];
+	protected Vector3[,] playerPos = new Vector3[GameDefine.MAX_FORMATION_COLUMN, GameDefine.MAX_FORMATION_LINE];
 
-	protected GameObject[,] player = new GameObject[3, 3];
+	protected GameObject[,] player = new GameObject[GameDefine.MAX_FORMATION_COLUMN, GameDefine.MAX_FORMATION_LINE];
 
-	public PlayerPieceBase[,] playerScript = new PlayerPieceBase[3, 3];
+	public PlayerPieceBase[,] playerScript = new PlayerPieceBase[GameDefine.MAX_FORMATION_COLUMN, GameDefine.MAX_FORMATION_LINE];
 
 	protected override void OnStart()
 	{
 		base.OnStart();
-		int num;
-		int num2;
+		int x;
+		int y;
 		// Children named "PlayerXY" fill cell [X, Y] from the two digits after the prefix. A name
 		// of exactly six characters, or without two digits, makes Substring or int.Parse throw.
 		foreach (Transform transform in this.objPlayerParent.transform)
 		{
 			if (transform.name.Length >= 6 && transform.name.Substring(0, 6) == "Player")
 			{
-				num = int.Parse(transform.name.Substring(6, 1));
-				num2 = int.Parse(transform.name.Substring(7, 1));
-				if (num >= 0 && num < 3 && num2 >= 0 && num2 < 3)
+				x = int.Parse(transform.name.Substring(6, 1));
+				y = int.Parse(transform.name.Substring(7, 1));
+				if (x >= 0 && x < GameDefine.MAX_FORMATION_COLUMN && y >= 0 && y < GameDefine.MAX_FORMATION_LINE)
 				{
-					this.player[num, num2] = transform.gameObject;
+					this.player[x, y] = transform.gameObject;
 					// The authored position is stored once here. Every later placement is computed
 					// from this copy, so moving the object does not shift the grid.
-					this.playerPos[num, num2] = this.player[num, num2].transform.localPosition.Duplicate();
+					this.playerPos[x, y] = this.player[x, y].transform.localPosition.Duplicate();
 				}
 			}
 		}
-		num2 = 0;
-		while (num2 < 3)
+		y = 0;
+		while (y < GameDefine.MAX_FORMATION_LINE)
 		{
-			num = 0;
-			while (num < 3)
+			x = 0;
+			while (x < GameDefine.MAX_FORMATION_COLUMN)
 			{
 				// Every one of the nine cells needs a "PlayerXY" child. A missing one leaves
 				// player[x, y] null and AddPieceScript fails.
-				this.playerScript[num, num2] = this.AddPieceScript(this.player[num, num2]);
-				this.playerScript[num, num2].battlePlayerData = null;
-				this.playerScript[num, num2].posID = new PlayerPosID(num, num2);
-				this.playerScript[num, num2].parentScript = null;
-				this.playerScript[num, num2].mouseProcessType = MouseProcessType.LongTouch;
-				num++;
+				this.playerScript[x, y] = this.AddPieceScript(this.player[x, y]);
+				this.playerScript[x, y].battlePlayerData = null;
+				this.playerScript[x, y].posID = new PlayerPosID(x, y);
+				this.playerScript[x, y].parentScript = null;
+				this.playerScript[x, y].mouseProcessType = MouseProcessType.LongTouch;
+				x++;
 			}
-			num2++;
+			y++;
 		}
 		this.Reset();
 	}
@@ -65,9 +65,9 @@ public class PlayerSet_Formation_Base : ExMonoBehaviour
 
 	public GameObject GetPlayerObject(BattlePlayerData playerData)
 	{
-		for (int i = 0; i < 3; i++)
+		for (int i = 0; i < GameDefine.MAX_FORMATION_LINE; i++)
 		{
-			for (int j = 0; j < 3; j++)
+			for (int j = 0; j < GameDefine.MAX_FORMATION_COLUMN; j++)
 			{
 				// A null playerData matches the first occupied cell in row-major order (y outer, x
 				// inner). Otherwise the match is by actorID.
@@ -86,9 +86,9 @@ public class PlayerSet_Formation_Base : ExMonoBehaviour
 
 	public void ResetPosition(bool isUpdateIcon = true)
 	{
-		for (int i = 0; i < 3; i++)
+		for (int i = 0; i < GameDefine.MAX_FORMATION_LINE; i++)
 		{
-			for (int j = 0; j < 3; j++)
+			for (int j = 0; j < GameDefine.MAX_FORMATION_COLUMN; j++)
 			{
 				this.playerScript[j, i].battlePlayerData = this.GetBattlePlayerData(j, i);
 				// Each cell is snapped back to its grid spot whether or not icons are refreshed.
@@ -118,53 +118,53 @@ public class PlayerSet_Formation_Base : ExMonoBehaviour
 
 	public Vector3 GetPlayerPos(int x, int y, float fXOfs, float fYOfs)
 	{
-		Vector3 playerPos = this.GetPlayerPos(x, y, true);
-		if (0 <= x && x < 3 && 0 <= y && y < 3)
+		Vector3 pos = this.GetPlayerPos(x, y, true);
+		if (0 <= x && x < GameDefine.MAX_FORMATION_COLUMN && 0 <= y && y < GameDefine.MAX_FORMATION_LINE)
 		{
 			Vector2 size = this.playerScript[x, y].GetSize();
 			// fXOfs and fYOfs are fractions of the piece size measured from its centre. With a
 			// size of 100×80, (1, 0) gives +50 in x and -40 in y. z always gains 1.
-			playerPos += new Vector3(size.x * (fXOfs - 0.5f), size.y * (fYOfs - 0.5f), 1f);
+			pos += new Vector3(size.x * (fXOfs - 0.5f), size.y * (fYOfs - 0.5f), 1f);
 		}
-		return playerPos;
+		return pos;
 	}
 
 	public Vector3 GetPlayerPosDirect(int x, int y, float fZ = 0f)
 	{
-		float num = 0f;
-		float num2 = 0f;
+		float fAddX = 0f;
+		float fAddY = 0f;
 		// The clamped indices pick the row or column used for the other axis's extrapolation, so
 		// corner cells outside the grid stay inside the array.
-		int num3 = GameMath.MinMax(x, 0, 2);
-		int num4 = GameMath.MinMax(y, 0, 2);
+		int nClampX = GameMath.MinMax(x, 0, 2);
+		int nClampY = GameMath.MinMax(y, 0, 2);
 		if (x < 0)
 		{
 			x = 0;
 			// A cell outside the grid is placed 1.15 grid steps past the nearest edge cell. With
 			// x=-1, edge x 100 and neighbour x 200, the result is 100 + (100-200)*1.15 = -15. Any
 			// distance beyond the edge gives the same spot.
-			num += (this.playerPos[x, num4].x - this.playerPos[x + 1, num4].x) * 1.15f;
-			num2 += (this.playerPos[x, num4].y - this.playerPos[x + 1, num4].y) * 1.15f;
+			fAddX += (this.playerPos[x, nClampY].x - this.playerPos[x + 1, nClampY].x) * 1.15f;
+			fAddY += (this.playerPos[x, nClampY].y - this.playerPos[x + 1, nClampY].y) * 1.15f;
 		}
-		else if (x >= 3)
+		else if (x >= GameDefine.MAX_FORMATION_COLUMN)
 		{
 			x = 2;
-			num += (this.playerPos[x, num4].x - this.playerPos[x - 1, num4].x) * 1.15f;
-			num2 += (this.playerPos[x, num4].y - this.playerPos[x - 1, num4].y) * 1.15f;
+			fAddX += (this.playerPos[x, nClampY].x - this.playerPos[x - 1, nClampY].x) * 1.15f;
+			fAddY += (this.playerPos[x, nClampY].y - this.playerPos[x - 1, nClampY].y) * 1.15f;
 		}
 		if (y < 0)
 		{
 			y = 0;
-			num += (this.playerPos[num3, y].x - this.playerPos[num3, y + 1].x) * 1.15f;
-			num2 += (this.playerPos[num3, y].y - this.playerPos[num3, y + 1].y) * 1.15f;
+			fAddX += (this.playerPos[nClampX, y].x - this.playerPos[nClampX, y + 1].x) * 1.15f;
+			fAddY += (this.playerPos[nClampX, y].y - this.playerPos[nClampX, y + 1].y) * 1.15f;
 		}
-		else if (y >= 3)
+		else if (y >= GameDefine.MAX_FORMATION_LINE)
 		{
 			y = 2;
-			num += (this.playerPos[num3, y].x - this.playerPos[num3, y - 1].x) * 1.15f;
-			num2 += (this.playerPos[num3, y].y - this.playerPos[num3, y - 1].y) * 1.15f;
+			fAddX += (this.playerPos[nClampX, y].x - this.playerPos[nClampX, y - 1].x) * 1.15f;
+			fAddY += (this.playerPos[nClampX, y].y - this.playerPos[nClampX, y - 1].y) * 1.15f;
 		}
-		return new Vector3(this.playerPos[x, y].x + num, this.playerPos[x, y].y + num2, this.playerPos[x, y].z + fZ);
+		return new Vector3(this.playerPos[x, y].x + fAddX, this.playerPos[x, y].y + fAddY, this.playerPos[x, y].z + fZ);
 	}
 
 	protected virtual Vector3 GetPlayerPos(int x, int y, bool isLoop = true)
@@ -174,9 +174,9 @@ public class PlayerSet_Formation_Base : ExMonoBehaviour
 
 	protected GameObject GetPlayerObjectFromName(string name)
 	{
-		for (int i = 0; i < 3; i++)
+		for (int i = 0; i < GameDefine.MAX_FORMATION_LINE; i++)
 		{
-			for (int j = 0; j < 3; j++)
+			for (int j = 0; j < GameDefine.MAX_FORMATION_COLUMN; j++)
 			{
 				if (this.player[j, i].name == name)
 				{
