@@ -348,21 +348,21 @@ public static class GameMath
 		{
 			if (isMinus)
 			{
-				int num = 0;
+				int nPlusCount = 0;
 				for (int i = 0; i < anNumber.Length; i++)
 				{
 					if (anNumber[i] >= 0)
 					{
-						num++;
+						nPlusCount++;
 					}
 				}
-				int[] anPlusNumber = new int[num];
-				num = 0;
+				int[] anPlusNumber = new int[nPlusCount];
+				nPlusCount = 0;
 				for (int i = 0; i < anNumber.Length; i++)
 				{
 					if (anNumber[i] >= 0)
 					{
-						anPlusNumber[num++] = anNumber[i];
+						anPlusNumber[nPlusCount++] = anNumber[i];
 					}
 				}
 				anNumber = anPlusNumber;
@@ -513,26 +513,23 @@ public static class GameMath
 
 		// pos is in units of 100 pixels centred on the screen; it is turned to a 0..1 fraction and
 		// mapped into the camera rect.
-		Vector2 scPos = new Vector2(
+		return new Vector2(
 							(pos.x / (CameraMain.Instance.wxScreen * 0.01f) + 0.5f) * bounds.width + bounds.xMin,
 							(pos.y / (CameraMain.Instance.wyScreen * 0.01f) + 0.5f) * bounds.height + bounds.yMin );
-		return scPos;
 	}
 
 	public static Vector2 Point2MainCameraPos( Vector2 pos )
 	{
-		Vector2 scPos = new Vector2(
+		return new Vector2(
 							pos.x / (CameraMain.Instance.wxScreen * 0.01f) + 0.5f,
 							pos.y / (CameraMain.Instance.wyScreen * 0.01f) + 0.5f );
-		return scPos;
 	}
 
 	public static Vector2 Point2Pixel( Vector2 pos )
 	{
-		Vector2 scPos = new Vector2(
+		return new Vector2(
 							pos.x * 100f + CameraMain.Instance.wxScreen / 2f,
 							pos.y * 100f + CameraMain.Instance.wyScreen / 2f );
-		return scPos;
 	}
 
 	/// <summary>
@@ -593,28 +590,28 @@ public static class GameMath
 		dist_2 = 0;
 		nearTriPos = Vector2.zero;
 		nearSqPos = Vector2.zero;
-		int i1;
+		int i;
 		int j, jj;
 		int count = 3;
 		j = count-1;
 		Vector2 nearSqP = Vector2.zero;
 		Vector2 nearTriP = Vector2.zero;
 		float minDist_2 = float.MaxValue;
-		// j trails i1 by one vertex so each pass handles edge j to i1, starting with the edge from
+		// j trails i by one vertex so each pass handles edge j to i, starting with the edge from
 		// the last vertex.
-		for (i1=0; i1 < count; j = i1++) {
+		for (i=0; i < count; j = i++) {
 			// 三角の頂点を四角の外側にクリップ
 			SqFlag f = SqFlag.Inside;
-			if (tri[i1].x < sq[0].x) {
+			if (tri[i].x < sq[0].x) {
 				f |= SqFlag.Left;
 			}
-			if (tri[i1].x > sq[1].x) {
+			if (tri[i].x > sq[1].x) {
 				f |= SqFlag.Right;
 			}
-			if (tri[i1].y < sq[0].y) {
+			if (tri[i].y < sq[0].y) {
 				f |= SqFlag.Up;
 			}
-			if (tri[i1].y > sq[1].y) {
+			if (tri[i].y > sq[1].y) {
 				f |= SqFlag.Down;
 			}
 			// A vertex inside the rectangle means overlap at once; the out parameters stay zero.
@@ -630,7 +627,7 @@ public static class GameMath
 				nsy = sq[0].y;
 				break;
 			case SqFlag.Up:
-				nsx = tri[i1].x;
+				nsx = tri[i].x;
 				nsy = sq[0].y;
 				break;
 			case SqFlag.Up | SqFlag.Right:
@@ -639,18 +636,18 @@ public static class GameMath
 				break;
 			case SqFlag.Left:
 				nsx = sq[0].x;
-				nsy = tri[i1].y;
+				nsy = tri[i].y;
 				break;
 			case SqFlag.Right:
 				nsx = sq[1].x;
-				nsy = tri[i1].y;
+				nsy = tri[i].y;
 				break;
 			case SqFlag.Down | SqFlag.Left:
 				nsx = sq[0].x;
 				nsy = sq[1].y;
 				break;
 			case SqFlag.Down:
-				nsx = tri[i1].x;
+				nsx = tri[i].x;
 				nsy = sq[1].y;
 				break;
 			case SqFlag.Down | SqFlag.Right:
@@ -661,14 +658,14 @@ public static class GameMath
 				nsy = sq[1].y;
 				break;
 			}
-			float dx = nsx - tri[i1].x;
-			float dy = nsy - tri[i1].y;
+			float dx = nsx - tri[i].x;
+			float dy = nsy - tri[i].y;
 			float d = dx*dx + dy*dy;
 			if ( d < minDist_2 ) {
 				minDist_2 = d;
 				nearSqP.x = nsx;
 				nearSqP.y = nsy;
-				nearTriP = tri[i1];
+				nearTriP = tri[i];
 			}
 
 			// 四辺と三角形の線の交差判定
@@ -677,12 +674,12 @@ public static class GameMath
 				float sec;
 
 				// X
-				sec = (tri[i1].x - sq[jj].x) * (tri[j].x - sq[jj].x);
+				sec = (tri[i].x - sq[jj].x) * (tri[j].x - sq[jj].x);
 				// A negative product means the edge endpoints straddle that vertical side, so the
 				// crossing point lies within the edge.
 				if (sec < 0.0f) {
-					float t = (sq[jj].x - tri[i1].x)/(tri[j].x - tri[i1].x);
-					float n = tri[i1].y + (tri[j].y - tri[i1].y) * t;
+					float t = (sq[jj].x - tri[i].x)/(tri[j].x - tri[i].x);
+					float n = tri[i].y + (tri[j].y - tri[i].y) * t;
 					if (n >= sq[0].y && n <= sq[1].y) {
 						// クロス発見
 						return true;
@@ -690,10 +687,10 @@ public static class GameMath
 				}
 
 				// Y
-				sec = (tri[i1].y - sq[jj].y) * (tri[j].y - sq[jj].y);
+				sec = (tri[i].y - sq[jj].y) * (tri[j].y - sq[jj].y);
 				if (sec < 0.0f) {
-					float t = (sq[jj].y - tri[i1].y)/(tri[j].y - tri[i1].y);
-					float n = tri[i1].x + (tri[j].x - tri[i1].x) * t;
+					float t = (sq[jj].y - tri[i].y)/(tri[j].y - tri[i].y);
+					float n = tri[i].x + (tri[j].x - tri[i].x) * t;
 					if (n >= sq[0].x && n <= sq[1].x) {
 						// クロス発見
 						return true;
@@ -704,11 +701,11 @@ public static class GameMath
 			// 四角の点と線の距離判定
 			for (jj=0; jj<4; jj++) {
 				Vector2 pv;
-				pv.x = sq[jj % 2].x - tri[i1].x;
-				pv.y = sq[jj / 2].y - tri[i1].y;
+				pv.x = sq[jj % 2].x - tri[i].x;
+				pv.y = sq[jj / 2].y - tri[i].y;
 				Vector2 sv;
-				sv.x = tri[j].x - tri[i1].x;
-				sv.y = tri[j].y - tri[i1].y;
+				sv.x = tri[j].x - tri[i].x;
+				sv.y = tri[j].y - tri[i].y;
 
 				float dot = sv.x * pv.x + sv.y * pv.y;
 				// The projection is used only when it falls strictly inside the edge; endpoints
@@ -718,8 +715,8 @@ public static class GameMath
 					if (dot < lensq) {
 						Vector2 v;
 						float t = dot/lensq;
-						v.x = tri[i1].x + sv.x * t;
-						v.y = tri[i1].y + sv.y * t;
+						v.x = tri[i].x + sv.x * t;
+						v.y = tri[i].y + sv.y * t;
 
 						dx = v.x - sq[jj % 2].x;
 						dy = v.y - sq[jj / 2].y;
@@ -759,7 +756,6 @@ public static class GameMath
 		zw = rect.width*w;
 		zh = rect.height*h;
 
-		Vector2 viewportPos = new Vector2((globalPixel.x - zx)/zw, (globalPixel.y - zy)/zh);
-		return viewportPos;
+		return new Vector2((globalPixel.x - zx)/zw, (globalPixel.y - zy)/zh);
 	}
 }
