@@ -554,7 +554,7 @@ public class BattleReport_ClearBonus : ExMonoBehaviour
 		// Waits for the opening AnimationShow to finish. If the component has been removed after
 		// having been seen once, that also counts as finished.
 		case State.StartAnime:
-            AnimationShow showAnimation = this.gameObject.GetComponent<AnimationShow>() as AnimationShow;
+            AnimationShow showAnimation = this.gameObject.GetComponent<AnimationShow>();
             if(showAnimation != null)
             {
                 m_bStartAnime = true;
@@ -660,7 +660,7 @@ public class BattleReport_ClearBonus : ExMonoBehaviour
 	{
 		// Adds a new slide component on every call; calling this twice on one object stacks two
 		// animations.
-		AnimationSlide scriptAnime = obj.AddComponent<AnimationSlide>() as AnimationSlide;
+		AnimationSlide scriptAnime = obj.AddComponent<AnimationSlide>();
 		scriptAnime.animeDelay = fTime;
 		scriptAnime.animeLength = fRewardAnimeLength;
 		// Rows slide in from 6.4 units to the right of their resting position.
@@ -854,14 +854,14 @@ public class BattleReport_ClearBonus : ExMonoBehaviour
 						// the next drop opens, or marked finished when a dialog is closed.
 						if(statusAnimation == null)
 						{
-							GameObject obj1 = Instantiate( PrefabGetWarGodEffect ) as GameObject;
-							obj1.transform.parent = trParent;
-							obj1.transform.localPosition = new Vector3( 0f, 0f, 1f );
-							obj1.transform.localScale = new Vector3( 0.01f, 0.01f, 1f );
-							EffectSpriteStudio	effect = obj1.AddComponent<EffectSpriteStudio>() as EffectSpriteStudio;
+							GameObject objRareEffect = Instantiate( PrefabGetWarGodEffect ) as GameObject;
+							objRareEffect.transform.parent = trParent;
+							objRareEffect.transform.localPosition = new Vector3( 0f, 0f, 1f );
+							objRareEffect.transform.localScale = new Vector3( 0.01f, 0.01f, 1f );
+							EffectSpriteStudio	effect = objRareEffect.AddComponent<EffectSpriteStudio>();
 							effect.nLoopCount = 1;
 							effect.nSortingLayerOffset = 100;
-							SetSortingLayer	sortingOrder = obj1.AddComponent<SetSortingLayer>() as SetSortingLayer;
+							SetSortingLayer	sortingOrder = objRareEffect.AddComponent<SetSortingLayer>();
 							sortingOrder.OrderInLayer = 100;
 							SoundManager.Instance.PlaySE( seRare3 );
 							statusAnimation = effect.GetStatus();
@@ -894,8 +894,8 @@ public class BattleReport_ClearBonus : ExMonoBehaviour
 						PlayerData player = PlayerDataArrayExtension.GetPlayerFromUniqueID(GameData.Instance.playerData, unPlayerUniqueID);
 						frame.SetBattleDropItemParts(true);
 						frame.playerData = player;
-						bool	nNew = brd.aisPlayerNew[nPlayerIndex];
-						frame.SetNew(nNew);
+						bool	isNew = brd.aisPlayerNew[nPlayerIndex];
+						frame.SetNew(isNew);
 						frame.objSelectedText.SetActive(false);
 						frame.objSelected.SetActive(false);
 						frame.objDisableText.SetActive(false);
@@ -921,7 +921,7 @@ public class BattleReport_ClearBonus : ExMonoBehaviour
 						{
 							//隊員が新規ならダイアログで表示する
 							Transform	trParent = this.transform;
-							if(nNew == true)
+							if(isNew == true)
 							{
 								PlayerStatus	playerstatus = KTUIRoot.PlayerStatus( player , false , false , 0, this.gameObject, true, false );
 								trParent = playerstatus.transform;
@@ -930,29 +930,29 @@ public class BattleReport_ClearBonus : ExMonoBehaviour
 							if( player.nRare == 3 &&
 								statusAnimation == null)
 							{
-								GameObject obj1 = Instantiate( PrefabGacyaStar3Effect ) as GameObject;
-								obj1.transform.parent = trParent;
-								obj1.transform.localPosition = new Vector3( 0f, 0f, 1f );
-								obj1.transform.localScale = new Vector3( 0.01f, 0.01f, 1f );
-								EffectSpriteStudio	effect = obj1.AddComponent<EffectSpriteStudio>() as EffectSpriteStudio;
+								GameObject objRareEffect = Instantiate( PrefabGacyaStar3Effect ) as GameObject;
+								objRareEffect.transform.parent = trParent;
+								objRareEffect.transform.localPosition = new Vector3( 0f, 0f, 1f );
+								objRareEffect.transform.localScale = new Vector3( 0.01f, 0.01f, 1f );
+								EffectSpriteStudio	effect = objRareEffect.AddComponent<EffectSpriteStudio>();
 								effect.nLoopCount = 1;
 								effect.nSortingLayerOffset = 100;
-								SetSortingLayer	sortingOrder = obj1.AddComponent<SetSortingLayer>() as SetSortingLayer;
+								SetSortingLayer	sortingOrder = objRareEffect.AddComponent<SetSortingLayer>();
 								sortingOrder.OrderInLayer = 100;
 								SoundManager.Instance.PlaySE( seRare3 );
 								statusAnimation = effect.GetStatus();
 							}else if( player.nRare == 4 &&
 								statusAnimation == null){
-								GameObject obj1 = Instantiate( PrefabGacyaStar4Effect ) as GameObject;
-								obj1.transform.parent = trParent;
-								obj1.transform.localPosition = new Vector3( 0f, 0f, 1f );
-								obj1.transform.localScale = new Vector3( 0.01f, 0.01f, 1f );
-								EffectSpriteStudio	effect = obj1.AddComponent<EffectSpriteStudio>() as EffectSpriteStudio;
+								GameObject objRareEffect = Instantiate( PrefabGacyaStar4Effect ) as GameObject;
+								objRareEffect.transform.parent = trParent;
+								objRareEffect.transform.localPosition = new Vector3( 0f, 0f, 1f );
+								objRareEffect.transform.localScale = new Vector3( 0.01f, 0.01f, 1f );
+								EffectSpriteStudio	effect = objRareEffect.AddComponent<EffectSpriteStudio>();
 								effect.nLoopCount = 1;
 								effect.nSortingLayerOffset = 100;
 								// Only the 4-star effect can be ended by a click.
 								effect.EnableClickEnd();
-								SetSortingLayer	sortingOrder = obj1.AddComponent<SetSortingLayer>() as SetSortingLayer;
+								SetSortingLayer	sortingOrder = objRareEffect.AddComponent<SetSortingLayer>();
 								sortingOrder.OrderInLayer = 100;
 								SoundManager.Instance.PlaySE( seRare4 );
 								statusAnimation = effect.GetStatus();
