@@ -85,15 +85,15 @@ public class LotteryGachaMain : SceneMainBase
 			this.objSceneMenuRoot.GetComponent<SceneMenuRoot>().objTitleText.ChangeText(GameWorkData.Instance.dataLotteryGacha.GetSelectLotteryGachaData().sGachaName);
 		}
 		Sprite resource = BannerImageReader.Instance.Get(GameWorkData.Instance.dataLotteryGacha.GetSelectLotteryGachaData().nBannerID, true).resource;
-		GameObject gameObject = this.objBannerSprite;
-		if (gameObject != null)
+		GameObject objBanner = this.objBannerSprite;
+		if (objBanner != null)
 		{
-			SpriteRenderer component = gameObject.GetComponent<SpriteRenderer>();
+			SpriteRenderer spriteRenderer = objBanner.GetComponent<SpriteRenderer>();
 			// The term date is redrawn only when the banner sprite changes, which happens once the
 			// banner has loaded, so the date layout is not rebuilt each frame.
-			if (resource != component.sprite)
+			if (resource != spriteRenderer.sprite)
 			{
-				component.sprite = resource;
+				spriteRenderer.sprite = resource;
 				this.cLotteryGachaTermDate.objTermParent.SetActive(true);
 				this.UpdateDateTerm(GameWorkData.Instance.dataLotteryGacha.GetSelectLotteryGachaData().dStartDate.Display, GameWorkData.Instance.dataLotteryGacha.GetSelectLotteryGachaData().dEndDate.Display);
 			}
@@ -281,28 +281,26 @@ public class LotteryGachaMain : SceneMainBase
 		// RefreshEnableGachaButton then disables.
 		this.nMultiGachaCount = Mathf.Min(10, GameWorkData.Instance.dataLotteryGacha.GetSelectLotteryGachaData().nHaveItemNum / GameWorkData.Instance.dataLotteryGacha.GetSelectLotteryGachaData().nNeedItemNum);
 		this.nMultiGachaCount = Mathf.Max(this.nMultiGachaCount, 2);
-		GameObject gameObject = this.cLotteryGachaButton[0].objResourceNeedNum;
-		int num = GameWorkData.Instance.dataLotteryGacha.GetSelectLotteryGachaData().nNeedItemNum;
-		string text = num.ToString("N0");
-		gameObject.ChangeText(text);
-		gameObject = this.cLotteryGachaButton[1].objGachaNum;
+		GameObject objText = this.cLotteryGachaButton[0].objResourceNeedNum;
+		string text = GameWorkData.Instance.dataLotteryGacha.GetSelectLotteryGachaData().nNeedItemNum.ToString("N0");
+		objText.ChangeText(text);
+		objText = this.cLotteryGachaButton[1].objGachaNum;
 		text = this.nMultiGachaCount.ToString() + "回".Localize();
-		gameObject.ChangeText(text);
-		gameObject = this.cLotteryGachaButton[1].objResourceNeedNum;
+		objText.ChangeText(text);
+		objText = this.cLotteryGachaButton[1].objResourceNeedNum;
 		text = (this.nMultiGachaCount * GameWorkData.Instance.dataLotteryGacha.GetSelectLotteryGachaData().nNeedItemNum).ToString("N0");
-		gameObject.ChangeText(text);
+		objText.ChangeText(text);
 		Sprite resourceIcon = this.GetResourceIcon();
-		LotteryGachaMain.LotteryGachaButton[] array = this.cLotteryGachaButton;
-		for (int i = 0; i < array.Length; i++)
+		LotteryGachaMain.LotteryGachaButton[] aButton = this.cLotteryGachaButton;
+		for (int i = 0; i < aButton.Length; i++)
 		{
-			LotteryGachaMain.LotteryGachaButton lotteryGachaButton = array[i];
-			GameObject obj = lotteryGachaButton.objResourceIcon;
-			SpriteRenderer component = obj.GetComponent<SpriteRenderer>();
+			LotteryGachaMain.LotteryGachaButton lotteryGachaButton = aButton[i];
+			SpriteRenderer spriteRenderer = lotteryGachaButton.objResourceIcon.GetComponent<SpriteRenderer>();
 			// A consumable has no sprite here, so its icon is filled in later by
 			// RefreshResourceIconItem.
-			if (resourceIcon != null && resourceIcon != component.sprite)
+			if (resourceIcon != null && resourceIcon != spriteRenderer.sprite)
 			{
-				component.sprite = resourceIcon;
+				spriteRenderer.sprite = resourceIcon;
 			}
 		}
 		this.RefreshEnableGachaButton(0, GameWorkData.Instance.dataLotteryGacha.GetSelectLotteryGachaData().nNeedItemNum);
@@ -415,21 +413,20 @@ public class LotteryGachaMain : SceneMainBase
 				{
 					if (this.objResourceItemIcon != null)
 					{
-						SpriteRenderer component = this.objResourceItemIcon.GetComponent<SpriteRenderer>();
-						if (resource != component.sprite)
+						SpriteRenderer spriteRenderer = this.objResourceItemIcon.GetComponent<SpriteRenderer>();
+						if (resource != spriteRenderer.sprite)
 						{
-							component.sprite = resource;
+							spriteRenderer.sprite = resource;
 						}
 					}
-					LotteryGachaMain.LotteryGachaButton[] array = this.cLotteryGachaButton;
-					for (int i = 0; i < array.Length; i++)
+					LotteryGachaMain.LotteryGachaButton[] aButton = this.cLotteryGachaButton;
+					for (int i = 0; i < aButton.Length; i++)
 					{
-						LotteryGachaMain.LotteryGachaButton lotteryGachaButton = array[i];
-						GameObject obj = lotteryGachaButton.objResourceIcon;
-						SpriteRenderer component2 = obj.GetComponent<SpriteRenderer>();
-						if (resource != component2.sprite)
+						LotteryGachaMain.LotteryGachaButton lotteryGachaButton = aButton[i];
+						SpriteRenderer spriteRenderer = lotteryGachaButton.objResourceIcon.GetComponent<SpriteRenderer>();
+						if (resource != spriteRenderer.sprite)
 						{
-							component2.sprite = resource;
+							spriteRenderer.sprite = resource;
 						}
 					}
 				}
@@ -498,120 +495,120 @@ public class LotteryGachaMain : SceneMainBase
 	{
 		// The start year is shown for January starts or when the period crosses a year; the end
 		// year only when the years differ.
-		bool flag = startTime.Month == 1 || startTime.Year != endTime.Year;
-		bool flag2 = startTime.Year != endTime.Year;
-		int num = 0;
-		int num2 = 0;
+		bool isStartYear = startTime.Month == 1 || startTime.Year != endTime.Year;
+		bool isEndYear = startTime.Year != endTime.Year;
+		int nDigit = 0;
+		int nLowDigit = 0;
 		// Each of these flags is true for a one-digit month or day, which is drawn with one digit
 		// fewer.
-		bool flag3 = startTime.Month / 10 <= 0;
-		bool flag4 = startTime.Day / 10 <= 0;
-		bool flag5 = endTime.Month / 10 <= 0;
-		bool flag6 = endTime.Day / 10 <= 0;
+		bool isShortStartMonth = startTime.Month / 10 <= 0;
+		bool isShortStartDay = startTime.Day / 10 <= 0;
+		bool isShortEndMonth = endTime.Month / 10 <= 0;
+		bool isShortEndDay = endTime.Day / 10 <= 0;
 		this.cLotteryGachaTermDate.objTitle.transform.localPosition = this.cLotteryGachaTermDate.objPosTitle0.transform.localPosition;
 		// When both years are shown the whole term block is scaled to 0.8 to fit.
-		if (flag && flag2)
+		if (isStartYear && isEndYear)
 		{
 			this.cLotteryGachaTermDate.objTermParent.transform.localScale = new Vector3(0.8f, 0.8f, 1f);
 			this.cLotteryGachaTermDate.objTitle.transform.localPosition = this.cLotteryGachaTermDate.objPosTitle2.transform.localPosition;
 		}
-		else if (flag || flag2)
+		else if (isStartYear || isEndYear)
 		{
 			this.cLotteryGachaTermDate.objTitle.transform.localPosition = this.cLotteryGachaTermDate.objPosTitle1.transform.localPosition;
 		}
 		this.cLotteryGachaTermDate.objStartYear.transform.localPosition = this.cLotteryGachaTermDate.objposStartYear0.transform.localPosition;
 		this.cLotteryGachaTermDate.objStartMonthDay.transform.localPosition = this.cLotteryGachaTermDate.objposStartMonthDay0.transform.localPosition;
-		if (flag2)
+		if (isEndYear)
 		{
 			this.cLotteryGachaTermDate.objStartYear.transform.localPosition = this.cLotteryGachaTermDate.objposStartYear1.transform.localPosition;
 			this.cLotteryGachaTermDate.objStartMonthDay.transform.localPosition = this.cLotteryGachaTermDate.objposStartMonthDay1.transform.localPosition;
 		}
 		// Each one-digit field shifts the following parts right by 0.16, so a date like 1/5 - 2/3
 		// moves the title 0.64 to the right.
-		float num3 = this.cLotteryGachaTermDate.objTitle.transform.localPosition.x + ((!flag3) ? 0f : 0.16f) + ((!flag4) ? 0f : 0.16f) + ((!flag5) ? 0f : 0.16f) + ((!flag6) ? 0f : 0.16f);
-		this.cLotteryGachaTermDate.objTitle.transform.localPosition = new Vector3(num3, this.cLotteryGachaTermDate.objTitle.transform.localPosition.y, this.cLotteryGachaTermDate.objTitle.transform.localPosition.z);
-		num3 = this.cLotteryGachaTermDate.objStartYear.transform.localPosition.x + ((!flag3) ? 0f : 0.16f) + ((!flag4) ? 0f : 0.16f) + ((!flag5) ? 0f : 0.16f) + ((!flag6) ? 0f : 0.16f);
-		this.cLotteryGachaTermDate.objStartYear.transform.localPosition = new Vector3(num3, this.cLotteryGachaTermDate.objStartYear.transform.localPosition.y, this.cLotteryGachaTermDate.objStartYear.transform.localPosition.z);
-		num3 = this.cLotteryGachaTermDate.objStartMonthDay.transform.localPosition.x + ((!flag4) ? 0f : 0.16f) + ((!flag5) ? 0f : 0.16f) + ((!flag6) ? 0f : 0.16f);
-		this.cLotteryGachaTermDate.objStartMonthDay.transform.localPosition = new Vector3(num3, this.cLotteryGachaTermDate.objStartMonthDay.transform.localPosition.y, this.cLotteryGachaTermDate.objStartMonthDay.transform.localPosition.z);
+		float fPosX = this.cLotteryGachaTermDate.objTitle.transform.localPosition.x + ((!isShortStartMonth) ? 0f : 0.16f) + ((!isShortStartDay) ? 0f : 0.16f) + ((!isShortEndMonth) ? 0f : 0.16f) + ((!isShortEndDay) ? 0f : 0.16f);
+		this.cLotteryGachaTermDate.objTitle.transform.localPosition = new Vector3(fPosX, this.cLotteryGachaTermDate.objTitle.transform.localPosition.y, this.cLotteryGachaTermDate.objTitle.transform.localPosition.z);
+		fPosX = this.cLotteryGachaTermDate.objStartYear.transform.localPosition.x + ((!isShortStartMonth) ? 0f : 0.16f) + ((!isShortStartDay) ? 0f : 0.16f) + ((!isShortEndMonth) ? 0f : 0.16f) + ((!isShortEndDay) ? 0f : 0.16f);
+		this.cLotteryGachaTermDate.objStartYear.transform.localPosition = new Vector3(fPosX, this.cLotteryGachaTermDate.objStartYear.transform.localPosition.y, this.cLotteryGachaTermDate.objStartYear.transform.localPosition.z);
+		fPosX = this.cLotteryGachaTermDate.objStartMonthDay.transform.localPosition.x + ((!isShortStartDay) ? 0f : 0.16f) + ((!isShortEndMonth) ? 0f : 0.16f) + ((!isShortEndDay) ? 0f : 0.16f);
+		this.cLotteryGachaTermDate.objStartMonthDay.transform.localPosition = new Vector3(fPosX, this.cLotteryGachaTermDate.objStartMonthDay.transform.localPosition.y, this.cLotteryGachaTermDate.objStartMonthDay.transform.localPosition.z);
 		// The hyphen is reset to zero before shifting so repeated calls do not add offsets
 		// together.
 		this.cLotteryGachaTermDate.objHyphen.transform.localPosition = Vector3.zero;
-		num3 = this.cLotteryGachaTermDate.objHyphen.transform.localPosition.x - ((!flag4) ? 0f : 0.16f);
-		this.cLotteryGachaTermDate.objHyphen.transform.localPosition = new Vector3(num3, this.cLotteryGachaTermDate.objHyphen.transform.localPosition.y, this.cLotteryGachaTermDate.objHyphen.transform.localPosition.z);
+		fPosX = this.cLotteryGachaTermDate.objHyphen.transform.localPosition.x - ((!isShortStartDay) ? 0f : 0.16f);
+		this.cLotteryGachaTermDate.objHyphen.transform.localPosition = new Vector3(fPosX, this.cLotteryGachaTermDate.objHyphen.transform.localPosition.y, this.cLotteryGachaTermDate.objHyphen.transform.localPosition.z);
 		this.cLotteryGachaTermDate.objEndYear.transform.localPosition = this.cLotteryGachaTermDate.objPosEndYear0.transform.localPosition;
-		num3 = this.cLotteryGachaTermDate.objEndYear.transform.localPosition.x + ((!flag5) ? 0f : 0.16f) + ((!flag6) ? 0f : 0.16f);
-		this.cLotteryGachaTermDate.objEndYear.transform.localPosition = new Vector3(num3, this.cLotteryGachaTermDate.objEndYear.transform.localPosition.y, this.cLotteryGachaTermDate.objEndYear.transform.localPosition.z);
+		fPosX = this.cLotteryGachaTermDate.objEndYear.transform.localPosition.x + ((!isShortEndMonth) ? 0f : 0.16f) + ((!isShortEndDay) ? 0f : 0.16f);
+		this.cLotteryGachaTermDate.objEndYear.transform.localPosition = new Vector3(fPosX, this.cLotteryGachaTermDate.objEndYear.transform.localPosition.y, this.cLotteryGachaTermDate.objEndYear.transform.localPosition.z);
 		this.cLotteryGachaTermDate.objEndMonthDay.transform.localPosition = this.cLotteryGachaTermDate.objPosEndMonthDay0.transform.localPosition;
-		num3 = this.cLotteryGachaTermDate.objEndMonthDay.transform.localPosition.x + ((!flag6) ? 0f : 0.16f);
-		this.cLotteryGachaTermDate.objEndMonthDay.transform.localPosition = new Vector3(num3, this.cLotteryGachaTermDate.objEndMonthDay.transform.localPosition.y, this.cLotteryGachaTermDate.objEndMonthDay.transform.localPosition.z);
+		fPosX = this.cLotteryGachaTermDate.objEndMonthDay.transform.localPosition.x + ((!isShortEndDay) ? 0f : 0.16f);
+		this.cLotteryGachaTermDate.objEndMonthDay.transform.localPosition = new Vector3(fPosX, this.cLotteryGachaTermDate.objEndMonthDay.transform.localPosition.y, this.cLotteryGachaTermDate.objEndMonthDay.transform.localPosition.z);
 		this.cLotteryGachaTermDate.objStartYear.SetActive(false);
-		if (flag)
+		if (isStartYear)
 		{
 			this.cLotteryGachaTermDate.objStartYear.SetActive(true);
 			// The year is drawn as two digits from 2000; e.g. 2023 gives 2 and 3. The start tens
 			// digit is set only above 1, so for years 2000 to 2019 the sprite keeps whatever it
 			// already shows.
-			num = startTime.Year % 10;
-			this.cLotteryGachaTermDate.objStartYearParam2.sprite = SpriteCorrecter.GetMBannerNumber(num);
-			num = startTime.Year - 2000;
-			num /= 10;
-			if (num > 1)
+			nDigit = startTime.Year % 10;
+			this.cLotteryGachaTermDate.objStartYearParam2.sprite = SpriteCorrecter.GetMBannerNumber(nDigit);
+			nDigit = startTime.Year - 2000;
+			nDigit /= 10;
+			if (nDigit > 1)
 			{
-				this.cLotteryGachaTermDate.objStartYearParam1.sprite = SpriteCorrecter.GetMBannerNumber(num);
+				this.cLotteryGachaTermDate.objStartYearParam1.sprite = SpriteCorrecter.GetMBannerNumber(nDigit);
 			}
 		}
-		num = startTime.Month / 10;
-		num2 = startTime.Month % 10;
-		if (num > 0)
+		nDigit = startTime.Month / 10;
+		nLowDigit = startTime.Month % 10;
+		if (nDigit > 0)
 		{
-			this.cLotteryGachaTermDate.objStartMonthParam1.sprite = SpriteCorrecter.GetMBannerNumber(num);
+			this.cLotteryGachaTermDate.objStartMonthParam1.sprite = SpriteCorrecter.GetMBannerNumber(nDigit);
 		}
 		else
 		{
 			this.cLotteryGachaTermDate.objStartMonthParam1.sprite = null;
 		}
-		this.cLotteryGachaTermDate.objStartMonthParam2.sprite = SpriteCorrecter.GetMBannerNumber(num2);
-		num = startTime.Day / 10;
-		num2 = startTime.Day % 10;
+		this.cLotteryGachaTermDate.objStartMonthParam2.sprite = SpriteCorrecter.GetMBannerNumber(nLowDigit);
+		nDigit = startTime.Day / 10;
+		nLowDigit = startTime.Day % 10;
 		// A one-digit day is drawn in the first slot and the second slot is cleared, so day 5
 		// shows as 5 and not 05.
-		this.cLotteryGachaTermDate.objStartDayParam1.sprite = ((num > 0) ? SpriteCorrecter.GetMBannerNumber(num) : SpriteCorrecter.GetMBannerNumber(num2));
-		if (num > 0)
+		this.cLotteryGachaTermDate.objStartDayParam1.sprite = ((nDigit > 0) ? SpriteCorrecter.GetMBannerNumber(nDigit) : SpriteCorrecter.GetMBannerNumber(nLowDigit));
+		if (nDigit > 0)
 		{
-			this.cLotteryGachaTermDate.objStartDayParam2.sprite = SpriteCorrecter.GetMBannerNumber(num2);
+			this.cLotteryGachaTermDate.objStartDayParam2.sprite = SpriteCorrecter.GetMBannerNumber(nLowDigit);
 		}
 		else
 		{
 			this.cLotteryGachaTermDate.objStartDayParam2.sprite = null;
 		}
 		this.cLotteryGachaTermDate.objEndYear.SetActive(false);
-		if (flag2)
+		if (isEndYear)
 		{
 			this.cLotteryGachaTermDate.objEndYear.SetActive(true);
-			num = endTime.Year % 10;
-			this.cLotteryGachaTermDate.objEndYearParam2.sprite = SpriteCorrecter.GetMBannerNumber(num);
-			num = endTime.Year - 2000;
-			num /= 10;
-			this.cLotteryGachaTermDate.objEndYearParam1.sprite = SpriteCorrecter.GetMBannerNumber(num);
+			nDigit = endTime.Year % 10;
+			this.cLotteryGachaTermDate.objEndYearParam2.sprite = SpriteCorrecter.GetMBannerNumber(nDigit);
+			nDigit = endTime.Year - 2000;
+			nDigit /= 10;
+			this.cLotteryGachaTermDate.objEndYearParam1.sprite = SpriteCorrecter.GetMBannerNumber(nDigit);
 		}
-		num = endTime.Month / 10;
-		num2 = endTime.Month % 10;
-		if (num > 0)
+		nDigit = endTime.Month / 10;
+		nLowDigit = endTime.Month % 10;
+		if (nDigit > 0)
 		{
-			this.cLotteryGachaTermDate.objEndMonthParam1.sprite = SpriteCorrecter.GetMBannerNumber(num);
+			this.cLotteryGachaTermDate.objEndMonthParam1.sprite = SpriteCorrecter.GetMBannerNumber(nDigit);
 		}
 		else
 		{
 			this.cLotteryGachaTermDate.objEndMonthParam1.sprite = null;
 		}
-		this.cLotteryGachaTermDate.objEndMonthParam2.sprite = SpriteCorrecter.GetMBannerNumber(num2);
-		num = endTime.Day / 10;
-		num2 = endTime.Day % 10;
-		this.cLotteryGachaTermDate.objEndDayParam1.sprite = ((num > 0) ? SpriteCorrecter.GetMBannerNumber(num) : SpriteCorrecter.GetMBannerNumber(num2));
-		if (num > 0)
+		this.cLotteryGachaTermDate.objEndMonthParam2.sprite = SpriteCorrecter.GetMBannerNumber(nLowDigit);
+		nDigit = endTime.Day / 10;
+		nLowDigit = endTime.Day % 10;
+		this.cLotteryGachaTermDate.objEndDayParam1.sprite = ((nDigit > 0) ? SpriteCorrecter.GetMBannerNumber(nDigit) : SpriteCorrecter.GetMBannerNumber(nLowDigit));
+		if (nDigit > 0)
 		{
-			this.cLotteryGachaTermDate.objEndDayParam2.sprite = SpriteCorrecter.GetMBannerNumber(num2);
+			this.cLotteryGachaTermDate.objEndDayParam2.sprite = SpriteCorrecter.GetMBannerNumber(nLowDigit);
 		}
 		else
 		{
@@ -619,14 +616,14 @@ public class LotteryGachaMain : SceneMainBase
 		}
 		this.cLotteryGachaTermDate.objEndWeekParam1.sprite = SpriteCorrecter.GetMBannerWeek(endTime.DayOfWeek);
 		// Hour and minute always keep two digits; e.g. 9:05 shows as 09:05.
-		num = endTime.Hour / 10;
-		num2 = endTime.Hour % 10;
-		this.cLotteryGachaTermDate.objEndTimeParam1.sprite = SpriteCorrecter.GetMBannerNumber(num);
-		this.cLotteryGachaTermDate.objEndTimeParam2.sprite = SpriteCorrecter.GetMBannerNumber(num2);
-		num = endTime.Minute / 10;
-		num2 = endTime.Minute % 10;
-		this.cLotteryGachaTermDate.objEndTimeParam3.sprite = SpriteCorrecter.GetMBannerNumber(num);
-		this.cLotteryGachaTermDate.objEndTimeParam4.sprite = SpriteCorrecter.GetMBannerNumber(num2);
+		nDigit = endTime.Hour / 10;
+		nLowDigit = endTime.Hour % 10;
+		this.cLotteryGachaTermDate.objEndTimeParam1.sprite = SpriteCorrecter.GetMBannerNumber(nDigit);
+		this.cLotteryGachaTermDate.objEndTimeParam2.sprite = SpriteCorrecter.GetMBannerNumber(nLowDigit);
+		nDigit = endTime.Minute / 10;
+		nLowDigit = endTime.Minute % 10;
+		this.cLotteryGachaTermDate.objEndTimeParam3.sprite = SpriteCorrecter.GetMBannerNumber(nDigit);
+		this.cLotteryGachaTermDate.objEndTimeParam4.sprite = SpriteCorrecter.GetMBannerNumber(nLowDigit);
 	}
 
 	public void RefreshHaveParam()
@@ -646,12 +643,12 @@ public class LotteryGachaMain : SceneMainBase
 			this.objHaveGiftParam.SetObjectColor(GameColor.NormalText);
 			this.objHaveGiftMax.SetObjectColor(GameColor.NormalText);
 		}
-		int num = 0;
+		int nHaveNum = 0;
 		int playerLimit = 0;
-		num = GameData.Instance.playerData.GetHavePlayerNum();
+		nHaveNum = GameData.Instance.playerData.GetHavePlayerNum();
 		playerLimit = GameData.Instance.selfData.nPlayerLimit;
-		this.objHavePlayerParam.ChangeText(num.ToString());
-		if (num > playerLimit)
+		this.objHavePlayerParam.ChangeText(nHaveNum.ToString());
+		if (nHaveNum > playerLimit)
 		{
 			this.objHavePlayerParam.SetObjectColor(GameColor.MinusValue);
 		}
@@ -660,10 +657,10 @@ public class LotteryGachaMain : SceneMainBase
 			this.objHavePlayerParam.SetObjectColor(GameColor.NormalText);
 		}
 		this.objHavePlayerMax.ChangeText(playerLimit.ToString());
-		num = GameData.Instance.selfData.GetTotalItemCount();
+		nHaveNum = GameData.Instance.selfData.GetTotalItemCount();
 		int nItemLimit = GameData.Instance.selfData.nItemLimit;
-		this.objHaveItemParam.ChangeText(num.ToString());
-		if (num > nItemLimit)
+		this.objHaveItemParam.ChangeText(nHaveNum.ToString());
+		if (nHaveNum > nItemLimit)
 		{
 			this.objHaveItemParam.SetObjectColor(GameColor.MinusValue);
 		}
