@@ -252,7 +252,7 @@ public class WeaponSelectMain : SelectDlgBase<WeaponFrame, EquipItemData>
 		this.selectCancelOk = true;
 		// Equip modes require an explicit decision and allow cancelling, so the Decide button is
 		// switched on here. RefreshDecideButtonEnable later controls whether it can be pressed.
-		base.gameObject.FindFromNameInChildWithCache("Decide", ref this.objDecide, 2147483647).SetActive(true);
+		base.gameObject.FindFromNameInChildWithCache("Decide", ref this.objDecide, int.MaxValue).SetActive(true);
 		this.objWeapon.SetActive(true);
 		// The sort buttons offered per mode are added here. Each id is a SortType value that the
 		// comparers must handle.
@@ -330,7 +330,7 @@ public class WeaponSelectMain : SelectDlgBase<WeaponFrame, EquipItemData>
 		this.nModeParam = ((!bWeapon) ? 0 : 1);
 		this.mustDecide = true;
 		this.selectCancelOk = true;
-		base.gameObject.FindFromNameInChildWithCache("Decide", ref this.objDecide, 2147483647).SetActive(true);
+		base.gameObject.FindFromNameInChildWithCache("Decide", ref this.objDecide, int.MaxValue).SetActive(true);
 		this.objSEquip.SetActive(true);
 		this.sortTypeInfo.Add(new SelectDlgBase<WeaponFrame, EquipItemData>.SortTypeInfo(1, "保護".Localize()));
 		this.sortTypeInfo.Add(new SelectDlgBase<WeaponFrame, EquipItemData>.SortTypeInfo(2, "入手順".Localize()));
@@ -475,12 +475,12 @@ public class WeaponSelectMain : SelectDlgBase<WeaponFrame, EquipItemData>
 		case WeaponSelectMain.Mode.SelectEquipSWeapon:
 			if (item != null)
 			{
-				EquipItemData.SengokuEquip sengokuEquip2 = item as EquipItemData.SengokuEquip;
-				if (sengokuEquip2 == null)
+				EquipItemData.SengokuEquip sengokuEquip = item as EquipItemData.SengokuEquip;
+				if (sengokuEquip == null)
 				{
 					return false;
 				}
-				if (((long)sengokuEquip2.sengokuEquip.uEnableJob & this.GetSettings().nNarrowType) == 0L)
+				if (((long)sengokuEquip.sengokuEquip.uEnableJob & this.GetSettings().nNarrowType) == 0L)
 				{
 					return false;
 				}
@@ -490,12 +490,12 @@ public class WeaponSelectMain : SelectDlgBase<WeaponFrame, EquipItemData>
 					// is offered. Otherwise only the one matching weaponCategory[3] is offered.
 					// This must match the choice in SetMode_SelectEquipSWeapon and the slot read
 					// in RefreshSengokuEquipParam.
-					if (ConstData.Instance.weaponKind[sengokuEquip2.sengokuEquip.nKind].nCategory != ConstData.Instance.weaponCategory[2].id)
+					if (ConstData.Instance.weaponKind[sengokuEquip.sengokuEquip.nKind].nCategory != ConstData.Instance.weaponCategory[2].id)
 					{
 						return false;
 					}
 				}
-				else if (ConstData.Instance.weaponKind[sengokuEquip2.sengokuEquip.nKind].nCategory != ConstData.Instance.weaponCategory[3].id)
+				else if (ConstData.Instance.weaponKind[sengokuEquip.sengokuEquip.nKind].nCategory != ConstData.Instance.weaponCategory[3].id)
 				{
 					return false;
 				}
@@ -543,19 +543,19 @@ public class WeaponSelectMain : SelectDlgBase<WeaponFrame, EquipItemData>
 		case WeaponSelectMain.Mode.SelectEquipSWeapon:
 			if (item != null)
 			{
-				EquipItemData.SengokuEquip sengokuEquip2 = item as EquipItemData.SengokuEquip;
-				if (sengokuEquip2 == null)
+				EquipItemData.SengokuEquip sengokuEquip = item as EquipItemData.SengokuEquip;
+				if (sengokuEquip == null)
 				{
 					return false;
 				}
 				if (this.nModeParam > 0)
 				{
-					if (ConstData.Instance.weaponKind[sengokuEquip2.sengokuEquip.nKind].nCategory != ConstData.Instance.weaponCategory[2].id)
+					if (ConstData.Instance.weaponKind[sengokuEquip.sengokuEquip.nKind].nCategory != ConstData.Instance.weaponCategory[2].id)
 					{
 						return false;
 					}
 				}
-				else if (ConstData.Instance.weaponKind[sengokuEquip2.sengokuEquip.nKind].nCategory != ConstData.Instance.weaponCategory[3].id)
+				else if (ConstData.Instance.weaponKind[sengokuEquip.sengokuEquip.nKind].nCategory != ConstData.Instance.weaponCategory[3].id)
 				{
 					return false;
 				}
@@ -629,8 +629,8 @@ public class WeaponSelectMain : SelectDlgBase<WeaponFrame, EquipItemData>
 		case WeaponSelectMain.Mode.SelectSellEquip:
 			if (item != null)
 			{
-				PlayerData equipedData2 = GameData.Instance.playerData.GetEquipedData(item);
-				if (equipedData2 != null)
+				PlayerData equipedData = GameData.Instance.playerData.GetEquipedData(item);
+				if (equipedData != null)
 				{
 					text = "装備中".Localize();
 					return false;
@@ -644,8 +644,8 @@ public class WeaponSelectMain : SelectDlgBase<WeaponFrame, EquipItemData>
 		case WeaponSelectMain.Mode.SelectListEquip:
 			if (item != null)
 			{
-				PlayerData equipedData3 = GameData.Instance.playerData.GetEquipedData(item);
-				if (equipedData3 != null)
+				PlayerData equipedData = GameData.Instance.playerData.GetEquipedData(item);
+				if (equipedData != null)
 				{
 					// In list modes an equipped item is only labelled. It stays selectable so its
 					// details can still be opened.
@@ -678,8 +678,8 @@ public class WeaponSelectMain : SelectDlgBase<WeaponFrame, EquipItemData>
 		case WeaponSelectMain.Mode.SelectStrengthenMaterial:
 			if (item != null)
 			{
-				PlayerData equipedData4 = GameData.Instance.playerData.GetEquipedData(item);
-				if (equipedData4 != null)
+				PlayerData equipedData = GameData.Instance.playerData.GetEquipedData(item);
+				if (equipedData != null)
 				{
 					text = "装備中".Localize();
 					return false;
@@ -689,28 +689,28 @@ public class WeaponSelectMain : SelectDlgBase<WeaponFrame, EquipItemData>
 		case WeaponSelectMain.Mode.SelectEquipSWeapon:
 			if (item != null)
 			{
-				EquipItemData.SengokuEquip sengokuEquip2 = item as EquipItemData.SengokuEquip;
-				if (sengokuEquip2 == null)
+				EquipItemData.SengokuEquip sengokuEquip = item as EquipItemData.SengokuEquip;
+				if (sengokuEquip == null)
 				{
 					return false;
 				}
 				if (this.modeParam_Player != null)
 				{
-					if (((long)(sengokuEquip2.sengokuEquip.uEnableJob << 1) & 1 << ConstData.Instance.jobData[this.modeParam_Player.nJob].nType) == 0L)
+					if (((long)(sengokuEquip.sengokuEquip.uEnableJob << 1) & 1 << ConstData.Instance.jobData[this.modeParam_Player.nJob].nType) == 0L)
 					{
 						text = "装備不可".Localize();
 						return false;
 					}
 					// nLimitSex 1 excludes female characters and 2 excludes male ones. 0 means
 					// there is no restriction.
-					if (sengokuEquip2.sengokuEquip.nLimitSex > 0)
+					if (sengokuEquip.sengokuEquip.nLimitSex > 0)
 					{
-						if (sengokuEquip2.sengokuEquip.nLimitSex == 1 && ConstData.Instance.playerData[this.modeParam_Player.id].isFemale)
+						if (sengokuEquip.sengokuEquip.nLimitSex == 1 && ConstData.Instance.playerData[this.modeParam_Player.id].isFemale)
 						{
 							text = "装備不可".Localize();
 							return false;
 						}
-						if (sengokuEquip2.sengokuEquip.nLimitSex == 2 && ConstData.Instance.playerData[this.modeParam_Player.id].isMale)
+						if (sengokuEquip.sengokuEquip.nLimitSex == 2 && ConstData.Instance.playerData[this.modeParam_Player.id].isMale)
 						{
 							text = "装備不可".Localize();
 							return false;
@@ -718,7 +718,7 @@ public class WeaponSelectMain : SelectDlgBase<WeaponFrame, EquipItemData>
 					}
 					// A nonzero nLimitPower restricts the item to characters whose nPowerID
 					// matches it.
-					if (sengokuEquip2.sengokuEquip.nLimitPower > 0 && sengokuEquip2.sengokuEquip.nLimitPower != ConstData.Instance.playerData[this.modeParam_Player.id].nPowerID)
+					if (sengokuEquip.sengokuEquip.nLimitPower > 0 && sengokuEquip.sengokuEquip.nLimitPower != ConstData.Instance.playerData[this.modeParam_Player.id].nPowerID)
 					{
 						text = "装備不可".Localize();
 						return false;
@@ -726,10 +726,10 @@ public class WeaponSelectMain : SelectDlgBase<WeaponFrame, EquipItemData>
 				}
 				if (this.modeParam_Player != null)
 				{
-					PlayerData equipedData5 = GameData.Instance.playerData.GetEquipedData(item);
+					PlayerData equipedData = GameData.Instance.playerData.GetEquipedData(item);
 					// An item already worn by this same player is disabled. One worn by someone
 					// else stays selectable and is only marked in isItemNameChange.
-					if (equipedData5 != null && equipedData5.uniqueID == this.modeParam_Player.uniqueID)
+					if (equipedData != null && equipedData.uniqueID == this.modeParam_Player.uniqueID)
 					{
 						text = "装備中".Localize();
 						return false;
@@ -740,12 +740,12 @@ public class WeaponSelectMain : SelectDlgBase<WeaponFrame, EquipItemData>
 		case WeaponSelectMain.Mode.SelectCustomizeWeapon:
 			if (item != null)
 			{
-				EquipItemData.Weapon weapon2 = item as EquipItemData.Weapon;
-				if (weapon2 == null)
+				EquipItemData.Weapon weapon = item as EquipItemData.Weapon;
+				if (weapon == null)
 				{
 					return false;
 				}
-				if (weapon2.nCustomizeLimit == 0)
+				if (weapon.nCustomizeLimit == 0)
 				{
 					text = "改造不可".Localize();
 					return false;
@@ -794,8 +794,8 @@ public class WeaponSelectMain : SelectDlgBase<WeaponFrame, EquipItemData>
 				}
 				else if (this.mode == WeaponSelectMain.Mode.SelectCustomizeWeapon)
 				{
-					PlayerData equipedData2 = GameData.Instance.playerData.GetEquipedData(item);
-					if (equipedData2 != null)
+					PlayerData equipedData = GameData.Instance.playerData.GetEquipedData(item);
+					if (equipedData != null)
 					{
 						text = "装備中".Localize();
 						return true;
@@ -814,8 +814,8 @@ public class WeaponSelectMain : SelectDlgBase<WeaponFrame, EquipItemData>
 					text = string.Empty;
 					return false;
 				}
-				PlayerData equipedData3 = GameData.Instance.playerData.GetEquipedData(item);
-				if (equipedData3 != null)
+				PlayerData equipedData = GameData.Instance.playerData.GetEquipedData(item);
+				if (equipedData != null)
 				{
 					text = "装備中".Localize();
 					return true;
@@ -835,8 +835,8 @@ public class WeaponSelectMain : SelectDlgBase<WeaponFrame, EquipItemData>
 					text = string.Empty;
 					return false;
 				}
-				PlayerData equipedData4 = GameData.Instance.playerData.GetEquipedData(item);
-				if (equipedData4 != null)
+				PlayerData equipedData = GameData.Instance.playerData.GetEquipedData(item);
+				if (equipedData != null)
 				{
 					text = "装備中".Localize();
 					return true;
@@ -847,8 +847,8 @@ public class WeaponSelectMain : SelectDlgBase<WeaponFrame, EquipItemData>
 		case WeaponSelectMain.Mode.SelectEquipSWeapon:
 			if (item != null)
 			{
-				EquipItemData.SengokuEquip sengokuEquip2 = item as EquipItemData.SengokuEquip;
-				if (sengokuEquip2 == null)
+				EquipItemData.SengokuEquip sengokuEquip = item as EquipItemData.SengokuEquip;
+				if (sengokuEquip == null)
 				{
 					return false;
 				}
@@ -859,8 +859,8 @@ public class WeaponSelectMain : SelectDlgBase<WeaponFrame, EquipItemData>
 				}
 				if (this.modeParam_Player != null)
 				{
-					PlayerData equipedData5 = GameData.Instance.playerData.GetEquipedData(item);
-					if (equipedData5 != null && equipedData5.uniqueID != this.modeParam_Player.uniqueID)
+					PlayerData equipedData = GameData.Instance.playerData.GetEquipedData(item);
+					if (equipedData != null && equipedData.uniqueID != this.modeParam_Player.uniqueID)
 					{
 						text = "装備中".Localize();
 						return true;
@@ -979,7 +979,7 @@ public class WeaponSelectMain : SelectDlgBase<WeaponFrame, EquipItemData>
 		case WeaponSelectMain.Mode.SelectSellWeapon:
 		case WeaponSelectMain.Mode.SelectSellEquip:
 			// Selling needs at least one selected item before Decide can be pressed.
-			base.gameObject.FindFromNameInChildWithCache("Decide", ref this.objDecide, 2147483647).GetComponent<KTUIButton>().disable = (this.GetSelectedCount() == 0);
+			base.gameObject.FindFromNameInChildWithCache("Decide", ref this.objDecide, int.MaxValue).GetComponent<KTUIButton>().disable = (this.GetSelectedCount() == 0);
 			break;
 		case WeaponSelectMain.Mode.SelectStrengthenWeapon:
 		case WeaponSelectMain.Mode.SelectStrengthenMaterial:
@@ -987,23 +987,23 @@ public class WeaponSelectMain : SelectDlgBase<WeaponFrame, EquipItemData>
 		case WeaponSelectMain.Mode.SelectListEquip:
 			break;
 		default:
-			if (base.gameObject.FindFromNameInChildWithCache("Decide", ref this.objDecide, 2147483647) != null)
+			if (base.gameObject.FindFromNameInChildWithCache("Decide", ref this.objDecide, int.MaxValue) != null)
 			{
-				EquipItemData[] array = this.GetSelectedItem();
+				EquipItemData[] selectedItem = this.GetSelectedItem();
 				EquipItemData item = null;
 				if (this.GetSelectedCount() > 0)
 				{
-					item = array[0];
+					item = selectedItem[0];
 				}
 				// Deciding is blocked when nothing is selected, and when the selection is the item
 				// already in the slot, since that would change nothing.
 				if (this.GetSelectedCount() <= 0 || (this.modeParam_Item != null && item != null && this.modeParam_Item.uniqueID == item.uniqueID))
 				{
-					base.gameObject.FindFromNameInChildWithCache("Decide", ref this.objDecide, 2147483647).GetComponent<KTUIButton>().disable = true;
+					base.gameObject.FindFromNameInChildWithCache("Decide", ref this.objDecide, int.MaxValue).GetComponent<KTUIButton>().disable = true;
 				}
 				else
 				{
-					base.gameObject.FindFromNameInChildWithCache("Decide", ref this.objDecide, 2147483647).GetComponent<KTUIButton>().disable = false;
+					base.gameObject.FindFromNameInChildWithCache("Decide", ref this.objDecide, int.MaxValue).GetComponent<KTUIButton>().disable = false;
 				}
 			}
 			break;
@@ -1012,19 +1012,19 @@ public class WeaponSelectMain : SelectDlgBase<WeaponFrame, EquipItemData>
 
 	protected override int GetItemSortResult(EquipItemData item, EquipItemData itemComp)
 	{
-		int num = 0;
-		int num2 = 0;
-		int num3 = 0;
-		bool flag = this.mode == WeaponSelectMain.Mode.SelectListWeapon || this.mode == WeaponSelectMain.Mode.SelectListEquip;
+		int result = 0;
+		int nAddScore = 0;
+		int nAddScoreComp = 0;
+		bool isListMode = this.mode == WeaponSelectMain.Mode.SelectListWeapon || this.mode == WeaponSelectMain.Mode.SelectListEquip;
 		switch (this.mode)
 		{
 		case WeaponSelectMain.Mode.SelectEquipWeapon:
 		case WeaponSelectMain.Mode.SelectCustomizeWeapon:
 			if (item != null && itemComp != null)
 			{
-				EquipItemData.Weapon weapon3 = item as EquipItemData.Weapon;
-				EquipItemData.Weapon weapon4 = itemComp as EquipItemData.Weapon;
-				if (weapon3 != null && weapon4 != null)
+				EquipItemData.Weapon weapon = item as EquipItemData.Weapon;
+				EquipItemData.Weapon weaponComp = itemComp as EquipItemData.Weapon;
+				if (weapon != null && weaponComp != null)
 				{
 					if (this.modeParam_Player != null)
 					{
@@ -1038,20 +1038,20 @@ public class WeaponSelectMain : SelectDlgBase<WeaponFrame, EquipItemData>
 							// job type. This means bit 0 of the mask lines up with job type 1, bit
 							// 1 with type 2, and so on. Keep the same shift wherever this job test
 							// is repeated.
-							if (((long)(weapon3.weapon.uEnableJob << 1) & 1 << ConstData.Instance.jobData[this.modeParam_Player.nJob].nType) != 0L)
+							if (((long)(weapon.weapon.uEnableJob << 1) & 1 << ConstData.Instance.jobData[this.modeParam_Player.nJob].nType) != 0L)
 							{
 								// 1073741823 is 2^30 - 1. It is large enough to dominate the stat
 								// difference, yet small enough that adding a normal stat to it
 								// stays inside int range.
-								num2 = 1073741823;
+								nAddScore = 1073741823;
 							}
-							if (((long)(weapon4.weapon.uEnableJob << 1) & 1 << ConstData.Instance.jobData[this.modeParam_Player.nJob].nType) != 0L)
+							if (((long)(weaponComp.weapon.uEnableJob << 1) & 1 << ConstData.Instance.jobData[this.modeParam_Player.nJob].nType) != 0L)
 							{
-								num3 = 1073741823;
+								nAddScoreComp = 1073741823;
 							}
 						}
 					}
-					num = this.GetItemSortScoreWeaponSortResult(num2, num3, item, itemComp);
+					result = this.GetItemSortScoreWeaponSortResult(nAddScore, nAddScoreComp, item, itemComp);
 				}
 			}
 			break;
@@ -1059,100 +1059,93 @@ public class WeaponSelectMain : SelectDlgBase<WeaponFrame, EquipItemData>
 		case WeaponSelectMain.Mode.SelectListWeapon:
 			if (item != null && itemComp != null)
 			{
-				// flag is true in the list modes, so the "equipped first" grouping applies only
+				// isListMode is true in the list modes, so the "equipped first" grouping applies only
 				// when selling. Reverse sort flips that grouping too, putting equipped items last.
-				if (!flag)
+				if (!isListMode)
 				{
-					int equipedIndex3 = GameData.Instance.playerData.GetEquipedIndex(item);
-					int equipedIndex4 = GameData.Instance.playerData.GetEquipedIndex(itemComp);
-					if (equipedIndex3 < 0 && equipedIndex4 >= 0)
+					int equipedIndex = GameData.Instance.playerData.GetEquipedIndex(item);
+					int equipedIndexComp = GameData.Instance.playerData.GetEquipedIndex(itemComp);
+					if (equipedIndex < 0 && equipedIndexComp >= 0)
 					{
-						num = 1;
+						result = 1;
 					}
-					if (equipedIndex3 >= 0 && equipedIndex4 < 0)
+					if (equipedIndex >= 0 && equipedIndexComp < 0)
 					{
-						num = -1;
+						result = -1;
 					}
 					if (this.GetSettings().isReverseSort)
 					{
-						num = -num;
+						result = -result;
 					}
 				}
-				if (num == 0)
+				if (result == 0)
 				{
 					EquipItemData.Weapon weapon = item as EquipItemData.Weapon;
-					EquipItemData.Weapon weapon2 = itemComp as EquipItemData.Weapon;
-					if (weapon != null && weapon2 != null)
+					EquipItemData.Weapon weaponComp = itemComp as EquipItemData.Weapon;
+					if (weapon != null && weaponComp != null)
 					{
 						WeaponSelectMain.SortType nSortType = (WeaponSelectMain.SortType)this.GetSettings().nSortType;
 						switch (nSortType)
 						{
 						case WeaponSelectMain.SortType.Favorite:
-							if (weapon.isProtect && !weapon2.isProtect)
+							if (weapon.isProtect && !weaponComp.isProtect)
 							{
-								num = 1;
+								result = 1;
 							}
-							else if (!weapon.isProtect && weapon2.isProtect)
+							else if (!weapon.isProtect && weaponComp.isProtect)
 							{
-								num = -1;
+								result = -1;
 							}
 							break;
 						case WeaponSelectMain.SortType.GetTime:
 							// In these modes acquisition order is taken from uniqueID. The
 							// score-based sorters below use the date field instead.
-							num = weapon.uniqueID.CompareTo(weapon2.uniqueID);
+							result = weapon.uniqueID.CompareTo(weaponComp.uniqueID);
 							break;
 						case WeaponSelectMain.SortType.Weapon_Power:
 						{
-							int i = weapon.GetAttack();
-							num = i.CompareTo(weapon2.GetAttack());
+							result = weapon.GetAttack().CompareTo(weaponComp.GetAttack());
 							break;
 						}
 						case WeaponSelectMain.SortType.Weapon_Wait:
 						{
-							int i = weapon.GetWaitDisplay();
-							num = i.CompareTo(weapon2.GetWaitDisplay());
+							result = weapon.GetWaitDisplay().CompareTo(weaponComp.GetWaitDisplay());
 							break;
 						}
 						case WeaponSelectMain.SortType.Kind:
 						{
-							int i = weapon.weapon.nKind;
-							num = i.CompareTo(weapon2.weapon.nKind);
+							result = weapon.weapon.nKind.CompareTo(weaponComp.weapon.nKind);
 							break;
 						}
 						case WeaponSelectMain.SortType.Price:
 						{
-							int i = weapon.weapon.nPrice;
-							num = i.CompareTo(weapon2.weapon.nPrice);
+							result = weapon.weapon.nPrice.CompareTo(weaponComp.weapon.nPrice);
 							break;
 						}
 						case WeaponSelectMain.SortType.AddParam:
 						{
-							int i = weapon.nCustomizeCount;
-							num = i.CompareTo(weapon2.nCustomizeCount);
+							result = weapon.nCustomizeCount.CompareTo(weaponComp.nCustomizeCount);
 							break;
 						}
 						case WeaponSelectMain.SortType.Weapon_Max:
 						{
-							int i = weapon.nCustomizeLimit;
-							num = i.CompareTo(weapon2.nCustomizeLimit);
+							result = weapon.nCustomizeLimit.CompareTo(weaponComp.nCustomizeLimit);
 							break;
 						}
 						}
 						// Ties fall through sort id, then price, then master id. This keeps the
 						// order deterministic when the chosen key is equal.
-						if (num == 0)
+						if (result == 0)
 						{
-							num = weapon.weapon.nSortID.CompareTo(weapon2.weapon.nSortID);
+							result = weapon.weapon.nSortID.CompareTo(weaponComp.weapon.nSortID);
 						}
-						if (num == 0)
+						if (result == 0)
 						{
-							int i = weapon.weapon.nPrice;
-							num = i.CompareTo(weapon2.weapon.nPrice);
+							result = weapon.weapon.nPrice.CompareTo(weaponComp.weapon.nPrice);
 						}
-						if (num == 0)
+						if (result == 0)
 						{
-							num = weapon.weapon.id.CompareTo(weapon2.weapon.id);
+							result = weapon.weapon.id.CompareTo(weaponComp.weapon.id);
 						}
 					}
 				}
@@ -1162,91 +1155,85 @@ public class WeaponSelectMain : SelectDlgBase<WeaponFrame, EquipItemData>
 		case WeaponSelectMain.Mode.SelectListEquip:
 			if (item != null && itemComp != null)
 			{
-				if (!flag)
+				if (!isListMode)
 				{
 					int equipedIndex = GameData.Instance.playerData.GetEquipedIndex(item);
-					int equipedIndex2 = GameData.Instance.playerData.GetEquipedIndex(itemComp);
-					if (equipedIndex < 0 && equipedIndex2 >= 0)
+					int equipedIndexComp = GameData.Instance.playerData.GetEquipedIndex(itemComp);
+					if (equipedIndex < 0 && equipedIndexComp >= 0)
 					{
-						num = 1;
+						result = 1;
 					}
-					if (equipedIndex >= 0 && equipedIndex2 < 0)
+					if (equipedIndex >= 0 && equipedIndexComp < 0)
 					{
-						num = -1;
+						result = -1;
 					}
 					if (this.GetSettings().isReverseSort)
 					{
-						num = -num;
+						result = -result;
 					}
 				}
-				if (num == 0)
+				if (result == 0)
 				{
 					EquipItemData.SengokuEquip sengokuEquip = item as EquipItemData.SengokuEquip;
-					EquipItemData.SengokuEquip sengokuEquip2 = itemComp as EquipItemData.SengokuEquip;
-					if (sengokuEquip != null && sengokuEquip2 != null)
+					EquipItemData.SengokuEquip sengokuEquipComp = itemComp as EquipItemData.SengokuEquip;
+					if (sengokuEquip != null && sengokuEquipComp != null)
 					{
 						WeaponSelectMain.SortType nSortType = (WeaponSelectMain.SortType)this.GetSettings().nSortType;
 						switch (nSortType)
 						{
 						case WeaponSelectMain.SortType.Favorite:
-							if (sengokuEquip.isProtect && !sengokuEquip2.isProtect)
+							if (sengokuEquip.isProtect && !sengokuEquipComp.isProtect)
 							{
-								num = 1;
+								result = 1;
 							}
-							else if (!sengokuEquip.isProtect && sengokuEquip2.isProtect)
+							else if (!sengokuEquip.isProtect && sengokuEquipComp.isProtect)
 							{
-								num = -1;
+								result = -1;
 							}
 							break;
 						case WeaponSelectMain.SortType.GetTime:
-							num = sengokuEquip.uniqueID.CompareTo(sengokuEquip2.uniqueID);
+							result = sengokuEquip.uniqueID.CompareTo(sengokuEquipComp.uniqueID);
 							break;
 						case WeaponSelectMain.SortType.AddParam:
-							num = sengokuEquip.nLevel.CompareTo(sengokuEquip2.nLevel);
+							result = sengokuEquip.nLevel.CompareTo(sengokuEquipComp.nLevel);
 							break;
 						case WeaponSelectMain.SortType.Attack:
 						{
-							int i = sengokuEquip.GetAttack();
-							num = i.CompareTo(sengokuEquip2.GetAttack());
+							result = sengokuEquip.GetAttack().CompareTo(sengokuEquipComp.GetAttack());
 							break;
 						}
 						case WeaponSelectMain.SortType.HP:
 						{
-							int i = sengokuEquip.GetHP();
-							num = i.CompareTo(sengokuEquip2.GetHP());
+							result = sengokuEquip.GetHP().CompareTo(sengokuEquipComp.GetHP());
 							break;
 						}
 						case WeaponSelectMain.SortType.Speed:
 						{
-							int i = sengokuEquip.GetSpeed();
-							num = i.CompareTo(sengokuEquip2.GetSpeed());
+							result = sengokuEquip.GetSpeed().CompareTo(sengokuEquipComp.GetSpeed());
 							break;
 						}
 						case WeaponSelectMain.SortType.Kind:
 						{
-							int i = sengokuEquip.sengokuEquip.nKind;
-							num = i.CompareTo(sengokuEquip2.sengokuEquip.nKind);
+							result = sengokuEquip.sengokuEquip.nKind.CompareTo(sengokuEquipComp.sengokuEquip.nKind);
 							break;
 						}
 						case WeaponSelectMain.SortType.Price:
 						{
-							int i = sengokuEquip.sengokuEquip.nPrice;
-							num = i.CompareTo(sengokuEquip2.sengokuEquip.nPrice);
+							result = sengokuEquip.sengokuEquip.nPrice.CompareTo(sengokuEquipComp.sengokuEquip.nPrice);
 							break;
 						}
 						}
-						if (num == 0)
+						if (result == 0)
 						{
-							num = sengokuEquip.sengokuEquip.nSortID.CompareTo(sengokuEquip2.sengokuEquip.nSortID);
+							result = sengokuEquip.sengokuEquip.nSortID.CompareTo(sengokuEquipComp.sengokuEquip.nSortID);
 						}
-						if (num == 0)
+						if (result == 0)
 						{
-							int i = sengokuEquip.sengokuEquip.nPrice;
-							num = i.CompareTo(sengokuEquip2.sengokuEquip.nPrice);
+							result = sengokuEquip.sengokuEquip.nPrice.CompareTo(sengokuEquipComp.sengokuEquip.nPrice);
 						}
-						if (num == 0)
+						if (result == 0)
 						{
-							num = sengokuEquip.sengokuEquip.id.CompareTo(sengokuEquip2.sengokuEquip.id);
+							result = sengokuEquip.sengokuEquip.id.CompareTo(sengokuEquipComp.sengokuEquip.id);
 						}
 					}
 				}
@@ -1255,15 +1242,15 @@ public class WeaponSelectMain : SelectDlgBase<WeaponFrame, EquipItemData>
 		case WeaponSelectMain.Mode.SelectStrengthenWeapon:
 		case WeaponSelectMain.Mode.SelectStrengthenMaterial:
 		case WeaponSelectMain.Mode.SelectEquipSWeapon:
-			// num2 and num3 are still 0 here, so sengoku equipment never gets the job bonus. Only
+			// nAddScore and nAddScoreComp are still 0 here, so sengoku equipment never gets the job bonus. Only
 			// the chosen sort key and then nSengokuEquipID decide the order.
 			if (item != null)
 			{
-				num = this.GetItemSortScoreSengokuEquipSortResult(num2, num3, item, itemComp);
+				result = this.GetItemSortScoreSengokuEquipSortResult(nAddScore, nAddScoreComp, item, itemComp);
 			}
 			break;
 		}
-		return num;
+		return result;
 	}
 
 	protected int GetItemSortScoreWeaponSortResult(int nAddScore, int nAddScoreComp, EquipItemData item, EquipItemData itemComp)
@@ -1274,8 +1261,8 @@ public class WeaponSelectMain : SelectDlgBase<WeaponFrame, EquipItemData>
 			return result;
 		}
 		EquipItemData.Weapon weapon = item as EquipItemData.Weapon;
-		EquipItemData.Weapon weapon2 = itemComp as EquipItemData.Weapon;
-		if (weapon == null || weapon2 == null)
+		EquipItemData.Weapon weaponComp = itemComp as EquipItemData.Weapon;
+		if (weapon == null || weaponComp == null)
 		{
 			return result;
 		}
@@ -1306,26 +1293,26 @@ public class WeaponSelectMain : SelectDlgBase<WeaponFrame, EquipItemData>
 			// The bonus scores are added to both sides before subtracting. When one item gets
 			// 1073741823 and the other gets 0, the bonus difference outweighs any realistic attack
 			// gap and decides the order.
-			result = weapon.GetAttack() + nAddScore - (weapon2.GetAttack() + nAddScoreComp);
+			result = weapon.GetAttack() + nAddScore - (weaponComp.GetAttack() + nAddScoreComp);
 			break;
 		case WeaponSelectMain.SortType.Weapon_Wait:
-			result = weapon.GetWaitDisplay() + nAddScore - (weapon2.GetWaitDisplay() + nAddScoreComp);
+			result = weapon.GetWaitDisplay() + nAddScore - (weaponComp.GetWaitDisplay() + nAddScoreComp);
 			break;
 		case WeaponSelectMain.SortType.Kind:
 			// Kind sorting here uses nSortID rather than nKind, unlike the sell and list comparer.
-			result = weapon.weapon.nSortID - weapon2.weapon.nSortID;
+			result = weapon.weapon.nSortID - weaponComp.weapon.nSortID;
 			break;
 		default:
 			if (nSortType != WeaponSelectMain.SortType.AddParam)
 			{
 				if (nSortType == WeaponSelectMain.SortType.Weapon_Max)
 				{
-					result = weapon.nCustomizeLimit - weapon2.nCustomizeLimit;
+					result = weapon.nCustomizeLimit - weaponComp.nCustomizeLimit;
 				}
 			}
 			else
 			{
-				result = weapon.nCustomizeCount - weapon2.nCustomizeCount;
+				result = weapon.nCustomizeCount - weaponComp.nCustomizeCount;
 			}
 			break;
 		}
@@ -1333,7 +1320,7 @@ public class WeaponSelectMain : SelectDlgBase<WeaponFrame, EquipItemData>
 		{
 			// The final tie-break on weapon id prevents two different weapons from comparing equal
 			// just because the chosen stat matches.
-			result = weapon.nWeaponID - weapon2.nWeaponID;
+			result = weapon.nWeaponID - weaponComp.nWeaponID;
 		}
 		return result;
 	}
@@ -1346,8 +1333,8 @@ public class WeaponSelectMain : SelectDlgBase<WeaponFrame, EquipItemData>
 			return result;
 		}
 		EquipItemData.SengokuEquip sengokuEquip = item as EquipItemData.SengokuEquip;
-		EquipItemData.SengokuEquip sengokuEquip2 = itemComp as EquipItemData.SengokuEquip;
-		if (sengokuEquip == null || sengokuEquip2 == null)
+		EquipItemData.SengokuEquip sengokuEquipComp = itemComp as EquipItemData.SengokuEquip;
+		if (sengokuEquip == null || sengokuEquipComp == null)
 		{
 			return result;
 		}
@@ -1375,33 +1362,33 @@ public class WeaponSelectMain : SelectDlgBase<WeaponFrame, EquipItemData>
 			}
 			break;
 		case WeaponSelectMain.SortType.Kind:
-			result = sengokuEquip.sengokuEquip.nSortID - sengokuEquip2.sengokuEquip.nSortID;
+			result = sengokuEquip.sengokuEquip.nSortID - sengokuEquipComp.sengokuEquip.nSortID;
 			break;
 		default:
 			if (nSortType != WeaponSelectMain.SortType.AddParam)
 			{
 				if (nSortType == WeaponSelectMain.SortType.Attack)
 				{
-					result = sengokuEquip.GetAttack() - sengokuEquip2.GetAttack();
+					result = sengokuEquip.GetAttack() - sengokuEquipComp.GetAttack();
 				}
 			}
 			else
 			{
-				result = sengokuEquip.nLevel - sengokuEquip2.nLevel;
+				result = sengokuEquip.nLevel - sengokuEquipComp.nLevel;
 			}
 			break;
 		case WeaponSelectMain.SortType.HP:
-			result = sengokuEquip.GetHP() - sengokuEquip2.GetHP();
+			result = sengokuEquip.GetHP() - sengokuEquipComp.GetHP();
 			break;
 		case WeaponSelectMain.SortType.Speed:
-			result = sengokuEquip.GetSpeed() - sengokuEquip2.GetSpeed();
+			result = sengokuEquip.GetSpeed() - sengokuEquipComp.GetSpeed();
 			break;
 		}
 		if (result == 0)
 		{
 			// The final tie-break is the equipment master id, which gives a stable order when the
 			// stat is equal.
-			result = sengokuEquip.nSengokuEquipID - sengokuEquip2.nSengokuEquipID;
+			result = sengokuEquip.nSengokuEquipID - sengokuEquipComp.nSengokuEquipID;
 		}
 		return result;
 	}
@@ -1420,18 +1407,18 @@ public class WeaponSelectMain : SelectDlgBase<WeaponFrame, EquipItemData>
 	{
 		if (name == "WeaponFrameNow")
 		{
-			WeaponFrame component = this.objWeaponFrameNow.GetComponent<WeaponFrame>();
-			if (component != null && component.itemData != null)
+			WeaponFrame frameNow = this.objWeaponFrameNow.GetComponent<WeaponFrame>();
+			if (frameNow != null && frameNow.itemData != null)
 			{
-				this.OnDetail(component.itemData);
+				this.OnDetail(frameNow.itemData);
 			}
 		}
 		else if (name == "WeaponFrameAf")
 		{
-			WeaponFrame component2 = this.objWeaponFrameAf.GetComponent<WeaponFrame>();
-			if (component2 != null && component2.itemData != null)
+			WeaponFrame frameAf = this.objWeaponFrameAf.GetComponent<WeaponFrame>();
+			if (frameAf != null && frameAf.itemData != null)
 			{
-				this.OnDetail(component2.itemData);
+				this.OnDetail(frameAf.itemData);
 			}
 		}
 	}
@@ -1464,10 +1451,10 @@ public class WeaponSelectMain : SelectDlgBase<WeaponFrame, EquipItemData>
 			}
 			// Only equip modes hide the owning player list. The reference is kept so it can be
 			// reopened or notified later.
-			PlayerStatus component = this.objectReciever.GetComponent<PlayerStatus>();
-			if (component != null && component.parentList != null)
+			PlayerStatus playerStatus = this.objectReciever.GetComponent<PlayerStatus>();
+			if (playerStatus != null && playerStatus.parentList != null)
 			{
-				this.receiverList = component.parentList;
+				this.receiverList = playerStatus.parentList;
 				this.receiverList.CloseTemp();
 			}
 		}
@@ -1494,14 +1481,14 @@ public class WeaponSelectMain : SelectDlgBase<WeaponFrame, EquipItemData>
 	{
 		if (this.modeParam_Player != null && this.objTargetPlayer != null && this.objPlayerFrame != null)
 		{
-			PlayerFrameSN component = this.objPlayerFrame.GetComponent<PlayerFrameSN>();
-			component.SetBaseParts(true);
-			component.playerData = this.modeParam_Player;
-			component.objSelected.SetActive(false);
-			component.objSelectedText.SetActive(false);
-			component.objDisabler.SetActive(false);
-			component.objDisableText.SetActive(false);
-			component.UpdateItem();
+			PlayerFrameSN frame = this.objPlayerFrame.GetComponent<PlayerFrameSN>();
+			frame.SetBaseParts(true);
+			frame.playerData = this.modeParam_Player;
+			frame.objSelected.SetActive(false);
+			frame.objSelectedText.SetActive(false);
+			frame.objDisabler.SetActive(false);
+			frame.objDisableText.SetActive(false);
+			frame.UpdateItem();
 		}
 	}
 
@@ -1525,14 +1512,14 @@ public class WeaponSelectMain : SelectDlgBase<WeaponFrame, EquipItemData>
 					this.objEquipPlayer.SetActive(true);
 					if (this.objEquipPlayerFrame != null)
 					{
-						PlayerFrameSN component = this.objEquipPlayerFrame.GetComponent<PlayerFrameSN>();
-						component.SetBaseParts(true);
-						component.playerData = playerData;
-						component.objSelected.SetActive(false);
-						component.objSelectedText.SetActive(false);
-						component.objDisabler.SetActive(false);
-						component.objDisableText.SetActive(false);
-						component.UpdateItem();
+						PlayerFrameSN frame = this.objEquipPlayerFrame.GetComponent<PlayerFrameSN>();
+						frame.SetBaseParts(true);
+						frame.playerData = playerData;
+						frame.objSelected.SetActive(false);
+						frame.objSelectedText.SetActive(false);
+						frame.objDisabler.SetActive(false);
+						frame.objDisableText.SetActive(false);
+						frame.UpdateItem();
 					}
 					this.objEquipPlayerExp.SetActive(true);
 				}
@@ -1553,117 +1540,116 @@ public class WeaponSelectMain : SelectDlgBase<WeaponFrame, EquipItemData>
 	{
 		if (this.modeParam_Player != null && this.objWeapon != null)
 		{
-			int num = 0;
+			int nWait = 0;
 			string label = "-";
-			int num2 = 0;
+			int nWaitDisp = 0;
 			string text = "-";
 			int mparam = 0;
 			int sparam = 0;
-			int num3 = 0;
+			int nCritical = 0;
 			if (this.modeParam_Player.equipedWeapon != null)
 			{
-				num = this.modeParam_Player.equipedWeapon.GetWait();
+				nWait = this.modeParam_Player.equipedWeapon.GetWait();
 				mparam = this.modeParam_Player.equipedWeapon.GetAttack();
 				sparam = this.modeParam_Player.equipedWeapon.GetSpeed();
-				num2 = this.modeParam_Player.equipedWeapon.GetWaitDisplay();
+				nWaitDisp = this.modeParam_Player.equipedWeapon.GetWaitDisplay();
 				text = this.modeParam_Player.equipedWeapon.explain;
 				label = this.modeParam_Player.equipedWeapon.weapon.name;
-				num3 = this.modeParam_Player.equipedWeapon.GetCritical();
+				nCritical = this.modeParam_Player.equipedWeapon.GetCritical();
 			}
 			// The right-hand values start as copies of the equipped stats, so showing no selection
 			// means showing no change.
-			int num4 = sparam;
-			int num5 = num;
-			int num6 = mparam;
-			int num7 = num4;
-			int num8 = num3;
-			this.objWeapon.FindFromNameInChildWithCache("AfExp", ref this.objWeaponAfExp, 2147483647).ChangeText("-".Localize());
-			this.objWeapon.FindFromNameInChildWithCache("AfCri", ref this.objWeaponAfCri, 2147483647).ChangeText(string.Format("+{0}%".Localize(), num8));
+			int nAfWait = nWait;
+			int nAfAttack = mparam;
+			int nAfSpeed = sparam;
+			int nAfCritical = nCritical;
+			this.objWeapon.FindFromNameInChildWithCache("AfExp", ref this.objWeaponAfExp, int.MaxValue).ChangeText("-".Localize());
+			this.objWeapon.FindFromNameInChildWithCache("AfCri", ref this.objWeaponAfCri, int.MaxValue).ChangeText(string.Format("+{0}%".Localize(), nAfCritical));
 			if (this.modeParam_Player.equipedWeapon != null)
 			{
-				this.objWeapon.FindFromNameInChildWithCache("Name", ref this.objWeaponName, 2147483647).ChangeText(label);
-				this.objWeapon.FindFromNameInChildWithCache("Wait", ref this.objWeaponWait, 2147483647).ChangeText(num2.ToString());
-				this.objWeapon.FindFromNameInChildWithCache("Attack", ref this.objWeaponAttack, 2147483647).ChangeText(mparam.ToString());
-				this.objWeapon.FindFromNameInChildWithCache("Speed", ref this.objWeaponSpeed, 2147483647).ChangeText(sparam.ToString());
-				this.objWeapon.FindFromNameInChildWithCache("AfWait", ref this.objWeaponAfWait, 2147483647).ChangeText(num5.ToString());
-				this.objWeapon.FindFromNameInChildWithCache("AfAttack", ref this.objWeaponAfAttack, 2147483647).ChangeText(num6.ToString());
-				this.objWeapon.FindFromNameInChildWithCache("AfSpeed", ref this.objWeaponAfSpeed, 2147483647).ChangeText(num7.ToString());
-				this.objWeapon.FindFromNameInChildWithCache("Exp", ref this.objWeaponExp, 2147483647).ChangeText(text);
-				this.objWeapon.FindFromNameInChildWithCache("Cri", ref this.objWeaponCri, 2147483647).ChangeText(string.Format("+{0}%".Localize(), num3));
+				this.objWeapon.FindFromNameInChildWithCache("Name", ref this.objWeaponName, int.MaxValue).ChangeText(label);
+				this.objWeapon.FindFromNameInChildWithCache("Wait", ref this.objWeaponWait, int.MaxValue).ChangeText(nWaitDisp.ToString());
+				this.objWeapon.FindFromNameInChildWithCache("Attack", ref this.objWeaponAttack, int.MaxValue).ChangeText(mparam.ToString());
+				this.objWeapon.FindFromNameInChildWithCache("Speed", ref this.objWeaponSpeed, int.MaxValue).ChangeText(sparam.ToString());
+				this.objWeapon.FindFromNameInChildWithCache("AfWait", ref this.objWeaponAfWait, int.MaxValue).ChangeText(nAfWait.ToString());
+				this.objWeapon.FindFromNameInChildWithCache("AfAttack", ref this.objWeaponAfAttack, int.MaxValue).ChangeText(nAfAttack.ToString());
+				this.objWeapon.FindFromNameInChildWithCache("AfSpeed", ref this.objWeaponAfSpeed, int.MaxValue).ChangeText(nAfSpeed.ToString());
+				this.objWeapon.FindFromNameInChildWithCache("Exp", ref this.objWeaponExp, int.MaxValue).ChangeText(text);
+				this.objWeapon.FindFromNameInChildWithCache("Cri", ref this.objWeaponCri, int.MaxValue).ChangeText(string.Format("+{0}%".Localize(), nCritical));
 				EquipItemData itemFromUniqueID = GameData.Instance.equipItemData.GetItemFromUniqueID(this.modeParam_Player.equipedWeapon.uniqueID);
 				if (itemFromUniqueID != null)
 				{
-					WeaponFrame component = this.objWeaponFrameNow.GetComponent<WeaponFrame>();
-					if (component != null)
+					WeaponFrame frameNow = this.objWeaponFrameNow.GetComponent<WeaponFrame>();
+					if (frameNow != null)
 					{
-						component.itemData = itemFromUniqueID;
-						component.UpdateItem();
+						frameNow.itemData = itemFromUniqueID;
+						frameNow.UpdateItem();
 					}
 				}
 			}
 			else
 			{
-				this.objWeapon.FindFromNameInChildWithCache("Name", ref this.objWeaponName, 2147483647).ChangeText("-".Localize());
-				this.objWeapon.FindFromNameInChildWithCache("Wait", ref this.objWeaponWait, 2147483647).ChangeText("-".Localize());
-				this.objWeapon.FindFromNameInChildWithCache("Attack", ref this.objWeaponAttack, 2147483647).ChangeText("-".Localize());
-				this.objWeapon.FindFromNameInChildWithCache("Speed", ref this.objWeaponSpeed, 2147483647).ChangeText("-".Localize());
-				this.objWeapon.FindFromNameInChildWithCache("AfWait", ref this.objWeaponAfWait, 2147483647).ChangeText("-".Localize());
-				this.objWeapon.FindFromNameInChildWithCache("AfAttack", ref this.objWeaponAfAttack, 2147483647).ChangeText("-".Localize());
-				this.objWeapon.FindFromNameInChildWithCache("AfSpeed", ref this.objWeaponAfSpeed, 2147483647).ChangeText("-".Localize());
-				this.objWeapon.FindFromNameInChildWithCache("Exp", ref this.objWeaponExp, 2147483647).ChangeText("-".Localize());
-				this.objWeapon.FindFromNameInChildWithCache("Cri", ref this.objWeaponCri, 2147483647).ChangeText("-".Localize());
+				this.objWeapon.FindFromNameInChildWithCache("Name", ref this.objWeaponName, int.MaxValue).ChangeText("-".Localize());
+				this.objWeapon.FindFromNameInChildWithCache("Wait", ref this.objWeaponWait, int.MaxValue).ChangeText("-".Localize());
+				this.objWeapon.FindFromNameInChildWithCache("Attack", ref this.objWeaponAttack, int.MaxValue).ChangeText("-".Localize());
+				this.objWeapon.FindFromNameInChildWithCache("Speed", ref this.objWeaponSpeed, int.MaxValue).ChangeText("-".Localize());
+				this.objWeapon.FindFromNameInChildWithCache("AfWait", ref this.objWeaponAfWait, int.MaxValue).ChangeText("-".Localize());
+				this.objWeapon.FindFromNameInChildWithCache("AfAttack", ref this.objWeaponAfAttack, int.MaxValue).ChangeText("-".Localize());
+				this.objWeapon.FindFromNameInChildWithCache("AfSpeed", ref this.objWeaponAfSpeed, int.MaxValue).ChangeText("-".Localize());
+				this.objWeapon.FindFromNameInChildWithCache("Exp", ref this.objWeaponExp, int.MaxValue).ChangeText("-".Localize());
+				this.objWeapon.FindFromNameInChildWithCache("Cri", ref this.objWeaponCri, int.MaxValue).ChangeText("-".Localize());
 				this.objNormalTextNonSelect.SetActive(true);
 			}
-			bool flag = false;
+			bool isShowAf = false;
 			if (this.GetSelectedCount() > 0)
 			{
-				num5 = 0;
-				num6 = 0;
-				num7 = 0;
+				nAfWait = 0;
+				nAfAttack = 0;
+				nAfSpeed = 0;
 				label = "-".Localize();
-				num2 = 0;
+				nWaitDisp = 0;
 				text = string.Empty;
-				num8 = 0;
+				nAfCritical = 0;
 				if (item != null)
 				{
 					EquipItemData.Weapon weapon = item as EquipItemData.Weapon;
 					if (weapon != null)
 					{
-						num5 += weapon.GetWait();
-						num6 += weapon.GetAttack();
-						num7 += weapon.GetSpeed();
-						num2 = weapon.GetWaitDisplay();
+						nAfWait += weapon.GetWait();
+						nAfAttack += weapon.GetAttack();
+						nAfSpeed += weapon.GetSpeed();
+						nWaitDisp = weapon.GetWaitDisplay();
 						text = weapon.explain;
 						label = weapon.weapon.name;
-						num8 = weapon.GetCritical();
-						this.objWeapon.FindFromNameInChildWithCache("AfExp", ref this.objWeaponAfExp, 2147483647).ChangeText(text);
-						num7 = weapon.GetSpeed();
-						this.objWeapon.FindFromNameInChildWithCache("AfName", ref this.objWeaponAfName, 2147483647).ChangeText(label);
-						this.objWeapon.FindFromNameInChildWithCache("AfWait", ref this.objWeaponAfWait, 2147483647).ChangeText(num2.ToString());
-						this.objWeapon.FindFromNameInChildWithCache("AfAttack", ref this.objWeaponAfAttack, 2147483647).ChangeText(num6.ToString());
-						this.objWeapon.FindFromNameInChildWithCache("AfSpeed", ref this.objWeaponAfSpeed, 2147483647).ChangeText(num7.ToString());
-						this.objWeapon.FindFromNameInChildWithCache("AfCri", ref this.objWeaponAfCri, 2147483647).ChangeText(string.Format("+{0}%".Localize(), num8));
-						flag = true;
+						nAfCritical = weapon.GetCritical();
+						this.objWeapon.FindFromNameInChildWithCache("AfExp", ref this.objWeaponAfExp, int.MaxValue).ChangeText(text);
+						nAfSpeed = weapon.GetSpeed();
+						this.objWeapon.FindFromNameInChildWithCache("AfName", ref this.objWeaponAfName, int.MaxValue).ChangeText(label);
+						this.objWeapon.FindFromNameInChildWithCache("AfWait", ref this.objWeaponAfWait, int.MaxValue).ChangeText(nWaitDisp.ToString());
+						this.objWeapon.FindFromNameInChildWithCache("AfAttack", ref this.objWeaponAfAttack, int.MaxValue).ChangeText(nAfAttack.ToString());
+						this.objWeapon.FindFromNameInChildWithCache("AfSpeed", ref this.objWeaponAfSpeed, int.MaxValue).ChangeText(nAfSpeed.ToString());
+						this.objWeapon.FindFromNameInChildWithCache("AfCri", ref this.objWeaponAfCri, int.MaxValue).ChangeText(string.Format("+{0}%".Localize(), nAfCritical));
+						isShowAf = true;
 						this.objWeaponFrameAf.SetActive(true);
-						WeaponFrame component2 = this.objWeaponFrameAf.GetComponent<WeaponFrame>();
-						if (component2 != null)
+						WeaponFrame frameAf = this.objWeaponFrameAf.GetComponent<WeaponFrame>();
+						if (frameAf != null)
 						{
-							component2.itemData = item;
-							component2.UpdateItem();
+							frameAf.itemData = item;
+							frameAf.UpdateItem();
 						}
 						this.objNormalTextNonSelectAf.SetActive(false);
 						this.objBackFrameAf.SetActive(false);
 					}
 				}
 			}
-			if (!flag)
+			if (!isShowAf)
 			{
-				this.objWeapon.FindFromNameInChildWithCache("AfExp", ref this.objWeaponAfExp, 2147483647).ChangeText("-".Localize());
-				this.objWeapon.FindFromNameInChildWithCache("AfName", ref this.objWeaponAfName, 2147483647).ChangeText("-".Localize());
-				this.objWeapon.FindFromNameInChildWithCache("AfWait", ref this.objWeaponAfWait, 2147483647).ChangeText("-".Localize());
-				this.objWeapon.FindFromNameInChildWithCache("AfAttack", ref this.objWeaponAfAttack, 2147483647).ChangeText("-".Localize());
-				this.objWeapon.FindFromNameInChildWithCache("AfSpeed", ref this.objWeaponAfSpeed, 2147483647).ChangeText("-".Localize());
-				this.objWeapon.FindFromNameInChildWithCache("AfCri", ref this.objWeaponAfCri, 2147483647).ChangeText("-".Localize());
+				this.objWeapon.FindFromNameInChildWithCache("AfExp", ref this.objWeaponAfExp, int.MaxValue).ChangeText("-".Localize());
+				this.objWeapon.FindFromNameInChildWithCache("AfName", ref this.objWeaponAfName, int.MaxValue).ChangeText("-".Localize());
+				this.objWeapon.FindFromNameInChildWithCache("AfWait", ref this.objWeaponAfWait, int.MaxValue).ChangeText("-".Localize());
+				this.objWeapon.FindFromNameInChildWithCache("AfAttack", ref this.objWeaponAfAttack, int.MaxValue).ChangeText("-".Localize());
+				this.objWeapon.FindFromNameInChildWithCache("AfSpeed", ref this.objWeaponAfSpeed, int.MaxValue).ChangeText("-".Localize());
+				this.objWeapon.FindFromNameInChildWithCache("AfCri", ref this.objWeaponAfCri, int.MaxValue).ChangeText("-".Localize());
 				this.objNormalTextNonSelectAf.SetActive(true);
 				// With a selection but no weapon, meaning the remove entry, the right side reads
 				// "unequipped". With no selection it reads "not selected".
@@ -1682,61 +1668,61 @@ public class WeaponSelectMain : SelectDlgBase<WeaponFrame, EquipItemData>
 			{
 				// A wait of 0 on either side counts as no value and is shown in the normal colour.
 				// Otherwise a lower wait is shown as an improvement.
-				if (num > num5 && num != 0 && num5 != 0)
+				if (nWait > nAfWait && nWait != 0 && nAfWait != 0)
 				{
-					this.objWeapon.FindFromNameInChildWithCache("AfWait", ref this.objWeaponAfWait, 2147483647).SetObjectColor(GameColor.PlusValue);
+					this.objWeapon.FindFromNameInChildWithCache("AfWait", ref this.objWeaponAfWait, int.MaxValue).SetObjectColor(GameColor.PlusValue);
 				}
-				else if (num < num5 && num != 0 && num5 != 0)
+				else if (nWait < nAfWait && nWait != 0 && nAfWait != 0)
 				{
-					this.objWeapon.FindFromNameInChildWithCache("AfWait", ref this.objWeaponAfWait, 2147483647).SetObjectColor(GameColor.MinusValue);
-				}
-				else
-				{
-					this.objWeapon.FindFromNameInChildWithCache("AfWait", ref this.objWeaponAfWait, 2147483647).SetObjectColor(GameColor.NormalText);
-				}
-				if (mparam < num6)
-				{
-					this.objWeapon.FindFromNameInChildWithCache("AfAttack", ref this.objWeaponAfAttack, 2147483647).SetObjectColor(GameColor.PlusValue);
-				}
-				else if (mparam > num6)
-				{
-					this.objWeapon.FindFromNameInChildWithCache("AfAttack", ref this.objWeaponAfAttack, 2147483647).SetObjectColor(GameColor.MinusValue);
+					this.objWeapon.FindFromNameInChildWithCache("AfWait", ref this.objWeaponAfWait, int.MaxValue).SetObjectColor(GameColor.MinusValue);
 				}
 				else
 				{
-					this.objWeapon.FindFromNameInChildWithCache("AfAttack", ref this.objWeaponAfAttack, 2147483647).SetObjectColor(GameColor.NormalText);
+					this.objWeapon.FindFromNameInChildWithCache("AfWait", ref this.objWeaponAfWait, int.MaxValue).SetObjectColor(GameColor.NormalText);
 				}
-				if (sparam < num7)
+				if (mparam < nAfAttack)
 				{
-					this.objWeapon.FindFromNameInChildWithCache("AfSpeed", ref this.objWeaponAfSpeed, 2147483647).SetObjectColor(GameColor.PlusValue);
+					this.objWeapon.FindFromNameInChildWithCache("AfAttack", ref this.objWeaponAfAttack, int.MaxValue).SetObjectColor(GameColor.PlusValue);
 				}
-				else if (sparam > num7)
+				else if (mparam > nAfAttack)
 				{
-					this.objWeapon.FindFromNameInChildWithCache("AfSpeed", ref this.objWeaponAfSpeed, 2147483647).SetObjectColor(GameColor.MinusValue);
-				}
-				else
-				{
-					this.objWeapon.FindFromNameInChildWithCache("AfSpeed", ref this.objWeaponAfSpeed, 2147483647).SetObjectColor(GameColor.NormalText);
-				}
-				if (num3 < num8)
-				{
-					this.objWeapon.FindFromNameInChildWithCache("AfCri", ref this.objWeaponAfCri, 2147483647).SetObjectColor(GameColor.PlusValue);
-				}
-				else if (num3 > num8)
-				{
-					this.objWeapon.FindFromNameInChildWithCache("AfCri", ref this.objWeaponAfCri, 2147483647).SetObjectColor(GameColor.MinusValue);
+					this.objWeapon.FindFromNameInChildWithCache("AfAttack", ref this.objWeaponAfAttack, int.MaxValue).SetObjectColor(GameColor.MinusValue);
 				}
 				else
 				{
-					this.objWeapon.FindFromNameInChildWithCache("AfCri", ref this.objWeaponAfCri, 2147483647).SetObjectColor(GameColor.NormalText);
+					this.objWeapon.FindFromNameInChildWithCache("AfAttack", ref this.objWeaponAfAttack, int.MaxValue).SetObjectColor(GameColor.NormalText);
+				}
+				if (sparam < nAfSpeed)
+				{
+					this.objWeapon.FindFromNameInChildWithCache("AfSpeed", ref this.objWeaponAfSpeed, int.MaxValue).SetObjectColor(GameColor.PlusValue);
+				}
+				else if (sparam > nAfSpeed)
+				{
+					this.objWeapon.FindFromNameInChildWithCache("AfSpeed", ref this.objWeaponAfSpeed, int.MaxValue).SetObjectColor(GameColor.MinusValue);
+				}
+				else
+				{
+					this.objWeapon.FindFromNameInChildWithCache("AfSpeed", ref this.objWeaponAfSpeed, int.MaxValue).SetObjectColor(GameColor.NormalText);
+				}
+				if (nCritical < nAfCritical)
+				{
+					this.objWeapon.FindFromNameInChildWithCache("AfCri", ref this.objWeaponAfCri, int.MaxValue).SetObjectColor(GameColor.PlusValue);
+				}
+				else if (nCritical > nAfCritical)
+				{
+					this.objWeapon.FindFromNameInChildWithCache("AfCri", ref this.objWeaponAfCri, int.MaxValue).SetObjectColor(GameColor.MinusValue);
+				}
+				else
+				{
+					this.objWeapon.FindFromNameInChildWithCache("AfCri", ref this.objWeaponAfCri, int.MaxValue).SetObjectColor(GameColor.NormalText);
 				}
 			}
 			else
 			{
-				this.objWeapon.FindFromNameInChildWithCache("AfWait", ref this.objWeaponAfWait, 2147483647).SetObjectColor(GameColor.NormalText);
-				this.objWeapon.FindFromNameInChildWithCache("AfAttack", ref this.objWeaponAfAttack, 2147483647).SetObjectColor(GameColor.NormalText);
-				this.objWeapon.FindFromNameInChildWithCache("AfSpeed", ref this.objWeaponAfSpeed, 2147483647).SetObjectColor(GameColor.NormalText);
-				this.objWeapon.FindFromNameInChildWithCache("AfCri", ref this.objWeaponAfCri, 2147483647).SetObjectColor(GameColor.NormalText);
+				this.objWeapon.FindFromNameInChildWithCache("AfWait", ref this.objWeaponAfWait, int.MaxValue).SetObjectColor(GameColor.NormalText);
+				this.objWeapon.FindFromNameInChildWithCache("AfAttack", ref this.objWeaponAfAttack, int.MaxValue).SetObjectColor(GameColor.NormalText);
+				this.objWeapon.FindFromNameInChildWithCache("AfSpeed", ref this.objWeaponAfSpeed, int.MaxValue).SetObjectColor(GameColor.NormalText);
+				this.objWeapon.FindFromNameInChildWithCache("AfCri", ref this.objWeaponAfCri, int.MaxValue).SetObjectColor(GameColor.NormalText);
 			}
 			this.RefreshEquipPlayerParam(item);
 		}
@@ -1750,111 +1736,108 @@ public class WeaponSelectMain : SelectDlgBase<WeaponFrame, EquipItemData>
 	{
 		if (this.modeParam_Player != null && this.objSEquip != null)
 		{
-			int num = 0;
-			int num2 = 0;
-			int num3 = 0;
+			int nHP = 0;
+			int nAttack = 0;
+			int nSpeed = 0;
 			string text = "-".Localize();
 			if (this.modeParam_Player.equipedSWeapon1 != null && this.nModeParam > 0)
 			{
 				text = this.modeParam_Player.equipedSWeapon1.name;
-				num = this.modeParam_Player.equipedSWeapon1.GetHP();
-				num2 = this.modeParam_Player.equipedSWeapon1.GetAttack();
-				num3 = this.modeParam_Player.equipedSWeapon1.GetSpeed();
+				nHP = this.modeParam_Player.equipedSWeapon1.GetHP();
+				nAttack = this.modeParam_Player.equipedSWeapon1.GetAttack();
+				nSpeed = this.modeParam_Player.equipedSWeapon1.GetSpeed();
 			}
 			if (this.modeParam_Player.equipedSWeapon2 != null && this.nModeParam <= 0)
 			{
 				text = this.modeParam_Player.equipedSWeapon2.name;
-				num = this.modeParam_Player.equipedSWeapon2.GetHP();
-				num2 = this.modeParam_Player.equipedSWeapon2.GetAttack();
-				num3 = this.modeParam_Player.equipedSWeapon2.GetSpeed();
+				nHP = this.modeParam_Player.equipedSWeapon2.GetHP();
+				nAttack = this.modeParam_Player.equipedSWeapon2.GetAttack();
+				nSpeed = this.modeParam_Player.equipedSWeapon2.GetSpeed();
 			}
-			int num4 = num;
-			int num5 = num2;
-			int num6 = num3;
-			int num7 = num4;
-			int num8 = num5;
-			int num9 = num6;
+			int nAfHP = nHP;
+			int nAfAttack = nAttack;
+			int nAfSpeed = nSpeed;
 			// This mirrors the slot choice above. The now-frame is filled only when the chosen
 			// slot holds an item.
 			if ((this.modeParam_Player.equipedSWeapon1 != null && this.nModeParam > 0) || (this.modeParam_Player.equipedSWeapon2 != null && this.nModeParam <= 0))
 			{
-				this.objSEquip.FindFromNameInChildWithCache("Name", ref this.objEquipName, 2147483647).ChangeText(text);
-				this.objSEquip.FindFromNameInChildWithCache("HP", ref this.objEquipHP, 2147483647).ChangeText(num.ToString());
-				this.objSEquip.FindFromNameInChildWithCache("Attack", ref this.objEquipAttack, 2147483647).ChangeText(num2.ToString());
-				this.objSEquip.FindFromNameInChildWithCache("Speed", ref this.objEquipSpeed, 2147483647).ChangeText(num3.ToString());
-				this.objSEquip.FindFromNameInChildWithCache("AfHP", ref this.objEquipAfHP, 2147483647).ChangeText(num7.ToString());
-				this.objSEquip.FindFromNameInChildWithCache("AfAttack", ref this.objEquipAfAttack, 2147483647).ChangeText(num8.ToString());
-				this.objSEquip.FindFromNameInChildWithCache("AfSpeed", ref this.objEquipAfSpeed, 2147483647).ChangeText(num9.ToString());
-				ulong num10 = 0UL;
+				this.objSEquip.FindFromNameInChildWithCache("Name", ref this.objEquipName, int.MaxValue).ChangeText(text);
+				this.objSEquip.FindFromNameInChildWithCache("HP", ref this.objEquipHP, int.MaxValue).ChangeText(nHP.ToString());
+				this.objSEquip.FindFromNameInChildWithCache("Attack", ref this.objEquipAttack, int.MaxValue).ChangeText(nAttack.ToString());
+				this.objSEquip.FindFromNameInChildWithCache("Speed", ref this.objEquipSpeed, int.MaxValue).ChangeText(nSpeed.ToString());
+				this.objSEquip.FindFromNameInChildWithCache("AfHP", ref this.objEquipAfHP, int.MaxValue).ChangeText(nAfHP.ToString());
+				this.objSEquip.FindFromNameInChildWithCache("AfAttack", ref this.objEquipAfAttack, int.MaxValue).ChangeText(nAfAttack.ToString());
+				this.objSEquip.FindFromNameInChildWithCache("AfSpeed", ref this.objEquipAfSpeed, int.MaxValue).ChangeText(nAfSpeed.ToString());
+				ulong uUniqueID = 0UL;
 				if (this.modeParam_Player.equipedSWeapon1 != null && this.nModeParam > 0)
 				{
-					num10 = this.modeParam_Player.equipedSWeapon1.uniqueID;
+					uUniqueID = this.modeParam_Player.equipedSWeapon1.uniqueID;
 				}
 				else if (this.modeParam_Player.equipedSWeapon2 != null && this.nModeParam <= 0)
 				{
-					num10 = this.modeParam_Player.equipedSWeapon2.uniqueID;
+					uUniqueID = this.modeParam_Player.equipedSWeapon2.uniqueID;
 				}
-				EquipItemData itemFromUniqueID = GameData.Instance.equipItemData.GetItemFromUniqueID(num10);
+				EquipItemData itemFromUniqueID = GameData.Instance.equipItemData.GetItemFromUniqueID(uUniqueID);
 				if (itemFromUniqueID != null)
 				{
-					WeaponFrame component = this.objWeaponFrameNow.GetComponent<WeaponFrame>();
-					if (component != null)
+					WeaponFrame frameNow = this.objWeaponFrameNow.GetComponent<WeaponFrame>();
+					if (frameNow != null)
 					{
-						component.itemData = itemFromUniqueID;
-						component.UpdateItem();
+						frameNow.itemData = itemFromUniqueID;
+						frameNow.UpdateItem();
 					}
 				}
 			}
 			else
 			{
-				this.objSEquip.FindFromNameInChildWithCache("Name", ref this.objEquipName, 2147483647).ChangeText(text);
-				this.objSEquip.FindFromNameInChildWithCache("HP", ref this.objEquipHP, 2147483647).ChangeText("-".Localize());
-				this.objSEquip.FindFromNameInChildWithCache("Attack", ref this.objEquipAttack, 2147483647).ChangeText("-".Localize());
-				this.objSEquip.FindFromNameInChildWithCache("Speed", ref this.objEquipSpeed, 2147483647).ChangeText("-".Localize());
-				this.objSEquip.FindFromNameInChildWithCache("AfHP", ref this.objEquipAfHP, 2147483647).ChangeText("-".Localize());
-				this.objSEquip.FindFromNameInChildWithCache("AfAttack", ref this.objEquipAfAttack, 2147483647).ChangeText("-".Localize());
-				this.objSEquip.FindFromNameInChildWithCache("AfSpeed", ref this.objEquipAfSpeed, 2147483647).ChangeText("-".Localize());
+				this.objSEquip.FindFromNameInChildWithCache("Name", ref this.objEquipName, int.MaxValue).ChangeText(text);
+				this.objSEquip.FindFromNameInChildWithCache("HP", ref this.objEquipHP, int.MaxValue).ChangeText("-".Localize());
+				this.objSEquip.FindFromNameInChildWithCache("Attack", ref this.objEquipAttack, int.MaxValue).ChangeText("-".Localize());
+				this.objSEquip.FindFromNameInChildWithCache("Speed", ref this.objEquipSpeed, int.MaxValue).ChangeText("-".Localize());
+				this.objSEquip.FindFromNameInChildWithCache("AfHP", ref this.objEquipAfHP, int.MaxValue).ChangeText("-".Localize());
+				this.objSEquip.FindFromNameInChildWithCache("AfAttack", ref this.objEquipAfAttack, int.MaxValue).ChangeText("-".Localize());
+				this.objSEquip.FindFromNameInChildWithCache("AfSpeed", ref this.objEquipAfSpeed, int.MaxValue).ChangeText("-".Localize());
 				this.objNormalTextNonSelect.SetActive(true);
 			}
 			text = "-".Localize();
-			bool flag = false;
+			bool isShowAf = false;
 			if (this.GetSelectedCount() > 0)
 			{
-				num7 = 0;
-				num8 = 0;
-				num9 = 0;
+				nAfHP = 0;
+				nAfAttack = 0;
+				nAfSpeed = 0;
 				if (item != null)
 				{
 					EquipItemData.SengokuEquip sengokuEquip = item as EquipItemData.SengokuEquip;
 					if (sengokuEquip != null)
 					{
-						num7 += sengokuEquip.GetHP();
-						num8 += sengokuEquip.GetAttack();
-						num9 += sengokuEquip.GetSpeed();
+						nAfHP += sengokuEquip.GetHP();
+						nAfAttack += sengokuEquip.GetAttack();
+						nAfSpeed += sengokuEquip.GetSpeed();
 						text = sengokuEquip.name;
-						this.objSEquip.FindFromNameInChildWithCache("AfName", ref this.objEquipAfName, 2147483647).ChangeText(text);
-						this.objSEquip.FindFromNameInChildWithCache("AfHP", ref this.objEquipAfHP, 2147483647).ChangeText(num7.ToString());
-						this.objSEquip.FindFromNameInChildWithCache("AfAttack", ref this.objEquipAfAttack, 2147483647).ChangeText(num8.ToString());
-						this.objSEquip.FindFromNameInChildWithCache("AfSpeed", ref this.objEquipAfSpeed, 2147483647).ChangeText(num9.ToString());
-						flag = true;
+						this.objSEquip.FindFromNameInChildWithCache("AfName", ref this.objEquipAfName, int.MaxValue).ChangeText(text);
+						this.objSEquip.FindFromNameInChildWithCache("AfHP", ref this.objEquipAfHP, int.MaxValue).ChangeText(nAfHP.ToString());
+						this.objSEquip.FindFromNameInChildWithCache("AfAttack", ref this.objEquipAfAttack, int.MaxValue).ChangeText(nAfAttack.ToString());
+						this.objSEquip.FindFromNameInChildWithCache("AfSpeed", ref this.objEquipAfSpeed, int.MaxValue).ChangeText(nAfSpeed.ToString());
+						isShowAf = true;
 						this.objWeaponFrameAf.SetActive(true);
-						WeaponFrame component2 = this.objWeaponFrameAf.GetComponent<WeaponFrame>();
-						if (component2 != null)
+						WeaponFrame frameAf = this.objWeaponFrameAf.GetComponent<WeaponFrame>();
+						if (frameAf != null)
 						{
-							component2.itemData = item;
-							component2.UpdateItem();
+							frameAf.itemData = item;
+							frameAf.UpdateItem();
 						}
 						this.objNormalTextNonSelectAf.SetActive(false);
 						this.objBackFrameAf.SetActive(false);
 					}
 				}
 			}
-			if (!flag)
+			if (!isShowAf)
 			{
-				this.objSEquip.FindFromNameInChildWithCache("AfName", ref this.objEquipAfName, 2147483647).ChangeText(text);
-				this.objSEquip.FindFromNameInChildWithCache("AfHP", ref this.objEquipAfHP, 2147483647).ChangeText("-".Localize());
-				this.objSEquip.FindFromNameInChildWithCache("AfAttack", ref this.objEquipAfAttack, 2147483647).ChangeText("-".Localize());
-				this.objSEquip.FindFromNameInChildWithCache("AfSpeed", ref this.objEquipAfSpeed, 2147483647).ChangeText("-".Localize());
+				this.objSEquip.FindFromNameInChildWithCache("AfName", ref this.objEquipAfName, int.MaxValue).ChangeText(text);
+				this.objSEquip.FindFromNameInChildWithCache("AfHP", ref this.objEquipAfHP, int.MaxValue).ChangeText("-".Localize());
+				this.objSEquip.FindFromNameInChildWithCache("AfAttack", ref this.objEquipAfAttack, int.MaxValue).ChangeText("-".Localize());
+				this.objSEquip.FindFromNameInChildWithCache("AfSpeed", ref this.objEquipAfSpeed, int.MaxValue).ChangeText("-".Localize());
 				this.objNormalTextNonSelectAf.SetActive(true);
 				if (this.GetSelectedCount() > 0)
 				{
@@ -1869,41 +1852,41 @@ public class WeaponSelectMain : SelectDlgBase<WeaponFrame, EquipItemData>
 			}
 			// These colour comparisons run even with no selection. In that case the right-hand
 			// values are 0, so a filled slot shows every stat as a decrease.
-			if (num < num7)
+			if (nHP < nAfHP)
 			{
-				this.objSEquip.FindFromNameInChildWithCache("AfHP", ref this.objEquipAfHP, 2147483647).SetObjectColor(GameColor.PlusValue);
+				this.objSEquip.FindFromNameInChildWithCache("AfHP", ref this.objEquipAfHP, int.MaxValue).SetObjectColor(GameColor.PlusValue);
 			}
-			else if (num > num7)
+			else if (nHP > nAfHP)
 			{
-				this.objSEquip.FindFromNameInChildWithCache("AfHP", ref this.objEquipAfHP, 2147483647).SetObjectColor(GameColor.MinusValue);
-			}
-			else
-			{
-				this.objSEquip.FindFromNameInChildWithCache("AfHP", ref this.objEquipAfHP, 2147483647).SetObjectColor(GameColor.NormalText);
-			}
-			if (num2 < num8)
-			{
-				this.objSEquip.FindFromNameInChildWithCache("AfAttack", ref this.objEquipAfAttack, 2147483647).SetObjectColor(GameColor.PlusValue);
-			}
-			else if (num2 > num8)
-			{
-				this.objSEquip.FindFromNameInChildWithCache("AfAttack", ref this.objEquipAfAttack, 2147483647).SetObjectColor(GameColor.MinusValue);
+				this.objSEquip.FindFromNameInChildWithCache("AfHP", ref this.objEquipAfHP, int.MaxValue).SetObjectColor(GameColor.MinusValue);
 			}
 			else
 			{
-				this.objSEquip.FindFromNameInChildWithCache("AfAttack", ref this.objEquipAfAttack, 2147483647).SetObjectColor(GameColor.NormalText);
+				this.objSEquip.FindFromNameInChildWithCache("AfHP", ref this.objEquipAfHP, int.MaxValue).SetObjectColor(GameColor.NormalText);
 			}
-			if (num3 < num9)
+			if (nAttack < nAfAttack)
 			{
-				this.objSEquip.FindFromNameInChildWithCache("AfSpeed", ref this.objEquipAfSpeed, 2147483647).SetObjectColor(GameColor.PlusValue);
+				this.objSEquip.FindFromNameInChildWithCache("AfAttack", ref this.objEquipAfAttack, int.MaxValue).SetObjectColor(GameColor.PlusValue);
 			}
-			else if (num3 > num9)
+			else if (nAttack > nAfAttack)
 			{
-				this.objSEquip.FindFromNameInChildWithCache("AfSpeed", ref this.objEquipAfSpeed, 2147483647).SetObjectColor(GameColor.MinusValue);
+				this.objSEquip.FindFromNameInChildWithCache("AfAttack", ref this.objEquipAfAttack, int.MaxValue).SetObjectColor(GameColor.MinusValue);
 			}
 			else
 			{
-				this.objSEquip.FindFromNameInChildWithCache("AfSpeed", ref this.objEquipAfSpeed, 2147483647).SetObjectColor(GameColor.NormalText);
+				this.objSEquip.FindFromNameInChildWithCache("AfAttack", ref this.objEquipAfAttack, int.MaxValue).SetObjectColor(GameColor.NormalText);
+			}
+			if (nSpeed < nAfSpeed)
+			{
+				this.objSEquip.FindFromNameInChildWithCache("AfSpeed", ref this.objEquipAfSpeed, int.MaxValue).SetObjectColor(GameColor.PlusValue);
+			}
+			else if (nSpeed > nAfSpeed)
+			{
+				this.objSEquip.FindFromNameInChildWithCache("AfSpeed", ref this.objEquipAfSpeed, int.MaxValue).SetObjectColor(GameColor.MinusValue);
+			}
+			else
+			{
+				this.objSEquip.FindFromNameInChildWithCache("AfSpeed", ref this.objEquipAfSpeed, int.MaxValue).SetObjectColor(GameColor.NormalText);
 			}
 			this.RefreshEquipPlayerParam(item);
 		}
@@ -1913,11 +1896,11 @@ public class WeaponSelectMain : SelectDlgBase<WeaponFrame, EquipItemData>
 	{
 		if (this.GetSelectedCount() == 0)
 		{
-			base.gameObject.FindFromNameInChildWithCache("Param_Price", ref this.objPrice, 2147483647).ChangeText("".Localize());
+			base.gameObject.FindFromNameInChildWithCache("Param_Price", ref this.objPrice, int.MaxValue).ChangeText("".Localize());
 		}
 		else
 		{
-			int num = 0;
+			int nPrice = 0;
 			EquipItemData[] selectedItem = this.GetSelectedItem();
 			foreach (EquipItemData equipItemData in selectedItem)
 			{
@@ -1928,7 +1911,7 @@ public class WeaponSelectMain : SelectDlgBase<WeaponFrame, EquipItemData>
 					EquipItemData.Weapon weapon = equipItemData as EquipItemData.Weapon;
 					if (weapon != null)
 					{
-						num += weapon.weapon.nPrice;
+						nPrice += weapon.weapon.nPrice;
 					}
 					break;
 				}
@@ -1937,7 +1920,7 @@ public class WeaponSelectMain : SelectDlgBase<WeaponFrame, EquipItemData>
 					EquipItemData.SengokuEquip sengokuEquip = equipItemData as EquipItemData.SengokuEquip;
 					if (sengokuEquip != null)
 					{
-						num += sengokuEquip.sengokuEquip.nPrice;
+						nPrice += sengokuEquip.sengokuEquip.nPrice;
 					}
 					break;
 				}
@@ -1946,8 +1929,8 @@ public class WeaponSelectMain : SelectDlgBase<WeaponFrame, EquipItemData>
 			// The sell price shown is one tenth of the summed list prices, truncated toward zero
 			// after the float multiply. For example, items priced 1200 and 350 sum to 1550 and
 			// display 155.
-			num = (int)((float)num * 0.1f);
-			base.gameObject.FindFromNameInChildWithCache("Param_Price", ref this.objPrice, 2147483647).ChangeText(num.ToString());
+			nPrice = (int)((float)nPrice * 0.1f);
+			base.gameObject.FindFromNameInChildWithCache("Param_Price", ref this.objPrice, int.MaxValue).ChangeText(nPrice.ToString());
 		}
 	}
 
