@@ -189,8 +189,8 @@ public partial class KTUIDragMoveMap : ExMonoBehaviour
     /// </summary>
     private void ProcessScale()
     {
-        float num = this.scale;
-        float num2 = this.scale;
+        float fScaleOld = this.scale;
+        float fScaleNew = this.scale;
 
         if (m_isRequestScale)
         {
@@ -211,9 +211,8 @@ public partial class KTUIDragMoveMap : ExMonoBehaviour
         }
         else
         {
-            float num3 = Mathf.Pow(this.m_fScaleV, Time.deltaTime);
-            this.scale *= num3;
-            float num4 = Mathf.Pow(0.5f, Time.deltaTime);
+            this.scale *= Mathf.Pow(this.m_fScaleV, Time.deltaTime);
+            float fDecay = Mathf.Pow(0.5f, Time.deltaTime);
             if (this.scale < this.scaleRect.x)
             {
                 // Overshoot below the minimum is kept as a visual squash, but never below 0.95 so
@@ -225,7 +224,7 @@ public partial class KTUIDragMoveMap : ExMonoBehaviour
                 }
                 // Bleeds off the zoom velocity while pinned at a limit, halving its log per
                 // second.
-                this.m_fScaleV = Mathf.Pow(this.m_fScaleV, num4);
+                this.m_fScaleV = Mathf.Pow(this.m_fScaleV, fDecay);
                 this.scale = this.scaleRect.x;
             }
             else if (this.scale > this.scaleRect.y)
@@ -235,15 +234,15 @@ public partial class KTUIDragMoveMap : ExMonoBehaviour
                 {
                     this.m_fScaleAdd = 1.1f;
                 }
-                this.m_fScaleV = Mathf.Pow(this.m_fScaleV, num4);
+                this.m_fScaleV = Mathf.Pow(this.m_fScaleV, fDecay);
                 this.scale = this.scaleRect.y;
             }
-            num2 = this.scale;
+            fScaleNew = this.scale;
         }
 
-        // Shifts scroll so the point under m_cScaleCenter stays fixed as scale goes from num to
-        // num2; with no change the ratio is 1 and nothing moves.
-        this.scroll += new Vector2(this.m_cScaleCenter.x * (1f - num2 / num) * this.scale, this.m_cScaleCenter.y * (1f - num2 / num) * this.scale);
+        // Shifts scroll so the point under m_cScaleCenter stays fixed as scale goes from fScaleOld to
+        // fScaleNew; with no change the ratio is 1 and nothing moves.
+        this.scroll += new Vector2(this.m_cScaleCenter.x * (1f - fScaleNew / fScaleOld) * this.scale, this.m_cScaleCenter.y * (1f - fScaleNew / fScaleOld) * this.scale);
         this.ProcessScroll(false);
         foreach (Transform transform in this.GetMoveObjects())
         {
@@ -328,16 +327,16 @@ public partial class KTUIDragMoveMap : ExMonoBehaviour
             // same direction; the 1e-5 guard avoids dividing by zero when exactly on the point.
             if (dis > raw)
             {
-                float num = X - coll.x;
-                float num2 = Y - coll.y;
-                float num3 = Mathf.Sqrt(num * num + num2 * num2);
-                if (num3 > 1E-05f)
+                float fDirX = X - coll.x;
+                float fDirY = Y - coll.y;
+                float fLength = Mathf.Sqrt(fDirX * fDirX + fDirY * fDirY);
+                if (fLength > 1E-05f)
                 {
-                    num /= num3;
-                    num2 /= num3;
+                    fDirX /= fLength;
+                    fDirY /= fLength;
                 }
-                X = coll.x + num * raw;
-                Y = coll.y + num2 * raw;
+                X = coll.x + fDirX * raw;
+                Y = coll.y + fDirY * raw;
             }
 
             // Clamped distance is moved into m_cScrollAdd so the map visibly overshoots and
@@ -416,24 +415,24 @@ public partial class KTUIDragMoveMap : ExMonoBehaviour
         this.Dragging(p.vect);
         if (p.pointDevices.Length == 2)
         {
-            Transform transform = base.transform;
-            Camera camera2;
+            Transform t = base.transform;
+            Camera cam;
             if (this.moveObject != null && this.moveObject.Length > 0)
             {
-                camera2 = this.moveObject[0].GetCamera();
-                transform = this.moveObject[0].transform;
+                cam = this.moveObject[0].GetCamera();
+                t = this.moveObject[0].transform;
             }
             else
             {
-                camera2 = this.gameObject.GetCamera();
+                cam = this.gameObject.GetCamera();
             }
-            Vector3 vector = Vector3.zero;
-            if (camera2 != null)
+            Vector3 center = Vector3.zero;
+            if (cam != null)
             {
-                vector = transform.InverseTransformPoint(camera2.GlobalPixel2Pos(p.posGlobal));
+                center = t.InverseTransformPoint(cam.GlobalPixel2Pos(p.posGlobal));
             }
 
-            this.Scaling(vector, p.length);
+            this.Scaling(center, p.length);
         }
         // Movement is reset after each callback so the next vect is a per-frame delta, not a
         // running total.
@@ -456,30 +455,30 @@ public partial class KTUIDragMoveMap : ExMonoBehaviour
     public void OnMouseWheel(MouseManager_EventParamDirect p)
     {
         this.StartScale();
-        Transform transform = base.transform;
-        Camera camera2;
+        Transform t = base.transform;
+        Camera cam;
         if (this.moveObject != null && this.moveObject.Length > 0)
         {
-            camera2 = this.moveObject[0].GetCamera();
-            transform = this.moveObject[0].transform;
+            cam = this.moveObject[0].GetCamera();
+            t = this.moveObject[0].transform;
         }
         else
         {
-            camera2 = this.gameObject.GetCamera();
+            cam = this.gameObject.GetCamera();
         }
-        Vector3 vector = Vector3.zero;
-        if (camera2 != null)
+        Vector3 center = Vector3.zero;
+        if (cam != null)
         {
             Vector3 pos = gameObject.GetCamera().GlobalPixel2Pos(p.posGlobal);
-            Vector3 vector2 = this.gameObject.transform.InverseTransformPoint(pos);
-            vector = transform.InverseTransformPoint(vector2);
+            Vector3 posLocal = this.gameObject.transform.InverseTransformPoint(pos);
+            center = t.InverseTransformPoint(posLocal);
 
-            vector = transform.InverseTransformPoint(camera2.GlobalPixel2Pos(p.posGlobal));
+            center = t.InverseTransformPoint(cam.GlobalPixel2Pos(p.posGlobal));
         }
 
         // Wheel steps use a fixed 1/60 s so one notch zooms by 1.5^fParam regardless of frame
         // rate; the scale is applied at once and the gesture ended.
-        this.Scaling(vector, p.fParam * 1f, 0.016666668f);
+        this.Scaling(center, p.fParam * 1f, 0.016666668f);
         this.ProcessScale();
         this.EndScale();
     }
@@ -615,9 +614,9 @@ public partial class KTUIDragMoveMap : ExMonoBehaviour
     public Vector2 GetCenterPos()
     {
         // Inverse of RequestCenter at the current scale, with the same 0.5 vertical shift.
-        float num = -this.scroll.x / this.scale * 100.0f + this.tapPosOffset.x;
-        float num2 = (0.5f - this.scroll.y) / this.scale * 100.0f + this.tapPosOffset.y;
-        return new Vector2(num, num2);
+        float posX = -this.scroll.x / this.scale * 100.0f + this.tapPosOffset.x;
+        float posY = (0.5f - this.scroll.y) / this.scale * 100.0f + this.tapPosOffset.y;
+        return new Vector2(posX, posY);
     }
 
     public void RequestScale(float scaleRequest)
