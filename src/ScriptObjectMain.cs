@@ -333,16 +333,16 @@ public class ScriptObjectMain : MonoBehaviour
 		if (gameObject != null)
 		{
 			empty = name;
-			GameObject gameObject2 = base.gameObject.FindFromNameInChild(empty);
-			if (gameObject2 == null)
+			GameObject objIcon = base.gameObject.FindFromNameInChild(empty);
+			if (objIcon == null)
 			{
-				gameObject2 = (UnityEngine.Object.Instantiate(gameObject) as GameObject);
-				gameObject2.name = empty;
-				gameObject2.transform.parent = base.transform;
-				gameObject2.SetLayerChildAll(base.gameObject);
+				objIcon = (UnityEngine.Object.Instantiate(gameObject) as GameObject);
+				objIcon.name = empty;
+				objIcon.transform.parent = base.transform;
+				objIcon.SetLayerChildAll(base.gameObject);
 			}
-			fadeClickReciever = gameObject2.name;
-			return gameObject2.GetComponent<ScriptItemIcon>();
+			fadeClickReciever = objIcon.name;
+			return objIcon.GetComponent<ScriptItemIcon>();
 		}
 		return null;
 	}
@@ -381,17 +381,17 @@ public class ScriptObjectMain : MonoBehaviour
 	/// </summary>
 	private GameObject[] GetObjectAll<Type>() where Type : MonoBehaviour
 	{
-		MonoBehaviour[] array = COMPONENTS.FindAll((MonoBehaviour component) => component.GetType() == typeof(Type)).ToArray();
-		if (array == null)
+		MonoBehaviour[] behaviours = COMPONENTS.FindAll((MonoBehaviour component) => component.GetType() == typeof(Type)).ToArray();
+		if (behaviours == null)
 		{
 			return null;
 		}
-		GameObject[] array2 = new GameObject[array.Length];
-		for (int i = 0; i < array.Length; i++)
+		GameObject[] objects = new GameObject[behaviours.Length];
+		for (int i = 0; i < behaviours.Length; i++)
 		{
-			array2[i] = array[i].gameObject;
+			objects[i] = behaviours[i].gameObject;
 		}
-		return array2;
+		return objects;
 	}
 
 	/// <summary>
@@ -405,8 +405,7 @@ public class ScriptObjectMain : MonoBehaviour
 			GameObject[] objectAll = GetObjectAll<Type>();
 			if (objectAll != null)
 			{
-				GameObject[] array = objectAll;
-				foreach (GameObject obj in array)
+				foreach (GameObject obj in objectAll)
 				{
 					UnityEngine.Object.Destroy(obj);
 				}
@@ -597,19 +596,19 @@ public class ScriptObjectMain : MonoBehaviour
 			if (!(result.resource == null))
 			{
 				bool isSpriteStudio = ConstData.Instance.effectResource[nID].isSpriteStudio;
-				float num = 1f;
+				float fScale = 1f;
 				// SpriteStudio effects are scaled to 0.01, while other effects use scale 1 with an
 				// EffectShuriken component.
 				if (isSpriteStudio)
 				{
-					num = 0.01f;
+					fScale = 0.01f;
 				}
 				GameObject gameObject = UnityEngine.Object.Instantiate(result.resource) as GameObject;
 				gameObject.name = name;
 				gameObject.transform.parent = base.transform;
 				Vector2 vector = ScriptPos2GamePos(pos);
 				gameObject.transform.localPosition = new Vector3(vector.x, vector.y, 1f);
-				gameObject.transform.localScale = new Vector3(num, num, 1f);
+				gameObject.transform.localScale = new Vector3(fScale, fScale, 1f);
 				gameObject.transform.localEulerAngles = new Vector3(0f, 0f, fRotation);
 				gameObject.SetLayerChildAll(base.gameObject, 10);
 				if (isSpriteStudio)
@@ -739,28 +738,28 @@ public class ScriptObjectMain : MonoBehaviour
 	{
 		if (isEnable)
 		{
-			float num = 2.4f;
-			float num2 = -4.5f;
-			float num3 = -0.9f;
+			float fPosX = 2.4f;
+			float fPosY = -4.5f;
+			float fStepX = -0.9f;
 			if (ProgressManager.IsTutorialFinished())
 			{
 				if (m_objStoryOptionButton == null)
 				{
 					m_objStoryOptionButton = (UnityEngine.Object.Instantiate(prefabStoryOptionButton) as GameObject);
 					m_objStoryOptionButton.ToChildObject(base.gameObject);
-					m_objStoryOptionButton.transform.localPosition = new Vector3(num, num2, 1f);
+					m_objStoryOptionButton.transform.localPosition = new Vector3(fPosX, fPosY, 1f);
 					m_objStoryOptionButton.transform.localScale = Vector3.one;
 					m_objStoryOptionButton.FindFromNameInChild("Text").ChangeText("設定".Localize());
 					ScriptEmptyButton component = m_objStoryOptionButton.GetComponent<ScriptEmptyButton>();
 					component.objReciever = base.gameObject;
 					component.nType = 3;
-					num += num3;
+					fPosX += fStepX;
 				}
 				if (base.gameObject.transform.parent == null && m_objTalkHistoryButton == null)
 				{
 					m_objTalkHistoryButton = (UnityEngine.Object.Instantiate(prefabTalkHistoryButton) as GameObject);
 					m_objTalkHistoryButton.ToChildObject(base.gameObject);
-					m_objTalkHistoryButton.transform.localPosition = new Vector3(num, num2, 1f);
+					m_objTalkHistoryButton.transform.localPosition = new Vector3(fPosX, fPosY, 1f);
 					m_objTalkHistoryButton.transform.localScale = Vector3.one;
 					m_objTalkHistoryButton.FindFromNameInChild("Text").ChangeText("履歴".Localize());
 					ScriptEmptyButton component2 = m_objTalkHistoryButton.GetComponent<ScriptEmptyButton>();
