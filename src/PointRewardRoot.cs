@@ -261,38 +261,38 @@ public class PointRewardRoot : ExMonoBehaviour
 
 	private void UpdateTabs()
 	{
-		bool flag = nSelectTab == SELECT_TAB.PERSONAL_TOTAL_SCORE;
-		buttonTabPoint.enable = !flag;
-		buttonTabPoint.textObject.SetObjectColor((!flag) ? GameColor.FixText : GameColor.Dark);
-		pointReward.gameObject.SetActive(flag);
-		bool flag2 = nSelectTab == SELECT_TAB.PERSONAL_RANKING;
-		buttonTabRanking.enable = !flag2;
-		buttonTabRanking.textObject.SetObjectColor((!flag2) ? GameColor.FixText : GameColor.Dark);
-		rankingReward.gameObject.SetActive(flag2);
-		bool flag3 = nSelectTab == SELECT_TAB.GROUP_TOTAL_SCORE;
+		bool isPoint = nSelectTab == SELECT_TAB.PERSONAL_TOTAL_SCORE;
+		buttonTabPoint.enable = !isPoint;
+		buttonTabPoint.textObject.SetObjectColor((!isPoint) ? GameColor.FixText : GameColor.Dark);
+		pointReward.gameObject.SetActive(isPoint);
+		bool isRanking = nSelectTab == SELECT_TAB.PERSONAL_RANKING;
+		buttonTabRanking.enable = !isRanking;
+		buttonTabRanking.textObject.SetObjectColor((!isRanking) ? GameColor.FixText : GameColor.Dark);
+		rankingReward.gameObject.SetActive(isRanking);
+		bool isGroupPoint = nSelectTab == SELECT_TAB.GROUP_TOTAL_SCORE;
 		if (buttonTabGroupPoint != null)
 		{
-			buttonTabGroupPoint.enable = !flag3;
-			buttonTabGroupPoint.textObject.SetObjectColor((!flag3) ? GameColor.FixText : GameColor.Dark);
-			groupPointReward.gameObject.SetActive(flag3);
+			buttonTabGroupPoint.enable = !isGroupPoint;
+			buttonTabGroupPoint.textObject.SetObjectColor((!isGroupPoint) ? GameColor.FixText : GameColor.Dark);
+			groupPointReward.gameObject.SetActive(isGroupPoint);
 		}
-		bool flag4 = nSelectTab == SELECT_TAB.GROUP_MEMBER_SCORE_RANKING;
+		bool isGroupMember = nSelectTab == SELECT_TAB.GROUP_MEMBER_SCORE_RANKING;
 		if (buttonTabGroupMemberScore != null)
 		{
-			buttonTabGroupMemberScore.enable = !flag4;
-			buttonTabGroupMemberScore.textObject.SetObjectColor((!flag4) ? GameColor.FixText : GameColor.Dark);
+			buttonTabGroupMemberScore.enable = !isGroupMember;
+			buttonTabGroupMemberScore.textObject.SetObjectColor((!isGroupMember) ? GameColor.FixText : GameColor.Dark);
 			// The display kind is set each time, so the shared RankingRewardSelect type knows
 			// which ranking this panel lists.
 			groupMemberPointRankingReward.nDisplayRankingKind = RankingRewardData.E_RANKING_KIND.GROUP_MEMBER_SCORE;
-			groupMemberPointRankingReward.gameObject.SetActive(flag4);
+			groupMemberPointRankingReward.gameObject.SetActive(isGroupMember);
 		}
-		bool flag5 = nSelectTab == SELECT_TAB.GROUP_TOTAL_SCORE_RANKING;
+		bool isGroupTotal = nSelectTab == SELECT_TAB.GROUP_TOTAL_SCORE_RANKING;
 		if (buttonTabGroupTotalScore != null)
 		{
-			buttonTabGroupTotalScore.enable = !flag5;
-			buttonTabGroupTotalScore.textObject.SetObjectColor((!flag5) ? GameColor.FixText : GameColor.Dark);
+			buttonTabGroupTotalScore.enable = !isGroupTotal;
+			buttonTabGroupTotalScore.textObject.SetObjectColor((!isGroupTotal) ? GameColor.FixText : GameColor.Dark);
 			groupTotalPointRankingReward.nDisplayRankingKind = RankingRewardData.E_RANKING_KIND.GROUP_TOTAL_SCORE;
-			groupTotalPointRankingReward.gameObject.SetActive(flag5);
+			groupTotalPointRankingReward.gameObject.SetActive(isGroupTotal);
 		}
 	}
 
