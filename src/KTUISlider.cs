@@ -120,45 +120,45 @@ public class KTUISlider : ExMonoBehaviour
 			collider.center = new Vector2(this.rectCursor.center.x, this.rectCursor.center.y);
 		}
 		// Drops earlier tick marks and labels so re-initialising does not duplicate them.
-		GameObject gameObject = base.gameObject.FindFromNameInChild("UIParent", int.MaxValue);
-		if (null != gameObject)
+		GameObject objOldParent = base.gameObject.FindFromNameInChild("UIParent", int.MaxValue);
+		if (null != objOldParent)
 		{
-			UnityEngine.Object.Destroy(gameObject);
+			UnityEngine.Object.Destroy(objOldParent);
 		}
 		if (this.isDispDivide && 1 < this.divideNum)
 		{
-			GameObject gameObject2 = new GameObject("UIParent");
-			gameObject2.transform.parent = base.transform;
-			gameObject2.transform.localPosition = Vector3.zero;
-			gameObject2.transform.localScale = Vector3.one;
+			GameObject objParent = new GameObject("UIParent");
+			objParent.transform.parent = base.transform;
+			objParent.transform.localPosition = Vector3.zero;
+			objParent.transform.localScale = Vector3.one;
 			// Loops divideNum + 1 times to include both ends; with divideNum 4 the marks sit at
 			// rates 0, 0.25, 0.5, 0.75 and 1.
 			for (int i = 0; i < this.divideNum + 1; i++)
 			{
 				float d = (float)i / (float)this.divideNum;
-				float num = this.rectCursor.xMin + d * this.rectCursor.width;
+				float fPosX = this.rectCursor.xMin + d * this.rectCursor.width;
 				// Separators skip both ends, while value labels are drawn at every mark.
 				if (null != this.spriteSeparator && i != 0 && i != this.divideNum)
 				{
-					GameObject gameObject3 = new GameObject("Separator");
-					gameObject3.transform.parent = gameObject2.transform;
-					gameObject3.transform.localPosition = new Vector3(num, 0f, 0f);
-					gameObject3.transform.localScale = new Vector3(this.scaleSeperator.x, this.scaleSeperator.y, 1f);
-					SpriteRenderer spriteRenderer = gameObject3.AddComponent<SpriteRenderer>();
+					GameObject objSeparator = new GameObject("Separator");
+					objSeparator.transform.parent = objParent.transform;
+					objSeparator.transform.localPosition = new Vector3(fPosX, 0f, 0f);
+					objSeparator.transform.localScale = new Vector3(this.scaleSeperator.x, this.scaleSeperator.y, 1f);
+					SpriteRenderer spriteRenderer = objSeparator.AddComponent<SpriteRenderer>();
 					spriteRenderer.sprite = this.spriteSeparator;
 					spriteRenderer.color = Color.white;
 				}
 				if (this.isDispValue && null != this.dispValueFontMaterial && null != this.dispValueFont)
 				{
-					GameObject gameObject4 = new GameObject("SeparatorValue");
-					gameObject4.transform.parent = gameObject2.transform;
-					gameObject4.transform.localPosition = new Vector3(num, this.rectCursor.yMax, 0f);
-					gameObject4.AddComponent<MeshFilter>();
-					MeshRenderer meshRenderer = gameObject4.AddComponent<MeshRenderer>();
+					GameObject objValue = new GameObject("SeparatorValue");
+					objValue.transform.parent = objParent.transform;
+					objValue.transform.localPosition = new Vector3(fPosX, this.rectCursor.yMax, 0f);
+					objValue.AddComponent<MeshFilter>();
+					MeshRenderer meshRenderer = objValue.AddComponent<MeshRenderer>();
 					meshRenderer.shadowCastingMode = UnityEngine.Rendering.ShadowCastingMode.Off;
 					meshRenderer.receiveShadows = false;
 					meshRenderer.material = null;
-					KTUIDrawFont kTUIDrawFont = gameObject4.AddComponent<KTUIDrawFont>();
+					KTUIDrawFont kTUIDrawFont = objValue.AddComponent<KTUIDrawFont>();
 					kTUIDrawFont.eFontType = this.valueDispFont;
 					kTUIDrawFont.eAnchor = TextAnchor.LowerCenter;
 					kTUIDrawFont.eAlignment = TextAlignment.Left;
@@ -192,10 +192,10 @@ public class KTUISlider : ExMonoBehaviour
 		{
 			for (int i = 0; i < this.divideNum + 1; i++)
 			{
-				float num = (float)i / (float)this.divideNum;
-				if (fRate > num - this.magnetRange * 0.5f && fRate < num + this.magnetRange * 0.5f)
+				float fMarkRate = (float)i / (float)this.divideNum;
+				if (fRate > fMarkRate - this.magnetRange * 0.5f && fRate < fMarkRate + this.magnetRange * 0.5f)
 				{
-					fRate = num;
+					fRate = fMarkRate;
 					break;
 				}
 			}
