@@ -55,44 +55,44 @@ public class DebugSoundMain : SceneMainBase
 	{
 		if (name == "BGM_Next")
 		{
-			int num = (int)(this.bgmID + 1);
+			int nID = (int)(this.bgmID + 1);
 			// Music ids cycle through 1..50 and id 0 is never visited.
-			if (num >= 51)
+			if (nID >= (int)BGM_PACK_ID.Num)
 			{
-				num = 1;
+				nID = 1;
 			}
-			this.bgmID = (BGM_PACK_ID)num;
+			this.bgmID = (BGM_PACK_ID)nID;
 			SoundManager.Instance.StopBGM(0.25f);
 			this.UpdateBGMInfo();
 		}
 		else if (name == "BGM_Prev")
 		{
-			int num2 = (int)(this.bgmID - 1);
-			if (num2 < 1)
+			int nID = (int)(this.bgmID - 1);
+			if (nID < 1)
 			{
-				num2 = 50;
+				nID = 50;
 			}
-			this.bgmID = (BGM_PACK_ID)num2;
+			this.bgmID = (BGM_PACK_ID)nID;
 			SoundManager.Instance.StopBGM(0.25f);
 			this.UpdateBGMInfo();
 		}
 		else if (name == "BGM_Play")
 		{
-			string name2 = BGMReader.GetName((int)this.bgmID);
-			if (name2 == null)
+			string strName = BGMReader.GetName((int)this.bgmID);
+			if (strName == null)
 			{
 				yield break;
 			}
 			// For example 150 gives 1.5 s; -1 gives a negative number, which sends float.MinValue
 			// instead.
-			float num3 = (float)this.nBGMDelay * 0.01f;
-			if (0f > num3)
+			float fDelay = (float)this.nBGMDelay * 0.01f;
+			if (0f > fDelay)
 			{
 				SoundManager.Instance.PlayBGM(this.bgmID, float.MinValue);
 			}
 			else
 			{
-				SoundManager.Instance.PlayBGM(this.bgmID, num3);
+				SoundManager.Instance.PlayBGM(this.bgmID, fDelay);
 			}
 		}
 		else if (name == "BGM_Stop")
@@ -115,23 +115,23 @@ public class DebugSoundMain : SceneMainBase
 		}
 		else if (name == "SE_Next")
 		{
-			int num4 = (int)(this.seID + 1);
+			int nID = (int)(this.seID + 1);
 			// Effect ids cycle through 0..69.
-			if (num4 >= 70)
+			if (nID >= 70)
 			{
-				num4 = 0;
+				nID = 0;
 			}
-			this.seID = (SE_ID)num4;
+			this.seID = (SE_ID)nID;
 			this.UpdateSEInfo();
 		}
 		else if (name == "SE_Prev")
 		{
-			int num5 = (int)(this.seID - 1);
-			if (num5 < 0)
+			int nID = (int)(this.seID - 1);
+			if (nID < 0)
 			{
-				num5 = 69;
+				nID = 69;
 			}
-			this.seID = (SE_ID)num5;
+			this.seID = (SE_ID)nID;
 			this.UpdateSEInfo();
 		}
 		else if (name == "SE_Play")
@@ -190,8 +190,7 @@ public class DebugSoundMain : SceneMainBase
 	private void UpdateBGMName()
 	{
 		string str = BGMReader.GetName((int)this.bgmID) ?? " XXX no-data XXX";
-		string str2 = ((int)this.bgmID).ToString() + ":" + str;
-		this.objBGMName.ChangeText(str2);
+		this.objBGMName.ChangeText(((int)this.bgmID).ToString() + ":" + str);
 	}
 
 	private void UpdateBGMInfo()
@@ -238,16 +237,16 @@ public class DebugSoundMain : SceneMainBase
 	protected override void OnUpdate()
 	{
 		base.OnUpdate();
-		AudioSource audioSource = SoundManager.Instance.BGM_SOURCES[0];
-		AudioSource audioSource2 = SoundManager.Instance.BGM_SOURCES[1];
-		if (!audioSource.isPlaying && !audioSource2.isPlaying)
+		AudioSource sourceA = SoundManager.Instance.BGM_SOURCES[0];
+		AudioSource sourceB = SoundManager.Instance.BGM_SOURCES[1];
+		if (!sourceA.isPlaying && !sourceB.isPlaying)
 		{
 			this.UpdateBGMName();
 		}
 		else
 		{
 			// While music plays, shows the play time of both sources in place of the name.
-			string str = ((int)this.bgmID).ToString() + " " + audioSource.time.ToString("00.0") + " / " + audioSource2.time.ToString("00.0");
+			string str = ((int)this.bgmID).ToString() + " " + sourceA.time.ToString("00.0") + " / " + sourceB.time.ToString("00.0");
 			this.objBGMName.ChangeText(str);
 		}
 	}
