@@ -191,10 +191,10 @@ public class LibraryBushouSelectMain : MonoBehaviour
 		}
 		// The id is the number after "Frame_", given to collected entries in SetPage; uncollected
 		// slots keep the prefab name.
-		int num = name.SplitNameInt(1, '_');
-		if (num >= 0)
+		int nID = name.SplitNameInt(1, '_');
+		if (nID >= 0)
 		{
-			this.DummyPlayerData = ConstData.Instance.playerData[num];
+			this.DummyPlayerData = ConstData.Instance.playerData[nID];
 			this.playerStatus = KTUIRoot.PlayerStatusList(this.DummyPlayerList.ToArray(), this.DummyPlayerData, false, true, 4, base.gameObject, -1, true);
 		}
 	}
@@ -205,8 +205,8 @@ public class LibraryBushouSelectMain : MonoBehaviour
 		this.AllPlayerList.Clear();
 		this.DummyPlayerList.Clear();
 		this.PlayerPageIndex.Clear();
-		int num = ConstData.Instance.playerData.Length;
-		for (int i = 0; i < num; i++)
+		int nDataNum = ConstData.Instance.playerData.Length;
+		for (int i = 0; i < nDataNum; i++)
 		{
 			if (!(ConstData.Instance.playerData[i] == null))
 			{
@@ -238,7 +238,7 @@ public class LibraryBushouSelectMain : MonoBehaviour
 			this.AllPlayerList.Sort((ConstPlayerData a, ConstPlayerData b) => a.nSortID - b.nSortID);
 		}
 		int count = this.AllPlayerList.Count;
-		int num2 = 0;
+		int nGetNum = 0;
 		// PlayerPageIndex maps the position of each collected entry among DummyPlayerList to the
 		// page that entry sits on. With 250 entries, if index 150 is the fourth collected one, key
 		// 3 maps to page 1 (150 / 100 floored).
@@ -248,25 +248,25 @@ public class LibraryBushouSelectMain : MonoBehaviour
 			int id = constPlayerData.id;
 			if (GameData.Instance.collectionPlayerFlags.isSet(id) || this.bDebugAllDisp)
 			{
-				// The divisor 100 must stay equal to NUM_PER_PAGE, or detail swipes will jump to
+				// The divisor must stay NUM_PER_PAGE, or detail swipes will jump to
 				// the wrong page.
-				this.PlayerPageIndex.Add(num2++, Mathf.FloorToInt((float)j / 100f));
+				this.PlayerPageIndex.Add(nGetNum++, Mathf.FloorToInt((float)j / NUM_PER_PAGE));
 				this.DummyPlayerList.Add(constPlayerData);
 			}
 		}
 		if (this.objText_GetNum != null)
 		{
 			// Shows collected count over listed count, for example "Registered 37/250".
-			string msg = "登録数".Localize() + " " + num2 + "/" + count;
+			string msg = "登録数".Localize() + " " + nGetNum + "/" + count;
 			this.objText_GetNum.ChangeText(msg);
 		}
-		GameObject desired_switch_on = base.gameObject.FindFromNameInChildWithCache("Point_On", ref this.objSwitchOnSample, 2147483647);
-		GameObject desired_switch_off = base.gameObject.FindFromNameInChildWithCache("Point_Off", ref this.objSwitchOffSample, 2147483647);
-		GameObject desired_left_button = base.gameObject.FindFromNameInChildWithCache("LeftButton", ref this.objLeftButton, 2147483647);
-		GameObject desired_right_button = base.gameObject.FindFromNameInChildWithCache("RightButton", ref this.objRightButton, 2147483647);
+		GameObject desired_switch_on = base.gameObject.FindFromNameInChildWithCache("Point_On", ref this.objSwitchOnSample, int.MaxValue);
+		GameObject desired_switch_off = base.gameObject.FindFromNameInChildWithCache("Point_Off", ref this.objSwitchOffSample, int.MaxValue);
+		GameObject desired_left_button = base.gameObject.FindFromNameInChildWithCache("LeftButton", ref this.objLeftButton, int.MaxValue);
+		GameObject desired_right_button = base.gameObject.FindFromNameInChildWithCache("RightButton", ref this.objRightButton, int.MaxValue);
 		// Ceiling of count / 100: 250 entries give 3 pages, 100 give 1, and an empty list gives 0
 		// pages.
-		this.nPages = Mathf.CeilToInt((float)count / 100f);
+		this.nPages = Mathf.CeilToInt((float)count / NUM_PER_PAGE);
 		// Page dots are used up to nMaxSwitchPage pages (99); beyond that a text counter
 		// "current/total" is shown instead.
 		if (this.bUseSwitches)
@@ -289,11 +289,11 @@ public class LibraryBushouSelectMain : MonoBehaviour
 				float widthFromBounds = desired_switch_on.GetComponent<SpriteRenderer>().bounds.size.x;
 				// The first dot is placed so the row is centred on zero. With dot width 0.2 and 3
 				// pages it starts at -0.2, then -0.0, then 0.2.
-				float num3 = -widthFromBounds / 2f * (float)(this.nPages - 1);
+				float fPosX = -widthFromBounds / 2f * (float)(this.nPages - 1);
 				// The left arrow sits one dot width left of the first dot, but never nearer to the
 				// centre than two widths.
-				float num4 = Math.Min(num3 - widthFromBounds, widthFromBounds * -2f);
-				GameObject gameObject = base.gameObject.FindFromNameInChildWithCache("PagerParts", ref this.objPagerGroup, 2147483647);
+				float fArrowX = Math.Min(fPosX - widthFromBounds, widthFromBounds * -2f);
+				GameObject objPager = base.gameObject.FindFromNameInChildWithCache("PagerParts", ref this.objPagerGroup, int.MaxValue);
 				// The samples are switched on only while cloning so the copies start active, then
 				// switched off again so the samples themselves are never shown.
 				desired_switch_on.SetActive(true);
@@ -301,24 +301,24 @@ public class LibraryBushouSelectMain : MonoBehaviour
 				for (int k = 0; k < this.nPages; k++)
 				{
 					this.objSwitches[k] = new GameObject[2];
-					this.objSwitches[k][0] = UnityEngine.Object.Instantiate<GameObject>(desired_switch_off, new Vector3(num3, desired_switch_off.transform.localPosition.y, desired_switch_off.transform.localPosition.z), desired_switch_off.transform.localRotation);
-					this.objSwitches[k][1] = UnityEngine.Object.Instantiate<GameObject>(desired_switch_on, new Vector3(num3, desired_switch_on.transform.localPosition.y, desired_switch_on.transform.localPosition.z), desired_switch_on.transform.localRotation);
-					this.objSwitches[k][0].transform.SetParent(gameObject.transform, false);
-					this.objSwitches[k][1].transform.SetParent(gameObject.transform, false);
-					num3 += widthFromBounds;
+					this.objSwitches[k][0] = UnityEngine.Object.Instantiate<GameObject>(desired_switch_off, new Vector3(fPosX, desired_switch_off.transform.localPosition.y, desired_switch_off.transform.localPosition.z), desired_switch_off.transform.localRotation);
+					this.objSwitches[k][1] = UnityEngine.Object.Instantiate<GameObject>(desired_switch_on, new Vector3(fPosX, desired_switch_on.transform.localPosition.y, desired_switch_on.transform.localPosition.z), desired_switch_on.transform.localRotation);
+					this.objSwitches[k][0].transform.SetParent(objPager.transform, false);
+					this.objSwitches[k][1].transform.SetParent(objPager.transform, false);
+					fPosX += widthFromBounds;
 				}
 				desired_switch_on.SetActive(false);
 				desired_switch_off.SetActive(false);
 				if (desired_left_button)
 				{
-					desired_left_button.transform.localPosition = new Vector3(num4, desired_left_button.transform.localPosition.y, desired_left_button.transform.localPosition.z);
+					desired_left_button.transform.localPosition = new Vector3(fArrowX, desired_left_button.transform.localPosition.y, desired_left_button.transform.localPosition.z);
 				}
-				// After the loop num3 is one width past the last dot, so the right arrow mirrors
+				// After the loop fPosX is one width past the last dot, so the right arrow mirrors
 				// the left one, again at least two widths from centre.
-				num4 = Math.Max(num3, widthFromBounds * 2f);
+				fArrowX = Math.Max(fPosX, widthFromBounds * 2f);
 				if (desired_right_button)
 				{
-					desired_right_button.transform.localPosition = new Vector3(num4, desired_right_button.transform.localPosition.y, desired_right_button.transform.localPosition.z);
+					desired_right_button.transform.localPosition = new Vector3(fArrowX, desired_right_button.transform.localPosition.y, desired_right_button.transform.localPosition.z);
 				}
 				if (this.objPageNum)
 				{
