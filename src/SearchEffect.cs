@@ -324,11 +324,11 @@ public class SearchEffect : SceneMainBase
 				this.objectGacyaBgEffect.transform.localPosition = new Vector3(0f, 0f, 1f);
 				this.objectGacyaBgEffect.transform.localScale = new Vector3(0.01f, 0.01f, 1f);
 				this.objectGacyaBgEffect.transform.parent = this.objectEffectDelayR.transform;
-				EffectSpriteStudio effectSpriteStudio = this.objectGacyaBgEffect.AddComponent<EffectSpriteStudio>();
-				effectSpriteStudio.nLoopCount = 0;
+				EffectSpriteStudio effect = this.objectGacyaBgEffect.AddComponent<EffectSpriteStudio>();
+				effect.nLoopCount = 0;
 				// Sorting offsets layer the effects: background 70, rings 80, counters 90, rank-up
 				// star 100.
-				effectSpriteStudio.nSortingLayerOffset = 70;
+				effect.nSortingLayerOffset = 70;
 			}
 			if (this.objectGacyaBgSilverEffect == null)
 			{
@@ -336,9 +336,9 @@ public class SearchEffect : SceneMainBase
 				this.objectGacyaBgSilverEffect.transform.parent = base.transform;
 				this.objectGacyaBgSilverEffect.transform.localPosition = new Vector3(0f, 0f, 1f);
 				this.objectGacyaBgSilverEffect.transform.localScale = new Vector3(0.01f, 0.01f, 1f);
-				EffectSpriteStudio effectSpriteStudio2 = this.objectGacyaBgSilverEffect.AddComponent<EffectSpriteStudio>();
-				effectSpriteStudio2.nLoopCount = 0;
-				effectSpriteStudio2.nSortingLayerOffset = 70;
+				EffectSpriteStudio effect = this.objectGacyaBgSilverEffect.AddComponent<EffectSpriteStudio>();
+				effect.nLoopCount = 0;
+				effect.nSortingLayerOffset = 70;
 				this.objectGacyaBgSilverEffect.SetActive(false);
 			}
 			if (this.objectGacyaBgColor == null)
@@ -414,9 +414,9 @@ public class SearchEffect : SceneMainBase
 					this.objectGacyaRingsEffect.transform.localPosition = new Vector3(1.8f, -2f, 1f);
 					this.objectGacyaRingsEffect.transform.localScale = new Vector3(0.01f, 0.01f, 1f);
 					this.objectGacyaRingsEffect.transform.parent = this.objectEffectDelayR.transform;
-					EffectSpriteStudio effectSpriteStudio3 = this.objectGacyaRingsEffect.AddComponent<EffectSpriteStudio>();
-					effectSpriteStudio3.nLoopCount = 0;
-					effectSpriteStudio3.nSortingLayerOffset = 80;
+					EffectSpriteStudio effect = this.objectGacyaRingsEffect.AddComponent<EffectSpriteStudio>();
+					effect.nLoopCount = 0;
+					effect.nSortingLayerOffset = 80;
 				}
 				if (this.objectGacyaRingsSilverEffect == null)
 				{
@@ -425,9 +425,9 @@ public class SearchEffect : SceneMainBase
 					this.objectGacyaRingsSilverEffect.transform.localPosition = new Vector3(1.8f, -2f, 1f);
 					this.objectGacyaRingsSilverEffect.transform.localScale = new Vector3(0.01f, 0.01f, 1f);
 					this.objectGacyaRingsSilverEffect.transform.parent = this.objectEffectDelayHR.transform;
-					EffectSpriteStudio effectSpriteStudio4 = this.objectGacyaRingsSilverEffect.AddComponent<EffectSpriteStudio>();
-					effectSpriteStudio4.nLoopCount = 0;
-					effectSpriteStudio4.nSortingLayerOffset = 80;
+					EffectSpriteStudio effect = this.objectGacyaRingsSilverEffect.AddComponent<EffectSpriteStudio>();
+					effect.nLoopCount = 0;
+					effect.nSortingLayerOffset = 80;
 				}
 				if (this.objectGacyaRingsGoldEffect == null)
 				{
@@ -436,9 +436,9 @@ public class SearchEffect : SceneMainBase
 					this.objectGacyaRingsGoldEffect.transform.localPosition = new Vector3(1.8f, -2f, 1f);
 					this.objectGacyaRingsGoldEffect.transform.localScale = new Vector3(0.01f, 0.01f, 1f);
 					this.objectGacyaRingsGoldEffect.transform.parent = this.objectEffectDelaySR.transform;
-					EffectSpriteStudio effectSpriteStudio5 = this.objectGacyaRingsGoldEffect.AddComponent<EffectSpriteStudio>();
-					effectSpriteStudio5.nLoopCount = 0;
-					effectSpriteStudio5.nSortingLayerOffset = 80;
+					EffectSpriteStudio effect = this.objectGacyaRingsGoldEffect.AddComponent<EffectSpriteStudio>();
+					effect.nLoopCount = 0;
+					effect.nSortingLayerOffset = 80;
 				}
 				// A single draw uses the plain counter prefabs and a multi draw uses the "10"
 				// prefabs. State_EffectDoing finishes only the set that matches the same test, so
@@ -452,8 +452,8 @@ public class SearchEffect : SceneMainBase
 						this.objectGacyaCounterBarEffect.transform.localPosition = new Vector3(0.25f, -1f, 1f);
 						this.objectGacyaCounterBarEffect.transform.localScale = new Vector3(0.01f, 0.01f, 1f);
 						this.objectGacyaCounterBarEffect.transform.parent = this.objectEffectDelayR.transform;
-						EffectSpriteStudio effectSpriteStudio6 = this.objectGacyaCounterBarEffect.AddComponent<EffectSpriteStudio>();
-						effectSpriteStudio6.nSortingLayerOffset = 90;
+						EffectSpriteStudio effect = this.objectGacyaCounterBarEffect.AddComponent<EffectSpriteStudio>();
+						effect.nSortingLayerOffset = 90;
 					}
 					if (this.objectGacyaCounterEffect == null)
 					{
@@ -462,8 +462,8 @@ public class SearchEffect : SceneMainBase
 						this.objectGacyaCounterEffect.transform.localPosition = new Vector3(1.8f, -2f, 1f);
 						this.objectGacyaCounterEffect.transform.localScale = new Vector3(0.01f, 0.01f, 1f);
 						this.objectGacyaCounterEffect.transform.parent = this.objectEffectDelayR.transform;
-						EffectSpriteStudio effectSpriteStudio7 = this.objectGacyaCounterEffect.AddComponent<EffectSpriteStudio>();
-						effectSpriteStudio7.nSortingLayerOffset = 90;
+						EffectSpriteStudio effect = this.objectGacyaCounterEffect.AddComponent<EffectSpriteStudio>();
+						effect.nSortingLayerOffset = 90;
 					}
 					if (this.objectGacyaCounterBarSilverEffect == null)
 					{
@@ -472,8 +472,8 @@ public class SearchEffect : SceneMainBase
 						this.objectGacyaCounterBarSilverEffect.transform.localPosition = new Vector3(0.25f, -1f, 1f);
 						this.objectGacyaCounterBarSilverEffect.transform.localScale = new Vector3(0.01f, 0.01f, 1f);
 						this.objectGacyaCounterBarSilverEffect.transform.parent = this.objectEffectDelayHR.transform;
-						EffectSpriteStudio effectSpriteStudio8 = this.objectGacyaCounterBarSilverEffect.AddComponent<EffectSpriteStudio>();
-						effectSpriteStudio8.nSortingLayerOffset = 90;
+						EffectSpriteStudio effect = this.objectGacyaCounterBarSilverEffect.AddComponent<EffectSpriteStudio>();
+						effect.nSortingLayerOffset = 90;
 					}
 					if (this.objectGacyaCounterSilverEffect == null)
 					{
@@ -482,8 +482,8 @@ public class SearchEffect : SceneMainBase
 						this.objectGacyaCounterSilverEffect.transform.localPosition = new Vector3(1.8f, -2f, 1f);
 						this.objectGacyaCounterSilverEffect.transform.localScale = new Vector3(0.01f, 0.01f, 1f);
 						this.objectGacyaCounterSilverEffect.transform.parent = this.objectEffectDelayHR.transform;
-						EffectSpriteStudio effectSpriteStudio9 = this.objectGacyaCounterSilverEffect.AddComponent<EffectSpriteStudio>();
-						effectSpriteStudio9.nSortingLayerOffset = 90;
+						EffectSpriteStudio effect = this.objectGacyaCounterSilverEffect.AddComponent<EffectSpriteStudio>();
+						effect.nSortingLayerOffset = 90;
 					}
 					if (this.objectGacyaCounterBarGoldEffect == null)
 					{
@@ -492,8 +492,8 @@ public class SearchEffect : SceneMainBase
 						this.objectGacyaCounterBarGoldEffect.transform.localPosition = new Vector3(0.25f, -1f, 1f);
 						this.objectGacyaCounterBarGoldEffect.transform.localScale = new Vector3(0.01f, 0.01f, 1f);
 						this.objectGacyaCounterBarGoldEffect.transform.parent = this.objectEffectDelaySR.transform;
-						EffectSpriteStudio effectSpriteStudio10 = this.objectGacyaCounterBarGoldEffect.AddComponent<EffectSpriteStudio>();
-						effectSpriteStudio10.nSortingLayerOffset = 90;
+						EffectSpriteStudio effect = this.objectGacyaCounterBarGoldEffect.AddComponent<EffectSpriteStudio>();
+						effect.nSortingLayerOffset = 90;
 					}
 					if (this.objectGacyaCounterGoldEffect == null)
 					{
@@ -502,8 +502,8 @@ public class SearchEffect : SceneMainBase
 						this.objectGacyaCounterGoldEffect.transform.localPosition = new Vector3(1.8f, -2f, 1f);
 						this.objectGacyaCounterGoldEffect.transform.localScale = new Vector3(0.01f, 0.01f, 1f);
 						this.objectGacyaCounterGoldEffect.transform.parent = this.objectEffectDelaySR.transform;
-						EffectSpriteStudio effectSpriteStudio11 = this.objectGacyaCounterGoldEffect.AddComponent<EffectSpriteStudio>();
-						effectSpriteStudio11.nSortingLayerOffset = 90;
+						EffectSpriteStudio effect = this.objectGacyaCounterGoldEffect.AddComponent<EffectSpriteStudio>();
+						effect.nSortingLayerOffset = 90;
 					}
 				}
 				else
@@ -515,8 +515,8 @@ public class SearchEffect : SceneMainBase
 						this.objectGacyaCounterBar10Effect.transform.localPosition = new Vector3(0.25f, -1f, 1f);
 						this.objectGacyaCounterBar10Effect.transform.localScale = new Vector3(0.01f, 0.01f, 1f);
 						this.objectGacyaCounterBar10Effect.transform.parent = this.objectEffectDelayR.transform;
-						EffectSpriteStudio effectSpriteStudio12 = this.objectGacyaCounterBar10Effect.AddComponent<EffectSpriteStudio>();
-						effectSpriteStudio12.nSortingLayerOffset = 90;
+						EffectSpriteStudio effect = this.objectGacyaCounterBar10Effect.AddComponent<EffectSpriteStudio>();
+						effect.nSortingLayerOffset = 90;
 					}
 					if (this.objectGacyaCounter10Effect == null)
 					{
@@ -525,8 +525,8 @@ public class SearchEffect : SceneMainBase
 						this.objectGacyaCounter10Effect.transform.localPosition = new Vector3(1.8f, -2f, 1f);
 						this.objectGacyaCounter10Effect.transform.localScale = new Vector3(0.01f, 0.01f, 1f);
 						this.objectGacyaCounter10Effect.transform.parent = this.objectEffectDelayR.transform;
-						EffectSpriteStudio effectSpriteStudio13 = this.objectGacyaCounter10Effect.AddComponent<EffectSpriteStudio>();
-						effectSpriteStudio13.nSortingLayerOffset = 90;
+						EffectSpriteStudio effect = this.objectGacyaCounter10Effect.AddComponent<EffectSpriteStudio>();
+						effect.nSortingLayerOffset = 90;
 					}
 					if (this.objectGacyaCounterBar10SilverEffect == null)
 					{
@@ -535,8 +535,8 @@ public class SearchEffect : SceneMainBase
 						this.objectGacyaCounterBar10SilverEffect.transform.localPosition = new Vector3(0.25f, -1f, 1f);
 						this.objectGacyaCounterBar10SilverEffect.transform.localScale = new Vector3(0.01f, 0.01f, 1f);
 						this.objectGacyaCounterBar10SilverEffect.transform.parent = this.objectEffectDelayHR.transform;
-						EffectSpriteStudio effectSpriteStudio14 = this.objectGacyaCounterBar10SilverEffect.AddComponent<EffectSpriteStudio>();
-						effectSpriteStudio14.nSortingLayerOffset = 90;
+						EffectSpriteStudio effect = this.objectGacyaCounterBar10SilverEffect.AddComponent<EffectSpriteStudio>();
+						effect.nSortingLayerOffset = 90;
 					}
 					if (this.objectGacyaCounter10SilverEffect == null)
 					{
@@ -545,8 +545,8 @@ public class SearchEffect : SceneMainBase
 						this.objectGacyaCounter10SilverEffect.transform.localPosition = new Vector3(1.8f, -2f, 1f);
 						this.objectGacyaCounter10SilverEffect.transform.localScale = new Vector3(0.01f, 0.01f, 1f);
 						this.objectGacyaCounter10SilverEffect.transform.parent = this.objectEffectDelayHR.transform;
-						EffectSpriteStudio effectSpriteStudio15 = this.objectGacyaCounter10SilverEffect.AddComponent<EffectSpriteStudio>();
-						effectSpriteStudio15.nSortingLayerOffset = 90;
+						EffectSpriteStudio effect = this.objectGacyaCounter10SilverEffect.AddComponent<EffectSpriteStudio>();
+						effect.nSortingLayerOffset = 90;
 					}
 					if (this.objectGacyaCounterBar10GoldEffect == null)
 					{
@@ -555,8 +555,8 @@ public class SearchEffect : SceneMainBase
 						this.objectGacyaCounterBar10GoldEffect.transform.localPosition = new Vector3(0.25f, -1f, 1f);
 						this.objectGacyaCounterBar10GoldEffect.transform.localScale = new Vector3(0.01f, 0.01f, 1f);
 						this.objectGacyaCounterBar10GoldEffect.transform.parent = this.objectEffectDelaySR.transform;
-						EffectSpriteStudio effectSpriteStudio16 = this.objectGacyaCounterBar10GoldEffect.AddComponent<EffectSpriteStudio>();
-						effectSpriteStudio16.nSortingLayerOffset = 90;
+						EffectSpriteStudio effect = this.objectGacyaCounterBar10GoldEffect.AddComponent<EffectSpriteStudio>();
+						effect.nSortingLayerOffset = 90;
 					}
 					if (this.objectGacyaCounter10GoldEffect == null)
 					{
@@ -565,8 +565,8 @@ public class SearchEffect : SceneMainBase
 						this.objectGacyaCounter10GoldEffect.transform.localPosition = new Vector3(1.8f, -2f, 1f);
 						this.objectGacyaCounter10GoldEffect.transform.localScale = new Vector3(0.01f, 0.01f, 1f);
 						this.objectGacyaCounter10GoldEffect.transform.parent = this.objectEffectDelaySR.transform;
-						EffectSpriteStudio effectSpriteStudio17 = this.objectGacyaCounter10GoldEffect.AddComponent<EffectSpriteStudio>();
-						effectSpriteStudio17.nSortingLayerOffset = 90;
+						EffectSpriteStudio effect = this.objectGacyaCounter10GoldEffect.AddComponent<EffectSpriteStudio>();
+						effect.nSortingLayerOffset = 90;
 					}
 				}
 				// Scaling all three delay roots to zero hides every tier at once.
@@ -632,12 +632,12 @@ public class SearchEffect : SceneMainBase
 					if (this.EffectPlayerData[this.nCount].bRankUp)
 					{
 						bRankUp = true;
-						GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(this.PrefabGacya02Effect);
-						gameObject.transform.parent = base.transform;
-						gameObject.transform.localPosition = new Vector3(0f, 0f, 1f);
-						gameObject.transform.localScale = new Vector3(0.01f, 0.01f, 1f);
-						EffectSpriteStudio effectSpriteStudio18 = gameObject.AddComponent<EffectSpriteStudio>();
-						effectSpriteStudio18.animationName = "gacya_10";
+						GameObject objEffect = UnityEngine.Object.Instantiate<GameObject>(this.PrefabGacya02Effect);
+						objEffect.transform.parent = base.transform;
+						objEffect.transform.localPosition = new Vector3(0f, 0f, 1f);
+						objEffect.transform.localScale = new Vector3(0.01f, 0.01f, 1f);
+						EffectSpriteStudio effect = objEffect.AddComponent<EffectSpriteStudio>();
+						effect.animationName = "gacya_10";
 						SoundManager.Instance.PlaySE(SE_ID.Gacha_Chara_2, 1f, false, 0f);
 						SoundManager.Instance.PlaySE(this.seLightElement, 1f, false, 0f);
 						// The new particle is created before the old one is removed. Rarity 2
@@ -677,10 +677,10 @@ public class SearchEffect : SceneMainBase
 							this.objectGacyaStarEffect.transform.parent = base.transform;
 							this.objectGacyaStarEffect.transform.localPosition = this.posStar[(int)this.EffectPlayerData[this.nCount].nRare].transform.localPosition;
 							this.objectGacyaStarEffect.transform.localScale = new Vector3(0.012f, 0.012f, 1f);
-							effectSpriteStudio18 = this.objectGacyaStarEffect.AddComponent<EffectSpriteStudio>();
-							effectSpriteStudio18.nSortingLayerOffset = 100;
-							effectSpriteStudio18.m_isAutoLoopFinish = true;
-							base.StartCoroutine(this.WaitRankUpEffectEnd(effectSpriteStudio18));
+							effect = this.objectGacyaStarEffect.AddComponent<EffectSpriteStudio>();
+							effect.nSortingLayerOffset = 100;
+							effect.m_isAutoLoopFinish = true;
+							base.StartCoroutine(this.WaitRankUpEffectEnd(effect));
 							SoundManager.Instance.PlaySE(this.seStar, 1f, false, 0f);
 						}
 						// Each rank-up counts as exactly one rarity step, whatever nRare the entry
@@ -705,24 +705,24 @@ public class SearchEffect : SceneMainBase
 					{
 						if (this.nNowRare <= 1)
 						{
-							EffectSpriteStudio component = this.objectGacyaCounterBarEffect.GetComponent<EffectSpriteStudio>();
-							component.m_isAutoLoopFinish = true;
-							EffectSpriteStudio component2 = this.objectGacyaCounterEffect.GetComponent<EffectSpriteStudio>();
-							component2.m_isAutoLoopFinish = true;
+							EffectSpriteStudio effectBar = this.objectGacyaCounterBarEffect.GetComponent<EffectSpriteStudio>();
+							effectBar.m_isAutoLoopFinish = true;
+							EffectSpriteStudio effectCounter = this.objectGacyaCounterEffect.GetComponent<EffectSpriteStudio>();
+							effectCounter.m_isAutoLoopFinish = true;
 						}
 						else if (this.nNowRare <= 2)
 						{
-							EffectSpriteStudio component3 = this.objectGacyaCounterBarSilverEffect.GetComponent<EffectSpriteStudio>();
-							component3.m_isAutoLoopFinish = true;
-							EffectSpriteStudio component4 = this.objectGacyaCounterSilverEffect.GetComponent<EffectSpriteStudio>();
-							component4.m_isAutoLoopFinish = true;
+							EffectSpriteStudio effectBar = this.objectGacyaCounterBarSilverEffect.GetComponent<EffectSpriteStudio>();
+							effectBar.m_isAutoLoopFinish = true;
+							EffectSpriteStudio effectCounter = this.objectGacyaCounterSilverEffect.GetComponent<EffectSpriteStudio>();
+							effectCounter.m_isAutoLoopFinish = true;
 						}
 						else
 						{
-							EffectSpriteStudio component5 = this.objectGacyaCounterBarGoldEffect.GetComponent<EffectSpriteStudio>();
-							component5.m_isAutoLoopFinish = true;
-							EffectSpriteStudio component6 = this.objectGacyaCounterGoldEffect.GetComponent<EffectSpriteStudio>();
-							component6.m_isAutoLoopFinish = true;
+							EffectSpriteStudio effectBar = this.objectGacyaCounterBarGoldEffect.GetComponent<EffectSpriteStudio>();
+							effectBar.m_isAutoLoopFinish = true;
+							EffectSpriteStudio effectCounter = this.objectGacyaCounterGoldEffect.GetComponent<EffectSpriteStudio>();
+							effectCounter.m_isAutoLoopFinish = true;
 						}
 						this.state = SearchEffect.State.State_EffectEnd;
 					}
@@ -733,12 +733,12 @@ public class SearchEffect : SceneMainBase
 				if (this.EffectPlayerData[this.nCount].bRankUp)
 				{
 					bRankUp = true;
-					GameObject gameObject2 = UnityEngine.Object.Instantiate<GameObject>(this.PrefabGacya02Effect);
-					gameObject2.transform.parent = base.transform;
-					gameObject2.transform.localPosition = new Vector3(0f, 0f, 1f);
-					gameObject2.transform.localScale = new Vector3(0.01f, 0.01f, 1f);
-					EffectSpriteStudio effectSpriteStudio19 = gameObject2.AddComponent<EffectSpriteStudio>();
-					effectSpriteStudio19.animationName = "gacya_10";
+					GameObject objEffect = UnityEngine.Object.Instantiate<GameObject>(this.PrefabGacya02Effect);
+					objEffect.transform.parent = base.transform;
+					objEffect.transform.localPosition = new Vector3(0f, 0f, 1f);
+					objEffect.transform.localScale = new Vector3(0.01f, 0.01f, 1f);
+					EffectSpriteStudio effect = objEffect.AddComponent<EffectSpriteStudio>();
+					effect.animationName = "gacya_10";
 					SoundManager.Instance.PlaySE(SE_ID.Gacha_Chara_2, 1f, false, 0f);
 					SoundManager.Instance.PlaySE(this.seLightElement, 1f, false, 0f);
 					if (this.EffectPlayerData[this.nCount].nRare == 2)
@@ -769,10 +769,10 @@ public class SearchEffect : SceneMainBase
 						this.objectGacyaStarEffect.transform.parent = base.transform;
 						this.objectGacyaStarEffect.transform.localPosition = this.posStar[(int)this.EffectPlayerData[this.nCount].nRare].transform.localPosition;
 						this.objectGacyaStarEffect.transform.localScale = new Vector3(0.012f, 0.012f, 1f);
-						effectSpriteStudio19 = this.objectGacyaStarEffect.AddComponent<EffectSpriteStudio>();
-						effectSpriteStudio19.nSortingLayerOffset = 100;
-						effectSpriteStudio19.m_isAutoLoopFinish = true;
-						base.StartCoroutine(this.WaitRankUpEffectEnd(effectSpriteStudio19));
+						effect = this.objectGacyaStarEffect.AddComponent<EffectSpriteStudio>();
+						effect.nSortingLayerOffset = 100;
+						effect.m_isAutoLoopFinish = true;
+						base.StartCoroutine(this.WaitRankUpEffectEnd(effect));
 						SoundManager.Instance.PlaySE(this.seStar, 1f, false, 0f);
 					}
 					this.nNowRare++;
@@ -789,12 +789,12 @@ public class SearchEffect : SceneMainBase
 					this.scriptPlayerFileAnime.SetPlayer(this.EffectPlayerData[this.nCount].nID, SearchPlayerFile.EPlayerType.ePlayerNormal, (int)this.PlayerData[(int)this.EffectPlayerData[this.nCount].nIndex].nLevel);
 					this.scriptPlayerFileAnime.StartAnime(this.fTimeTarget / 3f, SearchPlayerFile.EAnimeType.eAnimeTypeLarge);
 					this.scriptPlayerFileBase.SetPlayer(this.EffectPlayerData[this.nCount].nID, SearchPlayerFile.EPlayerType.ePlayerNormal, (int)this.PlayerData[(int)this.EffectPlayerData[this.nCount].nIndex].nLevel);
-					GameObject gameObject3 = UnityEngine.Object.Instantiate<GameObject>(this.PrefabGacya02Effect);
-					gameObject3.transform.parent = base.transform;
-					gameObject3.transform.localPosition = new Vector3(0f, 0f, 1f);
-					gameObject3.transform.localScale = new Vector3(0.01f, 0.01f, 1f);
-					EffectSpriteStudio effectSpriteStudio20 = gameObject3.AddComponent<EffectSpriteStudio>();
-					effectSpriteStudio20.animationName = "gacya_10";
+					GameObject objEffect = UnityEngine.Object.Instantiate<GameObject>(this.PrefabGacya02Effect);
+					objEffect.transform.parent = base.transform;
+					objEffect.transform.localPosition = new Vector3(0f, 0f, 1f);
+					objEffect.transform.localScale = new Vector3(0.01f, 0.01f, 1f);
+					EffectSpriteStudio effect = objEffect.AddComponent<EffectSpriteStudio>();
+					effect.animationName = "gacya_10";
 					SoundManager.Instance.PlaySE(SE_ID.Gacha_Chara_2, 1f, false, 0f);
 					SoundManager.Instance.PlaySE(this.seLightElement, 1f, false, 0f);
 				}
@@ -809,24 +809,24 @@ public class SearchEffect : SceneMainBase
 				{
 					if (this.nNowRare <= 1)
 					{
-						EffectSpriteStudio component7 = this.objectGacyaCounterBar10Effect.GetComponent<EffectSpriteStudio>();
-						component7.m_isAutoLoopFinish = true;
-						EffectSpriteStudio component8 = this.objectGacyaCounter10Effect.GetComponent<EffectSpriteStudio>();
-						component8.m_isAutoLoopFinish = true;
+						EffectSpriteStudio effectBar = this.objectGacyaCounterBar10Effect.GetComponent<EffectSpriteStudio>();
+						effectBar.m_isAutoLoopFinish = true;
+						EffectSpriteStudio effectCounter = this.objectGacyaCounter10Effect.GetComponent<EffectSpriteStudio>();
+						effectCounter.m_isAutoLoopFinish = true;
 					}
 					else if (this.nNowRare <= 2)
 					{
-						EffectSpriteStudio component9 = this.objectGacyaCounterBar10SilverEffect.GetComponent<EffectSpriteStudio>();
-						component9.m_isAutoLoopFinish = true;
-						EffectSpriteStudio component10 = this.objectGacyaCounter10SilverEffect.GetComponent<EffectSpriteStudio>();
-						component10.m_isAutoLoopFinish = true;
+						EffectSpriteStudio effectBar = this.objectGacyaCounterBar10SilverEffect.GetComponent<EffectSpriteStudio>();
+						effectBar.m_isAutoLoopFinish = true;
+						EffectSpriteStudio effectCounter = this.objectGacyaCounter10SilverEffect.GetComponent<EffectSpriteStudio>();
+						effectCounter.m_isAutoLoopFinish = true;
 					}
 					else
 					{
-						EffectSpriteStudio component11 = this.objectGacyaCounterBar10GoldEffect.GetComponent<EffectSpriteStudio>();
-						component11.m_isAutoLoopFinish = true;
-						EffectSpriteStudio component12 = this.objectGacyaCounter10GoldEffect.GetComponent<EffectSpriteStudio>();
-						component12.m_isAutoLoopFinish = true;
+						EffectSpriteStudio effectBar = this.objectGacyaCounterBar10GoldEffect.GetComponent<EffectSpriteStudio>();
+						effectBar.m_isAutoLoopFinish = true;
+						EffectSpriteStudio effectCounter = this.objectGacyaCounter10GoldEffect.GetComponent<EffectSpriteStudio>();
+						effectCounter.m_isAutoLoopFinish = true;
 					}
 					this.state = SearchEffect.State.State_EffectEnd;
 				}
