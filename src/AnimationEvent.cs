@@ -78,48 +78,48 @@ public class AnimationEventData
 		{
 			return null;
 		}
-		int num = this.nPtr;
+		int nEnd = this.nPtr;
 		AnimationEventKeyFrame animationEventKeyFrame;
-		while (num < count)
+		while (nEnd < count)
 		{
-			animationEventKeyFrame = (this.data[num] as AnimationEventKeyFrame);
+			animationEventKeyFrame = (this.data[nEnd] as AnimationEventKeyFrame);
 			if (animationEventKeyFrame.fTime > fTime)
 			{
 				break;
 			}
-			num++;
+			nEnd++;
 		}
 		// Counted first so the returned array holds only valid events.
-		if (num > this.nPtr)
+		if (nEnd > this.nPtr)
 		{
-			int num2 = this.nPtr;
-			this.nPtr = num;
-			int num3 = 0;
-			int i = num2;
+			int nStart = this.nPtr;
+			this.nPtr = nEnd;
+			int nValid = 0;
+			int i = nStart;
 			while (i < this.nPtr)
 			{
 				animationEventKeyFrame = (this.data[i] as AnimationEventKeyFrame);
 				if (animationEventKeyFrame.isValid)
 				{
-					num3++;
+					nValid++;
 				}
 				i++;
 			}
-			if (num3 > 0)
+			if (nValid > 0)
 			{
-				AnimationEventKeyFrame[] array = new AnimationEventKeyFrame[num3];
-				num3 = 0;
-				for (i = num2; i < this.nPtr; i++)
+				AnimationEventKeyFrame[] frames = new AnimationEventKeyFrame[nValid];
+				nValid = 0;
+				for (i = nStart; i < this.nPtr; i++)
 				{
 					animationEventKeyFrame = (this.data[i] as AnimationEventKeyFrame);
 					if (animationEventKeyFrame.isValid)
 					{
 						animationEventKeyFrame.isValid = false;
-						array[num3] = animationEventKeyFrame;
-						num3++;
+						frames[nValid] = animationEventKeyFrame;
+						nValid++;
 					}
 				}
-				return array;
+				return frames;
 			}
 		}
 		return null;
