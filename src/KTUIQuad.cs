@@ -98,26 +98,26 @@ public class KTUIQuad : MonoBehaviour
 
 	private void CreateMesh()
 	{
-		Vector3[] array = new Vector3[4];
-		int num = 0;
-		array[num++] = new Vector3(-0.5f, 0.5f, 0f);
-		array[num++] = new Vector3(0.5f, 0.5f, 0f);
-		array[num++] = new Vector3(-0.5f, -0.5f, 0f);
-		array[num++] = new Vector3(0.5f, -0.5f, 0f);
-		int num2 = 0;
-		int[] array2 = new int[6];
+		Vector3[] vertices = new Vector3[4];
+		int nVertex = 0;
+		vertices[nVertex++] = new Vector3(-0.5f, 0.5f, 0f);
+		vertices[nVertex++] = new Vector3(0.5f, 0.5f, 0f);
+		vertices[nVertex++] = new Vector3(-0.5f, -0.5f, 0f);
+		vertices[nVertex++] = new Vector3(0.5f, -0.5f, 0f);
+		int nIndex = 0;
+		int[] triangles = new int[6];
 		// Vertices run top-left, top-right, bottom-left, bottom-right; these two triangles cover
 		// the quad in that order.
-		array2[num2++] = 0;
-		array2[num2++] = 2;
-		array2[num2++] = 1;
-		array2[num2++] = 1;
-		array2[num2++] = 2;
-		array2[num2++] = 3;
+		triangles[nIndex++] = 0;
+		triangles[nIndex++] = 2;
+		triangles[nIndex++] = 1;
+		triangles[nIndex++] = 1;
+		triangles[nIndex++] = 2;
+		triangles[nIndex++] = 3;
 		this.mesh = new Mesh();
-		this.mesh.vertices = array;
+		this.mesh.vertices = vertices;
 		this.mesh.colors = this.vertexColors;
-		this.mesh.SetTriangles(array2, 0);
+		this.mesh.SetTriangles(triangles, 0);
 		this.mesh.RecalculateBounds();
 		this.meshFilter.sharedMesh = this.mesh;
 		this.meshFilter.sharedMesh.name = "Fade";
