@@ -2214,20 +2214,20 @@ public class BattleGroupSelect : ExMonoBehaviour
 	/// </summary>
 	public void RefreshConsumablesInfo()
 	{
-        GameObject obj = this.gameObject.FindFromNameInChildWithCache("Consumables_Param", ref objConsumablesParam);
-        GameObject obj2 = this.gameObject.FindFromNameInChildWithCache("Consumables_Param2", ref objConsumablesParam2);
+        GameObject objName = this.gameObject.FindFromNameInChildWithCache("Consumables_Param", ref objConsumablesParam);
+        GameObject objExplain = this.gameObject.FindFromNameInChildWithCache("Consumables_Param2", ref objConsumablesParam2);
 
         ConstAssaultDungeonLevel cAssaultDungeonLevel = ConstData.Instance.assaultDungeonLevel[GameWorkData.Instance.dataAssaultEvent.selectedFloor];
         ConstDungeonDetail detail = ConstData.Instance.dungeonDetail[nSelectedStage];
 
         if (GameWorkData.Instance.isAssaultFormation == true && cAssaultDungeonLevel.IsHellConditionValid() == true && cAssaultDungeonLevel.HasHellConditionType(HellConditionType.NoConsumable))
         {
-            obj.ChangeText(string.Format(StringExtension.Localize("出陣式不可")));
-            obj2.ChangeText(string.Format(StringExtension.Localize("出陣式はできません")));
+            objName.ChangeText(string.Format(StringExtension.Localize("出陣式不可")));
+            objExplain.ChangeText(string.Format(StringExtension.Localize("出陣式はできません")));
             objectConsumableSelect.SetActive(true);
             consumableScript.gameObject.SetActive(true);
-            obj.SetActive(true);
-            obj2.SetActive(true);
+            objName.SetActive(true);
+            objExplain.SetActive(true);
             btnConsumableButton.disable = true;
             btnConsumableButton.isFlashOnPush = false;
             objNoConsumable.SetActive(true);
@@ -2235,12 +2235,12 @@ public class BattleGroupSelect : ExMonoBehaviour
         }
         else if (detail.subDungeon != null && detail.subDungeon.IsHellConditionValid(WorldType.Auto) == true && detail.subDungeon.HasHellConditionType(HellConditionType.NoConsumable))
         {
-            obj.ChangeText(string.Format(StringExtension.Localize("出陣式不可")));
-            obj2.ChangeText(string.Format(StringExtension.Localize("出陣式はできません")));
+            objName.ChangeText(string.Format(StringExtension.Localize("出陣式不可")));
+            objExplain.ChangeText(string.Format(StringExtension.Localize("出陣式はできません")));
             objectConsumableSelect.SetActive(true);
             consumableScript.gameObject.SetActive(true);
-            obj.SetActive(true);
-            obj2.SetActive(true);
+            objName.SetActive(true);
+            objExplain.SetActive(true);
             btnConsumableButton.disable = true;
             btnConsumableButton.isFlashOnPush = false;
             objNoConsumable.SetActive(true);
@@ -2250,25 +2250,25 @@ public class BattleGroupSelect : ExMonoBehaviour
         {
             if (consumablesData != null)
             {
-                obj.ChangeText(consumablesData.name);
-                obj2.ChangeText(consumablesData.strExplain);
+                objName.ChangeText(consumablesData.name);
+                objExplain.ChangeText(consumablesData.strExplain);
             }
             else {
-                obj.ChangeText(string.Empty);
-                obj2.ChangeText(string.Empty);
+                objName.ChangeText(string.Empty);
+                objExplain.ChangeText(string.Empty);
             }
 
             objectConsumableSelect.SetActive(true);
             consumableScript.gameObject.SetActive(true);
-            obj.SetActive(true);
-            obj2.SetActive(true);
+            objName.SetActive(true);
+            objExplain.SetActive(true);
             prevConsumableSet = true;
         }
         else {
             objectConsumableSelect.SetActive(false);
             consumableScript.gameObject.SetActive(false);
-            obj.SetActive(false);
-            obj2.SetActive(false);
+            objName.SetActive(false);
+            objExplain.SetActive(false);
             prevConsumableSet = false;
         }
 	}
