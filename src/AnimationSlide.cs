@@ -44,8 +44,8 @@ public class AnimationSlide : AnimationCombineChild
 	}
 	public void UpdateProcess()
 	{
-		float num = this.m_fTime - this.animeDelay;
-		if (num < 0f && !this.isReverse)
+		float fTime = this.m_fTime - this.animeDelay;
+		if (fTime < 0f && !this.isReverse)
 		{
 			// Before the delay forward mode holds the offsets, so the object waits at the start pose.
 			this.position = this.posAnime;
@@ -55,33 +55,33 @@ public class AnimationSlide : AnimationCombineChild
 				this.color = this.colorAnime;
 			}
 		}
-		else if (num >= 0f && num < this.animeLength)
+		else if (fTime >= 0f && fTime < this.animeLength)
 		{
-			float num2;
+			float fRate;
 			if (this.isPowAnime)
 			{
-				float num3 = num / this.animeLength;
+				float fProgress = fTime / this.animeLength;
 				// Eased progress: 0 at the start and 1 at the end, with a cosine bump of up to
 				// cosRate in between that can overshoot 1.
-				num2 = Mathf.Pow(num3, this.powAdd) + (1f - Mathf.Cos(Mathf.Pow(num3, this.powCos) * 3.1415927f * 2f)) * 0.5f * this.cosRate;
+				fRate = Mathf.Pow(fProgress, this.powAdd) + (1f - Mathf.Cos(Mathf.Pow(fProgress, this.powCos) * Mathf.PI * 2f)) * 0.5f * this.cosRate;
 			}
 			else
 			{
-				num2 = num / this.animeLength;
+				fRate = fTime / this.animeLength;
 			}
 			if (!this.isReverse)
 			{
 				// Forward mode flips progress so the offset shrinks from full to zero.
-				num2 = 1f - num2;
+				fRate = 1f - fRate;
 			}
-			this.position = new Vector3(num2 * this.posAnime.x, num2 * this.posAnime.y, 0f);
-			this.scale = new Vector3(1f + num2 * this.scaleAnime.x, 1f + num2 * this.scaleAnime.y, 1f);
+			this.position = new Vector3(fRate * this.posAnime.x, fRate * this.posAnime.y, 0f);
+			this.scale = new Vector3(1f + fRate * this.scaleAnime.x, 1f + fRate * this.scaleAnime.y, 1f);
 			if (this.isColorAnime)
 			{
-				this.color = Color.Lerp(Color.white, this.colorAnime, num2);
+				this.color = Color.Lerp(Color.white, this.colorAnime, fRate);
 			}
 		}
-		else if (this.isReverse && num >= 0f)
+		else if (this.isReverse && fTime >= 0f)
 		{
 			this.position = this.posAnime;
 			this.scale = new Vector3(1f + this.scaleAnime.x, 1f + this.scaleAnime.y, 1f);
@@ -101,7 +101,7 @@ public class AnimationSlide : AnimationCombineChild
 		}
 		// Sound is tried only in the first half second after the delay and plays at most once; it
 		// waits while objVisibleCheck's renderer is off screen.
-		if (!this.isPlaySE && num >= 0f && num < 0.5f)
+		if (!this.isPlaySE && fTime >= 0f && fTime < 0.5f)
 		{
 			bool flag = true;
 			if (this.objVisibleCheck != null)
