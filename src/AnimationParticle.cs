@@ -70,15 +70,15 @@ public class AnimationParticle : AnimationBase
 		if (this.info != null)
 		{
 			this.fLife = GameMath.randF(this.info.lifeMin, this.info.lifeMax);
-			float num = GameMath.randF(this.info.angleRange1, this.info.angleRange2);
-			float num2 = GameMath.randF(this.info.velocityRange1, this.info.velocityRange2);
+			float fAngle = GameMath.randF(this.info.angleRange1, this.info.angleRange2);
+			float fSpeed = GameMath.randF(this.info.velocityRange1, this.info.velocityRange2);
 			// Angle is in degrees measured from +Y toward +X: 0 moves up, 90 moves right.
-			this.velocity = new Vector3(num2 * Mathf.Sin(num * 0.017453292f), num2 * Mathf.Cos(num * 0.017453292f), 0f);
+			this.velocity = new Vector3(fSpeed * Mathf.Sin(fAngle * 0.017453292f), fSpeed * Mathf.Cos(fAngle * 0.017453292f), 0f);
 			this.fRotate = GameMath.randF(this.info.rotateRange1, this.info.rotateRange2);
 			if (this.info.isRotateVelocity)
 			{
 				// With isRotateVelocity the sprite turns to face its travel direction.
-				this.fRotate -= num;
+				this.fRotate -= fAngle;
 			}
 			this.fRotateVelocity = GameMath.randF(this.info.rotateVelocityRange1, this.info.rotateVelocityRange2);
 			// Spin direction is picked at random with even odds, so the rotate velocity range only
@@ -102,10 +102,10 @@ public class AnimationParticle : AnimationBase
     protected override void OnUpdate()
 	{
 		base.OnUpdate();
-		float num = this.UpdateBase();
+		float fTime = this.UpdateBase();
 		if (this.info != null)
 		{
-			if (num >= this.fLife)
+			if (fTime >= this.fLife)
 			{
 				this.DestroyThis(false);
 			}
@@ -118,16 +118,16 @@ public class AnimationParticle : AnimationBase
 				base.transform.position += this.velocity * GameMath.DeltaTime();
 				this.fRotateVelocity *= Mathf.Pow(1f - this.info.rotateRegist, GameMath.DeltaTime());
 				base.transform.localEulerAngles = new Vector3(base.transform.localEulerAngles.x, base.transform.localEulerAngles.y, base.transform.localEulerAngles.z + this.fRotateVelocity * GameMath.DeltaTime());
-				if (num < this.info.timeShowing)
+				if (fTime < this.info.timeShowing)
 				{
-					float num2 = num / this.info.timeShowing;
+					float fShowRate = fTime / this.info.timeShowing;
 					// Scale and alpha grow linearly from scaleStart/alphaStart up to 1 over
 					// timeShowing.
-					base.transform.localScale = this.scaleOrg * (num2 * (1f - this.info.scaleStart) + this.info.scaleStart);
+					base.transform.localScale = this.scaleOrg * (fShowRate * (1f - this.info.scaleStart) + this.info.scaleStart);
 					if (base.GetComponent<Renderer>().GetType() == typeof(SpriteRenderer))
 					{
 						SpriteRenderer spriteRenderer = base.GetComponent<Renderer>() as SpriteRenderer;
-						spriteRenderer.color = new Color(this.info.color.r, this.info.color.g, this.info.color.b, this.info.color.a * (num2 * (1f - info.alphaStart) + info.alphaStart));
+						spriteRenderer.color = new Color(this.info.color.r, this.info.color.g, this.info.color.b, this.info.color.a * (fShowRate * (1f - info.alphaStart) + info.alphaStart));
 					}
 				}
 				else
@@ -135,23 +135,23 @@ public class AnimationParticle : AnimationBase
 					base.transform.localScale = this.scaleOrg;
 					if (base.GetComponent<Renderer>().GetType() == typeof(SpriteRenderer))
 					{
-						SpriteRenderer spriteRenderer2 = base.GetComponent<Renderer>() as SpriteRenderer;
-						spriteRenderer2.color = this.info.color;
+						SpriteRenderer spriteRenderer = base.GetComponent<Renderer>() as SpriteRenderer;
+						spriteRenderer.color = this.info.color;
 					}
 				}
 				// Runs after the show phase, so the erase phase overrides its alpha and multiplies
 				// its scale.
-				if (num > this.fLife - this.info.timeErase)
+				if (fTime > this.fLife - this.info.timeErase)
 				{
-					float num3 = (this.fLife - num) / this.info.timeErase;
+					float fEraseRate = (this.fLife - fTime) / this.info.timeErase;
 					if (base.GetComponent<Renderer>().GetType() == typeof(SpriteRenderer))
 					{
-						SpriteRenderer spriteRenderer3 = base.GetComponent<Renderer>() as SpriteRenderer;
-						spriteRenderer3.color = new Color(this.info.color.r, this.info.color.g, this.info.color.b, this.info.color.a * num3);
+						SpriteRenderer spriteRenderer = base.GetComponent<Renderer>() as SpriteRenderer;
+						spriteRenderer.color = new Color(this.info.color.r, this.info.color.g, this.info.color.b, this.info.color.a * fEraseRate);
 					}
 					// Scale goes from 1 toward scaleEnd as life runs out; the default 1 leaves
 					// size unchanged.
-					base.transform.localScale = base.transform.localScale * (num3 * (1f - this.info.scaleEnd) + this.info.scaleEnd);
+					base.transform.localScale = base.transform.localScale * (fEraseRate * (1f - this.info.scaleEnd) + this.info.scaleEnd);
 				}
 			}
 		}
