@@ -676,29 +676,29 @@ public class ShopSelectMain : ExMonoBehaviour {
 		/// </summary>
         public int CompareTo(object obj)
 		{
-			var obj1 = obj as AddItemListItems;
-			if(obj1 != null && itemData != null) {
+			var other = obj as AddItemListItems;
+			if(other != null && itemData != null) {
                 if (this.itemData is ConstSengokuEquipData)
                 {
                     var thisData = this.itemData as ConstSengokuEquipData;
-                    var data = obj1.itemData as ConstSengokuEquipData;
+                    var data = other.itemData as ConstSengokuEquipData;
                     return thisData.Compare(data, 0, false);
                 }
                 else if (this.itemData is ConstConsumablesData)
                 {
                     var thisData = this.itemData as ConstConsumablesData;
-                    var data = obj1.itemData as ConstConsumablesData;
+                    var data = other.itemData as ConstConsumablesData;
                     return thisData.Compare(data, 0, false);
                 }
                 else if (this.itemData is ConstWeaponData)
                 {
                     var thisData = this.itemData as ConstWeaponData;
-                    var data = obj1.itemData as ConstWeaponData;
+                    var data = other.itemData as ConstWeaponData;
                     return thisData.Compare(data, 0, false);
                 }
                 // Items of other types, such as shop or pack entries, fall back to ascending id
                 // order.
-                return this.itemData.id - obj1.itemData.id;
+                return this.itemData.id - other.itemData.id;
 			} else {
 				// A null operand or null data always compares as greater.
 				return 1;
