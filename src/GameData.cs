@@ -745,21 +745,21 @@ public class GameData : SavedBaseData
 	{
 		if (this.playerData.Length != GameDefine.MAX_PLAYER_TEMP)
 		{
-			PlayerData[] array = new PlayerData[GameDefine.MAX_PLAYER_TEMP];
-			array.CopyArray(this.playerData, null);
-			this.playerData = array;
+			PlayerData[] newArray = new PlayerData[GameDefine.MAX_PLAYER_TEMP];
+			newArray.CopyArray(this.playerData, null);
+			this.playerData = newArray;
 		}
 		if (this.equipItemData.Length != GameDefine.MAX_EQUIP_ITEM_TEMP)
 		{
-			EquipItemData[] array2 = new EquipItemData[GameDefine.MAX_EQUIP_ITEM_TEMP];
-			array2.CopyArray(this.equipItemData, null);
-			this.equipItemData = array2;
+			EquipItemData[] newArray = new EquipItemData[GameDefine.MAX_EQUIP_ITEM_TEMP];
+			newArray.CopyArray(this.equipItemData, null);
+			this.equipItemData = newArray;
 		}
 		if (this.consumableData.Length != GameDefine.MAX_EQUIP_ITEM_TEMP)
 		{
-			ConsumableData[] array3 = new ConsumableData[GameDefine.MAX_EQUIP_ITEM_TEMP];
-			array3.CopyArray(this.consumableData, null);
-			this.consumableData = array3;
+			ConsumableData[] newArray = new ConsumableData[GameDefine.MAX_EQUIP_ITEM_TEMP];
+			newArray.CopyArray(this.consumableData, null);
+			this.consumableData = newArray;
 		}
 	}
 
