@@ -65,19 +65,19 @@ public class PlayerFrameN_FrameParts : MonoBehaviour
 			this.objName.ChangeText(this.playerData.name);
 			// A temporary BattlePlayerData is built only to reuse its stat formulas for display.
 			BattlePlayerData battlePlayerData = new BattlePlayerData(this.playerData, default(PlayerPosID), false, false, BattleActorData.ActorType.Normal);
-			int num = battlePlayerData.GetMaxHP() + this.nHPAddParam;
-			int num2 = battlePlayerData.GetAttack(false) + this.nAttackAddParam;
+			int nHP = battlePlayerData.GetMaxHP() + this.nHPAddParam;
+			int nAttack = battlePlayerData.GetAttack(false) + this.nAttackAddParam;
 			// The speed bonus goes into GetBattleSpeed, whereas the HP and attack bonuses are
 			// added afterwards.
-			int num3 = battlePlayerData.GetBattleSpeed(this.nSpeedAddParam);
+			int nSpeed = battlePlayerData.GetBattleSpeed(this.nSpeedAddParam);
 			// Values at or below zero are clamped to 10 for HP and attack and to 1 for speed. For
 			// example, 5 HP with a bonus of -8 shows as 10.
-			num = ((num <= 0) ? 10 : num);
-			num2 = ((num2 <= 0) ? 10 : num2);
-			num3 = ((num3 <= 0) ? 1 : num3);
-			this.objHP.ChangeText(num.ToString());
-			this.objAttack.ChangeText(num2.ToString());
-			this.objSpeed.ChangeText(num3.ToString());
+			nHP = ((nHP <= 0) ? 10 : nHP);
+			nAttack = ((nAttack <= 0) ? 10 : nAttack);
+			nSpeed = ((nSpeed <= 0) ? 1 : nSpeed);
+			this.objHP.ChangeText(nHP.ToString());
+			this.objAttack.ChangeText(nAttack.ToString());
+			this.objSpeed.ChangeText(nSpeed.ToString());
 		}
 		else
 		{
