@@ -117,8 +117,8 @@ public class SetupCorpsEnlightenMain : SceneMainBase
         }
         // Pages are laid out one screen width apart in world units (wxScreen * 0.01). ChangePage
         // uses the same spacing to slide back to page n.
-        float num = 0f;
-        float num2 = CameraMain.Instance.wxScreen * 0.01f;
+        float fPosX = 0f;
+        float fPageWidth = CameraMain.Instance.wxScreen * 0.01f;
         for (int i = 0; i < this.arPagesObj.Length; i++)
         {
             // Index 4, the confirm page, is used as the assigned object and not cloned. Every
@@ -131,8 +131,8 @@ public class SetupCorpsEnlightenMain : SceneMainBase
         for (int i = 0; i < this.arPagesObj.Length; i++)
         {
             this.arPagesObj[i].transform.parent = this.objParent.transform;
-            this.arPagesObj[i].transform.localPosition = new Vector3(num, 0f, 0f);
-            num += num2;
+            this.arPagesObj[i].transform.localPosition = new Vector3(fPosX, 0f, 0f);
+            fPosX += fPageWidth;
         }
         if (this.bUseGridList)
         {
@@ -446,7 +446,7 @@ public class SetupCorpsEnlightenMain : SceneMainBase
     /// </summary>
     public void OnSelectBaseProceed()
     {
-        int num = -1;
+        int nBaseIndex = -1;
         if (this.materialPlayer != null)
         {
             for (int i = 0; i < this.materialPlayer.Length; i++)
@@ -461,7 +461,7 @@ public class SetupCorpsEnlightenMain : SceneMainBase
                             this.materialPlayer = null;
                             break;
                         }
-                        num = i;
+                        nBaseIndex = i;
                     }
                     else
                     {
@@ -484,21 +484,21 @@ public class SetupCorpsEnlightenMain : SceneMainBase
                 }
             }
         }
-        if (this.materialPlayer != null && num >= 0)
+        if (this.materialPlayer != null && nBaseIndex >= 0)
         {
-            int num2 = 0;
+            int nIndex = 0;
             // This copies the mentors without the one that became the base. For example, 3 mentors
             // with the match at index 1 gives [m0, m2].
-            PlayerData[] array = new PlayerData[this.materialPlayer.Length - 1];
+            PlayerData[] arMaterial = new PlayerData[this.materialPlayer.Length - 1];
             for (int j = 0; j < this.materialPlayer.Length; j++)
             {
-                if (num != j)
+                if (nBaseIndex != j)
                 {
-                    array[num2] = this.materialPlayer[j];
-                    num2++;
+                    arMaterial[nIndex] = this.materialPlayer[j];
+                    nIndex++;
                 }
             }
-            this.materialPlayer = array;
+            this.materialPlayer = arMaterial;
         }
         if (this.materialPlayer != null)
         {
