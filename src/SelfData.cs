@@ -401,11 +401,11 @@ public class SelfData : SavedBaseData
 		// in the stream and the fields after it stay aligned.
 		data.RW_MS(0u);
 		nLeader						= data.RW_MS(nLeader);
-		int i1 = 0;
-		for ( i1 = 0;i1 < anSponsorActive.Length;i1++ )		{ anSponsorActive[i1]		= (int)data.RW_MS((uint)anSponsorActive[i1]); }
-		for ( i1 = 0;i1 < anSponsorLimited.Length;i1++ )	{ anSponsorLimited[i1]		= (int)data.RW_MS((uint)anSponsorLimited[i1]); }
-		for ( i1 = 0;i1 < aSponsorActiveSetDate.Length;i1++ )	{ aSponsorActiveSetDate[i1]	= Convert.ToDateTime(data.RW(aSponsorActiveSetDate[i1].ToString())); }
-		for ( i1 = 0;i1 < aSponsorLimitedSetDate.Length;i1++ )	{ aSponsorLimitedSetDate[i1]= Convert.ToDateTime(data.RW(aSponsorLimitedSetDate[i1].ToString())); }
+		int j = 0;
+		for ( j = 0;j < anSponsorActive.Length;j++ )		{ anSponsorActive[j]		= (int)data.RW_MS((uint)anSponsorActive[j]); }
+		for ( j = 0;j < anSponsorLimited.Length;j++ )	{ anSponsorLimited[j]		= (int)data.RW_MS((uint)anSponsorLimited[j]); }
+		for ( j = 0;j < aSponsorActiveSetDate.Length;j++ )	{ aSponsorActiveSetDate[j]	= Convert.ToDateTime(data.RW(aSponsorActiveSetDate[j].ToString())); }
+		for ( j = 0;j < aSponsorLimitedSetDate.Length;j++ )	{ aSponsorLimitedSetDate[j]= Convert.ToDateTime(data.RW(aSponsorLimitedSetDate[j].ToString())); }
 		nSelectedEventFormation		= (int)data.RW_MS((uint)nSelectedEventFormation);
 		// The setter routes the value by the current formation mode, so a load while an event,
 		// force, expedition or assault formation is active writes into that mode's store instead
