@@ -68,19 +68,18 @@ public class KTUIRecoverEnergyYesNo : KTUIYesNo
 			GameObjectExtension.ChangeText(this.textRecoverSub.gameObject, this.strRecoverSubButton);
 			GameObjectExtension.ChangeText(this.textRecoverSub2.gameObject, this.strRecoverSub2Button);
 			GameObjectExtension.SetObjectColor(this.textRecoverSub2.gameObject, this.colorRecoverSub2);
-			KTUIDrawFont component = this.textRecoverSub.gameObject.GetComponent<KTUIDrawFont>();
-			KTUIDrawFont component2 = this.textRecoverSub2.gameObject.GetComponent<KTUIDrawFont>();
+			KTUIDrawFont fontSub = this.textRecoverSub.gameObject.GetComponent<KTUIDrawFont>();
+			KTUIDrawFont fontSub2 = this.textRecoverSub2.gameObject.GetComponent<KTUIDrawFont>();
 			// Meshes are rebuilt first so the string widths used below match the new text.
-			component.UpdateMesh(false, false);
-			component2.UpdateMesh(false, false);
+			fontSub.UpdateMesh(false, false);
+			fontSub2.UpdateMesh(false, false);
 			// Centers the two texts as one line around the saved position; with widths 4 and 2 and
 			// scale 1, the first shifts by -1 and the second by +2.
-			float num = component.m_fStringWidth + component2.m_fStringWidth;
-			float num2 = component.m_fStringWidth - num;
-			float num3 = num2 * component.transform.lossyScale.x * 0.5f;
-			float num4 = (component2.m_fStringWidth - num) * component.transform.lossyScale.x * 0.5f * -1f;
-			this.textRecoverSub.transform.localPosition = new Vector3(this.objectStrRecoverSubLocalPos.x + num3, this.textRecoverSub.transform.localPosition.y, this.textRecoverSub.transform.localPosition.z);
-			this.textRecoverSub2.transform.localPosition = new Vector3(this.objectStrRecoverSubLocalPos.x + num4, this.textRecoverSub2.transform.localPosition.y, this.textRecoverSub2.transform.localPosition.z);
+			float fWidth = fontSub.m_fStringWidth + fontSub2.m_fStringWidth;
+			float fOffsetSub = (fontSub.m_fStringWidth - fWidth) * fontSub.transform.lossyScale.x * 0.5f;
+			float fOffsetSub2 = (fontSub2.m_fStringWidth - fWidth) * fontSub.transform.lossyScale.x * 0.5f * -1f;
+			this.textRecoverSub.transform.localPosition = new Vector3(this.objectStrRecoverSubLocalPos.x + fOffsetSub, this.textRecoverSub.transform.localPosition.y, this.textRecoverSub.transform.localPosition.z);
+			this.textRecoverSub2.transform.localPosition = new Vector3(this.objectStrRecoverSubLocalPos.x + fOffsetSub2, this.textRecoverSub2.transform.localPosition.y, this.textRecoverSub2.transform.localPosition.z);
 		}
 	}
 
