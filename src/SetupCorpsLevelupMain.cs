@@ -435,15 +435,15 @@ public class SetupCorpsLevelupMain : SceneMainBase
 
     protected void RefreshParam(int nPage)
     {
-        float num = CameraMain.Instance.wxScreen * 0.01f;
-        float num2 = (float)nPage * num;
+        float fPageWidth = CameraMain.Instance.wxScreen * 0.01f;
+        float fPosX = (float)nPage * fPageWidth;
         // Pages are instantiated once and cached. Later visits only refresh their contents. Each
         // sits at its index times the screen width.
         if (this.arPagesObj[nPage] == null)
         {
             this.arPagesObj[nPage] = UnityEngine.Object.Instantiate<GameObject>(this.arPages[nPage]);
             this.arPagesObj[nPage].transform.parent = this.objParent.transform;
-            this.arPagesObj[nPage].transform.localPosition = new Vector3(num2, 0f);
+            this.arPagesObj[nPage].transform.localPosition = new Vector3(fPosX, 0f);
             switch (nPage)
             {
                 case 0:
@@ -492,13 +492,13 @@ public class SetupCorpsLevelupMain : SceneMainBase
 
     protected void RefreshParamSecondary(int nPage)
     {
-        float num = CameraMain.Instance.wxScreen * 0.01f;
-        float num2 = (float)nPage * num;
+        float fPageWidth = CameraMain.Instance.wxScreen * 0.01f;
+        float fPosX = (float)nPage * fPageWidth;
         if (this.arPagesObj[nPage] == null)
         {
             this.arPagesObj[nPage] = UnityEngine.Object.Instantiate<GameObject>(this.arSecondaryPages[nPage]);
             this.arPagesObj[nPage].transform.parent = this.objParent.transform;
-            this.arPagesObj[nPage].transform.localPosition = new Vector3(num2, 0f);
+            this.arPagesObj[nPage].transform.localPosition = new Vector3(fPosX, 0f);
             switch (nPage)
             {
                 case 0:
