@@ -469,11 +469,11 @@ public class MissionSelect : SelectDlgBase<MissionSelectItem, MissionDataOne>
 	/// eType first, then the mission ending later first, then the higher sortID first.
 	/// </summary>
 	protected override int GetItemSortResult(MissionDataOne data1, MissionDataOne data2){
-		int i1 = data1.isComplete() ? 1 : 0;
-		int i2 = data2.isComplete() ? 1 : 0;
-		if(i1 != i2)
+		int nComplete1 = data1.isComplete() ? 1 : 0;
+		int nComplete2 = data2.isComplete() ? 1 : 0;
+		if(nComplete1 != nComplete2)
 		{
-			return i1 - i2;
+			return nComplete1 - nComplete2;
 		}
 		if(data1.eType != data2.eType){
 			return (int)data1.eType - (int)data2.eType;
