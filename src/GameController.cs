@@ -285,20 +285,20 @@ public class GameController : ExMonoBehaviour
 	{
 		int width = Screen.width;
 		int height = Screen.height;
-		float num = (float)height / (float)width;
-		if (num > 1.775f)
+		float fRatio = (float)height / (float)width;
+		if (fRatio > 1.775f)
 		{
-			num = 1.775f;
+			fRatio = 1.775f;
 		}
-		else if (num < 1.5f)
+		else if (fRatio < 1.5f)
 		{
-			num = 1.5f;
+			fRatio = 1.5f;
 		}
-		int num2 = Mathf.RoundToInt(640f * num);
-		if (height > num2)
+		int nMaxHeight = Mathf.RoundToInt(640f * fRatio);
+		if (height > nMaxHeight)
 		{
-			width = Mathf.CeilToInt((float)width * (float)num2 / (float)height);
-			height = num2;
+			width = Mathf.CeilToInt((float)width * (float)nMaxHeight / (float)height);
+			height = nMaxHeight;
 		}
 		width = Mathf.CeilToInt((float)width * 1.5f);
 		height = Mathf.CeilToInt((float)height * 1.5f);
