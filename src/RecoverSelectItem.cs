@@ -78,12 +78,12 @@ public class RecoverSelectItem : SelectDlgItemBase<ConsumableData>
 			objectItemNum.SetActive(false);
 			// Can go negative if the watch count exceeds the server limit; it is then shown as is
 			// in the minus color.
-			int num = GameData.Instance.serverDefineData.video_ads_max_day_count - GameData.Instance.selfData.nVideoAdsWatchCount;
+			int nRemain = GameData.Instance.serverDefineData.video_ads_max_day_count - GameData.Instance.selfData.nVideoAdsWatchCount;
 			objectItemExplain.ChangeText(string.Format(StringExtension.Localize("霊力{0}回復"), GameData.Instance.serverDefineData.video_ads_get_energy));
 			objectItemExplain.SetActive(true);
-			objectItemExplainSub.ChangeText(string.Format(StringExtension.Localize("(本日 あと{0}回)"), num));
+			objectItemExplainSub.ChangeText(string.Format(StringExtension.Localize("(本日 あと{0}回)"), nRemain));
 			objectItemExplainSub.SetActive(true);
-			if (0 < num)
+			if (0 < nRemain)
 			{
 				GameObjectExtension.SetObjectColor(objectItemExplainSub, GameColor.PlusValue);
 			}
@@ -91,20 +91,20 @@ public class RecoverSelectItem : SelectDlgItemBase<ConsumableData>
 			{
 				GameObjectExtension.SetObjectColor(objectItemExplainSub, GameColor.MinusValue);
 			}
-			KTUIDrawFont component = objectItemExplain.GetComponent<KTUIDrawFont>();
-			KTUIDrawFont component2 = objectItemExplainSub.GetComponent<KTUIDrawFont>();
+			KTUIDrawFont fontExplain = objectItemExplain.GetComponent<KTUIDrawFont>();
+			KTUIDrawFont fontExplainSub = objectItemExplainSub.GetComponent<KTUIDrawFont>();
 			// The meshes are rebuilt first so that the string widths below are current.
-			component.UpdateMesh(false);
-			component2.UpdateMesh(false);
-			float num2 = component.m_fStringWidth + component2.m_fStringWidth;
+			fontExplain.UpdateMesh(false);
+			fontExplainSub.UpdateMesh(false);
+			float fWidth = fontExplain.m_fStringWidth + fontExplainSub.m_fStringWidth;
 			// Centers the two texts as one line; for widths 100 and 40 the total is 140, which
 			// puts the main text at -20 and the sub text at +50, each times the scale.
-			float x = (component.m_fStringWidth - num2) * component.transform.lossyScale.x * 0.5f;
+			float fOffset = (fontExplain.m_fStringWidth - fWidth) * fontExplain.transform.lossyScale.x * 0.5f;
 			// Both offsets use the main text's scale, so the two objects are assumed to share one
 			// scale.
-			float x2 = (component2.m_fStringWidth - num2) * component.transform.lossyScale.x * 0.5f * -1f;
-			objectItemExplain.transform.localPosition = new Vector3(x, objectItemExplain.transform.localPosition.y, objectItemExplain.transform.localPosition.z);
-			objectItemExplainSub.transform.localPosition = new Vector3(x2, objectItemExplainSub.transform.localPosition.y, objectItemExplainSub.transform.localPosition.z);
+			float fOffsetSub = (fontExplainSub.m_fStringWidth - fWidth) * fontExplain.transform.lossyScale.x * 0.5f * -1f;
+			objectItemExplain.transform.localPosition = new Vector3(fOffset, objectItemExplain.transform.localPosition.y, objectItemExplain.transform.localPosition.z);
+			objectItemExplainSub.transform.localPosition = new Vector3(fOffsetSub, objectItemExplainSub.transform.localPosition.y, objectItemExplainSub.transform.localPosition.z);
 		}
 		else
 		{
