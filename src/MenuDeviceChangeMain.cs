@@ -104,29 +104,29 @@ public class MenuDeviceChangeMain : SceneMainBase
 		{
 			return;
 		}
-		string text = this.objPasswordInputBox1.GetComponent<KTUIEditBox>().text;
-		string text2 = this.objPasswordInputBox2.GetComponent<KTUIEditBox>().text;
+		string strPassword = this.objPasswordInputBox1.GetComponent<KTUIEditBox>().text;
+		string strConfirm = this.objPasswordInputBox2.GetComponent<KTUIEditBox>().text;
 		// Both entries must be 6 to 10 characters long and must match, checked in that order,
 		// before anything is sent.
-		if (text.Length < 6 || text.Length > 10)
+		if (strPassword.Length < 6 || strPassword.Length > 10)
 		{
 			Debug.Log("pass1 is SHORT");
 			KTUIRoot.Message("パスワードは\n6文字以上10文字以下で\n設定してください。".Localize(), null, null, SE_ID.ButtonError);
 			return;
 		}
-		if (text2.Length < 6 || text2.Length > 10)
+		if (strConfirm.Length < 6 || strConfirm.Length > 10)
 		{
 			Debug.Log("pass2 is SHORT");
 			KTUIRoot.Message("パスワードは\n6文字以上10文字以下で\n設定してください。".Localize(), null, null, SE_ID.ButtonError);
 			return;
 		}
-		if (text != text2)
+		if (strPassword != strConfirm)
 		{
 			KTUIRoot.Message("２つのパスワード入力が異なります。".Localize(), null, null, SE_ID.ButtonError);
 			return;
 		}
 		Debug.Log("Password accepted");
-		base.StartCoroutine(this.SendDeviceChangeCodeRecv(text));
+		base.StartCoroutine(this.SendDeviceChangeCodeRecv(strPassword));
 	}
 
 	protected IEnumerator SendDeviceChangeCodeRecv(string strPassword)
