@@ -28,10 +28,10 @@ public class GiftListSelectMain : MonoBehaviour
 
 		public int CompareTo(object obj)
 		{
-			AddItemListItems obj2 = obj as AddItemListItems;
-			if(obj2 != null)
+			AddItemListItems other = obj as AddItemListItems;
+			if(other != null)
 			{
-				return System.DateTime.Compare(obj2.giftData.dSendDate, this.giftData.dSendDate);
+				return System.DateTime.Compare(other.giftData.dSendDate, this.giftData.dSendDate);
 			}
 			else return 1;
 		}
