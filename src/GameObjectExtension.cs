@@ -60,9 +60,9 @@ public static class GameObjectExtension
 			return;
 		}
 		
-		SetSortingLayer obj2 = obj.AddComponent<SetSortingLayer>();
-		obj2.SortingLayer = sortingLayer;
-		obj2.OrderInLayer = orderInLayer;
+		SetSortingLayer newSortObj = obj.AddComponent<SetSortingLayer>();
+		newSortObj.SortingLayer = sortingLayer;
+		newSortObj.OrderInLayer = orderInLayer;
 	}
 
 	public static void SetSortingOrder( this GameObject gameObject , int nSortingOrder )
