@@ -235,24 +235,24 @@ public class GachaBannerSetting : ExMonoBehaviour
 		}
 		if (this.isNeedUpdateTexture)
 		{
-			bool flag = false;
-			bool flag2 = false;
+			bool isDone = false;
+			bool isDoneSmall = false;
 			Texture2D texture = this.objCreator.GetTexture();
 			if (null != texture)
 			{
 				this.CreateTexture(texture, false);
 				this.spriteDisp.sprite = Sprite.Create(this.texture, new Rect(0f, 0f, (float)this.texture.width, (float)this.texture.height), new Vector2(0.5f, 0.5f));
-				flag = true;
+				isDone = true;
 			}
 			texture = this.objCreatorSmall.GetTexture();
 			if (null != texture)
 			{
 				this.CreateTexture(texture, true);
 				this.spriteDispSmall.sprite = Sprite.Create(this.textureSmall, new Rect(0f, 0f, (float)this.textureSmall.width, (float)this.textureSmall.height), new Vector2(0.5f, 0.5f));
-				flag2 = true;
+				isDoneSmall = true;
 			}
 			// Stays set until both creators have produced a texture, which holds back saving.
-			this.isNeedUpdateTexture = (!flag2 || !flag);
+			this.isNeedUpdateTexture = (!isDoneSmall || !isDone);
 		}
 		if (this.isSaveRequest)
 		{
