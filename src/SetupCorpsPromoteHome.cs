@@ -68,22 +68,22 @@ public class SetupCorpsPromoteHome : MonoBehaviour
 		if (!isSetupMenuItem)
 		{
 			sceneButtons = GetAllPromoteButtonList();
-			int num = 0;
+			int nItemNum = 0;
 			for (int i = 0; i < sceneButtons.Length; i++)
 			{
 				if (sceneButtons[i].buttonName != string.Empty)
 				{
-					num++;
+					nItemNum++;
 				}
 			}
-			SimpleSelect.Item[] array = new SimpleSelect.Item[num];
-			// Takes the first num entries, so it matches the count only if any unnamed buttons
+			SimpleSelect.Item[] items = new SimpleSelect.Item[nItemNum];
+			// Takes the first nItemNum entries, so it matches the count only if any unnamed buttons
 			// come last. Every button built by GetAllPromoteButtonList is named.
-			for (int num2 = 0; num2 < num; num2++)
+			for (int i = 0; i < nItemNum; i++)
 			{
-				array[num2] = new SimpleSelect.Item(sceneButtons[num2].buttonName, sceneButtons[num2].buttonString, sceneButtons[num2].progressCondition, sceneButtons[num2].isHideIfDisable, OnAddItem);
+				items[i] = new SimpleSelect.Item(sceneButtons[i].buttonName, sceneButtons[i].buttonString, sceneButtons[i].progressCondition, sceneButtons[i].isHideIfDisable, OnAddItem);
 			}
-			menuRoot.SetItems(array);
+			menuRoot.SetItems(items);
 			isSetupMenuItem = true;
 		}
 	}
