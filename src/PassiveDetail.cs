@@ -181,24 +181,24 @@ public class PassiveDetail : KTUIWindowBase {
     protected ConstPassiveSkill[] GetPassiveList() {
         // Normal mode shows slots 0 to 2 of passive, enlighten mode shows slots 3 and up, packed
         // from index 0. A passive array of 6 gives normal {0,1,2} and enlighten {3,4}.
-        int num = (!this.bIsEnlightenPassive) ? 3 : 2;
-        ConstPassiveSkill[] array = new ConstPassiveSkill[num];
+        int nSlotNum = (!this.bIsEnlightenPassive) ? GameDefine.PLAYER_PASSIVE_NUM : GameDefine.PLAYER_ENLIGHTEN_PASSIVE_NUM;
+        ConstPassiveSkill[] result = new ConstPassiveSkill[nSlotNum];
         // The array is sized before this check, but a null passive list makes OnStart fail on
         // passiveList.Length.
         if (this.playerData.playerData.passive == null) {
             return null;
         }
-        int num2 = 0;
+        int nIndex = 0;
         for (int i = 0; i < this.playerData.playerData.passive.Length; i++) {
             // The two conditions together copy i < 3 in normal mode and i >= 3 in enlighten mode.
             // In enlighten mode a passive array longer than 5 would overrun the 2-element result.
             if (i >= 3 || !this.bIsEnlightenPassive) {
                 if (3 > i || this.bIsEnlightenPassive) {
-                    array[num2++] = this.playerData.playerData.passive[i];
+                    result[nIndex++] = this.playerData.playerData.passive[i];
                 }
             }
         }
-        return array;
+        return result;
     }
 
     public GameObject messageReciever;
