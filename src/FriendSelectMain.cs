@@ -188,31 +188,31 @@ public class FriendSelectMain : SelectDlgBase<FriendSelectItem, FriendData>
 	/// </summary>
 	protected void ChangeTab(string name)
 	{
-		string[] array = new string[]
+		string[] tabNames = new string[]
 		{
 			"Tab_Friend",
 			"Tab_Other",
 			"Tab_NPC"
 		};
-		ClientSettingData.E_SORT_KIND[] array2 = new ClientSettingData.E_SORT_KIND[]
+		ClientSettingData.E_SORT_KIND[] sortKinds = new ClientSettingData.E_SORT_KIND[]
 		{
 			ClientSettingData.E_SORT_KIND.eSelectFriendReinforcement,
 			ClientSettingData.E_SORT_KIND.eSelectOthersReinforcement,
 			ClientSettingData.E_SORT_KIND.eSelectNPCReinforcement
 		};
-		int num = Array.IndexOf<string>(array, name);
+		int nTab = Array.IndexOf<string>(tabNames, name);
 		// An unknown name leaves the settings as they are but still shows every tab as not
 		// selected.
-		if (num >= 0)
+		if (nTab >= 0)
 		{
-			GameObjectExtension.FindFromNameInChildWithCache(base.gameObject, "Sort", ref this.objSort, 2147483647);
+			GameObjectExtension.FindFromNameInChildWithCache(base.gameObject, "Sort", ref this.objSort, int.MaxValue);
 			this.objSort.SetActive(true);
-			this.SetSettings(array2[num]);
+			this.SetSettings(sortKinds[nTab]);
 		}
-		for (int i = 0; i < array.Length; i++)
+		for (int i = 0; i < tabNames.Length; i++)
 		{
-			GameObjectExtension.FindFromNameInChildWithCache(base.gameObject, array[i], ref this.aObjTabs[i], 2147483647);
-			if (array[i] == name)
+			GameObjectExtension.FindFromNameInChildWithCache(base.gameObject, tabNames[i], ref this.aObjTabs[i], int.MaxValue);
+			if (tabNames[i] == name)
 			{
 				this.aObjTabs[i].GetComponent<KTUIButton>().on = true;
 				// The active tab is disabled so pressing it again does not reload the list.
