@@ -298,11 +298,11 @@ public class CoopGroupSelectMain : SelectDlgBase<CoopGroupSelectItem, CoopEventG
 				}
 				// Title text: no battle gives the participation prize. A battle gives success when
 				// sc is set and completion otherwise.
-				string text = ((!data.recieveData.btl) ? "参加賞".Localize() : ((!data.recieveData.sc) ? "任務完了".Localize() : "任務成功".Localize()));
-				string text2 = ((data.recieveData.pba <= 0) ? string.Empty : string.Format("超級討伐報酬\n永楽銭{0}\n".Localize(), data.recieveData.pba.ToString()));
+				string strTitle = ((!data.recieveData.btl) ? "参加賞".Localize() : ((!data.recieveData.sc) ? "任務完了".Localize() : "任務成功".Localize()));
+				string strBonus = ((data.recieveData.pba <= 0) ? string.Empty : string.Format("超級討伐報酬\n永楽銭{0}\n".Localize(), data.recieveData.pba.ToString()));
 				// The battle reward shown is pb plus crp, e.g. pb 100 and crp 20 display as 120.
 				// The pba bonus line is added only when pba is above 0.
-				string message = ((!data.recieveData.btl) ? string.Format("{0}\n永楽銭{1}\nを獲得しました！\n".Localize(), text, data.recieveData.pb) : string.Format("{0}\n\n{1}報酬\n永楽銭{2}\n{3}を獲得しました！".Localize(), text, text, data.recieveData.pb + data.recieveData.crp, text2));
+				string message = ((!data.recieveData.btl) ? string.Format("{0}\n永楽銭{1}\nを獲得しました！\n".Localize(), strTitle, data.recieveData.pb) : string.Format("{0}\n\n{1}報酬\n永楽銭{2}\n{3}を獲得しました！".Localize(), strTitle, strTitle, data.recieveData.pb + data.recieveData.crp, strBonus));
 				yield return StartCoroutine(yesNo.MessageWithEffect(message, null, false, objEffectCongrats));
 				// After claiming, the create button returns only if the event still allows forming
 				// a party.
