@@ -17,9 +17,9 @@ public class AnimationShake : AnimationCombineChild
     protected override void OnUpdate()
 	{
 		base.OnUpdate();
-		float num = GameMath.randF() * (this.m_fDir2 - this.m_fDir1) + this.m_fDir1;
-		float num2 = (GameMath.randF() * 2f - 1f) * this.m_fPower;
-		this.position = new Vector3(Mathf.Sin(num) * num2, Mathf.Cos(num) * num2, 0f);
+		float fDir = GameMath.randF() * (this.m_fDir2 - this.m_fDir1) + this.m_fDir1;
+		float fDist = (GameMath.randF() * 2f - 1f) * this.m_fPower;
+		this.position = new Vector3(Mathf.Sin(fDir) * fDist, Mathf.Cos(fDir) * fDist, 0f);
 		if (this.m_fDumper < 1f)
 		{
 			// m_fDumper is the fraction of power kept per second; below 0.001 the shake stops
