@@ -521,13 +521,13 @@ public class BattleReport_Main : ExMonoBehaviour
 		int result = GameData.Instance.battleResultData.nGroupIndex;
 		if (!GameWorkData.Instance.stage.assaultEvent)
 		{
-			bool flag = false;
+			bool isRaid = false;
 			ConstDungeonDetail dungeonDetail = GameWorkData.Instance.stage.dungeonDetail;
 			if (dungeonDetail.subDungeon != null)
 			{
-				flag = dungeonDetail.subDungeon.isRaidDungeon;
+				isRaid = dungeonDetail.subDungeon.isRaidDungeon;
 			}
-			if (flag)
+			if (isRaid)
 			{
 				result = GameData.Instance.selfData.nSelectedEventFormation;
 			}
@@ -556,9 +556,9 @@ public class BattleReport_Main : ExMonoBehaviour
 			return;
 		}
 		int groupIndex = GetGroupIndex();
-		int num = 0;
-		int num2 = 0;
-		int num3 = 0;
+		int nPlayerID = 0;
+		int nSlot = 0;
+		int nDispIndex = 0;
 		switch (eState)
 		{
 		case State.StartAnime:
@@ -583,13 +583,13 @@ public class BattleReport_Main : ExMonoBehaviour
 				eState = State.EvaluationAnime;
 				break;
 			}
-			float num4 = m_fTime / 1.5f;
-			if (num4 > 1f)
+			float fRate = m_fTime / 1.5f;
+			if (fRate > 1f)
 			{
-				num4 = 1f;
+				fRate = 1f;
 			}
-			float num5 = (float)nAddEvaluation * num4;
-			nDispEvaluation = (int)num5;
+			float fEvaluation = (float)nAddEvaluation * fRate;
+			nDispEvaluation = (int)fEvaluation;
 			break;
 		}
 		case State.EvaluationAnime:
@@ -657,17 +657,17 @@ public class BattleReport_Main : ExMonoBehaviour
 				}
 				break;
 			}
-			float num6 = m_fTime / 1.5f;
-			if (num6 > 1f)
+			float fRate = m_fTime / 1.5f;
+			if (fRate > 1f)
 			{
-				num6 = 1f;
+				fRate = 1f;
 			}
-			float num7 = (float)nUserExp * num6;
+			float fAddExp = (float)nUserExp * fRate;
 			// nNowExp and fNowExp both start from the pre-battle exp. fNowExp keeps the fraction
 			// so the bar moves smoothly. The level-up rollout below subtracts thresholds from
 			// both.
-			dispUser.nNowExp = GameWorkData.Instance.battleReportWork.nSelfExp + (int)num7;
-			dispUser.fNowExp = (float)GameWorkData.Instance.battleReportWork.nSelfExp + num7;
+			dispUser.nNowExp = GameWorkData.Instance.battleReportWork.nSelfExp + (int)fAddExp;
+			dispUser.fNowExp = (float)GameWorkData.Instance.battleReportWork.nSelfExp + fAddExp;
 			dispUser.nRestExp = GameWorkData.Instance.battleReportWork.nSelfNextExp - dispUser.nNowExp;
 			break;
 		}
@@ -704,45 +704,45 @@ public class BattleReport_Main : ExMonoBehaviour
 				eState = State.DropAnime;
 				break;
 			}
-			float num8 = m_fTime / 1.5f;
-			if (num8 > 1f)
+			float fRate = m_fTime / 1.5f;
+			if (fRate > 1f)
 			{
-				num8 = 1f;
+				fRate = 1f;
 			}
-			// num3 is the filled-slot index into dispPlayer. It advances only for slots that pass
+			// nDispIndex is the filled-slot index into dispPlayer. It advances only for slots that pass
 			// the same checks used in OnStart.
-			num3 = 0;
-			num2 = 0;
-			for (; num2 < 5; num2++)
+			nDispIndex = 0;
+			nSlot = 0;
+			for (; nSlot < 5; nSlot++)
 			{
-				if (GameData.Instance.formationData[groupIndex].formation[num2] == null || !GameData.Instance.formationData[groupIndex].formation[num2].isValid())
+				if (GameData.Instance.formationData[groupIndex].formation[nSlot] == null || !GameData.Instance.formationData[groupIndex].formation[nSlot].isValid())
 				{
 					continue;
 				}
-				num = GameData.Instance.formationData[groupIndex].formation[num2].player.id;
-				if (num > 0)
+				nPlayerID = GameData.Instance.formationData[groupIndex].formation[nSlot].player.id;
+				if (nPlayerID > 0)
 				{
-					float num9 = (float)dispPlayer[num3].nAddExp * num8;
-					dispPlayer[num3].nNowExp = GameWorkData.Instance.battleReportWork.anPlayerExp[num2] + (int)num9;
+					float fAddExp = (float)dispPlayer[nDispIndex].nAddExp * fRate;
+					dispPlayer[nDispIndex].nNowExp = GameWorkData.Instance.battleReportWork.anPlayerExp[nSlot] + (int)fAddExp;
 					// nRestExp is measured against the pre-battle level's threshold on purpose.
 					// The rollover below subtracts each level's requirement in turn from that same
 					// starting level.
-					dispPlayer[num3].nRestExp = (int)ConstData.Instance.playerLevel[GameWorkData.Instance.battleReportWork.anPlayerLevel[num2]].unExp - dispPlayer[num3].nNowExp;
-					num3++;
+					dispPlayer[nDispIndex].nRestExp = (int)ConstData.Instance.playerLevel[GameWorkData.Instance.battleReportWork.anPlayerLevel[nSlot]].unExp - dispPlayer[nDispIndex].nNowExp;
+					nDispIndex++;
 				}
 			}
-			num2 = 0;
-			for (; num2 < 3; num2++)
+			nSlot = 0;
+			for (; nSlot < GameDefine.MAX_BATTLE_SUB_MEMBER; nSlot++)
 			{
-				if (GameData.Instance.formationData[groupIndex].getSubMember(num2) != null)
+				if (GameData.Instance.formationData[groupIndex].getSubMember(nSlot) != null)
 				{
-					num = GameData.Instance.formationData[groupIndex].getSubMember(num2).id;
-					if (num > 0)
+					nPlayerID = GameData.Instance.formationData[groupIndex].getSubMember(nSlot).id;
+					if (nPlayerID > 0)
 					{
-						float num19 = (float)dispPlayer[num3].nAddExp * num8;
-						dispPlayer[num3].nNowExp = GameWorkData.Instance.battleReportWork.anSubPlayerExp[num2] + (int)num19;
-						dispPlayer[num3].nRestExp = (int)ConstData.Instance.playerLevel[GameWorkData.Instance.battleReportWork.anSubPlayerLevel[num2]].unExp - dispPlayer[num3].nNowExp;
-						num3++;
+						float fAddExp = (float)dispPlayer[nDispIndex].nAddExp * fRate;
+						dispPlayer[nDispIndex].nNowExp = GameWorkData.Instance.battleReportWork.anSubPlayerExp[nSlot] + (int)fAddExp;
+						dispPlayer[nDispIndex].nRestExp = (int)ConstData.Instance.playerLevel[GameWorkData.Instance.battleReportWork.anSubPlayerLevel[nSlot]].unExp - dispPlayer[nDispIndex].nNowExp;
+						nDispIndex++;
 					}
 				}
 			}
@@ -784,17 +784,17 @@ public class BattleReport_Main : ExMonoBehaviour
 				eState = State.Num;
 				break;
 			}
-			float num10 = m_fTime / 1.5f;
-			if (num10 > 1f)
+			float fRate = m_fTime / 1.5f;
+			if (fRate > 1f)
 			{
-				num10 = 1f;
+				fRate = 1f;
 			}
-			float num11 = (float)nBonusCredit * num10;
-			nDispCredit = nAddCredit + (int)num11;
+			float fBonusCredit = (float)nBonusCredit * fRate;
+			nDispCredit = nAddCredit + (int)fBonusCredit;
 			// The display is capped at 99,999,999, the same limit checked before selling.
-			if (nDispCredit > 99999999)
+			if (nDispCredit > GameDefine.MAX_CREDIT)
 			{
-				nDispCredit = 99999999;
+				nDispCredit = GameDefine.MAX_CREDIT;
 			}
 			break;
 		}
@@ -805,11 +805,11 @@ public class BattleReport_Main : ExMonoBehaviour
 			base.gameObject.FindFromNameInChildWithCache("Button_Shortcut", ref objShortcutButton);
 			objShortcutButton.SetActive(false);
 			base.gameObject.FindFromNameInChildWithCache("Button_Detail", ref objDetailButton);
-			KTUIButton component5 = objDetailButton.GetComponent<KTUIButton>();
-			component5.enable = true;
+			KTUIButton detailButton = objDetailButton.GetComponent<KTUIButton>();
+			detailButton.enable = true;
 			base.gameObject.FindFromNameInChildWithCache("Cancel", ref objStartButton);
-			KTUIButton component6 = objStartButton.GetComponent<KTUIButton>();
-			component6.enable = true;
+			KTUIButton startButton = objStartButton.GetComponent<KTUIButton>();
+			startButton.enable = true;
 			break;
 		}
 		}
@@ -821,23 +821,23 @@ public class BattleReport_Main : ExMonoBehaviour
 		// runs again every frame.
 		if (dispUser.nRestExp <= 0)
 		{
-			int num12 = GameWorkData.Instance.battleReportWork.nSelfLevel;
-			int num13 = num12 + 1;
+			int nLevel = GameWorkData.Instance.battleReportWork.nSelfLevel;
+			int nNextLevel = nLevel + 1;
 			while (dispUser.nRestExp <= 0)
 			{
 				// The first pass subtracts nSelfNextExp, the threshold for the starting level. The
-				// next threshold comes from selfLevelData[num13]. Later passes subtract
-				// selfLevelData[num12].uExp, the threshold of the level being left.
-				int num20 = (num12 == GameWorkData.Instance.battleReportWork.nSelfLevel) ? GameWorkData.Instance.battleReportWork.nSelfNextExp : (int)ConstData.Instance.selfLevelData[num12].uExp;
-				dispUser.nNowExp -= num20;
-				dispUser.fNowExp -= num20;
-				dispUser.nRestExp = (int)ConstData.Instance.selfLevelData[num13].uExp - dispUser.nNowExp;
-				num12++;
-				num13++;
-				if (num12 > dispUser.nNowLevel)
+				// next threshold comes from selfLevelData[nNextLevel]. Later passes subtract
+				// selfLevelData[nLevel].uExp, the threshold of the level being left.
+				int nLevelExp = (nLevel == GameWorkData.Instance.battleReportWork.nSelfLevel) ? GameWorkData.Instance.battleReportWork.nSelfNextExp : (int)ConstData.Instance.selfLevelData[nLevel].uExp;
+				dispUser.nNowExp -= nLevelExp;
+				dispUser.fNowExp -= nLevelExp;
+				dispUser.nRestExp = (int)ConstData.Instance.selfLevelData[nNextLevel].uExp - dispUser.nNowExp;
+				nLevel++;
+				nNextLevel++;
+				if (nLevel > dispUser.nNowLevel)
 				{
-					dispUser.nNowLevel = num12;
-					dispUser.nNextLevel = num13;
+					dispUser.nNowLevel = nLevel;
+					dispUser.nNextLevel = nNextLevel;
 					dispUser.nNextExp = (int)ConstData.Instance.selfLevelData[dispUser.nNowLevel].uExp;
 					objectUserLevelupEffect = Object.Instantiate(PrefabUserLevelupEffect);
 					objectUserLevelupEffect.transform.parent = base.transform;
@@ -863,134 +863,134 @@ public class BattleReport_Main : ExMonoBehaviour
 		{
 			objUserExpParam2.ChangeText("－－－");
 		}
-		float num14 = dispUser.fNowExp / (float)dispUser.nNextExp;
+		float fBarRate = dispUser.fNowExp / (float)dispUser.nNextExp;
 		base.gameObject.FindFromNameInChildWithCache("UserExpBar", ref objUserExpBar);
-		objUserExpBar.GetComponent<KTUIBar>().rate = num14;
+		objUserExpBar.GetComponent<KTUIBar>().rate = fBarRate;
 		// Local positions of the level-up effect for each filled slot: main row at y 1.4, sub row
 		// at y 0.2, matching PlayerFrame_SN1..8.
-		Vector3[] array = new Vector3[8];
-		array[0] = new Vector3(-2.2f, 1.4f, 1f);
-		array[1] = new Vector3(-0.75f, 1.4f, 1f);
-		array[2] = new Vector3(0.7f, 1.4f, 1f);
-		array[3] = new Vector3(2.15f, 1.4f, 1f);
-		array[4] = new Vector3(-2.2f, 0.2f, 1f);
-		array[5] = new Vector3(-0.75f, 0.2f, 1f);
-		array[6] = new Vector3(0.7f, 0.2f, 1f);
-		array[7] = new Vector3(2.15f, 0.2f, 1f);
-		num3 = 0;
-		num2 = 0;
-		for (; num2 < 5; num2++)
+		Vector3[] aEffectPos = new Vector3[8];
+		aEffectPos[0] = new Vector3(-2.2f, 1.4f, 1f);
+		aEffectPos[1] = new Vector3(-0.75f, 1.4f, 1f);
+		aEffectPos[2] = new Vector3(0.7f, 1.4f, 1f);
+		aEffectPos[3] = new Vector3(2.15f, 1.4f, 1f);
+		aEffectPos[4] = new Vector3(-2.2f, 0.2f, 1f);
+		aEffectPos[5] = new Vector3(-0.75f, 0.2f, 1f);
+		aEffectPos[6] = new Vector3(0.7f, 0.2f, 1f);
+		aEffectPos[7] = new Vector3(2.15f, 0.2f, 1f);
+		nDispIndex = 0;
+		nSlot = 0;
+		for (; nSlot < 5; nSlot++)
 		{
-			if (GameData.Instance.formationData[groupIndex].formation[num2] == null || !GameData.Instance.formationData[groupIndex].formation[num2].isValid())
+			if (GameData.Instance.formationData[groupIndex].formation[nSlot] == null || !GameData.Instance.formationData[groupIndex].formation[nSlot].isValid())
 			{
 				continue;
 			}
-			num = GameData.Instance.formationData[groupIndex].formation[num2].player.id;
-			if (num <= 0)
+			nPlayerID = GameData.Instance.formationData[groupIndex].formation[nSlot].player.id;
+			if (nPlayerID <= 0)
 			{
 				continue;
 			}
-			base.gameObject.FindFromNameInChildWithCache("PlayerExpBar" + (num3 + 1), ref aObjPlayerExpBar[num3]);
-			if (dispPlayer[num3].nRestExp <= 0)
+			base.gameObject.FindFromNameInChildWithCache("PlayerExpBar" + (nDispIndex + 1), ref aObjPlayerExpBar[nDispIndex]);
+			if (dispPlayer[nDispIndex].nRestExp <= 0)
 			{
-				int num15 = GameWorkData.Instance.battleReportWork.anPlayerLevel[num2];
-				int num16 = num15 + 1;
+				int nLevel = GameWorkData.Instance.battleReportWork.anPlayerLevel[nSlot];
+				int nNextLevel = nLevel + 1;
 				// Same rollover as the account. For example a unit at level 5 with threshold 100
 				// and 30 exp gains 90: 120 exp, then 120-100 leaves 20 at level 6, and the new
 				// rest uses level 6's threshold.
-				while (dispPlayer[num3].nRestExp <= 0)
+				while (dispPlayer[nDispIndex].nRestExp <= 0)
 				{
-					dispPlayer[num3].nNowExp -= (int)ConstData.Instance.playerLevel[num15].unExp;
-					dispPlayer[num3].nRestExp = (int)ConstData.Instance.playerLevel[num16].unExp - dispPlayer[num3].nNowExp;
-					num15++;
-					num16++;
-					if (num15 > dispPlayer[num3].nNowLevel)
+					dispPlayer[nDispIndex].nNowExp -= (int)ConstData.Instance.playerLevel[nLevel].unExp;
+					dispPlayer[nDispIndex].nRestExp = (int)ConstData.Instance.playerLevel[nNextLevel].unExp - dispPlayer[nDispIndex].nNowExp;
+					nLevel++;
+					nNextLevel++;
+					if (nLevel > dispPlayer[nDispIndex].nNowLevel)
 					{
-						dispPlayer[num3].nNowLevel = num15;
-						dispPlayer[num3].nNextLevel = num16;
-						dispPlayer[num3].nNextExp = (int)ConstData.Instance.playerLevel[dispPlayer[num3].nNowLevel].unExp;
-						base.gameObject.FindFromNameInChildWithCache("PlayerFrame_SN" + (num3 + 1), ref aObjPlayerSN[num3]);
-						PlayerFrameSN component = aObjPlayerSN[num3].GetComponent<PlayerFrameSN>();
-						PlayerData playerFromUniqueID = GameData.Instance.playerData.GetPlayerFromUniqueID(GameData.Instance.formationData[groupIndex].formation[num2].player.uniqueID);
+						dispPlayer[nDispIndex].nNowLevel = nLevel;
+						dispPlayer[nDispIndex].nNextLevel = nNextLevel;
+						dispPlayer[nDispIndex].nNextExp = (int)ConstData.Instance.playerLevel[dispPlayer[nDispIndex].nNowLevel].unExp;
+						base.gameObject.FindFromNameInChildWithCache("PlayerFrame_SN" + (nDispIndex + 1), ref aObjPlayerSN[nDispIndex]);
+						PlayerFrameSN playerFrame = aObjPlayerSN[nDispIndex].GetComponent<PlayerFrameSN>();
+						PlayerData playerFromUniqueID = GameData.Instance.playerData.GetPlayerFromUniqueID(GameData.Instance.formationData[groupIndex].formation[nSlot].player.uniqueID);
 						// Writes the shown level onto the shared PlayerData so the frame draws the
 						// new level mid-animation.
-						playerFromUniqueID.nLevel = dispPlayer[num3].nNowLevel;
-						component.playerData = playerFromUniqueID;
+						playerFromUniqueID.nLevel = dispPlayer[nDispIndex].nNowLevel;
+						playerFrame.playerData = playerFromUniqueID;
 						// In a force event, units that did not enter show the withdraw overlay
 						// until the event is cleared. The frame is redrawn here, so the overlay
 						// must be set again before UpdateItem.
 						if (isForceEvent && playerFromUniqueID.eForceState != PlayerData.ForceEventState.Entered && !GameData.Instance.forceEventData.bClearFlag)
 						{
-							component.DisableIgnoreButton("撤退".Localize());
+							playerFrame.DisableIgnoreButton("撤退".Localize());
 						}
-						component.UpdateItem();
+						playerFrame.UpdateItem();
 						objectPlayerLevelupEffect = Object.Instantiate(PrefabPlayerLevelupEffect);
 						objectPlayerLevelupEffect.transform.parent = base.transform;
-						objectPlayerLevelupEffect.transform.localPosition = array[num3];
+						objectPlayerLevelupEffect.transform.localPosition = aEffectPos[nDispIndex];
 						objectPlayerLevelupEffect.transform.localScale = new Vector3(0.002f, 0.002f, 1f);
-						EffectSpriteStudio effectSpriteStudio2 = objectPlayerLevelupEffect.AddComponent<EffectSpriteStudio>();
-						effectSpriteStudio2.isWaitShuriken = false;
-						effectSpriteStudio2.nSortingLayerOffset = 100;
+						EffectSpriteStudio effectSpriteStudio = objectPlayerLevelupEffect.AddComponent<EffectSpriteStudio>();
+						effectSpriteStudio.isWaitShuriken = false;
+						effectSpriteStudio.nSortingLayerOffset = 100;
 						SoundManager.Instance.PlaySE(SE_ID.LevelUp);
 					}
 				}
 			}
-			num14 = (float)dispPlayer[num3].nNowExp / (float)dispPlayer[num3].nNextExp;
-			aObjPlayerExpBar[num3].GetComponent<KTUIBar>().rate = num14;
-			num3++;
+			fBarRate = (float)dispPlayer[nDispIndex].nNowExp / (float)dispPlayer[nDispIndex].nNextExp;
+			aObjPlayerExpBar[nDispIndex].GetComponent<KTUIBar>().rate = fBarRate;
+			nDispIndex++;
 		}
-		num2 = 0;
-		for (; num2 < 3; num2++)
+		nSlot = 0;
+		for (; nSlot < GameDefine.MAX_BATTLE_SUB_MEMBER; nSlot++)
 		{
-			if (GameData.Instance.formationData[groupIndex].getSubMember(num2) == null)
+			if (GameData.Instance.formationData[groupIndex].getSubMember(nSlot) == null)
 			{
 				continue;
 			}
-			num = GameData.Instance.formationData[groupIndex].getSubMember(num2).id;
-			if (num <= 0)
+			nPlayerID = GameData.Instance.formationData[groupIndex].getSubMember(nSlot).id;
+			if (nPlayerID <= 0)
 			{
 				continue;
 			}
-			base.gameObject.FindFromNameInChildWithCache("PlayerExpBar" + (num3 + 1), ref aObjPlayerExpBar[num3]);
-			if (dispPlayer[num3].nRestExp <= 0)
+			base.gameObject.FindFromNameInChildWithCache("PlayerExpBar" + (nDispIndex + 1), ref aObjPlayerExpBar[nDispIndex]);
+			if (dispPlayer[nDispIndex].nRestExp <= 0)
 			{
-				int num17 = GameWorkData.Instance.battleReportWork.anSubPlayerLevel[num2];
-				int num18 = num17 + 1;
-				while (dispPlayer[num3].nRestExp <= 0)
+				int nLevel = GameWorkData.Instance.battleReportWork.anSubPlayerLevel[nSlot];
+				int nNextLevel = nLevel + 1;
+				while (dispPlayer[nDispIndex].nRestExp <= 0)
 				{
-					dispPlayer[num3].nNowExp -= (int)ConstData.Instance.playerLevel[num17].unExp;
-					dispPlayer[num3].nRestExp = (int)ConstData.Instance.playerLevel[num18].unExp - dispPlayer[num3].nNowExp;
-					num17++;
-					num18++;
-					if (num17 > dispPlayer[num3].nNowLevel)
+					dispPlayer[nDispIndex].nNowExp -= (int)ConstData.Instance.playerLevel[nLevel].unExp;
+					dispPlayer[nDispIndex].nRestExp = (int)ConstData.Instance.playerLevel[nNextLevel].unExp - dispPlayer[nDispIndex].nNowExp;
+					nLevel++;
+					nNextLevel++;
+					if (nLevel > dispPlayer[nDispIndex].nNowLevel)
 					{
-						dispPlayer[num3].nNowLevel = num17;
-						dispPlayer[num3].nNextLevel = num18;
-						dispPlayer[num3].nNextExp = (int)ConstData.Instance.playerLevel[dispPlayer[num3].nNowLevel].unExp;
-						base.gameObject.FindFromNameInChildWithCache("PlayerFrame_SN" + (num3 + 1), ref aObjPlayerSN[num3]);
-						PlayerFrameSN component2 = aObjPlayerSN[num3].GetComponent<PlayerFrameSN>();
-						PlayerData playerFromUniqueID2 = GameData.Instance.playerData.GetPlayerFromUniqueID(GameData.Instance.formationData[groupIndex].getSubMember(num2).uniqueID);
-						playerFromUniqueID2.nLevel = dispPlayer[num3].nNowLevel;
-						component2.playerData = playerFromUniqueID2;
-						if (isForceEvent && playerFromUniqueID2.eForceState != PlayerData.ForceEventState.Entered && !GameData.Instance.forceEventData.bClearFlag)
+						dispPlayer[nDispIndex].nNowLevel = nLevel;
+						dispPlayer[nDispIndex].nNextLevel = nNextLevel;
+						dispPlayer[nDispIndex].nNextExp = (int)ConstData.Instance.playerLevel[dispPlayer[nDispIndex].nNowLevel].unExp;
+						base.gameObject.FindFromNameInChildWithCache("PlayerFrame_SN" + (nDispIndex + 1), ref aObjPlayerSN[nDispIndex]);
+						PlayerFrameSN playerFrame = aObjPlayerSN[nDispIndex].GetComponent<PlayerFrameSN>();
+						PlayerData playerFromUniqueID = GameData.Instance.playerData.GetPlayerFromUniqueID(GameData.Instance.formationData[groupIndex].getSubMember(nSlot).uniqueID);
+						playerFromUniqueID.nLevel = dispPlayer[nDispIndex].nNowLevel;
+						playerFrame.playerData = playerFromUniqueID;
+						if (isForceEvent && playerFromUniqueID.eForceState != PlayerData.ForceEventState.Entered && !GameData.Instance.forceEventData.bClearFlag)
 						{
-							component2.DisableIgnoreButton("撤退".Localize());
+							playerFrame.DisableIgnoreButton("撤退".Localize());
 						}
-						component2.UpdateItem();
+						playerFrame.UpdateItem();
 						objectPlayerLevelupEffect = Object.Instantiate(PrefabPlayerLevelupEffect);
 						objectPlayerLevelupEffect.transform.parent = base.transform;
-						objectPlayerLevelupEffect.transform.localPosition = array[num3];
+						objectPlayerLevelupEffect.transform.localPosition = aEffectPos[nDispIndex];
 						objectPlayerLevelupEffect.transform.localScale = new Vector3(0.002f, 0.002f, 1f);
-						EffectSpriteStudio effectSpriteStudio3 = objectPlayerLevelupEffect.AddComponent<EffectSpriteStudio>();
-						effectSpriteStudio3.isWaitShuriken = false;
-						effectSpriteStudio3.nSortingLayerOffset = 100;
+						EffectSpriteStudio effectSpriteStudio = objectPlayerLevelupEffect.AddComponent<EffectSpriteStudio>();
+						effectSpriteStudio.isWaitShuriken = false;
+						effectSpriteStudio.nSortingLayerOffset = 100;
 						SoundManager.Instance.PlaySE(SE_ID.LevelUp);
 					}
 				}
 			}
-			num14 = (float)dispPlayer[num3].nNowExp / (float)dispPlayer[num3].nNextExp;
-			aObjPlayerExpBar[num3].GetComponent<KTUIBar>().rate = num14;
-			num3++;
+			fBarRate = (float)dispPlayer[nDispIndex].nNowExp / (float)dispPlayer[nDispIndex].nNextExp;
+			aObjPlayerExpBar[nDispIndex].GetComponent<KTUIBar>().rate = fBarRate;
+			nDispIndex++;
 		}
 		base.gameObject.FindFromNameInChildWithCache("RewardCredit_Param", ref objRewardCreditParam);
 		objRewardCreditParam.ChangeText("+" + nDispCredit.ToString("N0"));
@@ -1685,9 +1685,9 @@ public class BattleReport_Main : ExMonoBehaviour
 	private void SetCreditEnd()
 	{
 		nDispCredit = nAddCredit + nBonusCredit;
-		if (nDispCredit > 99999999)
+		if (nDispCredit > GameDefine.MAX_CREDIT)
 		{
-			nDispCredit = 99999999;
+			nDispCredit = GameDefine.MAX_CREDIT;
 		}
 		FinishAnimationCos_Credit();
 	}
