@@ -1025,15 +1025,15 @@ public class BattleReport_Main : ExMonoBehaviour
 		case Mode.Battle:
 		{
 			base.gameObject.FindFromNameInChildWithCache("Evaluation_Marker", ref objEvaluationMarker);
-			SpriteRenderer component2 = objEvaluationMarker.GetComponent<Renderer>() as SpriteRenderer;
-			component2.sprite = SpriteCorrecter.GetBattleWeaponIcon((BattleRank)GameWorkData.Instance.battleEvaluation.nResult);
+			SpriteRenderer spriteRenderer = objEvaluationMarker.GetComponent<Renderer>() as SpriteRenderer;
+			spriteRenderer.sprite = SpriteCorrecter.GetBattleWeaponIcon((BattleRank)GameWorkData.Instance.battleEvaluation.nResult);
 			break;
 		}
 		case Mode.Expedition:
 		{
 			base.gameObject.FindFromNameInChildWithCache("Expedition_Marker", ref objExpeditionEvaluationMarker);
-			SpriteRenderer component = objExpeditionEvaluationMarker.GetComponent<Renderer>() as SpriteRenderer;
-			component.sprite = SpriteCorrecter.GetExpeditionEvalIcon(GameWorkData.Instance.expedition.GetEvaluation());
+			SpriteRenderer spriteRenderer = objExpeditionEvaluationMarker.GetComponent<Renderer>() as SpriteRenderer;
+			spriteRenderer.sprite = SpriteCorrecter.GetExpeditionEvalIcon(GameWorkData.Instance.expedition.GetEvaluation());
 			// Grades below Great use a narrower icon, so the marker moves right by 0.32 to stay
 			// centred.
 			if (GameWorkData.Instance.expedition.GetEvaluation() < Expedition.Evaluation.Great)
@@ -1046,34 +1046,34 @@ public class BattleReport_Main : ExMonoBehaviour
 		nDispEvaluation = 0;
 		// Grade percentage shared by unit exp and credit: result 6 gives 150, 5 gives 120, 4 gives
 		// 110, anything else 100 (no bonus).
-		int num = 100;
+		int nGradeRate = 100;
 		if (eMode == Mode.Battle)
 		{
 			nAddEvaluation = GameWorkData.Instance.battleEvaluation.nScore;
 			base.gameObject.FindFromNameInChildWithCache("Evaluation_Param", ref objEvaluationParam);
 			objEvaluationParam.ChangeText(nDispEvaluation.ToString());
-			float num2 = 1f;
+			float fGradeRate = 1f;
 			if (GameWorkData.Instance.battleEvaluation.nResult == 6)
 			{
-				num2 = 1.5f;
-				num = 150;
+				fGradeRate = 1.5f;
+				nGradeRate = 150;
 			}
 			else if (GameWorkData.Instance.battleEvaluation.nResult == 5)
 			{
-				num2 = 1.2f;
-				num = 120;
+				fGradeRate = 1.2f;
+				nGradeRate = 120;
 			}
 			else if (GameWorkData.Instance.battleEvaluation.nResult == 4)
 			{
-				num2 = 1.1f;
-				num = 110;
+				fGradeRate = 1.1f;
+				nGradeRate = 110;
 			}
-			if (num2 > 1f)
+			if (fGradeRate > 1f)
 			{
 				base.gameObject.FindFromNameInChildWithCache("Evaluation_BonusParam1", ref objEvaluationBonusParam1);
-				objEvaluationBonusParam1.ChangeText("×" + num2);
+				objEvaluationBonusParam1.ChangeText("×" + fGradeRate);
 				base.gameObject.FindFromNameInChildWithCache("Evaluation_BonusParam2", ref objEvaluationBonusParam2);
-				objEvaluationBonusParam2.ChangeText("×" + num2);
+				objEvaluationBonusParam2.ChangeText("×" + fGradeRate);
 			}
 		}
 		else
@@ -1082,70 +1082,70 @@ public class BattleReport_Main : ExMonoBehaviour
 		}
 		eState = State.StartAnime;
 		nUserExp = 0;
-		int num3 = 0;
+		int nPlayerExp = 0;
 		nAnimeCount = 0;
-		int num4 = 0;
-		int num5 = 0;
+		int nCredit = 0;
+		int nRound = 0;
 		// Only cleared rounds of the 8 add self exp, unit exp and credit.
-		for (num5 = 0; num5 < 8; num5++)
+		for (nRound = 0; nRound < 8; nRound++)
 		{
-			if (battleReport.aisClear[num5])
+			if (battleReport.aisClear[nRound])
 			{
-				nUserExp += GameData.Instance.battleResultData.acRound[num5].nSelfExp;
-				num3 += GameData.Instance.battleResultData.acRound[num5].nPlayerExp;
-				num4 += GameData.Instance.battleResultData.acRound[num5].nCredit;
+				nUserExp += GameData.Instance.battleResultData.acRound[nRound].nSelfExp;
+				nPlayerExp += GameData.Instance.battleResultData.acRound[nRound].nPlayerExp;
+				nCredit += GameData.Instance.battleResultData.acRound[nRound].nCredit;
 			}
 		}
 		int groupIndex = GetGroupIndex();
-		// num6 and num7 are summed percentage modifiers for credit and unit exp. They come from
+		// nPassiveCredit and nPassiveExp are summed percentage modifiers for credit and unit exp. They come from
 		// main members, sub members, the friend unit and the war-god passive. They can be
 		// negative, so the results are floored at zero.
-		int num6 = 0;
-		int num7 = 0;
-		num5 = 0;
-		for (; num5 < 5; num5++)
+		int nPassiveCredit = 0;
+		int nPassiveExp = 0;
+		int nSlot = 0;
+		for (; nSlot < 5; nSlot++)
 		{
-			if (GameData.Instance.formationData[groupIndex].formation[num5] != null && GameData.Instance.formationData[groupIndex].formation[num5].isValid())
+			if (GameData.Instance.formationData[groupIndex].formation[nSlot] != null && GameData.Instance.formationData[groupIndex].formation[nSlot].isValid())
 			{
-				num6 += ConstPassiveSkill.GetTotalEffect(GameData.Instance.formationData[groupIndex].formation[num5].player.GetPassiveEffectList(PassiveSkillEffectID.IncreaseBattleCredit));
-				num7 += ConstPassiveSkill.GetTotalEffect(GameData.Instance.formationData[groupIndex].formation[num5].player.GetPassiveEffectList(PassiveSkillEffectID.IncreaseBattleExp));
+				nPassiveCredit += ConstPassiveSkill.GetTotalEffect(GameData.Instance.formationData[groupIndex].formation[nSlot].player.GetPassiveEffectList(PassiveSkillEffectID.IncreaseBattleCredit));
+				nPassiveExp += ConstPassiveSkill.GetTotalEffect(GameData.Instance.formationData[groupIndex].formation[nSlot].player.GetPassiveEffectList(PassiveSkillEffectID.IncreaseBattleExp));
 			}
 		}
-		num5 = 0;
-		for (; num5 < 3; num5++)
+		nSlot = 0;
+		for (; nSlot < GameDefine.MAX_BATTLE_SUB_MEMBER; nSlot++)
 		{
-			if (GameData.Instance.formationData[groupIndex].getSubMember(num5) != null)
+			if (GameData.Instance.formationData[groupIndex].getSubMember(nSlot) != null)
 			{
-				num6 += ConstPassiveSkill.GetTotalEffect(GameData.Instance.formationData[groupIndex].getSubMember(num5).GetPassiveEffectList(PassiveSkillEffectID.IncreaseBattleCredit));
-				num7 += ConstPassiveSkill.GetTotalEffect(GameData.Instance.formationData[groupIndex].getSubMember(num5).GetPassiveEffectList(PassiveSkillEffectID.IncreaseBattleExp));
+				nPassiveCredit += ConstPassiveSkill.GetTotalEffect(GameData.Instance.formationData[groupIndex].getSubMember(nSlot).GetPassiveEffectList(PassiveSkillEffectID.IncreaseBattleCredit));
+				nPassiveExp += ConstPassiveSkill.GetTotalEffect(GameData.Instance.formationData[groupIndex].getSubMember(nSlot).GetPassiveEffectList(PassiveSkillEffectID.IncreaseBattleExp));
 			}
 		}
 		if (GameWorkData.Instance.friendPlayerData != null)
 		{
-			num6 += ConstPassiveSkill.GetTotalEffect(GameWorkData.Instance.friendPlayerData.GetPassiveEffectList(PassiveSkillEffectID.IncreaseBattleCredit));
-			num7 += ConstPassiveSkill.GetTotalEffect(GameWorkData.Instance.friendPlayerData.GetPassiveEffectList(PassiveSkillEffectID.IncreaseBattleExp));
+			nPassiveCredit += ConstPassiveSkill.GetTotalEffect(GameWorkData.Instance.friendPlayerData.GetPassiveEffectList(PassiveSkillEffectID.IncreaseBattleCredit));
+			nPassiveExp += ConstPassiveSkill.GetTotalEffect(GameWorkData.Instance.friendPlayerData.GetPassiveEffectList(PassiveSkillEffectID.IncreaseBattleExp));
 		}
 		if (GameWorkData.Instance.warGodPassive != null)
 		{
-			num6 += ConstPassiveSkill.GetTotalEffect(GameWorkData.Instance.warGodPassive.GetEffectList(PassiveSkillEffectID.IncreaseBattleCredit));
-			num7 += ConstPassiveSkill.GetTotalEffect(GameWorkData.Instance.warGodPassive.GetEffectList(PassiveSkillEffectID.IncreaseBattleExp));
+			nPassiveCredit += ConstPassiveSkill.GetTotalEffect(GameWorkData.Instance.warGodPassive.GetEffectList(PassiveSkillEffectID.IncreaseBattleCredit));
+			nPassiveExp += ConstPassiveSkill.GetTotalEffect(GameWorkData.Instance.warGodPassive.GetEffectList(PassiveSkillEffectID.IncreaseBattleExp));
 		}
-		if (num6 != 0)
+		if (nPassiveCredit != 0)
 		{
 			// For example base credit 1000 with +20 gives 1000 + 200 = 1200. A total of -100 or
 			// below would go negative, hence the floor.
-			num4 += (int)((float)(num4 * num6) / 100f);
-			if (num4 < 0)
+			nCredit += (int)((float)(nCredit * nPassiveCredit) / 100f);
+			if (nCredit < 0)
 			{
-				num4 = 0;
+				nCredit = 0;
 			}
 		}
-		if (num7 != 0)
+		if (nPassiveExp != 0)
 		{
-			num3 += num3 * num7 / 100;
-			if (num3 < 0)
+			nPlayerExp += nPlayerExp * nPassiveExp / 100;
+			if (nPlayerExp < 0)
 			{
-				num3 = 0;
+				nPlayerExp = 0;
 			}
 		}
 		if (eMode == Mode.Battle)
@@ -1155,7 +1155,7 @@ public class BattleReport_Main : ExMonoBehaviour
 			if (!GameWorkData.Instance.battleReportWork.isClear && GameWorkData.Instance.stage.oneShotReward != null && GameWorkData.Instance.stage.oneShotReward.id > 0)
 			{
 				nUserExp += GameWorkData.Instance.stage.oneShotReward.nSelfExp;
-				num3 += GameWorkData.Instance.stage.oneShotReward.nPlayerExp;
+				nPlayerExp += GameWorkData.Instance.stage.oneShotReward.nPlayerExp;
 				nOneShotCredit += GameWorkData.Instance.stage.oneShotReward.nCredit;
 				nOneShotPreciosStones += GameWorkData.Instance.stage.oneShotReward.nStone;
 				nOneShotEmployTicket += GameWorkData.Instance.stage.oneShotReward.nEmployTicket;
@@ -1178,7 +1178,7 @@ public class BattleReport_Main : ExMonoBehaviour
 				if (constRewardOneShotDungeon != null)
 				{
 					nUserExp += constRewardOneShotDungeon.nSelfExp;
-					num3 += constRewardOneShotDungeon.nPlayerExp;
+					nPlayerExp += constRewardOneShotDungeon.nPlayerExp;
 				}
 			}
 			if (GameWorkData.Instance.battleReportWork.nDungeonEventRewardID > 0)
@@ -1186,23 +1186,23 @@ public class BattleReport_Main : ExMonoBehaviour
 				DungeonEventRewardDataOne one = GameWorkData.Instance.dungeonEventReward.GetOne(GameWorkData.Instance.battleReportWork.nDungeonEventRewardID);
 				if (one != null)
 				{
-					ConstRewardOneShotDungeon constRewardOneShotDungeon2 = ConstData.Instance.rewardOneShotDungeon[one.nRewardID];
-					if (constRewardOneShotDungeon2 != null)
+					ConstRewardOneShotDungeon constRewardOneShotDungeon = ConstData.Instance.rewardOneShotDungeon[one.nRewardID];
+					if (constRewardOneShotDungeon != null)
 					{
-						nUserExp += constRewardOneShotDungeon2.nSelfExp;
-						num3 += constRewardOneShotDungeon2.nPlayerExp;
+						nUserExp += constRewardOneShotDungeon.nSelfExp;
+						nPlayerExp += constRewardOneShotDungeon.nPlayerExp;
 						// The sum mixes unlike units. It is only compared with zero to decide
 						// whether the event reward popup shows.
-						nDungeonEventReward += constRewardOneShotDungeon2.nCredit;
-						nDungeonEventReward += constRewardOneShotDungeon2.nStone;
-						nDungeonEventReward += constRewardOneShotDungeon2.nEmployTicket;
-						nDungeonEventReward += constRewardOneShotDungeon2.nSearchTicket;
-						nDungeonEventReward += constRewardOneShotDungeon2.nFriendPoint;
-						nDungeonEventReward += constRewardOneShotDungeon2.nForcePoint;
-						nDungeonEventReward += Array.FindAll(constRewardOneShotDungeon2.nPlayerID, (int x) => x > 0).Length;
-						nDungeonEventReward += Array.FindAll(constRewardOneShotDungeon2.nWeaponID, (int x) => x > 0).Length;
-						nDungeonEventReward += Array.FindAll(constRewardOneShotDungeon2.nConsumablesNum, (int x) => x > 0).Length;
-						nDungeonEventReward += Array.FindAll(constRewardOneShotDungeon2.nSengokuEquipID, (int x) => x > 0).Length;
+						nDungeonEventReward += constRewardOneShotDungeon.nCredit;
+						nDungeonEventReward += constRewardOneShotDungeon.nStone;
+						nDungeonEventReward += constRewardOneShotDungeon.nEmployTicket;
+						nDungeonEventReward += constRewardOneShotDungeon.nSearchTicket;
+						nDungeonEventReward += constRewardOneShotDungeon.nFriendPoint;
+						nDungeonEventReward += constRewardOneShotDungeon.nForcePoint;
+						nDungeonEventReward += Array.FindAll(constRewardOneShotDungeon.nPlayerID, (int x) => x > 0).Length;
+						nDungeonEventReward += Array.FindAll(constRewardOneShotDungeon.nWeaponID, (int x) => x > 0).Length;
+						nDungeonEventReward += Array.FindAll(constRewardOneShotDungeon.nConsumablesNum, (int x) => x > 0).Length;
+						nDungeonEventReward += Array.FindAll(constRewardOneShotDungeon.nSengokuEquipID, (int x) => x > 0).Length;
 					}
 				}
 			}
@@ -1210,11 +1210,11 @@ public class BattleReport_Main : ExMonoBehaviour
 			{
 				ConstAssaultDungeonLevel assaultDungeonDetail = GameWorkData.Instance.stage.assaultDungeonDetail;
 				nUserExp += assaultDungeonDetail.nRankExp;
-				num3 += assaultDungeonDetail.nExp;
+				nPlayerExp += assaultDungeonDetail.nExp;
 			}
 		}
 		nUserExp += battleReport.nAddedSelfExp;
-		num4 += battleReport.nAddedCredit;
+		nCredit += battleReport.nAddedCredit;
 		// The shown self exp never exceeds the report's nAddSelfExp, whatever the locally added
 		// sources sum to.
 		if (nUserExp > battleReport.nAddSelfExp)
@@ -1235,125 +1235,125 @@ public class BattleReport_Main : ExMonoBehaviour
 		base.gameObject.FindFromNameInChildWithCache("UserExp_Param2", ref objUserExpParam2);
 		objUserExpParam2.ChangeText(dispUser.nRestExp.ToString());
 		// Setting the bar here avoids one frame of a stale bar before OnUpdate first runs.
-		float num8 = (float)dispUser.nNowExp / (float)dispUser.nNextExp;
+		float fBarRate = (float)dispUser.nNowExp / (float)dispUser.nNextExp;
 		base.gameObject.FindFromNameInChildWithCache("UserExpBar", ref objUserExpBar);
-		objUserExpBar.GetComponent<KTUIBar>().rate = num8;
+		objUserExpBar.GetComponent<KTUIBar>().rate = fBarRate;
 		int nPremiumExpBonus = GameData.Instance.selfData.nPremiumExpBonus;
 		if (nPremiumExpBonus > 0)
 		{
 			// Premium bonus first, then grade, each with integer division. For example 1000 exp,
 			// premium 10, grade S: 1000 → 1100 → 1650. The report's nAddedPlayerExp is added after
 			// the multipliers and so is not scaled.
-			num3 = num3 * (100 + nPremiumExpBonus) / 100;
+			nPlayerExp = nPlayerExp * (100 + nPremiumExpBonus) / 100;
 		}
-		if (num > 100)
+		if (nGradeRate > 100)
 		{
-			num3 = num3 * num / 100;
+			nPlayerExp = nPlayerExp * nGradeRate / 100;
 		}
-		num3 += battleReport.nAddedPlayerExp;
+		nPlayerExp += battleReport.nAddedPlayerExp;
 		if (DebugData.Instance.isDebugBattleMenu)
 		{
 			base.gameObject.FindFromNameInChildWithCache("PlayerExp_Param", ref objPlayerExpParam);
-			objPlayerExpParam.ChangeText($"{num3}");
+			objPlayerExpParam.ChangeText($"{nPlayerExp}");
 		}
 		dispPlayer = new DispLevelupInfo[8];
-		PlayerFrameSN[] array = new PlayerFrameSN[8];
-		int num9 = 0;
-		int num10 = 0;
+		PlayerFrameSN[] aFrame = new PlayerFrameSN[8];
+		int nPlayerID = 0;
+		int nDispIndex = 0;
 		if (constDungeonDetail != null)
 		{
 			isForceEvent = constDungeonDetail.isForceEvent;
 		}
 		// Reference level for the over-level exp penalty. Assault uses the difficulty's display
 		// level, battle the dungeon level, expedition the recommended level.
-		int num11 = 0;
+		int nDungeonLevel = 0;
 		if (GameWorkData.Instance.stage.assaultEvent)
 		{
-			num11 = GameWorkData.Instance.stage.assaultDungeonDifficulty.nDisplayLevel;
+			nDungeonLevel = GameWorkData.Instance.stage.assaultDungeonDifficulty.nDisplayLevel;
 		}
 		else if (eMode == Mode.Battle)
 		{
 			// Reached only in non-assault Battle mode, where constDungeonDetail was set above.
-			num11 = constDungeonDetail.level;
+			nDungeonLevel = constDungeonDetail.level;
 		}
 		else if (eMode == Mode.Expedition)
 		{
-			num11 = selectedDifficulty.nRecommendLevel;
+			nDungeonLevel = selectedDifficulty.nRecommendLevel;
 		}
-		num7 = 0;
-		for (; num7 < 5; num7++)
+		nSlot = 0;
+		for (; nSlot < 5; nSlot++)
 		{
-			if (GameData.Instance.formationData[groupIndex].formation[num7] != null && GameData.Instance.formationData[groupIndex].formation[num7].isValid())
+			if (GameData.Instance.formationData[groupIndex].formation[nSlot] != null && GameData.Instance.formationData[groupIndex].formation[nSlot].isValid())
 			{
-				num9 = GameData.Instance.formationData[groupIndex].formation[num7].player.id;
-				if (num9 <= 0)
+				nPlayerID = GameData.Instance.formationData[groupIndex].formation[nSlot].player.id;
+				if (nPlayerID <= 0)
 				{
 					continue;
 				}
-				base.gameObject.FindFromNameInChildWithCache("PlayerFrame_SN" + (num10 + 1), ref aObjPlayerSN[num10]);
-				array[num10] = aObjPlayerSN[num10].GetComponent<PlayerFrameSN>();
-				base.gameObject.FindFromNameInChildWithCache("PlayerExpBar" + (num10 + 1), ref aObjPlayerExpBar[num10]);
-				aObjPlayerSN[num10].SetActive(true);
-				array[num10].SetBattleResultItemParts(true);
-				PlayerData playerFromUniqueID = GameData.Instance.playerData.GetPlayerFromUniqueID(GameData.Instance.formationData[groupIndex].formation[num7].player.uniqueID);
+				base.gameObject.FindFromNameInChildWithCache("PlayerFrame_SN" + (nDispIndex + 1), ref aObjPlayerSN[nDispIndex]);
+				aFrame[nDispIndex] = aObjPlayerSN[nDispIndex].GetComponent<PlayerFrameSN>();
+				base.gameObject.FindFromNameInChildWithCache("PlayerExpBar" + (nDispIndex + 1), ref aObjPlayerExpBar[nDispIndex]);
+				aObjPlayerSN[nDispIndex].SetActive(true);
+				aFrame[nDispIndex].SetBattleResultItemParts(true);
+				PlayerData playerFromUniqueID = GameData.Instance.playerData.GetPlayerFromUniqueID(GameData.Instance.formationData[groupIndex].formation[nSlot].player.uniqueID);
 				// The stored level is reset to the pre-battle level so the frame starts from it.
 				// OnUpdate raises it as the gauge levels up.
-				playerFromUniqueID.nLevel = GameWorkData.Instance.battleReportWork.anPlayerLevel[num7];
-				array[num10].playerData = playerFromUniqueID;
+				playerFromUniqueID.nLevel = GameWorkData.Instance.battleReportWork.anPlayerLevel[nSlot];
+				aFrame[nDispIndex].playerData = playerFromUniqueID;
 				if (isForceEvent && playerFromUniqueID.eForceState != PlayerData.ForceEventState.Entered && !GameData.Instance.forceEventData.bClearFlag)
 				{
-					array[num10].DisableIgnoreButton("撤退".Localize());
+					aFrame[nDispIndex].DisableIgnoreButton("撤退".Localize());
 				}
-				dispPlayer[num10].nNowLevel = GameWorkData.Instance.battleReportWork.anPlayerLevel[num7];
-				dispPlayer[num10].nNextLevel = dispPlayer[num10].nNowLevel + 1;
-				dispPlayer[num10].nNextExp = (int)ConstData.Instance.playerLevel[dispPlayer[num10].nNowLevel].unExp;
-				dispPlayer[num10].nNowExp = GameWorkData.Instance.battleReportWork.anPlayerExp[num7];
-				dispPlayer[num10].nRestExp = dispPlayer[num10].nNextExp - dispPlayer[num10].nNowExp;
+				dispPlayer[nDispIndex].nNowLevel = GameWorkData.Instance.battleReportWork.anPlayerLevel[nSlot];
+				dispPlayer[nDispIndex].nNextLevel = dispPlayer[nDispIndex].nNowLevel + 1;
+				dispPlayer[nDispIndex].nNextExp = (int)ConstData.Instance.playerLevel[dispPlayer[nDispIndex].nNowLevel].unExp;
+				dispPlayer[nDispIndex].nNowExp = GameWorkData.Instance.battleReportWork.anPlayerExp[nSlot];
+				dispPlayer[nDispIndex].nRestExp = dispPlayer[nDispIndex].nNextExp - dispPlayer[nDispIndex].nNowExp;
 				// Per-unit gain after the level penalty and the max-level cap. Units can end with
 				// different gains from the same shared total.
-				dispPlayer[num10].nAddExp = GetCorrectionExp(playerFromUniqueID, dispPlayer[num10].nNowExp, num3, num11);
-				dispPlayer[num10].nEndExp = dispPlayer[num10].nNowExp + dispPlayer[num10].nAddExp;
-				num8 = (float)dispPlayer[num10].nNowExp / (float)dispPlayer[num10].nNextExp;
-				aObjPlayerExpBar[num10].SetActive(true);
-				aObjPlayerExpBar[num10].GetComponent<KTUIBar>().rate = num8;
-				num10++;
+				dispPlayer[nDispIndex].nAddExp = GetCorrectionExp(playerFromUniqueID, dispPlayer[nDispIndex].nNowExp, nPlayerExp, nDungeonLevel);
+				dispPlayer[nDispIndex].nEndExp = dispPlayer[nDispIndex].nNowExp + dispPlayer[nDispIndex].nAddExp;
+				fBarRate = (float)dispPlayer[nDispIndex].nNowExp / (float)dispPlayer[nDispIndex].nNextExp;
+				aObjPlayerExpBar[nDispIndex].SetActive(true);
+				aObjPlayerExpBar[nDispIndex].GetComponent<KTUIBar>().rate = fBarRate;
+				nDispIndex++;
 			}
 		}
-		num7 = 0;
-		for (; num7 < 3; num7++)
+		nSlot = 0;
+		for (; nSlot < GameDefine.MAX_BATTLE_SUB_MEMBER; nSlot++)
 		{
-			if (GameData.Instance.formationData[groupIndex].getSubMember(num7) == null)
+			if (GameData.Instance.formationData[groupIndex].getSubMember(nSlot) == null)
 			{
 				continue;
 			}
-			num9 = GameData.Instance.formationData[groupIndex].getSubMember(num7).id;
-			if (num9 <= 0)
+			nPlayerID = GameData.Instance.formationData[groupIndex].getSubMember(nSlot).id;
+			if (nPlayerID <= 0)
 			{
 				continue;
 			}
-			base.gameObject.FindFromNameInChildWithCache("PlayerFrame_SN" + (num10 + 1), ref aObjPlayerSN[num10]);
-			array[num10] = aObjPlayerSN[num10].GetComponent<PlayerFrameSN>();
-			base.gameObject.FindFromNameInChildWithCache("PlayerExpBar" + (num10 + 1), ref aObjPlayerExpBar[num10]);
-			aObjPlayerSN[num10].SetActive(true);
-			array[num10].SetBattleResultItemParts(true);
-			PlayerData playerFromUniqueID2 = GameData.Instance.playerData.GetPlayerFromUniqueID(GameData.Instance.formationData[groupIndex].getSubMember(num7).uniqueID);
-			playerFromUniqueID2.nLevel = GameWorkData.Instance.battleReportWork.anSubPlayerLevel[num7];
-			array[num10].playerData = playerFromUniqueID2;
-			if (isForceEvent && playerFromUniqueID2.eForceState != PlayerData.ForceEventState.Entered && !GameData.Instance.forceEventData.bClearFlag)
+			base.gameObject.FindFromNameInChildWithCache("PlayerFrame_SN" + (nDispIndex + 1), ref aObjPlayerSN[nDispIndex]);
+			aFrame[nDispIndex] = aObjPlayerSN[nDispIndex].GetComponent<PlayerFrameSN>();
+			base.gameObject.FindFromNameInChildWithCache("PlayerExpBar" + (nDispIndex + 1), ref aObjPlayerExpBar[nDispIndex]);
+			aObjPlayerSN[nDispIndex].SetActive(true);
+			aFrame[nDispIndex].SetBattleResultItemParts(true);
+			PlayerData playerFromUniqueID = GameData.Instance.playerData.GetPlayerFromUniqueID(GameData.Instance.formationData[groupIndex].getSubMember(nSlot).uniqueID);
+			playerFromUniqueID.nLevel = GameWorkData.Instance.battleReportWork.anSubPlayerLevel[nSlot];
+			aFrame[nDispIndex].playerData = playerFromUniqueID;
+			if (isForceEvent && playerFromUniqueID.eForceState != PlayerData.ForceEventState.Entered && !GameData.Instance.forceEventData.bClearFlag)
 			{
-				array[num10].DisableIgnoreButton("撤退".Localize());
+				aFrame[nDispIndex].DisableIgnoreButton("撤退".Localize());
 			}
-			dispPlayer[num10].nNowLevel = GameWorkData.Instance.battleReportWork.anSubPlayerLevel[num7];
-			dispPlayer[num10].nNextLevel = dispPlayer[num10].nNowLevel + 1;
-			dispPlayer[num10].nNextExp = (int)ConstData.Instance.playerLevel[dispPlayer[num10].nNowLevel].unExp;
-			dispPlayer[num10].nNowExp = GameWorkData.Instance.battleReportWork.anSubPlayerExp[num7];
-			dispPlayer[num10].nRestExp = dispPlayer[num10].nNextExp - dispPlayer[num10].nNowExp;
-			dispPlayer[num10].nAddExp = GetCorrectionExp(playerFromUniqueID2, dispPlayer[num10].nNowExp, num3, num11);
-			dispPlayer[num10].nEndExp = dispPlayer[num10].nNowExp + dispPlayer[num10].nAddExp;
-			num8 = (float)dispPlayer[num10].nNowExp / (float)dispPlayer[num10].nNextExp;
-			aObjPlayerExpBar[num10].SetActive(true);
-			aObjPlayerExpBar[num10].GetComponent<KTUIBar>().rate = num8;
-			num10++;
+			dispPlayer[nDispIndex].nNowLevel = GameWorkData.Instance.battleReportWork.anSubPlayerLevel[nSlot];
+			dispPlayer[nDispIndex].nNextLevel = dispPlayer[nDispIndex].nNowLevel + 1;
+			dispPlayer[nDispIndex].nNextExp = (int)ConstData.Instance.playerLevel[dispPlayer[nDispIndex].nNowLevel].unExp;
+			dispPlayer[nDispIndex].nNowExp = GameWorkData.Instance.battleReportWork.anSubPlayerExp[nSlot];
+			dispPlayer[nDispIndex].nRestExp = dispPlayer[nDispIndex].nNextExp - dispPlayer[nDispIndex].nNowExp;
+			dispPlayer[nDispIndex].nAddExp = GetCorrectionExp(playerFromUniqueID, dispPlayer[nDispIndex].nNowExp, nPlayerExp, nDungeonLevel);
+			dispPlayer[nDispIndex].nEndExp = dispPlayer[nDispIndex].nNowExp + dispPlayer[nDispIndex].nAddExp;
+			fBarRate = (float)dispPlayer[nDispIndex].nNowExp / (float)dispPlayer[nDispIndex].nNextExp;
+			aObjPlayerExpBar[nDispIndex].SetActive(true);
+			aObjPlayerExpBar[nDispIndex].GetComponent<KTUIBar>().rate = fBarRate;
+			nDispIndex++;
 		}
 		if (GameData.Instance.selfData.nPremiumExpBonus > 0)
 		{
@@ -1362,28 +1362,28 @@ public class BattleReport_Main : ExMonoBehaviour
 		}
 		// The count-up starts at the base credit and ends at base + nBonusCredit. For example base
 		// 1000, grade S (150) gives 1500; +10% premium/rank bonus gives 1650; nBonusCredit = 650.
-		nDispCredit = num4;
-		nAddCredit = num4;
-		nBonusCredit = num4;
-		if (num > 100)
+		nDispCredit = nCredit;
+		nAddCredit = nCredit;
+		nBonusCredit = nCredit;
+		if (nGradeRate > 100)
 		{
 			// The assault credit is added after the grade multiplier, so it is not scaled by grade
 			// but is scaled by the premium and rank bonus below.
-			nBonusCredit = (int)((float)(nBonusCredit * num) / 100f);
+			nBonusCredit = (int)((float)(nBonusCredit * nGradeRate) / 100f);
 		}
 		if (GameWorkData.Instance.stage.assaultEvent)
 		{
-			ConstAssaultDungeonLevel assaultDungeonDetail2 = GameWorkData.Instance.stage.assaultDungeonDetail;
-			nBonusCredit += assaultDungeonDetail2.nCredit;
+			ConstAssaultDungeonLevel assaultDungeonDetail = GameWorkData.Instance.stage.assaultDungeonDetail;
+			nBonusCredit += assaultDungeonDetail.nCredit;
 		}
-		int num12 = 0;
-		num12 += GameData.Instance.selfData.nPremiumCreditBonus;
-		num12 += GameData.Instance.selfData.GetRankMatchRankBonus(ConstRankMatchRankReward.RewardType.CreditBonus);
-		if (num12 > 0)
+		int nBonusRate = 0;
+		nBonusRate += GameData.Instance.selfData.nPremiumCreditBonus;
+		nBonusRate += GameData.Instance.selfData.GetRankMatchRankBonus(ConstRankMatchRankReward.RewardType.CreditBonus);
+		if (nBonusRate > 0)
 		{
-			nBonusCredit = (int)((float)(nBonusCredit * (100 + num12)) / 100f);
+			nBonusCredit = (int)((float)(nBonusCredit * (100 + nBonusRate)) / 100f);
 		}
-		nBonusCredit -= num4;
+		nBonusCredit -= nCredit;
 		base.gameObject.FindFromNameInChildWithCache("RewardCredit_Param", ref objRewardCreditParam);
 		objRewardCreditParam.ChangeText("+" + nDispCredit.ToString("N0"));
 		if (GameData.Instance.selfData.nPremiumCreditBonus > 0)
@@ -1397,11 +1397,11 @@ public class BattleReport_Main : ExMonoBehaviour
 			objDropButton.SetActive(true);
 		}
 		base.gameObject.FindFromNameInChildWithCache("Button_Detail", ref objDetailButton);
-		KTUIButton component3 = objDetailButton.GetComponent<KTUIButton>();
-		component3.SetButtonDisableOnly();
+		KTUIButton detailButton = objDetailButton.GetComponent<KTUIButton>();
+		detailButton.SetButtonDisableOnly();
 		base.gameObject.FindFromNameInChildWithCache("Cancel", ref objStartButton);
-		KTUIButton component4 = objStartButton.GetComponent<KTUIButton>();
-		component4.SetButtonDisableOnly();
+		KTUIButton startButton = objStartButton.GetComponent<KTUIButton>();
+		startButton.SetButtonDisableOnly();
 		// The tutorial always starts with selling off, whatever the saved setting.
 		if (constDungeonDetail != null && constDungeonDetail.IsTutorialDungeon())
 		{
@@ -1423,52 +1423,52 @@ public class BattleReport_Main : ExMonoBehaviour
 	/// </summary>
 	private int GetCorrectionExp(PlayerData playerData, int nNowExp, int nAddExp, int nDungeonLevel)
 	{
-		int num = nAddExp;
+		int nExp = nAddExp;
 		if (nDungeonLevel > 0)
 		{
-			int num2 = 100;
+			int nRate = 100;
 			if (playerData.nLevel > nDungeonLevel + 5)
 			{
-				num2 -= (playerData.nLevel - (nDungeonLevel + 5)) * 15;
-				if (num2 < 10)
+				nRate -= (playerData.nLevel - (nDungeonLevel + 5)) * 15;
+				if (nRate < 10)
 				{
-					num2 = 10;
+					nRate = 10;
 				}
 			}
-			num = num * num2 / 100;
+			nExp = nExp * nRate / 100;
 			// With a reference level, a small gain that rounds down still gives at least 1.
-			if (num <= 0)
+			if (nExp <= 0)
 			{
-				num = 1;
+				nExp = 1;
 			}
 		}
-		int num3 = playerData.nLevel;
-		int num4 = nNowExp + num;
+		int nLevel = playerData.nLevel;
+		int nTotalExp = nNowExp + nExp;
 		// Walks the thresholds from the current level. If the gain would reach max level, the
 		// overshoot is cut off so the unit stops exactly at the max threshold. A unit already at
 		// max level gains 0.
-		if (num3 < playerData.nMaxLevel)
+		if (nLevel < playerData.nMaxLevel)
 		{
 			while (true)
 			{
-				if ((int)ConstData.Instance.playerLevel[num3].unExp >= num4)
+				if ((int)ConstData.Instance.playerLevel[nLevel].unExp >= nTotalExp)
 				{
 					break;
 				}
-				num4 -= (int)ConstData.Instance.playerLevel[num3].unExp;
-				num3++;
-				if (num3 >= playerData.nMaxLevel)
+				nTotalExp -= (int)ConstData.Instance.playerLevel[nLevel].unExp;
+				nLevel++;
+				if (nLevel >= playerData.nMaxLevel)
 				{
-					num -= num4;
+					nExp -= nTotalExp;
 					break;
 				}
 			}
 		}
 		else
 		{
-			num = 0;
+			nExp = 0;
 		}
-		return num;
+		return nExp;
 	}
 
 	private AnimationCos AddAnimationCos(GameObject obj)
