@@ -1635,33 +1635,33 @@ public class BattleReport_Main : ExMonoBehaviour
 	private void SetPlayerExpEnd()
 	{
 		int groupIndex = GetGroupIndex();
-		int num = 0;
-		int num2 = 0;
-		int num3 = 0;
-		for (num3 = 0; num3 < 5; num3++)
+		int nPlayerID = 0;
+		int nDispIndex = 0;
+		int nSlot = 0;
+		for (nSlot = 0; nSlot < 5; nSlot++)
 		{
-			if (GameData.Instance.formationData[groupIndex].formation[num3] != null && GameData.Instance.formationData[groupIndex].formation[num3].isValid())
+			if (GameData.Instance.formationData[groupIndex].formation[nSlot] != null && GameData.Instance.formationData[groupIndex].formation[nSlot].isValid())
 			{
-				num = GameData.Instance.formationData[groupIndex].formation[num3].player.id;
-				if (num > 0)
+				nPlayerID = GameData.Instance.formationData[groupIndex].formation[nSlot].player.id;
+				if (nPlayerID > 0)
 				{
-					dispPlayer[num2].nNowExp = dispPlayer[num2].nEndExp;
-					dispPlayer[num2].nRestExp = (int)ConstData.Instance.playerLevel[GameWorkData.Instance.battleReportWork.anPlayerLevel[num3]].unExp - dispPlayer[num2].nNowExp;
-					num2++;
+					dispPlayer[nDispIndex].nNowExp = dispPlayer[nDispIndex].nEndExp;
+					dispPlayer[nDispIndex].nRestExp = (int)ConstData.Instance.playerLevel[GameWorkData.Instance.battleReportWork.anPlayerLevel[nSlot]].unExp - dispPlayer[nDispIndex].nNowExp;
+					nDispIndex++;
 				}
 			}
 		}
-		num3 = 0;
-		for (; num3 < 3; num3++)
+		nSlot = 0;
+		for (; nSlot < GameDefine.MAX_BATTLE_SUB_MEMBER; nSlot++)
 		{
-			if (GameData.Instance.formationData[groupIndex].getSubMember(num3) != null)
+			if (GameData.Instance.formationData[groupIndex].getSubMember(nSlot) != null)
 			{
-				num = GameData.Instance.formationData[groupIndex].getSubMember(num3).id;
-				if (num > 0)
+				nPlayerID = GameData.Instance.formationData[groupIndex].getSubMember(nSlot).id;
+				if (nPlayerID > 0)
 				{
-					dispPlayer[num2].nNowExp = dispPlayer[num2].nEndExp;
-					dispPlayer[num2].nRestExp = (int)ConstData.Instance.playerLevel[GameWorkData.Instance.battleReportWork.anSubPlayerLevel[num3]].unExp - dispPlayer[num2].nNowExp;
-					num2++;
+					dispPlayer[nDispIndex].nNowExp = dispPlayer[nDispIndex].nEndExp;
+					dispPlayer[nDispIndex].nRestExp = (int)ConstData.Instance.playerLevel[GameWorkData.Instance.battleReportWork.anSubPlayerLevel[nSlot]].unExp - dispPlayer[nDispIndex].nNowExp;
+					nDispIndex++;
 				}
 			}
 		}
@@ -1699,31 +1699,31 @@ public class BattleReport_Main : ExMonoBehaviour
 	/// </summary>
 	private int GetDropNextIndex(int nOpenIndex)
 	{
-		int num = 0;
+		int nIndex = 0;
 		int playerCount = battleReport.GetPlayerCount(BattleReportData.DropType.Drop);
 		int itemCount = battleReport.GetItemCount(BattleReportData.DropType.Drop);
-		for (num = nOpenIndex; num < playerCount + itemCount; num++)
+		for (nIndex = nOpenIndex; nIndex < playerCount + itemCount; nIndex++)
 		{
-			if (num < playerCount)
+			if (nIndex < playerCount)
 			{
-				int playerIndex = battleReport.GetPlayerIndex(BattleReportData.DropType.Drop, num);
-				uint num2 = battleReport.aunPlayerUniqueID[playerIndex];
-				if (num2 > 0 && battleReport.anPlayerDropType[playerIndex] == 1)
+				int playerIndex = battleReport.GetPlayerIndex(BattleReportData.DropType.Drop, nIndex);
+				uint unUniqueID = battleReport.aunPlayerUniqueID[playerIndex];
+				if (unUniqueID > 0 && battleReport.anPlayerDropType[playerIndex] == 1)
 				{
-					return num;
+					return nIndex;
 				}
 			}
 			else
 			{
-				int itemIndex = battleReport.GetItemIndex(BattleReportData.DropType.Drop, num - playerCount);
-				uint num3 = battleReport.aunItemUniqueID[itemIndex];
-				if (num3 > 0 && battleReport.anItemDropType[itemIndex] == 1)
+				int itemIndex = battleReport.GetItemIndex(BattleReportData.DropType.Drop, nIndex - playerCount);
+				uint unUniqueID = battleReport.aunItemUniqueID[itemIndex];
+				if (unUniqueID > 0 && battleReport.anItemDropType[itemIndex] == 1)
 				{
-					return num;
+					return nIndex;
 				}
 			}
 		}
-		return num;
+		return nIndex;
 	}
 
 	/// <summary>
@@ -1732,20 +1732,20 @@ public class BattleReport_Main : ExMonoBehaviour
 	/// </summary>
 	private void OpenEvaluation(bool isDirection = true)
 	{
-		GameObject gameObject = null;
+		GameObject objMarker = null;
 		switch (eMode)
 		{
 		case Mode.Battle:
-			gameObject = base.gameObject.FindFromNameInChildWithCache("Evaluation_Marker", ref objEvaluationMarker);
+			objMarker = base.gameObject.FindFromNameInChildWithCache("Evaluation_Marker", ref objEvaluationMarker);
 			break;
 		case Mode.Expedition:
-			gameObject = base.gameObject.FindFromNameInChildWithCache("Expedition_Marker", ref objExpeditionEvaluationMarker);
+			objMarker = base.gameObject.FindFromNameInChildWithCache("Expedition_Marker", ref objExpeditionEvaluationMarker);
 			break;
 		}
-		gameObject.SetActive(value: true);
+		objMarker.SetActive(value: true);
 		if (isDirection)
 		{
-			gameObject.Open2(SE_ID.Battle_Grade);
+			objMarker.Open2(SE_ID.Battle_Grade);
 			switch (eMode)
 			{
 			case Mode.Battle:
@@ -1819,52 +1819,52 @@ public class BattleReport_Main : ExMonoBehaviour
 		{
 			return;
 		}
-		int num = 0;
-		num = 0;
-		while (num < playerCount)
+		int nIndex = 0;
+		nIndex = 0;
+		while (nIndex < playerCount)
 		{
-			uint num2 = battleReport.aunPlayerUniqueID[num];
-			if (num2 <= 0 || battleReport.anPlayerDropType[num] != 1 || num != nOpenIndex)
+			uint unUniqueID = battleReport.aunPlayerUniqueID[nIndex];
+			if (unUniqueID <= 0 || battleReport.anPlayerDropType[nIndex] != 1 || nIndex != nOpenIndex)
 			{
-				num++;
+				nIndex++;
 				continue;
 			}
 			// Created far off-screen at x -10000. The list box then moves it into place.
-			GameObject gameObject = Object.Instantiate(playerDropListItem, new Vector3(-10000f, 0f, 0f), Quaternion.identity);
+			GameObject objPlayerFrame = Object.Instantiate(playerDropListItem, new Vector3(-10000f, 0f, 0f), Quaternion.identity);
 			// The 1-based raw drop index in this name is parsed back by GetPlayerObjectFromName
 			// and used in ShowStatus.
-			gameObject.name = "PlayerFrameSN" + (num + 1).ToString();
-			KTUIListBox.ReplaceButtonWithListButton(gameObject, base.gameObject);
-			PlayerFrameSN component = gameObject.GetComponent<PlayerFrameSN>();
-			PlayerData playerFromUniqueID = GameData.Instance.playerData.GetPlayerFromUniqueID(num2);
-			component.SetBattleDropItemParts(true);
-			component.playerData = playerFromUniqueID;
-			bool isNew = battleReport.aisPlayerNew[num];
-			component.SetNew(isNew);
-			component.objSelectedText.SetActive(false);
-			component.objSelected.SetActive(false);
-			component.objDisableText.SetActive(false);
-			component.objDisabler.SetActive(false);
-			playerDropListUI.AddListItem(gameObject);
+			objPlayerFrame.name = "PlayerFrameSN" + (nIndex + 1).ToString();
+			KTUIListBox.ReplaceButtonWithListButton(objPlayerFrame, base.gameObject);
+			PlayerFrameSN playerFrame = objPlayerFrame.GetComponent<PlayerFrameSN>();
+			PlayerData playerFromUniqueID = GameData.Instance.playerData.GetPlayerFromUniqueID(unUniqueID);
+			playerFrame.SetBattleDropItemParts(true);
+			playerFrame.playerData = playerFromUniqueID;
+			bool isNew = battleReport.aisPlayerNew[nIndex];
+			playerFrame.SetNew(isNew);
+			playerFrame.objSelectedText.SetActive(false);
+			playerFrame.objSelected.SetActive(false);
+			playerFrame.objDisableText.SetActive(false);
+			playerFrame.objDisabler.SetActive(false);
+			playerDropListUI.AddListItem(objPlayerFrame);
 			base.gameObject.FindFromNameInChildWithCache("DropPlayerNum", ref objDropPlayerNum);
 			objDropPlayerNum.ChangeText((++nDropPlayerCount).ToString());
 			if (!isSkip)
 			{
 				playerDropListUI.ScrollToEnd();
-				gameObject.Open2(SE_ID.None);
+				objPlayerFrame.Open2(SE_ID.None);
 				SoundManager.Instance.PlaySE(SE_Open);
 			}
 			// The glow is added only if the list placed the frame near the screen centre. A frame
 			// still at the spawn position gets none.
-			if (gameObject.transform.position.x < 10f && gameObject.transform.position.x > -10f)
+			if (objPlayerFrame.transform.position.x < 10f && objPlayerFrame.transform.position.x > -10f)
 			{
 				objectEffect = Object.Instantiate(PrefabEffect);
-				objectEffect.transform.parent = gameObject.transform;
+				objectEffect.transform.parent = objPlayerFrame.transform;
 				objectEffect.transform.localPosition = new Vector3(0f, 0f, 0f);
 				objectEffect.transform.localScale = new Vector3(0.01f, 0.01f, 1f);
 				objectEffect.SetLayerChildAll(base.gameObject);
 			}
-			PlayerFrameList[num] = gameObject;
+			PlayerFrameList[nIndex] = objPlayerFrame;
 			if (!isSkip)
 			{
 				Transform transform = base.transform;
@@ -1878,131 +1878,131 @@ public class BattleReport_Main : ExMonoBehaviour
 				}
 				if (playerFromUniqueID.nRare == 3 && statusAnimation == null)
 				{
-					GameObject gameObject2 = Object.Instantiate(PrefabGacyaStar3Effect);
-					gameObject2.transform.parent = transform;
-					gameObject2.transform.localPosition = new Vector3(0f, 0f, 1f);
-					gameObject2.transform.localScale = new Vector3(0.01f, 0.01f, 1f);
-					EffectSpriteStudio effectSpriteStudio = gameObject2.AddComponent<EffectSpriteStudio>();
+					GameObject objRareEffect = Object.Instantiate(PrefabGacyaStar3Effect);
+					objRareEffect.transform.parent = transform;
+					objRareEffect.transform.localPosition = new Vector3(0f, 0f, 1f);
+					objRareEffect.transform.localScale = new Vector3(0.01f, 0.01f, 1f);
+					EffectSpriteStudio effectSpriteStudio = objRareEffect.AddComponent<EffectSpriteStudio>();
 					effectSpriteStudio.nLoopCount = 1;
 					effectSpriteStudio.nSortingLayerOffset = 100;
-					SetSortingLayer setSortingLayer = gameObject2.AddComponent<SetSortingLayer>();
+					SetSortingLayer setSortingLayer = objRareEffect.AddComponent<SetSortingLayer>();
 					setSortingLayer.OrderInLayer = 100;
 					SoundManager.Instance.PlaySE(seRare3);
 					statusAnimation = effectSpriteStudio.GetStatus();
 				}
 				else if (playerFromUniqueID.nRare == 4 && statusAnimation == null)
 				{
-					GameObject gameObject3 = Object.Instantiate(PrefabGacyaStar4Effect);
-					gameObject3.transform.parent = transform;
-					gameObject3.transform.localPosition = new Vector3(0f, 0f, 1f);
-					gameObject3.transform.localScale = new Vector3(0.01f, 0.01f, 1f);
-					EffectSpriteStudio effectSpriteStudio2 = gameObject3.AddComponent<EffectSpriteStudio>();
-					effectSpriteStudio2.nLoopCount = 1;
-					effectSpriteStudio2.nSortingLayerOffset = 100;
-					effectSpriteStudio2.EnableClickEnd();
-					SetSortingLayer setSortingLayer2 = gameObject3.AddComponent<SetSortingLayer>();
-					setSortingLayer2.OrderInLayer = 100;
+					GameObject objRareEffect = Object.Instantiate(PrefabGacyaStar4Effect);
+					objRareEffect.transform.parent = transform;
+					objRareEffect.transform.localPosition = new Vector3(0f, 0f, 1f);
+					objRareEffect.transform.localScale = new Vector3(0.01f, 0.01f, 1f);
+					EffectSpriteStudio effectSpriteStudio = objRareEffect.AddComponent<EffectSpriteStudio>();
+					effectSpriteStudio.nLoopCount = 1;
+					effectSpriteStudio.nSortingLayerOffset = 100;
+					effectSpriteStudio.EnableClickEnd();
+					SetSortingLayer setSortingLayer = objRareEffect.AddComponent<SetSortingLayer>();
+					setSortingLayer.OrderInLayer = 100;
 					SoundManager.Instance.PlaySE(seRare4);
-					statusAnimation = effectSpriteStudio2.GetStatus();
+					statusAnimation = effectSpriteStudio.GetStatus();
 				}
 			}
 			break;
 		}
-		num = 0;
-		while (num < itemCount)
+		nIndex = 0;
+		while (nIndex < itemCount)
 		{
-			uint num3 = battleReport.aunItemUniqueID[num];
-			if (num3 <= 0 || battleReport.anItemDropType[num] != 1 || num + playerCount != nOpenIndex)
+			uint unUniqueID = battleReport.aunItemUniqueID[nIndex];
+			if (unUniqueID <= 0 || battleReport.anItemDropType[nIndex] != 1 || nIndex + playerCount != nOpenIndex)
 			{
-				num++;
+				nIndex++;
 				continue;
 			}
 			// Item type 2 or below uses the equipment frame; anything higher uses the consumable
 			// frame.
-			if (battleReport.anItemType[num] <= 2)
+			if (battleReport.anItemType[nIndex] <= 2)
 			{
-				GameObject gameObject4 = Object.Instantiate(equipDropListItem, new Vector3(-10000f, 0f, 0f), Quaternion.identity);
-				gameObject4.name = "EquipItemFrame_SS" + (num + 1).ToString();
-				KTUIListBox.ReplaceButtonWithListButton(gameObject4, base.gameObject);
-				EquipItemFrame_SS component2 = gameObject4.GetComponent<EquipItemFrame_SS>();
-				component2.equipItemData = GameData.Instance.equipItemData.GetItemFromUniqueID(num3);
-				component2.buttonScript = gameObject4.GetComponent<KTUIListButton>();
-				component2.SetNew(battleReport.aisItemNew[num]);
-				if (battleReport.aisItemLimit[num])
+				GameObject objEquipFrame = Object.Instantiate(equipDropListItem, new Vector3(-10000f, 0f, 0f), Quaternion.identity);
+				objEquipFrame.name = "EquipItemFrame_SS" + (nIndex + 1).ToString();
+				KTUIListBox.ReplaceButtonWithListButton(objEquipFrame, base.gameObject);
+				EquipItemFrame_SS equipFrame = objEquipFrame.GetComponent<EquipItemFrame_SS>();
+				equipFrame.equipItemData = GameData.Instance.equipItemData.GetItemFromUniqueID(unUniqueID);
+				equipFrame.buttonScript = objEquipFrame.GetComponent<KTUIListButton>();
+				equipFrame.SetNew(battleReport.aisItemNew[nIndex]);
+				if (battleReport.aisItemLimit[nIndex])
 				{
-					component2.Disable("所持\n上限".Localize());
+					equipFrame.Disable("所持\n上限".Localize());
 				}
-				itemDropListUI.AddListItem(gameObject4);
+				itemDropListUI.AddListItem(objEquipFrame);
 				base.gameObject.FindFromNameInChildWithCache("DropItemNum", ref objDropItemNum);
 				objDropItemNum.ChangeText((++nDropItemCount).ToString());
 				if (!isSkip)
 				{
 					itemDropListUI.ScrollToEnd();
-					gameObject4.Open2(SE_ID.None);
+					objEquipFrame.Open2(SE_ID.None);
 					SoundManager.Instance.PlaySE(SE_Open);
 				}
-				if (gameObject4.transform.position.x < 10f && gameObject4.transform.position.x > -10f)
+				if (objEquipFrame.transform.position.x < 10f && objEquipFrame.transform.position.x > -10f)
 				{
 					objectEffect = Object.Instantiate(PrefabEffect);
-					objectEffect.transform.parent = gameObject4.transform;
+					objectEffect.transform.parent = objEquipFrame.transform;
 					objectEffect.transform.localPosition = new Vector3(0f, 0f, 0f);
 					objectEffect.transform.localScale = new Vector3(0.01f, 0.01f, 1f);
 					objectEffect.SetLayerChildAll(base.gameObject);
 				}
-				if (!isSkip && battleReport.aisItemNew[num])
+				if (!isSkip && battleReport.aisItemNew[nIndex])
 				{
-					KTUIRoot.ItemStatus(GameData.Instance.equipItemData.GetItemFromUniqueID(num3), base.gameObject);
+					KTUIRoot.ItemStatus(GameData.Instance.equipItemData.GetItemFromUniqueID(unUniqueID), base.gameObject);
 					m_bWait = true;
 				}
-				ItemFrameList[num] = gameObject4;
+				ItemFrameList[nIndex] = objEquipFrame;
 			}
 			else
 			{
-				GameObject gameObject5 = Object.Instantiate(consumableDropListItem, new Vector3(-10000f, 0f, 0f), Quaternion.identity);
-				gameObject5.name = "ConsumableFrame_SS" + (num + 1).ToString();
-				KTUIListBox.ReplaceButtonWithListButton(gameObject5, base.gameObject);
-				ConsumableFrame_SS component3 = gameObject5.GetComponent<ConsumableFrame_SS>();
-				int num4 = 0;
-				for (num4 = 0; num4 < GameData.Instance.consumableData.Length; num4++)
+				GameObject objConsumableFrame = Object.Instantiate(consumableDropListItem, new Vector3(-10000f, 0f, 0f), Quaternion.identity);
+				objConsumableFrame.name = "ConsumableFrame_SS" + (nIndex + 1).ToString();
+				KTUIListBox.ReplaceButtonWithListButton(objConsumableFrame, base.gameObject);
+				ConsumableFrame_SS consumableFrame = objConsumableFrame.GetComponent<ConsumableFrame_SS>();
+				int nConsumableIndex = 0;
+				for (nConsumableIndex = 0; nConsumableIndex < GameData.Instance.consumableData.Length; nConsumableIndex++)
 				{
-					if (GameData.Instance.consumableData[num4].nID == (int)num3)
+					if (GameData.Instance.consumableData[nConsumableIndex].nID == (int)unUniqueID)
 					{
-						component3.consumableData = GameData.Instance.consumableData[num4];
+						consumableFrame.consumableData = GameData.Instance.consumableData[nConsumableIndex];
 						break;
 					}
 				}
-				component3.buttonScript = gameObject5.GetComponent<KTUIListButton>();
-				component3.SetNew(battleReport.aisItemNew[num]);
-				component3.SetNum(battleReport.anItemNum[num]);
-				if (battleReport.aisItemLimit[num])
+				consumableFrame.buttonScript = objConsumableFrame.GetComponent<KTUIListButton>();
+				consumableFrame.SetNew(battleReport.aisItemNew[nIndex]);
+				consumableFrame.SetNum(battleReport.anItemNum[nIndex]);
+				if (battleReport.aisItemLimit[nIndex])
 				{
-					component3.Disable("所持\n上限".Localize());
+					consumableFrame.Disable("所持\n上限".Localize());
 				}
-				itemDropListUI.AddListItem(gameObject5);
+				itemDropListUI.AddListItem(objConsumableFrame);
 				base.gameObject.FindFromNameInChildWithCache("DropItemNum", ref objDropItemNum);
 				objDropItemNum.ChangeText((++nDropItemCount).ToString());
 				if (!isSkip)
 				{
 					itemDropListUI.ScrollToEnd();
-					gameObject5.Open2(SE_ID.None);
+					objConsumableFrame.Open2(SE_ID.None);
 					SoundManager.Instance.PlaySE(SE_Open);
 				}
-				if (gameObject5.transform.position.x < 10f && gameObject5.transform.position.x > -10f)
+				if (objConsumableFrame.transform.position.x < 10f && objConsumableFrame.transform.position.x > -10f)
 				{
 					objectEffect = Object.Instantiate(PrefabEffect);
-					objectEffect.transform.parent = gameObject5.transform;
+					objectEffect.transform.parent = objConsumableFrame.transform;
 					objectEffect.transform.localPosition = new Vector3(0f, 0f, 0f);
 					objectEffect.transform.localScale = new Vector3(0.01f, 0.01f, 1f);
 					objectEffect.SetLayerChildAll(base.gameObject);
 				}
-				if (!isSkip && battleReport.aisItemNew[num])
+				if (!isSkip && battleReport.aisItemNew[nIndex])
 				{
-					// num4 is the index found in the loop above. If no consumable matched, it
+					// nConsumableIndex is the index found in the loop above. If no consumable matched, it
 					// equals the array length and this lookup is out of range.
-					KTUIRoot.ItemStatusConstData(GameData.Instance.consumableData[num4].consumable, base.gameObject, false);
+					KTUIRoot.ItemStatusConstData(GameData.Instance.consumableData[nConsumableIndex].consumable, base.gameObject, false);
 					m_bWait = true;
 				}
-				ItemFrameList[num] = gameObject5;
+				ItemFrameList[nIndex] = objConsumableFrame;
 			}
 			break;
 		}
@@ -2044,41 +2044,41 @@ public class BattleReport_Main : ExMonoBehaviour
 	/// </summary>
 	public void OnPlayerChangeEquip()
 	{
-		int num = 0;
-		PlayerFrameSN[] array = new PlayerFrameSN[8];
+		int nSlot = 0;
+		PlayerFrameSN[] aFrame = new PlayerFrameSN[8];
 		int groupIndex = GetGroupIndex();
-		int num2 = 0;
-		int num3 = 0;
-		for (num = 0; num < 5; num++)
+		int nPlayerID = 0;
+		int nDispIndex = 0;
+		for (nSlot = 0; nSlot < 5; nSlot++)
 		{
-			if (GameData.Instance.formationData[groupIndex].formation[num] != null && GameData.Instance.formationData[groupIndex].formation[num].isValid())
+			if (GameData.Instance.formationData[groupIndex].formation[nSlot] != null && GameData.Instance.formationData[groupIndex].formation[nSlot].isValid())
 			{
-				num2 = GameData.Instance.formationData[groupIndex].formation[num].player.id;
-				if (num2 > 0)
+				nPlayerID = GameData.Instance.formationData[groupIndex].formation[nSlot].player.id;
+				if (nPlayerID > 0)
 				{
-					base.gameObject.FindFromNameInChildWithCache("PlayerFrame_SN" + (num3 + 1), ref aObjPlayerSN[num3]);
-					array[num3] = aObjPlayerSN[num3].GetComponent<PlayerFrameSN>();
-					PlayerData playerFromUniqueID = GameData.Instance.playerData.GetPlayerFromUniqueID(GameData.Instance.formationData[groupIndex].formation[num].player.uniqueID);
-					array[num3].playerData = playerFromUniqueID;
-					array[num3].UpdateItem();
-					num3++;
+					base.gameObject.FindFromNameInChildWithCache("PlayerFrame_SN" + (nDispIndex + 1), ref aObjPlayerSN[nDispIndex]);
+					aFrame[nDispIndex] = aObjPlayerSN[nDispIndex].GetComponent<PlayerFrameSN>();
+					PlayerData playerFromUniqueID = GameData.Instance.playerData.GetPlayerFromUniqueID(GameData.Instance.formationData[groupIndex].formation[nSlot].player.uniqueID);
+					aFrame[nDispIndex].playerData = playerFromUniqueID;
+					aFrame[nDispIndex].UpdateItem();
+					nDispIndex++;
 				}
 			}
 		}
-		num = 0;
-		for (; num < 3; num++)
+		nSlot = 0;
+		for (; nSlot < GameDefine.MAX_BATTLE_SUB_MEMBER; nSlot++)
 		{
-			if (GameData.Instance.formationData[groupIndex].getSubMember(num) != null)
+			if (GameData.Instance.formationData[groupIndex].getSubMember(nSlot) != null)
 			{
-				num2 = GameData.Instance.formationData[groupIndex].getSubMember(num).id;
-				if (num2 > 0)
+				nPlayerID = GameData.Instance.formationData[groupIndex].getSubMember(nSlot).id;
+				if (nPlayerID > 0)
 				{
-					base.gameObject.FindFromNameInChildWithCache("PlayerFrame_SN" + (num3 + 1), ref aObjPlayerSN[num3]);
-					array[num3] = aObjPlayerSN[num3].GetComponent<PlayerFrameSN>();
-					PlayerData playerFromUniqueID2 = GameData.Instance.playerData.GetPlayerFromUniqueID(GameData.Instance.formationData[groupIndex].getSubMember(num).uniqueID);
-					array[num3].playerData = playerFromUniqueID2;
-					array[num3].UpdateItem();
-					num3++;
+					base.gameObject.FindFromNameInChildWithCache("PlayerFrame_SN" + (nDispIndex + 1), ref aObjPlayerSN[nDispIndex]);
+					aFrame[nDispIndex] = aObjPlayerSN[nDispIndex].GetComponent<PlayerFrameSN>();
+					PlayerData playerFromUniqueID = GameData.Instance.playerData.GetPlayerFromUniqueID(GameData.Instance.formationData[groupIndex].getSubMember(nSlot).uniqueID);
+					aFrame[nDispIndex].playerData = playerFromUniqueID;
+					aFrame[nDispIndex].UpdateItem();
+					nDispIndex++;
 				}
 			}
 		}
