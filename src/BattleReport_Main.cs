@@ -2311,73 +2311,73 @@ public class BattleReport_Main : ExMonoBehaviour
 	/// </summary>
 	public void OnPlayerProtectSet()
 	{
-		int num = 0;
-		for (num = 0; num < 8; num++)
+		int nIndex = 0;
+		for (nIndex = 0; nIndex < 8; nIndex++)
 		{
-			base.gameObject.FindFromNameInChildWithCache("PlayerFrame_SN" + (num + 1), ref aObjPlayerSN[num]);
-			GameObject gameObject = aObjPlayerSN[num];
-			PlayerFrameSN component = gameObject.GetComponent<PlayerFrameSN>();
-			if (component.playerData != null)
+			base.gameObject.FindFromNameInChildWithCache("PlayerFrame_SN" + (nIndex + 1), ref aObjPlayerSN[nIndex]);
+			GameObject objPlayerFrame = aObjPlayerSN[nIndex];
+			PlayerFrameSN playerFrame = objPlayerFrame.GetComponent<PlayerFrameSN>();
+			if (playerFrame.playerData != null)
 			{
-				component.UpdateItem();
+				playerFrame.UpdateItem();
 			}
 		}
-		num = 0;
-		while (num < battleReport.GetPlayerCount(BattleReportData.DropType.Drop))
+		nIndex = 0;
+		while (nIndex < battleReport.GetPlayerCount(BattleReportData.DropType.Drop))
 		{
-			if (objPlayerList[num] == null)
+			if (objPlayerList[nIndex] == null)
 			{
-				objPlayerList[num] = base.gameObject.FindFromNameInChild("PlayerFrameSN" + (num + 1));
+				objPlayerList[nIndex] = base.gameObject.FindFromNameInChild("PlayerFrameSN" + (nIndex + 1));
 			}
-			GameObject gameObject2 = objPlayerList[num];
-			if (gameObject2 != null)
+			GameObject objPlayerFrame = objPlayerList[nIndex];
+			if (objPlayerFrame != null)
 			{
-				PlayerFrameSN component2 = gameObject2.GetComponent<PlayerFrameSN>();
-				if (component2.playerData != null)
+				PlayerFrameSN playerFrame = objPlayerFrame.GetComponent<PlayerFrameSN>();
+				if (playerFrame.playerData != null)
 				{
-					component2.UpdateItem();
+					playerFrame.UpdateItem();
 				}
 			}
-			num++;
+			nIndex++;
 		}
 	}
 
 	public void OnItemProtectSet()
 	{
-		int num = 0;
-		for (num = 0; num < battleReport.GetPlayerCount(BattleReportData.DropType.Drop); num++)
+		int nIndex = 0;
+		for (nIndex = 0; nIndex < battleReport.GetPlayerCount(BattleReportData.DropType.Drop); nIndex++)
 		{
-			if (objPlayerList[num] == null)
+			if (objPlayerList[nIndex] == null)
 			{
-				objPlayerList[num] = base.gameObject.FindFromNameInChild("PlayerFrameSN" + (num + 1));
+				objPlayerList[nIndex] = base.gameObject.FindFromNameInChild("PlayerFrameSN" + (nIndex + 1));
 			}
-			GameObject gameObject = objPlayerList[num];
-			if (gameObject != null)
+			GameObject objPlayerFrame = objPlayerList[nIndex];
+			if (objPlayerFrame != null)
 			{
-				PlayerFrameSN component = gameObject.GetComponent<PlayerFrameSN>();
-				if (component.playerData != null)
+				PlayerFrameSN playerFrame = objPlayerFrame.GetComponent<PlayerFrameSN>();
+				if (playerFrame.playerData != null)
 				{
-					component.UpdateItem();
+					playerFrame.UpdateItem();
 				}
 			}
 		}
-		num = 0;
-		while (num < battleReport.GetItemCount(BattleReportData.DropType.Drop))
+		nIndex = 0;
+		while (nIndex < battleReport.GetItemCount(BattleReportData.DropType.Drop))
 		{
-			if (objEquipItemList[num] == null)
+			if (objEquipItemList[nIndex] == null)
 			{
-				objEquipItemList[num] = base.gameObject.FindFromNameInChild("EquipItemFrame_SS" + (num + 1));
+				objEquipItemList[nIndex] = base.gameObject.FindFromNameInChild("EquipItemFrame_SS" + (nIndex + 1));
 			}
-			GameObject gameObject2 = objEquipItemList[num];
-			if ((bool)gameObject2)
+			GameObject objEquipFrame = objEquipItemList[nIndex];
+			if ((bool)objEquipFrame)
 			{
-				EquipItemFrame_SS component2 = gameObject2.GetComponent<EquipItemFrame_SS>();
-				if (component2.equipItemData != null)
+				EquipItemFrame_SS equipFrame = objEquipFrame.GetComponent<EquipItemFrame_SS>();
+				if (equipFrame.equipItemData != null)
 				{
-					component2.UpdateItem();
+					equipFrame.UpdateItem();
 				}
 			}
-			num++;
+			nIndex++;
 		}
 	}
 
@@ -2388,113 +2388,113 @@ public class BattleReport_Main : ExMonoBehaviour
 	/// </summary>
 	private void ShowStatus(string name)
 	{
-		int num = 0;
+		int nIndex = 0;
 		PlayerData playerData = null;
-		List<PlayerData> list = new List<PlayerData>();
+		List<PlayerData> playerList = new List<PlayerData>();
 		if (name.Length > 14 && name.Substring(0, 14) == "PlayerFrame_SN")
 		{
-			for (num = 0; num < 8; num++)
+			for (nIndex = 0; nIndex < 8; nIndex++)
 			{
-				base.gameObject.FindFromNameInChildWithCache("PlayerFrame_SN" + (num + 1), ref aObjPlayerSN[num]);
-				GameObject gameObject = aObjPlayerSN[num];
-				if (gameObject != null)
+				base.gameObject.FindFromNameInChildWithCache("PlayerFrame_SN" + (nIndex + 1), ref aObjPlayerSN[nIndex]);
+				GameObject objPlayerFrame = aObjPlayerSN[nIndex];
+				if (objPlayerFrame != null)
 				{
-					PlayerFrameSN component = gameObject.GetComponent<PlayerFrameSN>();
-					if (component.playerData != null)
+					PlayerFrameSN playerFrame = objPlayerFrame.GetComponent<PlayerFrameSN>();
+					if (playerFrame.playerData != null)
 					{
-						list.Add(component.playerData);
-						if (name == $"PlayerFrame_SN{num + 1}")
+						playerList.Add(playerFrame.playerData);
+						if (name == $"PlayerFrame_SN{nIndex + 1}")
 						{
-							playerData = component.playerData;
+							playerData = playerFrame.playerData;
 						}
 					}
 				}
 			}
 			if (playerData != null)
 			{
-				KTUIRoot.PlayerStatusList(list.ToArray(), playerData, false, false, 1, base.gameObject, -1, true);
+				KTUIRoot.PlayerStatusList(playerList.ToArray(), playerData, false, false, 1, base.gameObject, -1, true);
 			}
 		}
 		if (name.Length > 13 && name.Substring(0, 13) == "PlayerFrameSN")
 		{
-			for (num = 0; num < battleReport.GetPlayerCount(BattleReportData.DropType.Drop); num++)
+			for (nIndex = 0; nIndex < battleReport.GetPlayerCount(BattleReportData.DropType.Drop); nIndex++)
 			{
-				if (objPlayerList[num] == null)
+				if (objPlayerList[nIndex] == null)
 				{
-					objPlayerList[num] = base.gameObject.FindFromNameInChild("PlayerFrameSN" + (num + 1));
+					objPlayerList[nIndex] = base.gameObject.FindFromNameInChild("PlayerFrameSN" + (nIndex + 1));
 				}
-				GameObject gameObject2 = objPlayerList[num];
-				if (gameObject2 != null)
+				GameObject objPlayerFrame = objPlayerList[nIndex];
+				if (objPlayerFrame != null)
 				{
-					PlayerFrameSN component2 = gameObject2.GetComponent<PlayerFrameSN>();
-					if (component2.playerData != null)
+					PlayerFrameSN playerFrame = objPlayerFrame.GetComponent<PlayerFrameSN>();
+					if (playerFrame.playerData != null)
 					{
-						list.Add(component2.playerData);
-						if (name == $"PlayerFrameSN{num + 1}")
+						playerList.Add(playerFrame.playerData);
+						if (name == $"PlayerFrameSN{nIndex + 1}")
 						{
-							playerData = component2.playerData;
+							playerData = playerFrame.playerData;
 						}
 					}
 				}
 			}
 			if (playerData != null)
 			{
-				KTUIRoot.PlayerStatusList(list.ToArray(), playerData, false, false, 0, base.gameObject, -1, false);
+				KTUIRoot.PlayerStatusList(playerList.ToArray(), playerData, false, false, 0, base.gameObject, -1, false);
 			}
 		}
 		if ((name.Length > 17 && name.Substring(0, 17) == "EquipItemFrame_SS") || (name.Length > 18 && name.Substring(0, 18) == "ConsumableFrame_SS"))
 		{
 			EquipItemData equipItemData = null;
-			int num2 = -1;
-			List<JointItemData> list2 = new List<JointItemData>();
-			num = 0;
+			int nConsumableID = -1;
+			List<JointItemData> itemList = new List<JointItemData>();
+			nIndex = 0;
 			// Equip and consumable frames share the item drop index, so both name forms are tried
 			// for every index. The browse list holds all shown items of both kinds.
-			while (num < battleReport.GetItemCount(BattleReportData.DropType.Drop))
+			while (nIndex < battleReport.GetItemCount(BattleReportData.DropType.Drop))
 			{
-				if (objEquipItemList[num] == null)
+				if (objEquipItemList[nIndex] == null)
 				{
-					objEquipItemList[num] = base.gameObject.FindFromNameInChild("EquipItemFrame_SS" + (num + 1));
+					objEquipItemList[nIndex] = base.gameObject.FindFromNameInChild("EquipItemFrame_SS" + (nIndex + 1));
 				}
-				GameObject gameObject3 = objEquipItemList[num];
-				if ((bool)gameObject3)
+				GameObject objEquipFrame = objEquipItemList[nIndex];
+				if ((bool)objEquipFrame)
 				{
-					EquipItemFrame_SS component3 = gameObject3.GetComponent<EquipItemFrame_SS>();
-					if (component3.equipItemData != null)
+					EquipItemFrame_SS equipFrame = objEquipFrame.GetComponent<EquipItemFrame_SS>();
+					if (equipFrame.equipItemData != null)
 					{
-						list2.Add(new JointItemData(component3.equipItemData));
-						if (name == $"EquipItemFrame_SS{num + 1}")
+						itemList.Add(new JointItemData(equipFrame.equipItemData));
+						if (name == $"EquipItemFrame_SS{nIndex + 1}")
 						{
-							equipItemData = component3.equipItemData;
+							equipItemData = equipFrame.equipItemData;
 						}
 					}
 				}
-				if (objConsumableList[num] == null)
+				if (objConsumableList[nIndex] == null)
 				{
-					objConsumableList[num] = base.gameObject.FindFromNameInChild("ConsumableFrame_SS" + (num + 1));
+					objConsumableList[nIndex] = base.gameObject.FindFromNameInChild("ConsumableFrame_SS" + (nIndex + 1));
 				}
-				GameObject gameObject4 = objConsumableList[num];
-				if ((bool)gameObject4)
+				GameObject objConsumableFrame = objConsumableList[nIndex];
+				if ((bool)objConsumableFrame)
 				{
-					ConsumableFrame_SS component4 = gameObject4.GetComponent<ConsumableFrame_SS>();
-					if (component4.consumableData != null)
+					ConsumableFrame_SS consumableFrame = objConsumableFrame.GetComponent<ConsumableFrame_SS>();
+					if (consumableFrame.consumableData != null)
 					{
-						list2.Add(new JointItemData(ConstData.Instance.consumablesData[component4.consumableData.nID]));
-						if (name == $"ConsumableFrame_SS{num + 1}")
+						itemList.Add(new JointItemData(ConstData.Instance.consumablesData[consumableFrame.consumableData.nID]));
+						if (name == $"ConsumableFrame_SS{nIndex + 1}")
 						{
-							num2 = component4.consumableData.nID;
+							nConsumableID = consumableFrame.consumableData.nID;
 						}
 					}
 				}
-				num++;
+				nIndex++;
 			}
 			if (equipItemData != null)
 			{
-				KTUIRoot.ItemStatusList(list2.ToArray(), equipItemData, base.gameObject);
+				KTUIRoot.ItemStatusList(itemList.ToArray(), equipItemData, base.gameObject);
 			}
-			else if (num2 >= 0)
+			else if (nConsumableID >= 0)
 			{
-				KTUIRoot.ItemStatusList(list2.ToArray(), ConstData.Instance.consumablesData[num2]);
+				KTUIRoot.ItemStatusList(itemList.ToArray(), ConstData.Instance.consumablesData[nConsumableID]);
 			}
 		}
 	}
@@ -2544,8 +2544,8 @@ public class BattleReport_Main : ExMonoBehaviour
 				return;
 			}
 			GameObject playerObjectFromName = GetPlayerObjectFromName(name);
-			PlayerFrameSN component5 = playerObjectFromName.GetComponent<PlayerFrameSN>();
-			if (component5.playerData != null)
+			PlayerFrameSN playerFrame = playerObjectFromName.GetComponent<PlayerFrameSN>();
+			if (playerFrame.playerData != null)
 			{
 				// A selected entry can always be deselected. A protected unit can never be added.
 				// Disabled items, such as drops over the held limit, cannot be added either.
@@ -2553,7 +2553,7 @@ public class BattleReport_Main : ExMonoBehaviour
 				{
 					aSelection.Remove(name);
 				}
-				else if (!component5.playerData.isProtect)
+				else if (!playerFrame.playerData.isProtect)
 				{
 					aSelection.Add(name);
 				}
@@ -2568,8 +2568,8 @@ public class BattleReport_Main : ExMonoBehaviour
 				return;
 			}
 			GameObject itemObjectFromName = GetItemObjectFromName(name);
-			ConsumableFrame_SS component6 = itemObjectFromName.GetComponent<ConsumableFrame_SS>();
-			if (component6.itemData != null && !component6.buttonScript.disable)
+			ConsumableFrame_SS consumableFrame = itemObjectFromName.GetComponent<ConsumableFrame_SS>();
+			if (consumableFrame.itemData != null && !consumableFrame.buttonScript.disable)
 			{
 				if (aSelection.Contains(name))
 				{
@@ -2585,9 +2585,9 @@ public class BattleReport_Main : ExMonoBehaviour
 		}
 		if (name.Length >= 17 && name.Substring(0, 17) == "EquipItemFrame_SS" && switchSell.isOn)
 		{
-			GameObject itemObjectFromName2 = GetItemObjectFromName(name);
-			EquipItemFrame_SS component7 = itemObjectFromName2.GetComponent<EquipItemFrame_SS>();
-			if (component7.itemData != null && !component7.buttonScript.disable)
+			GameObject itemObjectFromName = GetItemObjectFromName(name);
+			EquipItemFrame_SS equipFrame = itemObjectFromName.GetComponent<EquipItemFrame_SS>();
+			if (equipFrame.itemData != null && !equipFrame.buttonScript.disable)
 			{
 				if (aSelection.Contains(name))
 				{
@@ -2667,7 +2667,7 @@ public class BattleReport_Main : ExMonoBehaviour
 			m_bWait = false;
 			return;
 		}
-		bool flag = false;
+		bool isAssaultClear = false;
 		if (eMode == Mode.Battle && GameWorkData.Instance.stage.assaultEvent)
 		{
 			// The assault popup shows if any of the 4 orders is cleared.
@@ -2676,7 +2676,7 @@ public class BattleReport_Main : ExMonoBehaviour
 				ConstAssaultOrder constAssaultOrder = ConstData.Instance.assaultOrder[GameWorkData.Instance.dataAssaultEvent.dbAssaultData.OrderID(i)];
 				if (constAssaultOrder.isClear())
 				{
-					flag = true;
+					isAssaultClear = true;
 					break;
 				}
 			}
@@ -2693,46 +2693,46 @@ public class BattleReport_Main : ExMonoBehaviour
 				if (aSelection[j].Length >= 13 && aSelection[j].Substring(0, 13) == "PlayerFrameSN")
 				{
 					GameObject playerObjectFromName = GetPlayerObjectFromName(aSelection[j]);
-					PlayerFrameSN component = playerObjectFromName.GetComponent<PlayerFrameSN>();
-					if (component.playerData != null)
+					PlayerFrameSN playerFrame = playerObjectFromName.GetComponent<PlayerFrameSN>();
+					if (playerFrame.playerData != null)
 					{
-						playerDataList.Add(component.playerData);
+						playerDataList.Add(playerFrame.playerData);
 					}
 				}
 				else if (aSelection[j].Length >= 18 && aSelection[j].Substring(0, 18) == "ConsumableFrame_SS")
 				{
 					GameObject itemObjectFromName = GetItemObjectFromName(aSelection[j]);
-					ConsumableFrame_SS component2 = itemObjectFromName.GetComponent<ConsumableFrame_SS>();
-					if (component2.itemData != null)
+					ConsumableFrame_SS consumableFrame = itemObjectFromName.GetComponent<ConsumableFrame_SS>();
+					if (consumableFrame.itemData != null)
 					{
 						// The count written here is what the sell request sends for this
 						// consumable.
-						component2.itemData.nNum = component2.GetNum();
-						consumableDataList.Add(component2.itemData);
+						consumableFrame.itemData.nNum = consumableFrame.GetNum();
+						consumableDataList.Add(consumableFrame.itemData);
 					}
 				}
 				else if (aSelection[j].Length >= 17 && aSelection[j].Substring(0, 17) == "EquipItemFrame_SS")
 				{
-					GameObject itemObjectFromName2 = GetItemObjectFromName(aSelection[j]);
-					EquipItemFrame_SS component3 = itemObjectFromName2.GetComponent<EquipItemFrame_SS>();
-					if (component3.itemData != null)
+					GameObject itemObjectFromName = GetItemObjectFromName(aSelection[j]);
+					EquipItemFrame_SS equipFrame = itemObjectFromName.GetComponent<EquipItemFrame_SS>();
+					if (equipFrame.itemData != null)
 					{
-						equipDataList.Add(component3.itemData);
+						equipDataList.Add(equipFrame.itemData);
 					}
 				}
 			}
-			GameObject gameObject = Object.Instantiate(prefabBattleRewardSelectYesNo);
-			BattleRewardSelectYesNo component4 = gameObject.GetComponent<BattleRewardSelectYesNo>();
-			component4.objReciever = base.gameObject;
-			component4.InitializeList(playerDataList.ToArray(), equipDataList.ToArray(), consumableDataList.ToArray());
-			gameObject.Open();
+			GameObject objYesNo = Object.Instantiate(prefabBattleRewardSelectYesNo);
+			BattleRewardSelectYesNo selectYesNo = objYesNo.GetComponent<BattleRewardSelectYesNo>();
+			selectYesNo.objReciever = base.gameObject;
+			selectYesNo.InitializeList(playerDataList.ToArray(), equipDataList.ToArray(), consumableDataList.ToArray());
+			objYesNo.Open();
 		}
 		else if (eMode != Mode.Expedition && !isEndTreasureEnemyMessage && GameData.Instance.battleResultData.treasureEnemy.nEnemyID > 0)
 		{
 			isEndTreasureEnemyMessage = true;
 			objBattleReport_TreasureEnemyUI = CreateBattleReport_TreasureEnemyUI();
 		}
-		else if (!isEndAssaultMessage && flag)
+		else if (!isEndAssaultMessage && isAssaultClear)
 		{
 			isEndAssaultMessage = true;
 			objBattleReport_AssaultUI = CreateBattleReport_AssaultUI();
@@ -2781,26 +2781,24 @@ public class BattleReport_Main : ExMonoBehaviour
 				if (!isEndEmergencyReportMessage && GameWorkData.Instance.nEmergencyReportID > 0 && ClientSettingData.Instance.nEmergencyReportID_Direction != GameWorkData.Instance.nEmergencyReportID && GameData.Instance.emergencyReportData.DiscoveryUserFlag != 0)
 				{
 					isEndEmergencyReportMessage = true;
-					string decription = "特殊魔境を発見しました！\n緊急報告として\n全エージェントと共有します。".Localize();
 					// The message's close calls OnStartButtonNext again, and the flag makes the
 					// chain move to the next step.
-					KTUIRoot.Message(decription, base.gameObject, "OnStartButtonNext");
+					KTUIRoot.Message("特殊魔境を発見しました！\n緊急報告として\n全エージェントと共有します。".Localize(), base.gameObject, "OnStartButtonNext");
 					return;
 				}
 				if (!isEndFriendRequestMessage && GameWorkData.Instance.battleFriendData != null && GameWorkData.Instance.battleFriendData.eStatus == E_FRIEND_STATUS.OTHER_FRIEND_MARGIN && GameData.Instance.friendData.GetFriendAndRequestNum() < GameData.Instance.selfData.nFriendLimit)
 				{
 					isEndFriendRequestMessage = true;
-					GameObject gameObject2 = Object.Instantiate(prefabFriendInfo);
-					FriendInfo component5 = gameObject2.GetComponent<FriendInfo>();
-					component5.friendData = GameWorkData.Instance.battleFriendData;
-					component5.parent = base.gameObject;
-					component5.eMode = FriendInfo.E_MODE.BATTLE;
+					GameObject objFriendInfo = Object.Instantiate(prefabFriendInfo);
+					FriendInfo friendInfo = objFriendInfo.GetComponent<FriendInfo>();
+					friendInfo.friendData = GameWorkData.Instance.battleFriendData;
+					friendInfo.parent = base.gameObject;
+					friendInfo.eMode = FriendInfo.E_MODE.BATTLE;
 				}
 				else
 				{
 					isEndBattleResult = true;
-					Mode mode = eMode;
-					if (mode == Mode.Battle)
+					if (eMode == Mode.Battle)
 					{
 						// An eventID past the table's end counts as no event.
 						ConstDungeonEvent constDungeonEvent = ((GameWorkData.Instance.stage.eventID >= ConstData.Instance.dungeonEvent.Length) ? null : ConstData.Instance.dungeonEvent[GameWorkData.Instance.stage.eventID]);
@@ -2843,21 +2841,21 @@ public class BattleReport_Main : ExMonoBehaviour
 	[Conditional("DEBUG_NAVIGATION")]
 	private void _DebugForceSkip()
 	{
-		GameObject gameObject = GameObject.Find("Window");
-		if (null != gameObject && gameObject.GetComponents<ExMonoBehaviour>() != null)
+		GameObject objWindow = GameObject.Find("Window");
+		if (null != objWindow && objWindow.GetComponents<ExMonoBehaviour>() != null)
 		{
 			return;
 		}
-		GameObject gameObject2 = GameObject.Find("Window");
-		if (null != gameObject2 && (gameObject2.GetComponents<KTUISimpleButton>() != null || gameObject2.GetComponents<KTUIButton>() != null))
+		objWindow = GameObject.Find("Window");
+		if (null != objWindow && (objWindow.GetComponents<KTUISimpleButton>() != null || objWindow.GetComponents<KTUIButton>() != null))
 		{
 			return;
 		}
-		GameObject gameObject3 = GameObject.Find("Cancel");
-		if (null != gameObject3)
+		GameObject objCancel = GameObject.Find("Cancel");
+		if (null != objCancel)
 		{
-			KTUIButton component = gameObject3.GetComponent<KTUIButton>();
-			if (null != component)
+			KTUIButton cancelButton = objCancel.GetComponent<KTUIButton>();
+			if (null != cancelButton)
 			{
 				return;
 			}
@@ -2867,11 +2865,11 @@ public class BattleReport_Main : ExMonoBehaviour
 	[Conditional("DEBUG_NAVIGATION")]
 	private void _DebugForceMouseDown(KTUISimpleButton[] buttons)
 	{
-		foreach (KTUISimpleButton kTUISimpleButton in buttons)
+		foreach (KTUISimpleButton button in buttons)
 		{
-			if (!kTUISimpleButton.IsDisableChild())
+			if (!button.IsDisableChild())
 			{
-				kTUISimpleButton.OnMouseEvent_MouseDown(null);
+				button.OnMouseEvent_MouseDown(null);
 			}
 		}
 	}
@@ -2879,12 +2877,12 @@ public class BattleReport_Main : ExMonoBehaviour
 	[Conditional("DEBUG_NAVIGATION")]
 	private void _DebugForceMouseDown(KTUIButton[] buttons)
 	{
-		foreach (KTUIButton kTUIButton in buttons)
+		foreach (KTUIButton button in buttons)
 		{
-			if (!kTUIButton.IsDisableChild())
+			if (!button.IsDisableChild())
 			{
-				kTUIButton.OnMouseEvent_MouseDown(null);
-				kTUIButton.OnMouseEvent_MouseUp(true, null);
+				button.OnMouseEvent_MouseDown(null);
+				button.OnMouseEvent_MouseUp(true, null);
 			}
 		}
 	}
@@ -2892,11 +2890,11 @@ public class BattleReport_Main : ExMonoBehaviour
 	[Conditional("DEBUG_NAVIGATION")]
 	private void _DebugForceMouseDown(ExMonoBehaviour[] scripts)
 	{
-		foreach (ExMonoBehaviour exMonoBehaviour in scripts)
+		foreach (ExMonoBehaviour script in scripts)
 		{
-			if (!exMonoBehaviour.IsDisableChild())
+			if (!script.IsDisableChild())
 			{
-				exMonoBehaviour.OnMouseEvent_MouseDown(null);
+				script.OnMouseEvent_MouseDown(null);
 			}
 		}
 	}
