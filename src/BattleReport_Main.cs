@@ -2935,7 +2935,7 @@ public class BattleReport_Main : ExMonoBehaviour
 		if (ClientSettingData.isSaveToDB)
 		{
 			ClientSettingData.Instance.isSettingChanged = true;
-			AsyncProcess asyncProcess = new AsyncProcess((AsyncProcess_BaseClass)new AsyncProcess_Network<NetworkSendData_SetClientSettings, NetworkRecieveData>(new NetworkSendData_SetClientSettings()));
+			AsyncProcess asyncProcess = new AsyncProcess(new AsyncProcess_Network<NetworkSendData_SetClientSettings, NetworkRecieveData>(new NetworkSendData_SetClientSettings()));
 			yield return asyncProcess.WaitEnd();
 			if (!asyncProcess.isSuccess)
 			{
@@ -2982,35 +2982,33 @@ public class BattleReport_Main : ExMonoBehaviour
 	/// </summary>
 	public void ClearSelection()
 	{
-		GameObject[] playerFrameList = PlayerFrameList;
-		foreach (GameObject gameObject in playerFrameList)
+		foreach (GameObject objPlayerFrame in PlayerFrameList)
 		{
-			if (!(gameObject == null))
+			if (!(objPlayerFrame == null))
 			{
-				PlayerFrameSN component = gameObject.GetComponent<PlayerFrameSN>();
-				if (component != null && component.playerData != null)
+				PlayerFrameSN playerFrame = objPlayerFrame.GetComponent<PlayerFrameSN>();
+				if (playerFrame != null && playerFrame.playerData != null)
 				{
-					component.Selected(false, 0);
+					playerFrame.Selected(false, 0);
 				}
 			}
 		}
-		GameObject[] itemFrameList = ItemFrameList;
-		foreach (GameObject gameObject2 in itemFrameList)
+		foreach (GameObject objItemFrame in ItemFrameList)
 		{
-			if (gameObject2 == null)
+			if (objItemFrame == null)
 			{
 				continue;
 			}
-			EquipItemFrame_SS component2 = gameObject2.GetComponent<EquipItemFrame_SS>();
-			if (component2 != null && component2.itemData != null)
+			EquipItemFrame_SS equipFrame = objItemFrame.GetComponent<EquipItemFrame_SS>();
+			if (equipFrame != null && equipFrame.itemData != null)
 			{
-				component2.Selected(false, 0);
+				equipFrame.Selected(false, 0);
 				continue;
 			}
-			ConsumableFrame_SS component3 = gameObject2.GetComponent<ConsumableFrame_SS>();
-			if (component3 != null && component3.itemData != null)
+			ConsumableFrame_SS consumableFrame = objItemFrame.GetComponent<ConsumableFrame_SS>();
+			if (consumableFrame != null && consumableFrame.itemData != null)
 			{
-				component3.Selected(false, 0);
+				consumableFrame.Selected(false, 0);
 			}
 		}
 	}
@@ -3025,52 +3023,52 @@ public class BattleReport_Main : ExMonoBehaviour
 		nTotalCredit = 0;
 		nEmployTicket = 0;
 		bool isCaution = false;
-		List<PlayerData> list = new List<PlayerData>();
-		List<EquipItemData> list2 = new List<EquipItemData>();
-		int num = 0;
-		int num2 = 0;
+		List<PlayerData> playerList = new List<PlayerData>();
+		List<EquipItemData> equipList = new List<EquipItemData>();
+		int nPlayerNo = 0;
+		int nItemNo = 0;
 		for (int i = 0; i < aSelection.Count; i++)
 		{
 			if (aSelection[i].Length >= 13 && aSelection[i].Substring(0, 13) == "PlayerFrameSN")
 			{
 				GameObject playerObjectFromName = GetPlayerObjectFromName(aSelection[i]);
-				PlayerFrameSN component = playerObjectFromName.GetComponent<PlayerFrameSN>();
-				if (component.playerData != null)
+				PlayerFrameSN playerFrame = playerObjectFromName.GetComponent<PlayerFrameSN>();
+				if (playerFrame.playerData != null)
 				{
-					component.Selected(true, num + 1);
-					component.objSelected.SetActive(true);
-					list.Add(component.playerData);
-					num++;
+					playerFrame.Selected(true, nPlayerNo + 1);
+					playerFrame.objSelected.SetActive(true);
+					playerList.Add(playerFrame.playerData);
+					nPlayerNo++;
 				}
 			}
 			else if (aSelection[i].Length >= 18 && aSelection[i].Substring(0, 18) == "ConsumableFrame_SS")
 			{
 				GameObject itemObjectFromName = GetItemObjectFromName(aSelection[i]);
-				ConsumableFrame_SS component2 = itemObjectFromName.GetComponent<ConsumableFrame_SS>();
-				if (component2.itemData != null)
+				ConsumableFrame_SS consumableFrame = itemObjectFromName.GetComponent<ConsumableFrame_SS>();
+				if (consumableFrame.itemData != null)
 				{
-					component2.Selected(true, num2 + 1);
-					component2.objSelected.SetActive(true);
-					nTotalCredit += component2.GetNum() * component2.itemData.consumable.GetSellPrice();
-					num2++;
+					consumableFrame.Selected(true, nItemNo + 1);
+					consumableFrame.objSelected.SetActive(true);
+					nTotalCredit += consumableFrame.GetNum() * consumableFrame.itemData.consumable.GetSellPrice();
+					nItemNo++;
 				}
 			}
 			else if (aSelection[i].Length >= 17 && aSelection[i].Substring(0, 17) == "EquipItemFrame_SS")
 			{
-				GameObject itemObjectFromName2 = GetItemObjectFromName(aSelection[i]);
-				EquipItemFrame_SS component3 = itemObjectFromName2.GetComponent<EquipItemFrame_SS>();
-				if (component3.itemData != null)
+				GameObject itemObjectFromName = GetItemObjectFromName(aSelection[i]);
+				EquipItemFrame_SS equipFrame = itemObjectFromName.GetComponent<EquipItemFrame_SS>();
+				if (equipFrame.itemData != null)
 				{
-					component3.Selected(true, num2 + 1);
-					component3.objSelected.SetActive(true);
-					list2.Add(component3.itemData);
-					num2++;
+					equipFrame.Selected(true, nItemNo + 1);
+					equipFrame.objSelected.SetActive(true);
+					equipList.Add(equipFrame.itemData);
+					nItemNo++;
 				}
 			}
 		}
-		nTotalCredit += list.ToArray().GetPlayerSellReward(ref isCaution);
-		nEmployTicket += list.ToArray().GetEmployTicketNum();
-		foreach (EquipItemData item in list2)
+		nTotalCredit += playerList.ToArray().GetPlayerSellReward(ref isCaution);
+		nEmployTicket += playerList.ToArray().GetEmployTicketNum();
+		foreach (EquipItemData item in equipList)
 		{
 			switch (item.GetClassType())
 			{
@@ -3137,7 +3135,7 @@ public class BattleReport_Main : ExMonoBehaviour
 	{
 		bool bOverCaution = false;
 		bool isOK = true;
-		if (nTotalCredit + GameData.Instance.selfData.nCredit > 99999999 || nEmployTicket + GameData.Instance.selfData.nEmployTicket > 99999)
+		if (nTotalCredit + GameData.Instance.selfData.nCredit > GameDefine.MAX_CREDIT || nEmployTicket + GameData.Instance.selfData.nEmployTicket > GameDefine.MAX_EMPLOY_TICKET)
 		{
 			bOverCaution = true;
 		}
@@ -3152,17 +3150,17 @@ public class BattleReport_Main : ExMonoBehaviour
 		{
 			ulong[] playerUIDs = new ulong[playerDataList.Count];
 			ulong[] equipUIDs = new ulong[equipDataList.Count];
-			int num = 0;
+			int nIndex = 0;
 			foreach (PlayerData playerData in playerDataList)
 			{
-				playerUIDs[num] = playerData.uniqueID;
-				num++;
+				playerUIDs[nIndex] = playerData.uniqueID;
+				nIndex++;
 			}
-			num = 0;
+			nIndex = 0;
 			foreach (EquipItemData equipData in equipDataList)
 			{
-				equipUIDs[num] = equipData.uniqueID;
-				num++;
+				equipUIDs[nIndex] = equipData.uniqueID;
+				nIndex++;
 			}
 			// Merges consumables with the same ID into one ID/count pair, because the request
 			// takes parallel ID and count arrays.
@@ -3171,8 +3169,7 @@ public class BattleReport_Main : ExMonoBehaviour
 			{
 				if (dictionary.ContainsKey(consumableData.nID))
 				{
-					Dictionary<int, int> dictionary2 = dictionary;
-					dictionary2[consumableData.nID] += consumableData.nNum;
+					dictionary[consumableData.nID] += consumableData.nNum;
 				}
 				else
 				{
@@ -3181,22 +3178,22 @@ public class BattleReport_Main : ExMonoBehaviour
 			}
 			int[] consumableIDs = new int[dictionary.Count];
 			int[] consumableNums = new int[dictionary.Count];
-			num = 0;
+			nIndex = 0;
 			foreach (KeyValuePair<int, int> item in dictionary)
 			{
-				consumableIDs[num] = item.Key;
-				consumableNums[num] = item.Value;
-				num++;
+				consumableIDs[nIndex] = item.Key;
+				consumableNums[nIndex] = item.Value;
+				nIndex++;
 			}
-			AsyncProcess asyncProcess = new AsyncProcess((AsyncProcess_BaseClass)new AsyncProcess_Network<NetworkSendData_SellMulti, NetworkRecieveData_SellMulti>(new NetworkSendData_SellMulti(playerUIDs, equipUIDs, consumableIDs, consumableNums)));
+			AsyncProcess asyncProcess = new AsyncProcess(new AsyncProcess_Network<NetworkSendData_SellMulti, NetworkRecieveData_SellMulti>(new NetworkSendData_SellMulti(playerUIDs, equipUIDs, consumableIDs, consumableNums)));
 			yield return asyncProcess.WaitEnd();
 			if (asyncProcess.isSuccess)
 			{
 				// The force-event clear flag is saved and restored around the server data. The
 				// later popups and withdraw overlays depend on its value for this battle.
 				bool bClearFlag = GameData.Instance.forceEventData.bClearFlag;
-				AsyncProcess_ResultData_Network<NetworkRecieveData_SellMulti> obj = asyncProcess.GetResult(0) as AsyncProcess_ResultData_Network<NetworkRecieveData_SellMulti>;
-				GameData.Instance.RecieveData(obj.recieveData.gd);
+				AsyncProcess_ResultData_Network<NetworkRecieveData_SellMulti> result = asyncProcess.GetResult(0) as AsyncProcess_ResultData_Network<NetworkRecieveData_SellMulti>;
+				GameData.Instance.RecieveData(result.recieveData.gd);
 				GameData.Instance.forceEventData.bClearFlag = bClearFlag;
 				SoundManager.Instance.PlaySE(SE_ID.Global_Credit);
 				aSelection.Clear();
