@@ -44,7 +44,7 @@ public class BattleReport_Main : ExMonoBehaviour
 	/// <summary>
 	/// Used as the formation index in Expedition mode; SetExpedition overwrites it.
 	/// </summary>
-	private int nExpeditionFormation = 30;
+	private int nExpeditionFormation = GameDefine.MAX_FORMATION_EXPEDITION_START_INDEX;
 
 	public GameObject messageReceiver;
 
@@ -1867,19 +1867,19 @@ public class BattleReport_Main : ExMonoBehaviour
 			PlayerFrameList[nIndex] = objPlayerFrame;
 			if (!isSkip)
 			{
-				Transform transform = base.transform;
+				Transform effectParent = base.transform;
 				// For a new unit the rare effect is parented to the status window so it shows
 				// above it.
 				if (isNew)
 				{
 					PlayerStatus playerStatus = KTUIRoot.PlayerStatus(playerFromUniqueID, false, false, 0, base.gameObject, true);
-					transform = playerStatus.transform;
+					effectParent = playerStatus.transform;
 					m_bWait = true;
 				}
 				if (playerFromUniqueID.nRare == 3 && statusAnimation == null)
 				{
 					GameObject objRareEffect = Object.Instantiate(PrefabGacyaStar3Effect);
-					objRareEffect.transform.parent = transform;
+					objRareEffect.transform.parent = effectParent;
 					objRareEffect.transform.localPosition = new Vector3(0f, 0f, 1f);
 					objRareEffect.transform.localScale = new Vector3(0.01f, 0.01f, 1f);
 					EffectSpriteStudio effectSpriteStudio = objRareEffect.AddComponent<EffectSpriteStudio>();
@@ -1893,7 +1893,7 @@ public class BattleReport_Main : ExMonoBehaviour
 				else if (playerFromUniqueID.nRare == 4 && statusAnimation == null)
 				{
 					GameObject objRareEffect = Object.Instantiate(PrefabGacyaStar4Effect);
-					objRareEffect.transform.parent = transform;
+					objRareEffect.transform.parent = effectParent;
 					objRareEffect.transform.localPosition = new Vector3(0f, 0f, 1f);
 					objRareEffect.transform.localScale = new Vector3(0.01f, 0.01f, 1f);
 					EffectSpriteStudio effectSpriteStudio = objRareEffect.AddComponent<EffectSpriteStudio>();
@@ -2095,26 +2095,26 @@ public class BattleReport_Main : ExMonoBehaviour
 
 	private GameObject CreateBattleReport_EvaluationListUI()
 	{
-		GameObject gameObject = Object.Instantiate(objectBattleReport_EvaluationList);
-		gameObject.transform.parent = base.gameObject.transform;
-		BattleReport_EvaluationListMain component = gameObject.GetComponent<BattleReport_EvaluationListMain>();
+		GameObject objUI = Object.Instantiate(objectBattleReport_EvaluationList);
+		objUI.transform.parent = base.gameObject.transform;
+		BattleReport_EvaluationListMain component = objUI.GetComponent<BattleReport_EvaluationListMain>();
 		component.methodCanceled = "OnCancelEvaluationList";
 		component.objectReciever = base.gameObject;
 		component.multiSelect = false;
 		component.SetMode_View();
-		gameObject.Open();
-		return gameObject;
+		objUI.Open();
+		return objUI;
 	}
 
 	private GameObject CreateMsg_EvaluationSUI()
 	{
-		GameObject gameObject = Object.Instantiate(objectMsg_EvaluationS);
-		MsgPopup_EvaluationS component = gameObject.GetComponent<MsgPopup_EvaluationS>();
+		GameObject objUI = Object.Instantiate(objectMsg_EvaluationS);
+		MsgPopup_EvaluationS component = objUI.GetComponent<MsgPopup_EvaluationS>();
 		component.objMessageReciever = base.gameObject;
-		gameObject.Open();
+		objUI.Open();
 		SoundManager.Instance.PlaySE(SE_BattleBonus);
 		m_bWait = true;
-		return gameObject;
+		return objUI;
 	}
 
 	public void OnEvaluationSMessageExit()
@@ -2133,8 +2133,8 @@ public class BattleReport_Main : ExMonoBehaviour
 	/// </summary>
 	private GameObject CreateBattleReport_FirstSClearUI()
 	{
-		GameObject gameObject = Object.Instantiate(objectBattleReport_ClearBonus);
-		BattleReport_ClearBonus component = gameObject.GetComponent<BattleReport_ClearBonus>();
+		GameObject objUI = Object.Instantiate(objectBattleReport_ClearBonus);
+		BattleReport_ClearBonus component = objUI.GetComponent<BattleReport_ClearBonus>();
 		component.m_eMode = BattleReport_ClearBonus.Mode.FirstSClear;
 		component.objMessageReciever = base.gameObject;
 		component.nDungeonEventRewardID = 295;
@@ -2146,33 +2146,33 @@ public class BattleReport_Main : ExMonoBehaviour
 				component.nDungeonEventRewardID = dungeonDetail.nFirstSClearReward;
 			}
 		}
-		gameObject.Open();
+		objUI.Open();
 		m_bWait = true;
-		return gameObject;
+		return objUI;
 	}
 
 	private GameObject CreateBattleReport_EvaluationClearUI()
 	{
-		GameObject gameObject = Object.Instantiate(objectBattleReport_ClearBonus);
-		BattleReport_ClearBonus component = gameObject.GetComponent<BattleReport_ClearBonus>();
+		GameObject objUI = Object.Instantiate(objectBattleReport_ClearBonus);
+		BattleReport_ClearBonus component = objUI.GetComponent<BattleReport_ClearBonus>();
 		component.m_eMode = BattleReport_ClearBonus.Mode.Clear;
 		component.objMessageReciever = base.gameObject;
 		component.nDungeonEventRewardID = nEvaluationClearRewardID;
 		component.nBattleRank = GameWorkData.Instance.battleEvaluation.nResult;
-		gameObject.Open();
+		objUI.Open();
 		m_bWait = true;
-		return gameObject;
+		return objUI;
 	}
 
 	private GameObject CreateMsgRankupUI()
 	{
-		GameObject gameObject = Object.Instantiate(objectMsgRankup);
-		MsgRankup component = gameObject.GetComponent<MsgRankup>();
+		GameObject objUI = Object.Instantiate(objectMsgRankup);
+		MsgRankup component = objUI.GetComponent<MsgRankup>();
 		component.objMessageReciever = base.gameObject;
-		gameObject.Open();
+		objUI.Open();
 		SoundManager.Instance.PlaySE(SE_BattleBonus);
 		m_bWait = true;
-		return gameObject;
+		return objUI;
 	}
 
 	public void OnRankupMessageExit()
@@ -2187,14 +2187,14 @@ public class BattleReport_Main : ExMonoBehaviour
 
 	private GameObject CreateBattleReport_TreasureEnemyUI()
 	{
-		GameObject gameObject = Object.Instantiate(objectBattleReport_ClearBonus);
-		BattleReport_ClearBonus component = gameObject.GetComponent<BattleReport_ClearBonus>();
+		GameObject objUI = Object.Instantiate(objectBattleReport_ClearBonus);
+		BattleReport_ClearBonus component = objUI.GetComponent<BattleReport_ClearBonus>();
 		component.m_eMode = BattleReport_ClearBonus.Mode.TreasureEnemy;
 		component.objMessageReciever = base.gameObject;
 		component.nTreasureEnemyID = GameData.Instance.battleResultData.treasureEnemy.nEnemyID;
 		component.nDungeonEventRewardID = 0;
-		gameObject.Open();
-		return gameObject;
+		objUI.Open();
+		return objUI;
 	}
 
 	/// <summary>
@@ -2219,14 +2219,14 @@ public class BattleReport_Main : ExMonoBehaviour
 
 	private GameObject CreateBattleReport_WarGodUI(GameObject objGetPrefab)
 	{
-		GameObject gameObject = Object.Instantiate(objectBattleReport_ClearBonus);
-		BattleReport_ClearBonus component = gameObject.GetComponent<BattleReport_ClearBonus>();
+		GameObject objUI = Object.Instantiate(objectBattleReport_ClearBonus);
+		BattleReport_ClearBonus component = objUI.GetComponent<BattleReport_ClearBonus>();
 		component.m_eMode = BattleReport_ClearBonus.Mode.WarGod;
 		component.objMessageReciever = base.gameObject;
 		component.PrefabGetWarGodEffect = objGetPrefab;
 		component.brdOverride = battleReport;
-		gameObject.Open();
-		return gameObject;
+		objUI.Open();
+		return objUI;
 	}
 
 	private IEnumerator CreateBattleReport_ShizukuUI()
@@ -2247,62 +2247,62 @@ public class BattleReport_Main : ExMonoBehaviour
 
 	private GameObject CreateBattleReport_ShizukuUI(GameObject objGetPrefab)
 	{
-		GameObject gameObject = Object.Instantiate(objectBattleReport_Shizuku);
-		BattleReport_Shizuku component = gameObject.GetComponent<BattleReport_Shizuku>();
+		GameObject objUI = Object.Instantiate(objectBattleReport_Shizuku);
+		BattleReport_Shizuku component = objUI.GetComponent<BattleReport_Shizuku>();
 		component.objMessageReciever = base.gameObject;
 		component.brdOverride = battleReport;
-		gameObject.Open();
-		return gameObject;
+		objUI.Open();
+		return objUI;
 	}
 
 	private GameObject CreateBattleReport_EventUI()
 	{
-		GameObject gameObject = Object.Instantiate(objectBattleReport_Event);
-		BattleReport_Event component = gameObject.GetComponent<BattleReport_Event>();
+		GameObject objUI = Object.Instantiate(objectBattleReport_Event);
+		BattleReport_Event component = objUI.GetComponent<BattleReport_Event>();
 		component.objMessageReciever = base.gameObject;
-		gameObject.Open();
-		return gameObject;
+		objUI.Open();
+		return objUI;
 	}
 
 	private GameObject CreateBattleReport_ClearBonusUI(int nDungeonEventRewardID = 0, string title = "")
 	{
-		GameObject gameObject = Object.Instantiate(objectBattleReport_ClearBonus);
-		BattleReport_ClearBonus component = gameObject.GetComponent<BattleReport_ClearBonus>();
+		GameObject objUI = Object.Instantiate(objectBattleReport_ClearBonus);
+		BattleReport_ClearBonus component = objUI.GetComponent<BattleReport_ClearBonus>();
 		component.m_eMode = BattleReport_ClearBonus.Mode.ClearBonus;
 		component.objMessageReciever = base.gameObject;
 		component.nDungeonEventRewardID = nDungeonEventRewardID;
-		gameObject.Open();
-		return gameObject;
+		objUI.Open();
+		return objUI;
 	}
 
 	private GameObject CreateBattleReport_ForceAllSClearBonusUI()
 	{
-		GameObject gameObject = Object.Instantiate(objectBattleReport_ClearBonus);
-		BattleReport_ClearBonus component = gameObject.GetComponent<BattleReport_ClearBonus>();
+		GameObject objUI = Object.Instantiate(objectBattleReport_ClearBonus);
+		BattleReport_ClearBonus component = objUI.GetComponent<BattleReport_ClearBonus>();
 		component.m_eMode = BattleReport_ClearBonus.Mode.ForceAllSClear;
 		component.objMessageReciever = base.gameObject;
 		component.nDungeonEventRewardID = GameWorkData.Instance.stage.dungeonCategory.nForceEventAllSRewardID;
-		gameObject.Open();
-		return gameObject;
+		objUI.Open();
+		return objUI;
 	}
 
 	private GameObject CreateBattleReport_ForceAllClearBonusUI()
 	{
-		GameObject gameObject = Object.Instantiate(objectBattleReport_ClearBonus);
-		BattleReport_ClearBonus component = gameObject.GetComponent<BattleReport_ClearBonus>();
+		GameObject objUI = Object.Instantiate(objectBattleReport_ClearBonus);
+		BattleReport_ClearBonus component = objUI.GetComponent<BattleReport_ClearBonus>();
 		component.m_eMode = BattleReport_ClearBonus.Mode.ForceAllClear;
 		component.objMessageReciever = base.gameObject;
-		gameObject.Open();
-		return gameObject;
+		objUI.Open();
+		return objUI;
 	}
 
 	private GameObject CreateBattleReport_AssaultUI()
 	{
-		GameObject gameObject = Object.Instantiate(objectBattleReport_Assault);
-		BattleReport_Assault component = gameObject.GetComponent<BattleReport_Assault>();
+		GameObject objUI = Object.Instantiate(objectBattleReport_Assault);
+		BattleReport_Assault component = objUI.GetComponent<BattleReport_Assault>();
 		component.objMessageReciever = base.gameObject;
-		gameObject.Open();
-		return gameObject;
+		objUI.Open();
+		return objUI;
 	}
 
 	/// <summary>
