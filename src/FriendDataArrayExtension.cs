@@ -13,15 +13,15 @@ public static class FriendDataArrayExtension
     {
         // Every counter returns 0 for a null array and skips null entries.
         if (friendList == null) return 0;
-        int num = 0;
+        int nCount = 0;
         foreach (var player in friendList)
         {
             if (player == null) continue;
             if (player.eStatus == E_FRIEND_STATUS.PENDING)
-                num++;
+                nCount++;
         }
 
-        return num;
+        return nCount;
     }
 
     /// <summary>
@@ -30,15 +30,15 @@ public static class FriendDataArrayExtension
     public static int GetFriendNum(this FriendData[] friendList)
     {
         if (friendList == null) return 0;
-        int num = 0;
+        int nCount = 0;
         foreach (var player in friendList)
         {
             if (player == null) continue;
             if (player.eStatus == E_FRIEND_STATUS.FRIEND)
-                num++;
+                nCount++;
         }
 
-        return num;
+        return nCount;
     }
 
     /// <summary>
@@ -47,17 +47,17 @@ public static class FriendDataArrayExtension
     public static int GetFriendAndRequestNum(this FriendData[] friendList)
     {
         if (friendList == null) return 0;
-        int num = 0;
+        int nCount = 0;
         foreach (var player in friendList)
         {
             if (player == null) continue;
             // Counts FRIEND and REQUEST, not PENDING, while the request counter above counts
             // PENDING.
             if (player.eStatus == E_FRIEND_STATUS.FRIEND || player.eStatus == E_FRIEND_STATUS.REQUEST)
-                num++;
+                nCount++;
         }
 
-        return num;
+        return nCount;
     }
 
     /// <summary>
@@ -66,16 +66,16 @@ public static class FriendDataArrayExtension
     public static int GetNewNum(this FriendData[] friendList)
     {
         if (friendList == null) return 0;
-        int num = 0;
+        int nCount = 0;
         foreach(var player in friendList)
         {
             if (player == null) continue;
             // A friend counts as new until its id is in the seen list kept on the device.
             if(player.eStatus == E_FRIEND_STATUS.FRIEND && LocalNewInfoData.Instance.arFriendIDList.Contains(player.user_id) == false)
-                num++;
+                nCount++;
         }
 
-        return num;
+        return nCount;
     }
 
     /// <summary>
@@ -84,15 +84,15 @@ public static class FriendDataArrayExtension
     public static int GetNewPendingNum(this FriendData[] friendList)
     {
         if (friendList == null) return 0;
-        int num = 0;
+        int nCount = 0;
         foreach (var player in friendList)
         {
             if (player == null) continue;
             if (player.eStatus == E_FRIEND_STATUS.PENDING && LocalNewInfoData.Instance.arFriendIDList.Contains(player.user_id) == false)
-                num++;
+                nCount++;
         }
 
-        return num;
+        return nCount;
     }
 
     /// <summary>
@@ -101,15 +101,15 @@ public static class FriendDataArrayExtension
     public static int GetPendingNum(this FriendData[] friendList)
     {
         if (friendList == null) return 0;
-        int num = 0;
+        int nCount = 0;
         foreach (var player in friendList)
         {
             if (player == null) continue;
             if (player.eStatus == E_FRIEND_STATUS.PENDING)
-                num++;
+                nCount++;
         }
 
-        return num;
+        return nCount;
     }
 
     /// <summary>
