@@ -81,15 +81,15 @@ public class BattleDebug : ExMonoBehaviour
 	/// </summary>
 	private void UpdateDisp()
 	{
-		bool flag = isDisp;
+		bool isShow = isDisp;
 		if (isTempHide)
 		{
-			flag = false;
+			isShow = false;
 		}
-		objTotalParent.SetActive(flag);
-		objWindow.GetComponent<Renderer>().enabled = flag;
-		objWindow.GetComponent<MouseCollider>().enabled = flag;
-		BattleMain.Instance.enemySet.Showup((!flag) ? null : activeEnemy);
+		objTotalParent.SetActive(isShow);
+		objWindow.GetComponent<Renderer>().enabled = isShow;
+		objWindow.GetComponent<MouseCollider>().enabled = isShow;
+		BattleMain.Instance.enemySet.Showup((!isShow) ? null : activeEnemy);
 	}
 
 	public IEnumerator OnPushButton(string name)
@@ -325,27 +325,27 @@ public class BattleDebug : ExMonoBehaviour
 	{
 		if (activeEnemy != null && activeEnemy.enemyData != null)
 		{
-			int num = activeEnemy.enemyData.nStillDataID;
+			int nStillID = activeEnemy.enemyData.nStillDataID;
 			if (isDirect)
 			{
-				num = nValue;
+				nStillID = nValue;
 			}
 			else
 			{
-				num += nValue;
+				nStillID += nValue;
 			}
 			int nColorID = activeEnemy.enemyData.nColorID;
 			// Still is clamped to 1..enemyStill.Length-1, so index 0 of the table is never used.
 			// Direct entry from the keypad allows up to 999 but still lands in this range.
-			if (num < 1)
+			if (nStillID < 1)
 			{
-				num = 1;
+				nStillID = 1;
 			}
-			else if (num >= ConstData.Instance.enemyStill.Length)
+			else if (nStillID >= ConstData.Instance.enemyStill.Length)
 			{
-				num = ConstData.Instance.enemyStill.Length - 1;
+				nStillID = ConstData.Instance.enemyStill.Length - 1;
 			}
-			ConstEnemyData enemyID = GetEnemyID(num, nColorID);
+			ConstEnemyData enemyID = GetEnemyID(nStillID, nColorID);
 			// Only the enemy ID changes; level, line, horizon, actor and boss flag are passed back
 			// unchanged so the piece keeps its place in the formation.
 			activeEnemy.enemyData.Set(enemyID.id, activeEnemy.enemyData.nLevel, activeEnemy.enemyData.nLineOrg, activeEnemy.enemyData.nHorizon, activeEnemy.enemyData.nHorizonTotal, activeEnemy.enemyData.actorID.nActorID, activeEnemy.enemyData.isBoss);
@@ -361,16 +361,16 @@ public class BattleDebug : ExMonoBehaviour
 			int nStillID = activeEnemy.enemyData.nStillDataID;
 			// Colour is clamped to 0..8 so it stays inside the nine slots per still that
 			// GetEnemyID assumes.
-			int num = activeEnemy.enemyData.nColorID + nDir;
-			if (num < 0)
+			int nColorID = activeEnemy.enemyData.nColorID + nDir;
+			if (nColorID < 0)
 			{
-				num = 0;
+				nColorID = 0;
 			}
-			else if (num > 8)
+			else if (nColorID > 8)
 			{
-				num = 8;
+				nColorID = 8;
 			}
-			ConstEnemyData enemyID = GetEnemyID(nStillID, num);
+			ConstEnemyData enemyID = GetEnemyID(nStillID, nColorID);
 			activeEnemy.enemyData.Set(enemyID.id, activeEnemy.enemyData.nLevel, activeEnemy.enemyData.nLineOrg, activeEnemy.enemyData.nHorizon, activeEnemy.enemyData.nHorizonTotal, activeEnemy.enemyData.actorID.nActorID, activeEnemy.enemyData.isBoss);
 		}
 	}
@@ -380,18 +380,18 @@ public class BattleDebug : ExMonoBehaviour
 		// Maps a still and colour pair to one dictionary key with nine colours per still, colour 0
 		// to 8. Still 1 colour 0 gives 1, still 2 colour 3 gives 13. Still IDs start at 1, so no
 		// two pairs share a key.
-		int num = (nStillID - 1) * 9 + nColorID + 1;
-		if (!GameWorkData.Instance.debugEnemyStaticData.ContainsKey(num))
+		int nKey = (nStillID - 1) * 9 + nColorID + 1;
+		if (!GameWorkData.Instance.debugEnemyStaticData.ContainsKey(nKey))
 		{
 			// Dummy entries are created on first use and cached, so repeated requests for the same
 			// pair return the same object. Their ID is offset by 10000000 from the key.
-			GameWorkData.Instance.debugEnemyStaticData.Add(num, ConstEnemyData.CreateDummy(num + 10000000, nStillID, nColorID));
+			GameWorkData.Instance.debugEnemyStaticData.Add(nKey, ConstEnemyData.CreateDummy(nKey + 10000000, nStillID, nColorID));
 		}
-		else if (GameWorkData.Instance.debugEnemyStaticData[num] == null)
+		else if (GameWorkData.Instance.debugEnemyStaticData[nKey] == null)
 		{
-			GameWorkData.Instance.debugEnemyStaticData[num] = ConstEnemyData.CreateDummy(num + 10000000, nStillID, nColorID);
+			GameWorkData.Instance.debugEnemyStaticData[nKey] = ConstEnemyData.CreateDummy(nKey + 10000000, nStillID, nColorID);
 		}
-		return GameWorkData.Instance.debugEnemyStaticData[num];
+		return GameWorkData.Instance.debugEnemyStaticData[nKey];
 	}
 
 	/// <summary>
