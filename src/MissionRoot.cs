@@ -90,10 +90,10 @@ public class MissionRoot : SceneMainBase {
 		btnTabMission.textObject.SetObjectColor(!bOn ? GameColor.FixText : GameColor.Dark);
 		GameObject objMissionParent = objTabMission.FindFromNameInChild("MarkParent");
 		if(objMissionParent != null) {
-			int num = GameWorkData.Instance.missionData.GetCompleteNum();
-			if(num > 0){
+			int nCompleteNum = GameWorkData.Instance.missionData.GetCompleteNum();
+			if(nCompleteNum > 0){
 				GameObject objMark = objMissionParent.FindFromNameInChild("Mark");
-				objMark.ChangeText(num.ToString());
+				objMark.ChangeText(nCompleteNum.ToString());
 				objMissionParent.SetActive (true);
 			}else{
 				objMissionParent.SetActive (false);
@@ -110,10 +110,10 @@ public class MissionRoot : SceneMainBase {
 		btnTabWeekly.textObject.SetObjectColor(!bOn ? GameColor.FixText : GameColor.Dark);
 		GameObject objWeeklyParent = objTabWeekly.FindFromNameInChild("MarkParent");
 		if(objWeeklyParent != null){
-			int num = GameWorkData.Instance.weeklyMissionData.GetCompleteNum();
-			if(num > 0){
+			int nCompleteNum = GameWorkData.Instance.weeklyMissionData.GetCompleteNum();
+			if(nCompleteNum > 0){
 				GameObject objMark = objWeeklyParent.FindFromNameInChild("Mark");
-				objMark.ChangeText(num.ToString());
+				objMark.ChangeText(nCompleteNum.ToString());
 				objWeeklyParent.SetActive (true);
 			}else{
 				objWeeklyParent.SetActive (false);
@@ -130,10 +130,10 @@ public class MissionRoot : SceneMainBase {
 			btnTabLimited.textObject.SetObjectColor(!bOn ? GameColor.FixText : GameColor.Dark);
 			GameObject objLimitedParent = objTabLimited.FindFromNameInChild("MarkParent");
 			if(objLimitedParent != null){
-				int num = GameWorkData.Instance.limitedMissionData.GetCompleteNum();
-				if(num > 0){
+				int nCompleteNum = GameWorkData.Instance.limitedMissionData.GetCompleteNum();
+				if(nCompleteNum > 0){
 					GameObject objMark = objLimitedParent.FindFromNameInChild("Mark");
-					objMark.ChangeText(num.ToString());
+					objMark.ChangeText(nCompleteNum.ToString());
 					objLimitedParent.SetActive (true);
 				}else{
 					objLimitedParent.SetActive (false);
