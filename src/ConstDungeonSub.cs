@@ -257,19 +257,19 @@ public class ConstDungeonSub : ConstBaseData {
 		return true;
 	}
 	public BattleRank GetClearRank( WorldType eWorldType = WorldType.Auto){
-		int num = 0;
+		int total = 0;
 		BattleRank rank = BattleRank.S;
 		BattleRank clearRank = BattleRank.None;
 		foreach( ConstDungeonDetail detail in this.GetDetailList( false ) ){
 			if( ( detail.type == DungeonType.Normal ) || ( detail.type == DungeonType.Last ) || ( detail.type == DungeonType.Extra ) ){
-				num++;
+				total++;
 				clearRank = GameData.Instance.GetDungeonClearFlag( eWorldType ).GetDungeonClearRank( detail.id );
 				if( clearRank < rank ){
 					rank = clearRank;
 				}
 			}
 		}
-		if( num <= 0 ){
+		if( total <= 0 ){
 			rank = BattleRank.None;
 		}
 		return rank;
@@ -303,17 +303,17 @@ public class ConstDungeonSub : ConstBaseData {
 	}
 	
 	public float GetClearRate( WorldType eWorldType = WorldType.Auto){
-		int num	 = 0;
+		int total	 = 0;
 		int clear = 0;
 		foreach( ConstDungeonDetail detail in this.GetDetailList( false ) ){
 			if( (detail.type == DungeonType.Normal) || (detail.type == DungeonType.Last) ){
-				num++;
+				total++;
 				if( GameData.Instance.GetDungeonClearFlag( eWorldType ).IsDungeonClear( detail.id ) ){
 					clear++;
 				}
 			}
 		}
-		return (num <= 0) ? 1.0f : ( (float)clear / (float)num );
+		return (total <= 0) ? 1.0f : ( (float)clear / (float)total );
 	}
 	
 	public bool IsHellConditionValid( WorldType eWorldType = WorldType.Auto ){
@@ -361,7 +361,7 @@ public class ConstDungeonSub : ConstBaseData {
 				continue;
 			}
 			
-			int num = 0;
+			int nDetailNum = 0;
 			for( int j = 0; j < ConstData.Instance.dungeonDetail.Length; j++ ){
 				ConstDungeonDetail detail	= ConstData.Instance.dungeonDetail[j];
 				if( detail == null || !detail.isValid() ){
@@ -369,15 +369,15 @@ public class ConstDungeonSub : ConstBaseData {
 				}
 				
 				if( detail.subDungeonID == dungeonSub.id ){
-					num++;
+					nDetailNum++;
 				}
 			}
-			if( num <= 0 ){
+			if( nDetailNum <= 0 ){
 				continue;
 			}
 			
-			dungeonSub.detailList = new int[num];
-			num = 0;
+			dungeonSub.detailList = new int[nDetailNum];
+			nDetailNum = 0;
 			for( int j = 0; j < ConstData.Instance.dungeonDetail.Length; j++ ){
 				ConstDungeonDetail detail	= ConstData.Instance.dungeonDetail[j];
 				if( detail == null || !detail.isValid() ){
@@ -385,13 +385,13 @@ public class ConstDungeonSub : ConstBaseData {
 				}
 				
 				if( detail.subDungeonID == dungeonSub.id ){
-					dungeonSub.detailList[num] = detail.id;
-					num++;
+					dungeonSub.detailList[nDetailNum] = detail.id;
+					nDetailNum++;
 				}
 			}
 			
 			/* stageListの作成 */
-			dungeonSub.stageList = new int[num];
+			dungeonSub.stageList = new int[nDetailNum];
 			ValueExtension.Fill( dungeonSub.stageList, 0, 0 );
 			
 			bool bChanged;
@@ -399,7 +399,7 @@ public class ConstDungeonSub : ConstBaseData {
 			do{
 				nCnt--;
 				bChanged = false;
-				for( int j = 0; j < num; j++ ){
+				for( int j = 0; j < nDetailNum; j++ ){
 					ConstDungeonDetail detail	= ConstData.Instance.dungeonDetail[ dungeonSub.detailList[j] ];
 					int nSortIndex = dungeonSub.GetNeedClearStage( detail );
 					if( dungeonSub.stageList[j] < nSortIndex + 1 ){
