@@ -206,13 +206,13 @@ public class SponsorData : SavedBaseData
 	/// </summary>
 	public int GetActiveSponsorCount()
 	{
-		int num = 0;
+		int nCount = 0;
 		if (normalContacts != null) {
 			for (int i = 0; i < normalContacts.Length; ++i) {
 				// A slot counts only with an id above zero; limited slots also need their flag,
 				// and only up to the shorter of the two arrays.
 				if (normalContacts [i] != null && normalContacts [i].id > 0) {
-					num++;
+					nCount++;
 				}
 			}
 		}
@@ -220,11 +220,11 @@ public class SponsorData : SavedBaseData
 			for (int i = 0; (i < limitedContacts.Length && i < isLimitedContacts.Length); ++i) 
 			{
 				if(isLimitedContacts [i] == true && limitedContacts [i] != null && limitedContacts [i].id > 0 ) {
-					num++;
+					nCount++;
 				}
 			}
 		}
-		return num;
+		return nCount;
 	}
 
 	/// <summary>
@@ -232,16 +232,16 @@ public class SponsorData : SavedBaseData
 	/// </summary>
 	public int GetActiveTotalParam(ConstSponsorData.RewardType rewardType)
 	{
-		int num = 0;
+		int nTotal = 0;
 		foreach (SponsorSettingOne sponsorOne in GetActiveSponsorList())
 		{
 			// Adds the bonus of each partner whose type matches, so matching partners stack.
 			if (sponsorOne.sponsor != null && sponsorOne.sponsor.partnerRewardType == rewardType)
 			{
-				num += sponsorOne.sponsorData.nBonusValue;
+				nTotal += sponsorOne.sponsorData.nBonusValue;
 			}
 		}
-		return num;
+		return nTotal;
 	}
 
 	/// <summary>
