@@ -473,13 +473,13 @@ namespace ScriptData
 		public void Write(DataRW data)
 		{
 			this.WriteTag(data);
-			int num = 0;
+			int nChildCount = 0;
 			if (this.m_Child != null)
 			{
-				num = this.m_Child.Count;
+				nChildCount = this.m_Child.Count;
 			}
-			data.RW_MS((uint)num);
-			for (int i = 0; i < num; i++)
+			data.RW_MS((uint)nChildCount);
+			for (int i = 0; i < nChildCount; i++)
 			{
 				DataRW dataRW = data.CreateSub(false);
 				this.m_Child[i].Write(dataRW);
@@ -509,8 +509,8 @@ namespace ScriptData
 			}
 			// Any child that fails to read discards the whole subtree built so far. Read returns
 			// null rather than a partial tree.
-			int num = (int)data.RW_MS(0u);
-			for (int i = 0; i < num; i++)
+			int nChildCount = (int)data.RW_MS(0u);
+			for (int i = 0; i < nChildCount; i++)
 			{
 				DataRW dataRW = data.CreateSub(false);
 				Tag_Base tag_Base2 = null;
