@@ -91,21 +91,21 @@ public class SetupCorpsPromoteHome : MonoBehaviour
 	public void ChangeText(string text)
 	{
 		// Clones the title so the old text slides out while the copy with the new text slides in.
-		GameObject gameObject = UnityEngine.Object.Instantiate(objTitleText);
+		GameObject objNewTitle = UnityEngine.Object.Instantiate(objTitleText);
 		HomeOverlayUI_Slide homeOverlayUI_Slide = objTitleText.GetComponent<HomeOverlayUI_Slide>();
 		if (null == homeOverlayUI_Slide)
 		{
 			homeOverlayUI_Slide = objTitleText.AddComponent<HomeOverlayUI_Slide>();
 		}
 		homeOverlayUI_Slide.SetAnime(HomeOverlayUI_Slide.Anime.CloseNext);
-		Vector3 localPosition = gameObject.transform.localPosition;
-		gameObject.transform.parent = objTitleText.transform.parent;
-		gameObject.transform.localPosition = localPosition;
-		gameObject.ChangeText(text);
-		homeOverlayUI_Slide = gameObject.GetComponent<HomeOverlayUI_Slide>();
+		Vector3 localPosition = objNewTitle.transform.localPosition;
+		objNewTitle.transform.parent = objTitleText.transform.parent;
+		objNewTitle.transform.localPosition = localPosition;
+		objNewTitle.ChangeText(text);
+		homeOverlayUI_Slide = objNewTitle.GetComponent<HomeOverlayUI_Slide>();
 		if (null == homeOverlayUI_Slide)
 		{
-			homeOverlayUI_Slide = gameObject.AddComponent<HomeOverlayUI_Slide>();
+			homeOverlayUI_Slide = objNewTitle.AddComponent<HomeOverlayUI_Slide>();
 		}
 		homeOverlayUI_Slide.SetAnime(HomeOverlayUI_Slide.Anime.OpenNext);
 	}
@@ -121,19 +121,19 @@ public class SetupCorpsPromoteHome : MonoBehaviour
 	public SceneMain_MenuItem[] GetAllPromoteButtonList()
 	{
 		Dictionary<int, ConstPlayerPromote> validDataList = PlayerPromoteFunc.GetValidDataList();
-		SceneMain_MenuItem[] array = new SceneMain_MenuItem[validDataList.Count];
-		int num = 0;
+		SceneMain_MenuItem[] arButtons = new SceneMain_MenuItem[validDataList.Count];
+		int nIndex = 0;
 		foreach (KeyValuePair<int, ConstPlayerPromote> item in validDataList)
 		{
 			int promotePlayerID = item.Value.promotePlayerID;
 			ConstPlayerData constPlayerData = ConstData.Instance.playerData[promotePlayerID];
-			array[num] = new SceneMain_MenuItem();
+			arButtons[nIndex] = new SceneMain_MenuItem();
 			// The key suffix is parsed back by SetupCorpsPromoteMain.OnPushButton as the promote
 			// ID.
-			array[num].buttonName = "Btn_PlayerPromoteSelectID_" + item.Key;
-			array[num].buttonString = constPlayerData.name;
-			num++;
+			arButtons[nIndex].buttonName = "Btn_PlayerPromoteSelectID_" + item.Key;
+			arButtons[nIndex].buttonString = constPlayerData.name;
+			nIndex++;
 		}
-		return array;
+		return arButtons;
 	}
 }
