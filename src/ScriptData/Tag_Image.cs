@@ -916,14 +916,14 @@ namespace ScriptData
                                         // so the sprite height is truncated to whole pixels and
                                         // then taken as a percent of wyScreen. For example, a
                                         // height of 400 on a 640 screen gives 40000 / 640 = 62.
-                                        int num = ((int)val*100)/(int)CameraMain.Instance.wyScreen;
+                                        int nPercent = ((int)val*100)/(int)CameraMain.Instance.wyScreen;
                                         // This halves the percent and rounds up, so the backdrop's
                                         // vertical centre sits at half its own height. For
                                         // example, (62 + 1) / 2 = 31.
-                                        num = (num+1)/2;
+                                        nPercent = (nPercent+1)/2;
                                         // The result becomes a 0 to 1 fraction for SetObjectPos.
                                         // For example, 31 becomes 0.31.
-                                        float numf = (float)num/100.0f;
+                                        float numf = (float)nPercent/100.0f;
                                         m_cPos = new Vector2(0.5f,numf);
                                     }
                                 }
