@@ -138,12 +138,12 @@ public class PlayerStatusList
 		}
 		// Indexes past the protect array reuse the first flag, so a single flag covers the whole
 		// list.
-		int num = index;
-		if (num >= this.isEnableProtect.Length)
+		int nProtectIndex = index;
+		if (nProtectIndex >= this.isEnableProtect.Length)
 		{
-			num = 0;
+			nProtectIndex = 0;
 		}
-		return KTUIRoot.PlayerStatus(battlePlayerData, isNoAnime, !this.isEnableProtect[num], this.mode, this.messageReciever, true, this.isLargeFaceEnable);
+		return KTUIRoot.PlayerStatus(battlePlayerData, isNoAnime, !this.isEnableProtect[nProtectIndex], this.mode, this.messageReciever, true, this.isLargeFaceEnable);
 	}
 
 	public void OnPlayerSlideEnd(bool isRight)
