@@ -36,8 +36,8 @@ public class PlayerMoveData : SavedBaseData
 		PlayerMoveData ret = new PlayerMoveData ();
 
 		ret.moveDataNum = this.moveDataNum;
-		for (int num = 0; num < this.moveDataNum; ++num) {
-			ret.moveData [num] = this.moveData [num].Duplicate ();
+		for (int i = 0; i < this.moveDataNum; ++i) {
+			ret.moveData [i] = this.moveData [i].Duplicate ();
 		}
 		return ret;
 	}
