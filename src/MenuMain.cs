@@ -52,24 +52,24 @@ public class MenuMain : SceneMainBase {
 	/// nothing.
 	/// </summary>
 	public void OnPushButton(string name) {
-		int num = -1;
+		int nIndex = -1;
 		// Only the slots SetButton filled hold entries; the loop runs to max_button_count, so it
 		// reaches null slots whenever the name is not matched earlier.
 		for(int i = 0; i < max_button_count; i++) {
 			if(name == s_MenuButton[i].button_name) {
-				num = i;
+				nIndex = i;
 				break;
 			}
 		}
 
 		// Entries with a null func, such as the separator rows, are matched but do nothing.
-		if(num != -1 && s_MenuButton[num].func != null) {
+		if(nIndex != -1 && s_MenuButton[nIndex].func != null) {
 			// A debug_work_value other than -1 is stored in nWorkIndex before the call, so a
 			// shared handler like BetaDebug can tell which entry called it.
-			if(s_MenuButton[num].debug_work_value != -1) {
-				GameController.Instance.nWorkIndex = s_MenuButton[num].debug_work_value;
+			if(s_MenuButton[nIndex].debug_work_value != -1) {
+				GameController.Instance.nWorkIndex = s_MenuButton[nIndex].debug_work_value;
 			}
-			s_MenuButton[num].func();
+			s_MenuButton[nIndex].func();
 		}
 	}
 
