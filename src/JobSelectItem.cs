@@ -82,36 +82,36 @@ public class JobSelectItem : SelectDlgItemBase<JobSelectItem.ListData>
 			// The icon is looked up again by jobData.id, so a reset entry shows the reset job's
 			// icon.
 			int nIconID = ConstData.Instance.jobData[this.itemData.jobData.id].nIconID;
-			SpriteRenderer component = this.objJobIcon.GetComponent<SpriteRenderer>();
+			SpriteRenderer iconRenderer = this.objJobIcon.GetComponent<SpriteRenderer>();
 			if (nIconID > 0)
 			{
-				component.sprite = SpriteCorrecter.GetJobIcon(nIconID, false);
+				iconRenderer.sprite = SpriteCorrecter.GetJobIcon(nIconID, false);
 			}
 			else
 			{
-				component.sprite = null;
+				iconRenderer.sprite = null;
 			}
 			if (!this.itemData.bReset)
 			{
 				// Must match the cost formula in JobSelect.isEnabled, or the shown price and the
 				// enable check disagree.
-				int num = (int)(10f * Mathf.Pow(10f, (float)this.itemData.nRank));
+				int nCost = (int)(10f * Mathf.Pow(10f, (float)this.itemData.nRank));
 				this.objItem.SetActive(false);
 				this.objCredit.SetActive(true);
 				this.objPremium.SetActive(false);
 				// Values the player cannot meet are shown through the separate "Disable" object in
 				// the minus colour, not by recolouring the normal one.
-				if (GameData.Instance.selfData.nCredit < num)
+				if (GameData.Instance.selfData.nCredit < nCost)
 				{
 					this.objParamCredit.SetActive(false);
 					this.objParamCreditDisable.SetActive(true);
-					this.objParamCreditDisable.ChangeText(num.ToString("N0"));
+					this.objParamCreditDisable.ChangeText(nCost.ToString("N0"));
 					this.objParamCreditDisable.SetObjectColor(GameColor.MinusValue);
 				}
 				else
 				{
 					this.objParamCredit.SetActive(true);
-					this.objParamCredit.ChangeText(num.ToString("N0"));
+					this.objParamCredit.ChangeText(nCost.ToString("N0"));
 					this.objParamCreditDisable.SetActive(false);
 				}
 				// The level row stays hidden when no player is attached.
