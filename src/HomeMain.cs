@@ -439,18 +439,18 @@ public partial class HomeMain : CameraBase
 
         // ギフト数よこにだす
 
-        int num = 0;
+        int nGiftNum = 0;
 
         if (ProgressManager.IsGiftMenuEnabled())
         {
-            num = GameData.Instance.giftData.GetGiftNum();
+            nGiftNum = GameData.Instance.giftData.GetGiftNum();
         }
 
         // The gift count stays 0 while the gift menu is locked, so the gift badge is hidden then.
-        if(num > 0)
+        if(nGiftNum > 0)
         {
             objGiftParent.SetActive(true);
-            objGiftNum.ChangeText(num.ToString());
+            objGiftNum.ChangeText(nGiftNum.ToString());
             m_bHaveGift = true;
         }
         else
