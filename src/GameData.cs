@@ -378,9 +378,9 @@ public class GameData : SavedBaseData
 				this.giftData = this.giftData.RecieveData(networkData.gf);
 				if (GameController.Instance.m_isChatRestriction)
 				{
-					int num = 0;
+					int nWriteIndex = 0;
 					// With chat restricted, compacts the gift array in place, dropping friend-call
-					// gifts sent by users and keeping the order of the rest; num is the next write
+					// gifts sent by users and keeping the order of the rest; nWriteIndex is the next write
 					// slot, so it never passes j.
 					for (int j = 0; j < this.giftData.Length; j++)
 					{
@@ -388,18 +388,18 @@ public class GameData : SavedBaseData
 						{
 							if (this.giftData[j].eGiftType != GiftData.E_GIFT_TYPE.FRIEND_APPLY || this.giftData[j].eSenderType != GiftData.E_SENDER_TYPE.USER)
 							{
-								if (num != j)
+								if (nWriteIndex != j)
 								{
-									this.giftData[num] = this.giftData[j];
+									this.giftData[nWriteIndex] = this.giftData[j];
 								}
-								num++;
+								nWriteIndex++;
 							}
 						}
 					}
 					// Clears the tail left after compaction. Example: 200 slots with 3 kept gifts
 					// leaves slots 3 to 199 null, so readers that stop at the first null see only
 					// kept gifts.
-					for (int k = num; k < this.giftData.Length; k++)
+					for (int k = nWriteIndex; k < this.giftData.Length; k++)
 					{
 						this.giftData[k] = null;
 					}
