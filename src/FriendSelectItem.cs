@@ -118,12 +118,12 @@ public class FriendSelectItem : SelectDlgItemBase<FriendData>
 			GameObjectExtension.ChangeText(this.objectRank, base.itemData.nLevel.ToString());
 			// Base friend points: 5 by default, 20 for friends, 0 for computer guests, before any
 			// campaign rate is applied.
-			int num = 5;
+			int nFriendPoint = 5;
 			switch (base.itemData.eStatus)
 			{
 			case E_FRIEND_STATUS.FRIEND:
 				GameObjectExtension.ChangeText(this.objectStatus, "友人".Localize());
-				num = 20;
+				nFriendPoint = 20;
 				break;
 			case E_FRIEND_STATUS.SUPPORT_NPC:
 				GameObjectExtension.ChangeText(this.objectStatus, "ゲスト");
@@ -131,7 +131,7 @@ public class FriendSelectItem : SelectDlgItemBase<FriendData>
 				// base value is set to 0 as well.
 				this.objTitleLevel.SetActive(false);
 				this.objectRank.SetActive(false);
-				num = 0;
+				nFriendPoint = 0;
 				this.objFriendPoint.SetActive(false);
 				this.objFriendPointParam.SetActive(false);
 				this.objBase.SetActive(false);
@@ -140,7 +140,7 @@ public class FriendSelectItem : SelectDlgItemBase<FriendData>
 				GameObjectExtension.ChangeText(this.objectStatus, "NPC");
 				this.objTitleLevel.SetActive(false);
 				this.objectRank.SetActive(false);
-				num = 0;
+				nFriendPoint = 0;
 				this.objFriendPoint.SetActive(false);
 				this.objFriendPointParam.SetActive(false);
 				this.objBase.SetActive(false);
@@ -156,8 +156,8 @@ public class FriendSelectItem : SelectDlgItemBase<FriendData>
 			int limitCampaign_FriendPoint = LimitEventData.GetLimitCampaign_FriendPoint();
 			// Integer division happens before the float conversion, so the result is already
 			// truncated: 5 points at a 150 rate gives 750 / 100 = 7.
-			num = Mathf.FloorToInt((float)(num * limitCampaign_FriendPoint / 100));
-			GameObjectExtension.ChangeText(this.objectFriendPoint, num.ToString());
+			nFriendPoint = Mathf.FloorToInt((float)(nFriendPoint * limitCampaign_FriendPoint / 100));
+			GameObjectExtension.ChangeText(this.objectFriendPoint, nFriendPoint.ToString());
 			Color objectColor = GameColor.NormalText;
 			// The rate is a percentage with 100 as neutral; above it the value is tinted as a
 			// bonus, below it as a penalty.
