@@ -92,8 +92,8 @@ public class EffectManager : CameraBase {
 	public void DispParticle(Rect rect, float fZ, AnimationParticleInfo info, AnimationTime spriteTime = null, GameObject parent = null){
 		// The particle count is a random value between the two range fields, which are cast to
 		// uint, so they must not be negative.
-		int num = GameMath.rand((uint)info.particleNumRange1, (uint)info.particleNumRange2);
-		for(int i=0; i<num; i++){
+		int nParticleNum = GameMath.rand((uint)info.particleNumRange1, (uint)info.particleNumRange2);
+		for(int i=0; i<nParticleNum; i++){
 			// Each particle is placed at a random point inside the rect.
 			Vector3 pos = new Vector3(rect.x + rect.width * GameMath.randF(),
 			                          rect.y + rect.height * GameMath.randF(), fZ);
