@@ -62,20 +62,20 @@ public class ConstJewelPlayerData : ConstBaseData
 			int count = 0;
 			if (GameData.Instance.shopData != null)
 			{
-				int num = -1;
+				int index = -1;
 				// The exchange ids and counts are parallel arrays: the count for an id sits at the
 				// same index in arJewelExchangeCount.
 				for (int i = 0; i < GameData.Instance.shopData.arJewelExchangeID.Length; i++)
 				{
 					if (GameData.Instance.shopData.arJewelExchangeID[i] == id)
 					{
-						num = i;
+						index = i;
 						break;
 					}
 				}
-				if (num >= 0)
+				if (index >= 0)
 				{
-					count = GameData.Instance.shopData.arJewelExchangeCount[num];
+					count = GameData.Instance.shopData.arJewelExchangeCount[index];
 					if (count >= exchangeMax)
 					{
 						ret.disableReason = StringExtension.Localize("交換上限");
