@@ -220,13 +220,13 @@ public class ConstAssaultOrder : ConstBaseData
 					index += 40;
 				}
 			}
-			bool flag = true;
+			bool isInRange = true;
 			// The friend player adds one member. A bound of 0 in nParamB or nParamC means that
 			// side has no limit.
 			int supportNum = (GameWorkData.Instance.friendPlayerData == null ? 0 : 1);
-			flag = flag && (nParamB == 0 || (GameData.Instance.formationData[index].allMemberValidCount() + supportNum >= nParamB));
-			flag = flag && (nParamC == 0 || (GameData.Instance.formationData[index].allMemberValidCount() + supportNum <= nParamC));
-			if(flag) {
+			isInRange = isInRange && (nParamB == 0 || (GameData.Instance.formationData[index].allMemberValidCount() + supportNum >= nParamB));
+			isInRange = isInRange && (nParamC == 0 || (GameData.Instance.formationData[index].allMemberValidCount() + supportNum <= nParamC));
+			if(isInRange) {
 				current = 1;
 			}
 			break;
