@@ -210,16 +210,16 @@ public class ClassChangeResultFrame : AnimationBase
 		this.objNewJob.transform.localPosition = this.objOldJob.transform.localPosition;
 		this.objNewJob.SetActive(true);
 		int nIconID = ConstData.Instance.jobData[this.nAfterJob].nIconID;
-		GameObject gameObject = this.objNewJob.FindFromNameInChild("Icon_Job", int.MaxValue);
-		SpriteRenderer component = gameObject.GetComponent<SpriteRenderer>();
+		GameObject objIcon = this.objNewJob.FindFromNameInChild("Icon_Job", int.MaxValue);
+		SpriteRenderer iconRenderer = objIcon.GetComponent<SpriteRenderer>();
 		// An icon ID of zero or less clears the sprite and leaves no stale icon from the prefab.
 		if (nIconID > 0)
 		{
-			component.sprite = SpriteCorrecter.GetJobIcon(nIconID, false);
+			iconRenderer.sprite = SpriteCorrecter.GetJobIcon(nIconID, false);
 		}
 		else
 		{
-			component.sprite = null;
+			iconRenderer.sprite = null;
 		}
 		this.objNewJob.FindFromNameInChild("Param_Job", int.MaxValue).ChangeText(ConstData.Instance.jobData[this.nAfterJob].GetRankName(this.nAfterJobRank));
 		this.objOldJob.SetActive(false);
@@ -298,7 +298,7 @@ public class ClassChangeResultFrame : AnimationBase
 	protected override void OnUpdate()
 	{
 		base.OnUpdate();
-		float num = this.UpdateBase();
+		float fTime = this.UpdateBase();
 		ClassChangeResultFrame.E_STATE e_STATE = this.eState;
 		if (e_STATE != ClassChangeResultFrame.E_STATE.START)
 		{
@@ -307,7 +307,7 @@ public class ClassChangeResultFrame : AnimationBase
 				this.bEnd = true;
 			}
 		}
-		else if (num > this.fStartDelay)
+		else if (fTime > this.fStartDelay)
 		{
 			this.animationTime.Reset();
 			this.eState = ClassChangeResultFrame.E_STATE.END;
