@@ -62,8 +62,8 @@ public class AnimationSpriteData
 				}
 				// Duplicate times cannot divide by zero here: a key equal to fTime becomes the
 				// previous one, not the next.
-				float num = (fTime - animationSpriteKeyFrame.fKeyTime) / (animationSpriteKeyFrame2.fKeyTime - animationSpriteKeyFrame.fKeyTime);
-				return animationSpriteKeyFrame.fData + (animationSpriteKeyFrame2.fData - animationSpriteKeyFrame.fData) * num;
+				float fRate = (fTime - animationSpriteKeyFrame.fKeyTime) / (animationSpriteKeyFrame2.fKeyTime - animationSpriteKeyFrame.fKeyTime);
+				return animationSpriteKeyFrame.fData + (animationSpriteKeyFrame2.fData - animationSpriteKeyFrame.fData) * fRate;
 			}
 			else
 			{
