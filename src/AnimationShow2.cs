@@ -26,11 +26,11 @@ public class AnimationShow2 : AnimationBase
 	protected override void OnUpdate()
 	{
 		base.OnUpdate();
-		float num = this.UpdateBase();
-		num -= this.fDelay;
-		if (num > 0f)
+		float fTime = this.UpdateBase();
+		fTime -= this.fDelay;
+		if (fTime > 0f)
 		{
-			if (num > this.fTimeLength)
+			if (fTime > this.fTimeLength)
 			{
 				base.transform.localScale = this.scaleOrg;
 				this.DestroyThisScript();
@@ -39,7 +39,7 @@ public class AnimationShow2 : AnimationBase
 			{
 				// Distance from the midpoint: scale peaks at 1 + 2·fTimeLength at mid-time (1.8
 				// for 0.4) and returns to 1 at both ends.
-				Vector2 scale = AnimationShow2.GetScale(num - this.fTimeLength / 2f, this.fTimeLength / 2f);
+				Vector2 scale = AnimationShow2.GetScale(fTime - this.fTimeLength / 2f, this.fTimeLength / 2f);
 				base.transform.localScale = new Vector3(this.scaleOrg.x * scale.x, this.scaleOrg.y * scale.y, this.scaleOrg.z);
 			}
 		}
