@@ -26,8 +26,8 @@ public class AnimationRot : AnimationCombineChild
 			this.m_fTime += Time.deltaTime;
 			this.m_fTime %= this.m_fCycle;
 		}
-		float num = this.m_fTime / this.m_fCycle;
-		this.rotation = new Vector3(0f, 0f, num * ((!this.isPlusRotate) ? -360f : 360f));
+		float fRate = this.m_fTime / this.m_fCycle;
+		this.rotation = new Vector3(0f, 0f, fRate * ((!this.isPlusRotate) ? -360f : 360f));
 		// Cleared by every update so the first LateUpdate of the frame resets the shared list
 		// once.
 		AnimationRot.isSyncroTimeResetProcess = false;
