@@ -297,15 +297,15 @@ public class FriendSelectMain : SelectDlgBase<FriendSelectItem, FriendData>
 				SelectDlgBase<FriendSelectItem, FriendData>.SelectDlgSettings settings = this.GetSettings();
 				// The operator - binds tighter than <<, so this is 1 << (nType - 1): job type 1
 				// maps to bit 0.
-				int num = 1 << friendData.leader.job.nType - 1;
-				if ((num & settings.nNarrowType) == 0)
+				int nBit = 1 << friendData.leader.job.nType - 1;
+				if ((nBit & settings.nNarrowType) == 0)
 				{
 					return false;
 				}
 				if (settings.nRarities > 0)
 				{
-					num = 1 << friendData.leader.nRare - 1;
-					if ((num & settings.nRarities) == 0)
+					nBit = 1 << friendData.leader.nRare - 1;
+					if ((nBit & settings.nRarities) == 0)
 					{
 						return false;
 					}
@@ -316,18 +316,18 @@ public class FriendSelectMain : SelectDlgBase<FriendSelectItem, FriendData>
 				}
 				if (settings.nPassiveID > 0)
 				{
-					bool flag = false;
+					bool bHasPassive = false;
 					// Checks exactly five passive slots; the leader's passive array must hold at
 					// least five.
 					for (int i = 0; i < 5; i++)
 					{
 						if (friendData.leader.passive[i].id > 0 && friendData.leader.passive[i].id == settings.nPassiveID)
 						{
-							flag = true;
+							bHasPassive = true;
 							break;
 						}
 					}
-					if (!flag)
+					if (!bHasPassive)
 					{
 						return false;
 					}
@@ -359,15 +359,15 @@ public class FriendSelectMain : SelectDlgBase<FriendSelectItem, FriendData>
 			if (!friendData.bIsHide)
 			{
 				SelectDlgBase<FriendSelectItem, FriendData>.SelectDlgSettings settings = this.GetSettings();
-				int num = 1 << friendData.leader.job.nType - 1;
-				if ((num & settings.nNarrowType) == 0)
+				int nBit = 1 << friendData.leader.job.nType - 1;
+				if ((nBit & settings.nNarrowType) == 0)
 				{
 					return false;
 				}
 				if (settings.nRarities > 0)
 				{
-					num = 1 << friendData.leader.nRare - 1;
-					if ((num & settings.nRarities) == 0)
+					nBit = 1 << friendData.leader.nRare - 1;
+					if ((nBit & settings.nRarities) == 0)
 					{
 						return false;
 					}
@@ -378,16 +378,16 @@ public class FriendSelectMain : SelectDlgBase<FriendSelectItem, FriendData>
 				}
 				if (settings.nPassiveID > 0)
 				{
-					bool flag = false;
+					bool bHasPassive = false;
 					for (int i = 0; i < 5; i++)
 					{
 						if (friendData.leader.passive[i].id > 0 && friendData.leader.passive[i].id == settings.nPassiveID)
 						{
-							flag = true;
+							bHasPassive = true;
 							break;
 						}
 					}
-					if (!flag)
+					if (!bHasPassive)
 					{
 						return false;
 					}
@@ -417,15 +417,15 @@ public class FriendSelectMain : SelectDlgBase<FriendSelectItem, FriendData>
 			if (!friendData.bIsHide)
 			{
 				SelectDlgBase<FriendSelectItem, FriendData>.SelectDlgSettings settings = this.GetSettings();
-				int num = 1 << friendData.leader.job.nType - 1;
-				if ((num & settings.nNarrowType) == 0)
+				int nBit = 1 << friendData.leader.job.nType - 1;
+				if ((nBit & settings.nNarrowType) == 0)
 				{
 					return false;
 				}
 				if (settings.nRarities > 0)
 				{
-					num = 1 << friendData.leader.nRare - 1;
-					if ((num & settings.nRarities) == 0)
+					nBit = 1 << friendData.leader.nRare - 1;
+					if ((nBit & settings.nRarities) == 0)
 					{
 						return false;
 					}
@@ -436,16 +436,16 @@ public class FriendSelectMain : SelectDlgBase<FriendSelectItem, FriendData>
 				}
 				if (settings.nPassiveID > 0)
 				{
-					bool flag = false;
+					bool bHasPassive = false;
 					for (int i = 0; i < 5; i++)
 					{
 						if (friendData.leader.passive[i].id > 0 && friendData.leader.passive[i].id == settings.nPassiveID)
 						{
-							flag = true;
+							bHasPassive = true;
 							break;
 						}
 					}
-					if (!flag)
+					if (!bHasPassive)
 					{
 						return false;
 					}
@@ -502,83 +502,83 @@ public class FriendSelectMain : SelectDlgBase<FriendSelectItem, FriendData>
 
 	protected override int GetItemSortScore(FriendData friendData)
 	{
-		int num = 0;
+		int nScore = 0;
 		FriendSelectMain.Mode mode = this.mode;
 		if (mode == FriendSelectMain.Mode.SelectFriend || mode == FriendSelectMain.Mode.SelectOther || mode == FriendSelectMain.Mode.SelectNPC)
 		{
 			// Packs the keys into one int: job ascending (lower nType scores higher), then rarity,
 			// level, then lower id. For example, job 2, rarity 3, level 40, id 25 gives 80000000 +
 			// 3000000 + 400000 + 9975 = 83409975.
-			num += 100000000 - friendData.leader.job.nType * 10000000;
-			num += friendData.leader.nRare * 1000000;
-			num += friendData.leader.nLevel * 10000;
-			num += 10000 - friendData.leader.id;
+			nScore += 100000000 - friendData.leader.job.nType * 10000000;
+			nScore += friendData.leader.nRare * 1000000;
+			nScore += friendData.leader.nLevel * 10000;
+			nScore += 10000 - friendData.leader.id;
 		}
-		return num;
+		return nScore;
 	}
 
 	protected override int GetItemSortResult(FriendData friendData, FriendData friendDataComp)
 	{
-		int num = 0;
+		int nResult = 0;
 		BattlePlayerData battlePlayerData = null;
 		BattlePlayerData battlePlayerData2 = null;
-		// Id, None and unknown sort types leave num at 0, so only the fallback keys decide the
+		// Id, None and unknown sort types leave nResult at 0, so only the fallback keys decide the
 		// order.
 		switch ((FriendSelectMain.SortType)this.GetSettings().nSortType)
 		{
 		case FriendSelectMain.SortType.Level:
-			num = friendData.leader.nLevel - friendDataComp.leader.nLevel;
+			nResult = friendData.leader.nLevel - friendDataComp.leader.nLevel;
 			break;
 		case FriendSelectMain.SortType.Cost:
-			num = friendData.leader.nCost - friendDataComp.leader.nCost;
+			nResult = friendData.leader.nCost - friendDataComp.leader.nCost;
 			break;
 		case FriendSelectMain.SortType.Rarity:
-			num = friendData.leader.nRare - friendDataComp.leader.nRare;
+			nResult = friendData.leader.nRare - friendDataComp.leader.nRare;
 			break;
 		case FriendSelectMain.SortType.Job:
-			num = friendData.leader.nJob - friendDataComp.leader.nJob;
+			nResult = friendData.leader.nJob - friendDataComp.leader.nJob;
 			break;
 		case FriendSelectMain.SortType.HP:
 			// Full battle stats are built for both sides on every compare for the HP, Attack and
 			// Speed sorts.
 			battlePlayerData = new BattlePlayerData(friendData.leader, default(PlayerPosID), true, false, BattleActorData.ActorType.Normal);
 			battlePlayerData2 = new BattlePlayerData(friendDataComp.leader, default(PlayerPosID), true, false, BattleActorData.ActorType.Normal);
-			num = battlePlayerData.nMaxHP - battlePlayerData2.nMaxHP;
+			nResult = battlePlayerData.nMaxHP - battlePlayerData2.nMaxHP;
 			break;
 		case FriendSelectMain.SortType.Attack:
 			battlePlayerData = new BattlePlayerData(friendData.leader, default(PlayerPosID), true, false, BattleActorData.ActorType.Normal);
 			battlePlayerData2 = new BattlePlayerData(friendDataComp.leader, default(PlayerPosID), true, false, BattleActorData.ActorType.Normal);
-			num = battlePlayerData.GetAttack(false) - battlePlayerData2.GetAttack(false);
+			nResult = battlePlayerData.GetAttack(false) - battlePlayerData2.GetAttack(false);
 			break;
 		case FriendSelectMain.SortType.Speed:
 			battlePlayerData = new BattlePlayerData(friendData.leader, default(PlayerPosID), true, false, BattleActorData.ActorType.Normal);
 			battlePlayerData2 = new BattlePlayerData(friendDataComp.leader, default(PlayerPosID), true, false, BattleActorData.ActorType.Normal);
-			num = battlePlayerData.GetBattleSpeed(null) - battlePlayerData2.GetBattleSpeed(null);
+			nResult = battlePlayerData.GetBattleSpeed(null) - battlePlayerData2.GetBattleSpeed(null);
 			break;
 		case FriendSelectMain.SortType.Power:
 			// The power's display order is used when both entries are in the table; otherwise the
 			// raw power ids are compared.
 			if (ConstData.Instance.powerList[friendData.leader.nPower] != null && ConstData.Instance.powerList[friendDataComp.leader.nPower] != null)
 			{
-				num = ConstData.Instance.powerList[friendData.leader.nPower].nSortID - ConstData.Instance.powerList[friendDataComp.leader.nPower].nSortID;
+				nResult = ConstData.Instance.powerList[friendData.leader.nPower].nSortID - ConstData.Instance.powerList[friendDataComp.leader.nPower].nSortID;
 			}
 			else
 			{
-				num = friendData.leader.nPower - friendDataComp.leader.nPower;
+				nResult = friendData.leader.nPower - friendDataComp.leader.nPower;
 			}
 			break;
 		}
-		if (num == 0)
+		if (nResult == 0)
 		{
-			num = this.GetItemSortScore(friendData) - this.GetItemSortScore(friendDataComp);
+			nResult = this.GetItemSortScore(friendData) - this.GetItemSortScore(friendDataComp);
 		}
-		if (num == 0)
+		if (nResult == 0)
 		{
 			// Last tie-break, with the operands reversed so a lower uniqueID comes first in
 			// ascending order.
-			num = (int)friendDataComp.leader.uniqueID - (int)friendData.leader.uniqueID;
+			nResult = (int)friendDataComp.leader.uniqueID - (int)friendData.leader.uniqueID;
 		}
-		return num;
+		return nResult;
 	}
 
 	protected override void OnDetail(FriendData friendData)
