@@ -570,11 +570,11 @@ public class SetupCorpsEnlightenMain : SceneMainBase
         if (result != null && result.items.Length > 0)
         {
             this.aEnlightenPassiveIndex = new int[result.items.Length];
-            int num = 0;
+            int nIndex = 0;
             foreach (SelectEnlightenPassiveButton.ListData listData in result.items)
             {
-                this.aEnlightenPassiveIndex[num] = listData.index;
-                num++;
+                this.aEnlightenPassiveIndex[nIndex] = listData.index;
+                nIndex++;
             }
             this.Refresh(SetupCorpsEnlightenMain.PAGES.EnlightenExecution);
             this.ChangePage(4);
@@ -586,16 +586,16 @@ public class SetupCorpsEnlightenMain : SceneMainBase
         if (result != null && result.items.Length > 0)
         {
             this.aEnlightenPassiveIndex2 = new int[result.items.Length];
-            int num = 0;
-            bool flag = false;
+            int nIndex = 0;
+            bool bNoSelect = false;
             foreach (SelectEnlightenPassiveButton.ListData listData in result.items)
             {
                 if (listData.index == EnlightenFunc.ENLIGHTEN_PASSIVE_NO_SELECT_INDEX)
                 {
-                    flag = true;
+                    bNoSelect = true;
                 }
-                this.aEnlightenPassiveIndex2[num] = listData.index;
-                num++;
+                this.aEnlightenPassiveIndex2[nIndex] = listData.index;
+                nIndex++;
             }
             // A first enlighten sets the overwrite selection to a fixed [1] and skips the
             // overwrite page.
@@ -611,7 +611,7 @@ public class SetupCorpsEnlightenMain : SceneMainBase
             }
             // The only pick being "no selection" means nothing is inherited, so there is nothing
             // to overwrite.
-            if (flag && this.aEnlightenPassiveIndex2.Length == 1)
+            if (bNoSelect && this.aEnlightenPassiveIndex2.Length == 1)
             {
                 this.aEnlightenPassiveIndex = new int[0];
                 this.Refresh(SetupCorpsEnlightenMain.PAGES.EnlightenExecution);
@@ -653,17 +653,17 @@ public class SetupCorpsEnlightenMain : SceneMainBase
                 {
                     pd = this.materialPlayer[j - 1];
                 }
-                int[] array = this.aEnlightenPassiveIndex2;
-                for (int i = 0; i < array.Length; i++)
+                int[] aInheritIndex = this.aEnlightenPassiveIndex2;
+                for (int i = 0; i < aInheritIndex.Length; i++)
                 {
-                    int num = array[i];
-                    if (num == EnlightenFunc.ENLIGHTEN_PASSIVE_NO_SELECT_INDEX)
+                    int nInheritIndex = aInheritIndex[i];
+                    if (nInheritIndex == EnlightenFunc.ENLIGHTEN_PASSIVE_NO_SELECT_INDEX)
                     {
                         continue;
                     }
                     // Each inherit index keys into the new-skill list. The warrior whose uniqueID
                     // matches gets its trait slot.
-                    EnlightenMaterialData emd = skill_list_material[num];
+                    EnlightenMaterialData emd = skill_list_material[nInheritIndex];
                     if (emd.playerData.uniqueID == pd.uniqueID)
                     {
                         // Positive slots are sent shifted down by 3. For example, 4 is sent as 1,
