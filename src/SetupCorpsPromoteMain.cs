@@ -235,8 +235,8 @@ public class SetupCorpsPromoteMain : SceneMainBase
 			yield break;
 		}
 		int nFoodNum = 0;
-		PlayerData[] array = players;
-		foreach (PlayerData player in array)
+		PlayerData[] arPlayers = players;
+		foreach (PlayerData player in arPlayers)
 		{
 			if (player != null)
 			{
@@ -450,8 +450,8 @@ public class SetupCorpsPromoteMain : SceneMainBase
 
 	protected void RefreshParam(int nPage)
 	{
-		float num = CameraMain.Instance.wxScreen * 0.01f;
-		float x = (float)nPage * num;
+		float fSectionWidth = CameraMain.Instance.wxScreen * 0.01f;
+		float x = (float)nPage * fSectionWidth;
 		if (arPagesObj[nPage] == null)
 		{
 			arPagesObj[nPage] = UnityEngine.Object.Instantiate(arPages[nPage]);
@@ -494,8 +494,8 @@ public class SetupCorpsPromoteMain : SceneMainBase
 
 	protected void RefreshParamSecondary(int nPage)
 	{
-		float num = CameraMain.Instance.wxScreen * 0.01f;
-		float x = (float)nPage * num;
+		float fSectionWidth = CameraMain.Instance.wxScreen * 0.01f;
+		float x = (float)nPage * fSectionWidth;
 		if (arPagesObj[nPage] == null)
 		{
 			arPagesObj[nPage] = UnityEngine.Object.Instantiate(arSecondaryPages[nPage]);
@@ -559,15 +559,15 @@ public class SetupCorpsPromoteMain : SceneMainBase
 	{
 		// Copies the grid result into the fixed array and nulls the tail so stale picks from
 		// earlier choices are not counted.
-		int num = 0;
-		for (; num < result.Length; num++)
+		int i = 0;
+		for (; i < result.Length; i++)
 		{
-			Playerfood[num] = result[num];
+			Playerfood[i] = result[i];
 		}
-		while (num < Playerfood.Length)
+		while (i < Playerfood.Length)
 		{
-			Playerfood[num] = null;
-			num++;
+			Playerfood[i] = null;
+			i++;
 		}
 		StartCoroutine(OnSelectDecide());
 	}
