@@ -116,7 +116,7 @@ public class FormationData : SavedBaseData
 	/// </summary>
 	public int subMemberValidCount()
 	{
-		int num = 0;
+		int nCount = 0;
 		if (this.subMemberUID != null)
 		{
 			for (int i = 0; i < this.subMemberUID.Length; i++)
@@ -126,12 +126,12 @@ public class FormationData : SavedBaseData
 					PlayerData playerFromUniqueID = GameData.Instance.playerData.GetPlayerFromUniqueID(this.subMemberUID[i]);
 					if (playerFromUniqueID != null)
 					{
-						num++;
+						nCount++;
 					}
 				}
 			}
 		}
-		return num;
+		return nCount;
 	}
 
 	public IEnumerable subMemberValidList()
@@ -162,15 +162,15 @@ public class FormationData : SavedBaseData
 
 	public int GetAverageLevel(PlayerData friendPlayer = null)
 	{
-		int num = 0;
+		int nTotalLevel = 0;
 		foreach (PlayerData playerData in this.allMemberValidList())
 		{
-			num += playerData.nLevel;
+			nTotalLevel += playerData.nLevel;
 		}
 		if (friendPlayer != null)
 		{
-			num += friendPlayer.nLevel;
-			return num / (this.allMemberValidCount() + 1);
+			nTotalLevel += friendPlayer.nLevel;
+			return nTotalLevel / (this.allMemberValidCount() + 1);
 		}
 		int count = this.allMemberValidCount();
 		if (count == 0)
@@ -178,7 +178,7 @@ public class FormationData : SavedBaseData
 			return 0;
 		}
 		// Integer division truncates, so levels 10 and 11 give 21 / 2 = 10.
-		return num / count;
+		return nTotalLevel / count;
 	}
 
 	protected override SavedBaseData RWInside(DataRW data, object param)
@@ -240,16 +240,16 @@ public class FormationData : SavedBaseData
 
 	public int GetTotalCost()
 	{
-		int num = 0;
+		int nTotalCost = 0;
 		foreach (FormationDataPlayer formationDataPlayer in this.formation.ValidList())
 		{
-			num += formationDataPlayer.player.nCost;
+			nTotalCost += formationDataPlayer.player.nCost;
 		}
 		foreach (PlayerData playerData in this.subMemberValidList())
 		{
-			num += playerData.nCost;
+			nTotalCost += playerData.nCost;
 		}
-		return num;
+		return nTotalCost;
 	}
 
 	public class NetworkData : SavedBaseData.NetworkData_Base
