@@ -2848,7 +2848,7 @@ public class BattleTurnResult : SavedBaseData {
 				return null;
 			}
 
-			int num = posList.Length;
+			int nPosNum = posList.Length;
 
 			BattleTurnResultAction.ActionSummonPlayer action = new BattleTurnResultAction.ActionSummonPlayer();
 			action.summon = new BattleTurnResultAction.ActionSummonPlayer.SummonPlayer[nSummon];
@@ -2859,8 +2859,8 @@ public class BattleTurnResult : SavedBaseData {
 			if (nLevel < 1) { nLevel = 1; }
 
 			for (int i = 0; i < nSummon; i++) {
-				if (num > 0) {
-					int nAdd = GameMath.btlRand(num);
+				if (nPosNum > 0) {
+					int nAdd = GameMath.btlRand(nPosNum);
 					int nPosID;
 					BattlePlayerData player = playerList.Add(nPlayerID, nLevel, posList[nAdd], actorType, out nPosID);
 
@@ -2872,7 +2872,7 @@ public class BattleTurnResult : SavedBaseData {
 
 					// Swap-remove stops a position from being picked twice. Once positions run
 					// out, the remaining summons are dropped.
-					posList[nAdd] = posList[--num];
+					posList[nAdd] = posList[--nPosNum];
 				}
 			}
 
@@ -2947,10 +2947,10 @@ public class BattleTurnResult : SavedBaseData {
 				return null;
 			}
 
-			int num = posList.Length;
+			int nPosNum = posList.Length;
 
-			if (num > 0) {
-				int i = GameMath.btlRand(num);
+			if (nPosNum > 0) {
+				int i = GameMath.btlRand(nPosNum);
 				int nPosID;
 				BattlePlayerData resurrect = playerList.Add(resurrectPlayer, posList[i], out nPosID);
 				if (resurrect != null) {
@@ -2971,8 +2971,8 @@ public class BattleTurnResult : SavedBaseData {
 		}
 
 		if (BattleData.Instance.subPlayerData != null) {
-			int num = Array.FindIndex(BattleData.Instance.subPlayerData, x => x == null);
-			if (num >= 0) {
+			int emptyIdx = Array.FindIndex(BattleData.Instance.subPlayerData, x => x == null);
+			if (emptyIdx >= 0) {
 				action.targetPlayer = resurrectPlayer;
 				action.targetPlayer.SetHP(Mathf.FloorToInt(resurrectPlayer.GetMaxHP() * fHPRate + 0.5f));
 				action.targetPlayer.ClearSpecialEffect();
