@@ -306,24 +306,24 @@ public class SearchMain : SceneMainBase
 	protected int nSearchNum
 	{
 		get{
-			int num = 0;
+			int nCount = 0;
 			
 			switch( tabState )
 			{
 			case ETabState.eEvent1:
-				num = nSearchEventNum;
+				nCount = nSearchEventNum;
 				break;
 			case ETabState.eEvent2:
-				num = nSearchSpNum;
+				nCount = nSearchSpNum;
 				break;
 			case ETabState.ePremium:
-				num = nSearchPremiumNum;
+				nCount = nSearchPremiumNum;
 				break;
 			case ETabState.eFree:
-				num = 1;
+				nCount = 1;
 				break;
 			}
-			return num;	
+			return nCount;	
 		}
 	}
 
@@ -756,7 +756,7 @@ public class SearchMain : SceneMainBase
 		SearchStepUp[ nIndex ].objPowerParamBParent.transform.localPosition = Vector3.zero;
 		SearchStepUp[ nIndex ].objPowerTitleParent.transform.localPosition = Vector3.zero;
 
-		int num = nProb;
+		int nRest = nProb;
 
 		int cnt = 0;
 		int zerocnt = 0;
@@ -765,8 +765,8 @@ public class SearchMain : SceneMainBase
 		// 確率表示処理
 		for( int nketa = 0 ; nketa < 5 ; nketa++ )
 		{
-			int number = num % 10;
-			num /= 10;
+			int number = nRest % 10;
+			nRest /= 10;
 
 			// Only trailing zeros within the S digits are skipped. Once any digit has been drawn
 			// (cnt > 0), later zeros are drawn normally.
@@ -798,7 +798,7 @@ public class SearchMain : SceneMainBase
 
 			// The loop stops at the highest non-zero digit. wariai counts how many of the five
 			// digit places were left unused, and each one shifts the title by titleWidht.
-			if( num <= 0 )
+			if( nRest <= 0 )
 			{	// 最後のパーツ位置を収めるための必要な移動量持っておく
 				wariai = 5 - ( nketa + 1 );
 				break;
@@ -2336,13 +2336,13 @@ public class SearchMain : SceneMainBase
 
 	private int GetPlayerNum()
 	{
-		int		num = 0;
+		int		nCount = 0;
 
 		for( int i = 0 ; i < GameData.Instance.selfData.nPlayerLimit ; i++ )
 		{
-			if( GameData.Instance.playerData[ i ] != null ) num++;
+			if( GameData.Instance.playerData[ i ] != null ) nCount++;
 		}
-		return num;
+		return nCount;
 	}
 
 	/// <summary>
