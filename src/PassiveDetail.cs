@@ -7,24 +7,24 @@ public class PassiveDetail : KTUIWindowBase {
         base.OnStart();
         // All four slots are looked up even in enlighten mode, because the fourth Param_Passive
         // object is hidden below by reference.
-        for (int num = 0; num != 4; num++) {
-            GameObjectExtension.FindFromNameInChildWithCache(base.gameObject, "Param_PassiveRubi" + (num + 1), ref this.aObjParamPassiveRubi[num], 2147483647);
-            GameObjectExtension.FindFromNameInChildWithCache(base.gameObject, "Param_Passive" + (num + 1), ref this.aObjParamPassive[num], 2147483647);
-            GameObjectExtension.FindFromNameInChildWithCache(base.gameObject, "Param_PassiveExp" + (num + 1), ref this.aObjParamPassiveExp[num], 2147483647);
-            GameObjectExtension.FindFromNameInChildWithCache(base.gameObject, "Param_PassiveDis" + (num + 1), ref this.aObjParamPassiveDis[num], 2147483647);
+        for (int i = 0; i != 4; i++) {
+            GameObjectExtension.FindFromNameInChildWithCache(base.gameObject, "Param_PassiveRubi" + (i + 1), ref this.aObjParamPassiveRubi[i], 2147483647);
+            GameObjectExtension.FindFromNameInChildWithCache(base.gameObject, "Param_Passive" + (i + 1), ref this.aObjParamPassive[i], 2147483647);
+            GameObjectExtension.FindFromNameInChildWithCache(base.gameObject, "Param_PassiveExp" + (i + 1), ref this.aObjParamPassiveExp[i], 2147483647);
+            GameObjectExtension.FindFromNameInChildWithCache(base.gameObject, "Param_PassiveDis" + (i + 1), ref this.aObjParamPassiveDis[i], 2147483647);
         }
         ConstPassiveSkill[] passiveList = this.GetPassiveList();
         GameObjectExtension.FindFromNameInChildWithCache(base.gameObject, "WindowParent", ref this.objWindowParent, 2147483647);
         // Slots beyond passiveList.Length keep whatever the prefab shows, so each layout method
         // must switch on every object it writes to.
-        for (int num = 0; num != passiveList.Length; num++) {
+        for (int i = 0; i != passiveList.Length; i++) {
             // The layout choice must be made per slot, because GetPassiveList returns 2 or 3
             // entries depending on the same flag.
             if (this.bIsEnlightenPassive) {
-                this.SetLayout_Enlighten(num, passiveList[num]);
+                this.SetLayout_Enlighten(i, passiveList[i]);
             }
             else {
-                this.SetLayout_Normal(num, passiveList[num]);
+                this.SetLayout_Normal(i, passiveList[i]);
             }
         }
         // Enlighten mode switches to the 2-skill background and window, hides the third icon and
