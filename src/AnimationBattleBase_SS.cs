@@ -357,8 +357,8 @@ public class AnimationBattleBase_SS : AnimationBattleBase
 				{
 					// Anything other than "off", case-insensitive, counts as on, including a
 					// missing value.
-					bool flag = String.Compare( cAction.GetValueString( 0, "on" ), "off", true ) != 0;
-					this.ShowPlayer( flag );
+					bool isShow = String.Compare( cAction.GetValueString( 0, "on" ), "off", true ) != 0;
+					this.ShowPlayer( isShow );
 				}
 				break;
 			case ActionType.BGM:
@@ -386,8 +386,8 @@ public class AnimationBattleBase_SS : AnimationBattleBase
 				break;
 			case ActionType.Speedup:
 				{
-					bool flag = String.Compare( cAction.GetValueString( 0, "on" ), "off", true ) != 0;
-					this.EnableSpeedup( flag );
+					bool isEnable = String.Compare( cAction.GetValueString( 0, "on" ), "off", true ) != 0;
+					this.EnableSpeedup( isEnable );
 				}
 				break;
 			case ActionType.Finish:
