@@ -721,9 +721,9 @@ public class ShopSelectMain : ExMonoBehaviour {
             if (this.itemData is ConstConsumablesData)
             {
                 var data = this.itemData as ConstConsumablesData;
-                int num = GameData.Instance.consumableData.GetConsumableCount(data.id);
+                int nStock = GameData.Instance.consumableData.GetConsumableCount(data.id);
                 // Items already at their stack limit are not buyable regardless of credit.
-                if (num >= data.nEnableStackNum)
+                if (nStock >= data.nEnableStackNum)
                 {
                     // 所持可能数をオーバーしてしまう
                     return false;
