@@ -554,15 +554,15 @@ public abstract class SelectDlgBase<SelectDlgItem, DlgItemData> : KTUIWindowBase
         //順番が決まったアイテムの登録をする
         hiddenItemList.Clear();
 
-        int num = addItemList.Count;
+        int nAddNum = addItemList.Count;
 
         // The placeholder is counted in nItemNum, so the empty-list text below stays hidden while
         // the placeholder is shown.
-        if (isAutoNoData && num <= 0)
+        if (isAutoNoData && nAddNum <= 0)
         {
             //項目が無いことを示すテキストを表示する
             ++nItemNum;
-            ++num;
+            ++nAddNum;
             addItemList.Add(new AddItemListItems(this, Int32.MinValue, null, null, bNullItemTop));
         }
 
@@ -582,7 +582,7 @@ public abstract class SelectDlgBase<SelectDlgItem, DlgItemData> : KTUIWindowBase
         }
 
         bool isFilterClear = false;
-        for (int i = 0; i < num; ++i)
+        for (int i = 0; i < nAddNum; ++i)
         {
             AddItemListItems aili = addItemList[i] as AddItemListItems;
             DlgItemData item = aili.item;
