@@ -8,7 +8,7 @@ public class PointRewardSelect : SelectDlgBase<PointRewardSelectItem, PointRewar
 
     protected override int GetItemNum()
     {
-        int num = 0;
+        int nCount = 0;
 
         if (rootScript is RankMatchRewardRoot)
         {
@@ -25,7 +25,7 @@ public class PointRewardSelect : SelectDlgBase<PointRewardSelectItem, PointRewar
 				{
 					break;
 				}
-				num++;
+				nCount++;
 			}
         }
         else if (rootScript.isEventCoopRewardMode())
@@ -40,7 +40,7 @@ public class PointRewardSelect : SelectDlgBase<PointRewardSelectItem, PointRewar
                 {
                     break;
                 }
-                 num++;
+                 nCount++;
             }
         }
         else
@@ -55,11 +55,11 @@ public class PointRewardSelect : SelectDlgBase<PointRewardSelectItem, PointRewar
                 {
                     break;
                 }
-                num++;
+                nCount++;
             }
         }
 
-		return num;
+		return nCount;
 	}
 
 	protected override PointRewardListData GetItemData(int nID)
