@@ -317,8 +317,8 @@ public class PlayerSelectParamMode : SelectDlgBase<PlayerFrameN, PlayerData>
 				// to bit 1. For example, level 35 gives (35-1)/10 = 3, so bit 3 (value 8) must be
 				// set in the range mask.
 				int level = (item.nLevel - 1) / 10;
-				int flag = 1 << level;
-				if ( ( flag & settings.nLevelRange ) == 0)
+				int nBit = 1 << level;
+				if ( ( nBit & settings.nLevelRange ) == 0)
 				{
 					return false;
 				}
