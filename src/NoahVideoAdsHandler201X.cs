@@ -148,8 +148,8 @@ public class NoahVideoAdsHandler201X : NoahVideoAdsHandler
 				}
 				// The daily count left is the server maximum minus today's views, for example 5 -
 				// 3 = 2 still available.
-				int num = GameData.Instance.serverDefineData.video_ads_max_day_count - GameData.Instance.selfData.nVideoAdsWatchCount;
-				if (0 < num)
+				int nRest = GameData.Instance.serverDefineData.video_ads_max_day_count - GameData.Instance.selfData.nVideoAdsWatchCount;
+				if (0 < nRest)
 				{
 					return true;
 				}
