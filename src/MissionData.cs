@@ -21,12 +21,12 @@ public class MissionData : SavedBaseData
 	/// </summary>
 	public MissionData(Type type = Type.Normal)
 	{
-		int num = 512;
+		int nSize = 512;
 		if(type == Type.Limited)
 		{
-			num = 1028;
+			nSize = 1028;
 		}
-		missionData = new MissionDataOne[num];
+		missionData = new MissionDataOne[nSize];
 		endTime = null;
 		eType = type;
 	}
