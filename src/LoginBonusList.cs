@@ -101,24 +101,24 @@ public class LoginBonusList : CameraBase
 				fDelay += 0.2f;
 				//premiumserviceが付いている場合はそれ用のparamを追加する
 				for (int i = 0; i < 3; ++i) {
-					int num = 0;
+					int nStone = 0;
 					int iconID = 0;
 					switch(i) {
 					case 0:
-						num = bon.nPremiumStone1;
+						nStone = bon.nPremiumStone1;
 						iconID = 102;
 						break;
 					case 1:
-						num = bon.nPremiumStone2;
+						nStone = bon.nPremiumStone2;
 						iconID = 103;
 						break;
 					case 2:
-						num = bon.nPremiumStone3;
+						nStone = bon.nPremiumStone3;
 						iconID = 104;
 						break;
 					}
-					if (num > 0) {
-						fTime = AddLoginPlate (GameFuncs.GetPremiumServiceName( i ), ConstSponsorData.GetRewardString (ConstSponsorData.RewardType.Stone, num, 0, true), LoginBonusList.PosX_ID.Left, fTime, fDelay, iconID);
+					if (nStone > 0) {
+						fTime = AddLoginPlate (GameFuncs.GetPremiumServiceName( i ), ConstSponsorData.GetRewardString (ConstSponsorData.RewardType.Stone, nStone, 0, true), LoginBonusList.PosX_ID.Left, fTime, fDelay, iconID);
 						fDelay += 0.2f;
 					}
 				}
