@@ -163,22 +163,22 @@ public class JointItemData
 	/// </summary>
 	public override int GetHashCode()
 	{
-		int num = 0;
+		int nHash = 0;
 		switch (this.GetItemType())
 		{
 		case JointItemData.ItemType.Equip:
-			num = this.equipData.GetHashCode();
+			nHash = this.equipData.GetHashCode();
 			break;
 		case JointItemData.ItemType.Weapon:
-			num = this.weaponData.GetHashCode();
+			nHash = this.weaponData.GetHashCode();
 			break;
 		case JointItemData.ItemType.Sengoku:
-			num = this.sengokuData.GetHashCode();
+			nHash = this.sengokuData.GetHashCode();
 			break;
 		case JointItemData.ItemType.Consumable:
-			num = this.consumableData.GetHashCode();
+			nHash = this.consumableData.GetHashCode();
 			break;
 		}
-		return base.GetHashCode() ^ num;
+		return base.GetHashCode() ^ nHash;
 	}
 }
