@@ -130,8 +130,8 @@ public class JobSelect : SelectDlgBase<JobSelectItem, JobSelectItem.ListData>
 			}
 			// The cost grows tenfold per rank: rank 1 costs 100, rank 3 costs 10,000.
 			// JobSelectItem uses the same formula to show the price.
-			int num = (int)(10f * Mathf.Pow(10f, (float)jobSelect.nRank));
-			if (GameData.Instance.selfData.nCredit < num)
+			int nPrice = (int)(10f * Mathf.Pow(10f, (float)jobSelect.nRank));
+			if (GameData.Instance.selfData.nCredit < nPrice)
 			{
 				return false;
 			}
