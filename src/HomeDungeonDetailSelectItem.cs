@@ -83,22 +83,22 @@ public class HomeDungeonDetailSelectItem : SelectDlgItemBase<HomeDungeonDetailSe
 			}
 
 			//属性
-			for (int num = 0; num < spriteRaceIcon.Length; ++num)
+			for (int i = 0; i < spriteRaceIcon.Length; ++i)
 			{
 				int nRace = 0;
-				if( num < dungeonDetail.nRaceList.Length ) {
-					nRace = dungeonDetail.nRaceList[num];
+				if( i < dungeonDetail.nRaceList.Length ) {
+					nRace = dungeonDetail.nRaceList[i];
 				}
 
 				// A race ID of 0 or less, or a slot past the end of the race list, hides that
 				// icon.
 				if (nRace > 0) {
-					spriteRaceIcon[num].sprite = SpriteCorrecter.GetEnemyRaceIcon( nRace);
-					spriteRaceIcon[num].gameObject.SetActive(true);
+					spriteRaceIcon[i].sprite = SpriteCorrecter.GetEnemyRaceIcon( nRace);
+					spriteRaceIcon[i].gameObject.SetActive(true);
 				}
 				else {
-					spriteRaceIcon[num].sprite = null;
-					spriteRaceIcon[num].gameObject.SetActive(false);
+					spriteRaceIcon[i].sprite = null;
+					spriteRaceIcon[i].gameObject.SetActive(false);
 				}
 			}
 		}
