@@ -119,9 +119,9 @@ public class FriendMsgMain : SceneMainBase
 	// refresh tab count
 	private void RefreshTabCount()
 	{
-		int num = GameData.Instance.giftData.GetNewMsgNumWithoutFriend();
+		int nNewNum = GameData.Instance.giftData.GetNewMsgNumWithoutFriend();
 
-		if (num > 0)
+		if (nNewNum > 0)
 		{
 			if(objMsgParent)
 			{
@@ -133,11 +133,11 @@ public class FriendMsgMain : SceneMainBase
 			}
 			if(objMsgParentText)
 			{
-				objMsgParentText.ChangeText( num.ToString() );
+				objMsgParentText.ChangeText( nNewNum.ToString() );
 			}
 			else
 			{
-				GameObjectExtension.FindFromNameInChild( GameObjectExtension.FindFromNameInChild( GameObjectExtension.FindFromNameInChild( objTab2, "Tab_Msg", int.MaxValue ), "MsgParent", int.MaxValue ), "Text", int.MaxValue ).ChangeText( num.ToString() );
+				GameObjectExtension.FindFromNameInChild( GameObjectExtension.FindFromNameInChild( GameObjectExtension.FindFromNameInChild( objTab2, "Tab_Msg", int.MaxValue ), "MsgParent", int.MaxValue ), "Text", int.MaxValue ).ChangeText( nNewNum.ToString() );
 			}
 		}
 		else
@@ -152,9 +152,9 @@ public class FriendMsgMain : SceneMainBase
 			}
 		}
 
-		num = GameData.Instance.friendData.GetNewPendingNum();
+		nNewNum = GameData.Instance.friendData.GetNewPendingNum();
 
-		if (num > 0)
+		if (nNewNum > 0)
 		{
 			if(objFriendParent)
 			{
@@ -166,11 +166,11 @@ public class FriendMsgMain : SceneMainBase
 			}
 			if(objFriendParentText)
 			{
-				objFriendParentText.ChangeText( num.ToString() );
+				objFriendParentText.ChangeText( nNewNum.ToString() );
 			}
 			else
 			{
-				GameObjectExtension.FindFromNameInChild( GameObjectExtension.FindFromNameInChild( GameObjectExtension.FindFromNameInChild( objTab2, "Tab_FriendReq", int.MaxValue ), "FriendReqParent", int.MaxValue ), "Text", int.MaxValue ).ChangeText( num.ToString() );
+				GameObjectExtension.FindFromNameInChild( GameObjectExtension.FindFromNameInChild( GameObjectExtension.FindFromNameInChild( objTab2, "Tab_FriendReq", int.MaxValue ), "FriendReqParent", int.MaxValue ), "Text", int.MaxValue ).ChangeText( nNewNum.ToString() );
 			}
 		}
 		else
