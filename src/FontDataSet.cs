@@ -417,7 +417,7 @@ public class FontDataSet
 		int nLine = 0;
 
 		//行文字数
-		int num = 0;
+		int nCharNum = 0;
 
 		//横幅
 		int x = 0;
@@ -463,14 +463,14 @@ public class FontDataSet
 					}else{
 						
 						//文字を入れる。
-						lineString[num].fUL = (float)data.xImage / (float)widthTexture;
-						lineString[num].fVT = 1.0f - (float)data.yImage / (float)heightTexture;
-						lineString[num].fItalic = fItalic;
-						lineString[num].data = data;
-						lineString[num].x = x + kerning + data.xOffset;
+						lineString[nCharNum].fUL = (float)data.xImage / (float)widthTexture;
+						lineString[nCharNum].fVT = 1.0f - (float)data.yImage / (float)heightTexture;
+						lineString[nCharNum].fItalic = fItalic;
+						lineString[nCharNum].data = data;
+						lineString[nCharNum].x = x + kerning + data.xOffset;
 						
 						//次の文字位置にする。
-						num ++;
+						nCharNum ++;
 						x += xNext;
 					}
 				}
@@ -483,22 +483,22 @@ public class FontDataSet
 			}
 
 			//改行と幅のオーバーフローのケースで処理を統合
-			if(isNextLine || isWidthShortage || (num >= 256))
+			if(isNextLine || isWidthShortage || (nCharNum >= 256))
 			{
 				//行数記録
-				int numBack = num;
+				int numBack = nCharNum;
 				int iBack = i;
-				if(num > 0)
+				if(nCharNum > 0)
 				{
 					//禁則はここで処理
 					if(isKinsoku == true && isNextLine != true){
-						while(num > 0){
+						while(nCharNum > 0){
 							if(((i + 1) < nTextLength) && isKinsokuS(text[i + 1])){
-								i--; num--;
+								i--; nCharNum--;
 								continue;
 							}
 							if(isKinsokuE(text[i])){
-								i--; num--;
+								i--; nCharNum--;
 								continue;
 							}
 							break;
@@ -506,13 +506,13 @@ public class FontDataSet
 					}
 					// If kinsoku would remove every character, the line is kept unadjusted so
 					// wrapping always makes progress.
-					if(num <= 0){
+					if(nCharNum <= 0){
 						//ぜんぶの文字がケツから落とされて消えた
 						//落とさない
-						num = numBack;
+						nCharNum = numBack;
 						i = iBack;
 					}
-					lineData[nLine].locations = CopyLine(lineString, num);
+					lineData[nLine].locations = CopyLine(lineString, nCharNum);
 				}
 				else
 				{
@@ -522,7 +522,7 @@ public class FontDataSet
 				// to the next line.
 				lineData[nLine].width = x;
 				
-				num = 0;
+				nCharNum = 0;
 				nLine ++;
 				
 				//改行したら前の文字を無視する
@@ -533,9 +533,9 @@ public class FontDataSet
 		}
 		
 		// 最終行を追加
-		if(num > 0)
+		if(nCharNum > 0)
 		{
-			lineData[nLine].locations = CopyLine(lineString, num);
+			lineData[nLine].locations = CopyLine(lineString, nCharNum);
 			lineData[nLine].width = x;
 			nLine++;
 		}
