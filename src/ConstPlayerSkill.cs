@@ -152,7 +152,7 @@ public class ConstPlayerSkill : ConstBaseData
 	public ConstPlayerAction[] GetAction( out ActionAddInfo[] addInfo, BattlePlayerData[] playerData = null, BattleEnemyData[] enemyData = null, BattlePlayerData selfData = null, EquipItemData.Weapon weaponData = null, int nWeaponCombo = 0 )
 	{
 		addInfo = null;
-		int num = 0;
+		int nHitNum = 0;
 
 		// 行動条件初期化
 		ValueExtension.Fill( isHitConditionWork, true );
@@ -200,17 +200,17 @@ public class ConstPlayerSkill : ConstBaseData
 				// lower maxCondition.
 				if( isHitConditionWork[n] ){
 					maxCondition = conditionGroup;
-					num++;
+					nHitNum++;
 				}
 			}
 		}
 
 		// When no slot fires, the result is null, not an empty array, and addInfo stays null.
-		if( num == 0 ) return null;
+		if( nHitNum == 0 ) return null;
 
-		ConstPlayerAction[] action = new ConstPlayerAction[ num ];
-		addInfo = new ActionAddInfo[ num ];
-		num = 0;
+		ConstPlayerAction[] action = new ConstPlayerAction[ nHitNum ];
+		addInfo = new ActionAddInfo[ nHitNum ];
+		nHitNum = 0;
 
 		// 武器特殊効果の追加発動を判定する
 		List<ConstSpecialEffect> addSpEffectList = new List<ConstSpecialEffect>();
@@ -237,18 +237,18 @@ public class ConstPlayerSkill : ConstBaseData
 		// アクションを実行して、追加効果を取得する
 		for( int n = 0; n < NUM_ACTION; n++ )
 		{
-			// This must use the same test as the first pass, or the arrays sized from num would
+			// This must use the same test as the first pass, or the arrays sized from nHitNum would
 			// overrun or leave null entries.
 			if( skillAction[n].nActionID > 0 && ConstData.Instance.playerAction[ skillAction[n].nActionID ] != null && isHitConditionWork[n] )
 			{
-				action[num] = ConstData.Instance.playerAction[ skillAction[n].nActionID ];
-				addInfo[num] = new ActionAddInfo();
-				addInfo[num].nConditionID = skillAction[n].nConditionID;
-				addInfo[num].nConditionRand = nConditionRand;
-				addInfo[num].nRate = skillAction[n].nRate;
+				action[nHitNum] = ConstData.Instance.playerAction[ skillAction[n].nActionID ];
+				addInfo[nHitNum] = new ActionAddInfo();
+				addInfo[nHitNum].nConditionID = skillAction[n].nConditionID;
+				addInfo[nHitNum].nConditionRand = nConditionRand;
+				addInfo[nHitNum].nRate = skillAction[n].nRate;
 				// chargeContinue is the count of leading slots that keep charging. For example, 2
 				// marks slots 0 and 1.
-				addInfo[num].isChargeContinue = this.chargeContinue > n;
+				addInfo[nHitNum].isChargeContinue = this.chargeContinue > n;
 
 				// 特殊効果を取得する
 				if( addSpEffectList.Count > 0 ){
@@ -295,7 +295,7 @@ public class ConstPlayerSkill : ConstBaseData
 					}
 
 					// 特殊効果を設定
-					addInfo[num].specialEffect = specialEffect;
+					addInfo[nHitNum].specialEffect = specialEffect;
 
 					// The list is cleared after the first action that fires, so weapon effects
 					// attach only to that one action.
@@ -303,11 +303,11 @@ public class ConstPlayerSkill : ConstBaseData
 				}
 				else
 				{
-					addInfo[num].specialEffect = skillAction[n].specialEffect;
+					addInfo[nHitNum].specialEffect = skillAction[n].specialEffect;
 				}
-				addInfo[num].condition = skillAction[n].nConditionID <= 0 ? null : ConstData.Instance.battleCondition[ skillAction[n].nConditionID ];
-				addInfo[num].targetList = targetList[n];
-				num++;
+				addInfo[nHitNum].condition = skillAction[n].nConditionID <= 0 ? null : ConstData.Instance.battleCondition[ skillAction[n].nConditionID ];
+				addInfo[nHitNum].targetList = targetList[n];
+				nHitNum++;
 			}
 		}
 
@@ -315,7 +315,7 @@ public class ConstPlayerSkill : ConstBaseData
 		// 攻撃行動があったら、チャージ行動をなしにする
 		if( this.chargeContinue < NUM_ACTION ){
 			// When fewer than all 4 slots are charge slots, the last attack action ends charging.
-			for( int n = num - 1; n >= 0; n-- ){
+			for( int n = nHitNum - 1; n >= 0; n-- ){
 				if( action[n].isAttack() ){
 					addInfo[ n ].isChargeContinue = false;
 					break;
