@@ -19,8 +19,8 @@ public static class ConstConsumablesDataExtension
 			result = self.nPrice.CompareTo( target.nPrice );
 			break;
 		case ConsumableSelectMain.SortType.Num:
-			int num = GameData.Instance.consumableData.GetConsumableCount( self.id );
-			result = num.CompareTo( GameData.Instance.consumableData.GetConsumableCount( target.id ) );
+			int nStock = GameData.Instance.consumableData.GetConsumableCount( self.id );
+			result = nStock.CompareTo( GameData.Instance.consumableData.GetConsumableCount( target.id ) );
 			break;
 		case ConsumableSelectMain.SortType.Effect:
 			result = self.nEffectKind.CompareTo( target.nEffectKind );
