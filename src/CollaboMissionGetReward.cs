@@ -17,16 +17,16 @@ public class CollaboMissionGetReward : MonoBehaviour
 	void Start()
 	{
 		string name;
-		int num;
+		int nRewardNum;
 		string unit;
-		CollaboMissionSubjectDetail.SetRewardInfo( subject , itemIcon , objPlayerFacePos , prefabPlayerFace , null , out name , out num , out unit );
+		CollaboMissionSubjectDetail.SetRewardInfo( subject , itemIcon , objPlayerFacePos , prefabPlayerFace , null , out name , out nRewardNum , out unit );
 		
 		string comment;
 		// A zero or negative count drops the number and unit from the notice, so only the name is
 		// shown.
-		if( num > 0 )
+		if( nRewardNum > 0 )
 		{
-			comment = string.Format( StringExtension.Localize("{0} {1}{2}を\nギフトに配布しました。") , name , num.ToString("N0") , unit );
+			comment = string.Format( StringExtension.Localize("{0} {1}{2}を\nギフトに配布しました。") , name , nRewardNum.ToString("N0") , unit );
 		}
 		else
 		{
