@@ -74,24 +74,24 @@ public class BattleSpecialEffectDisp_Root : MonoBehaviour
 			return 0;
 		}
 
-		uint flag = actor.GetExistSpecialEffectFlag();
+		uint effectFlag = actor.GetExistSpecialEffectFlag();
 
 		if (actor.GetCharge() > 0) {
-			flag |= (1<<0);
+			effectFlag |= (1<<0);
 		}
 
 		// Effects with no icon asset are dropped from the mask so they never take a display slot
 		// or count toward rotation.
 		for (int nEffect = 0; nEffect < CHECK_EFFECT_MAX; nEffect++) {
-			if ((flag & (1<<nEffect)) != 0) {
+			if ((effectFlag & (1<<nEffect)) != 0) {
 				Object loader = (bUseAllIcon == false) ? GetIconObject(nEffect) : GetIconObjectAll(nEffect);
 				if (loader == null) {
-					flag &= ~(uint)(1<<nEffect);
+					effectFlag &= ~(uint)(1<<nEffect);
 				}
 			}
 		}
 
-		return flag;
+		return effectFlag;
 	}
 
 	public void UpdateActor(bool bExpandedIcons = false)
