@@ -2766,7 +2766,7 @@ public class BattleMain : CameraBase
 		}
 
 		int i;
-		int num = 0;
+		int nCount = 0;
 
 		for (i = 0; i < BattleData.Instance.subPlayerData.Length; i++)
 		{
@@ -2775,11 +2775,11 @@ public class BattleMain : CameraBase
 				// Only reserve members not placed on the field count as remaining.
 				if (BattleData.Instance.subPlayerData[i].posID == PlayerPosID.InvalidPos)
 				{// 表示中の場合は次に送りのカウントにしない
-					num++;
+					nCount++;
 				}
 			}
 		}
-		return num;
+		return nCount;
 	}
 
 	public void UpdateSubPlayerNum()
