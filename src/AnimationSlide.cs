@@ -103,16 +103,16 @@ public class AnimationSlide : AnimationCombineChild
 		// waits while objVisibleCheck's renderer is off screen.
 		if (!this.isPlaySE && fTime >= 0f && fTime < 0.5f)
 		{
-			bool flag = true;
+			bool isVisible = true;
 			if (this.objVisibleCheck != null)
 			{
-				Renderer component = this.objVisibleCheck.GetComponent<Renderer>();
-				if (component != null)
+				Renderer checkRenderer = this.objVisibleCheck.GetComponent<Renderer>();
+				if (checkRenderer != null)
 				{
-					flag = component.isVisible;
+					isVisible = checkRenderer.isVisible;
 				}
 			}
-			if (flag)
+			if (isVisible)
 			{
 				this.isPlaySE = true;
 				if (this.se_Slide != SE_ID.None && this.se_Slide != SE_ID.Default)
