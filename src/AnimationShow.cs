@@ -32,9 +32,9 @@ public class AnimationShow : AnimationBase
     protected override void OnUpdate()
 	{
 		base.OnUpdate();
-		float num = this.UpdateBase();
-		num -= this.fDelay;
-		if (num > 0f)
+		float fTime = this.UpdateBase();
+		fTime -= this.fDelay;
+		if (fTime > 0f)
 		{
 			if (this.se != SE_ID.None)
 			{
@@ -43,7 +43,7 @@ public class AnimationShow : AnimationBase
 				this.se = SE_ID.None;
 			}
 			base.transform.localPosition = this.posOrg;
-			if (num > this.fTimeLength)
+			if (fTime > this.fTimeLength)
 			{
 				base.transform.localScale = this.scaleOrg;
 				// Restores the exact original scale before removing this script.
@@ -51,7 +51,7 @@ public class AnimationShow : AnimationBase
 			}
 			else
 			{
-				Vector2 scale = AnimationShow.GetScale(num / this.fTimeLength);
+				Vector2 scale = AnimationShow.GetScale(fTime / this.fTimeLength);
 				base.transform.localScale = new Vector3(this.scaleOrg.x * scale.x, this.scaleOrg.y * scale.y, this.scaleOrg.z);
 			}
 		}
