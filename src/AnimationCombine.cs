@@ -82,8 +82,8 @@ public class AnimationCombine : MonoBehaviour
 						colorOrg );
 
 		// アニメ
-		int num = animations.Count;
-		for( int i=0;i<num;i++)
+		int nCount = animations.Count;
+		for( int i=0;i<nCount;i++)
 		{
 			AnimationCombineChild.AnimationCombineData	data	= animations[i] as AnimationCombineChild.AnimationCombineData;
 
