@@ -23,15 +23,15 @@ public class PlayerAvatar : KTUIButton
 			this.scriptFace.faceID = this.playerData.nFaceID;
 			this.objJobIcon.SetActive(true);
 			int nIconID = ConstData.Instance.jobData[this.playerData.nJob].nIconID;
-			SpriteRenderer component = this.objJobIcon.GetComponent<SpriteRenderer>();
+			SpriteRenderer spriteJobIcon = this.objJobIcon.GetComponent<SpriteRenderer>();
 			// A non-positive icon id leaves the icon object active but with no sprite.
 			if (nIconID > 0)
 			{
-				component.sprite = SpriteCorrecter.GetJobIcon(nIconID, false);
+				spriteJobIcon.sprite = SpriteCorrecter.GetJobIcon(nIconID, false);
 			}
 			else
 			{
-				component.sprite = null;
+				spriteJobIcon.sprite = null;
 			}
 		}
 		else
