@@ -132,11 +132,11 @@ public class ConstSpecialEffectWork
 
     public int[] GetParam1(SpecialEffectType effect, BattleActorData targetActor)
     {
-        ConstSpecialEffect[] array = Get(effect, targetActor);
-        if (array != null)
+        ConstSpecialEffect[] matched = Get(effect, targetActor);
+        if (matched != null)
         {
             List<int> work = new List<int>();
-            foreach (ConstSpecialEffect src in array) work.Add(src.param1);
+            foreach (ConstSpecialEffect src in matched) work.Add(src.param1);
             if (work.Count>0) return work.ToArray();
         }
         // Callers always get at least one element; with no matching effect the result is {0}.
@@ -145,11 +145,11 @@ public class ConstSpecialEffectWork
 
     public int[] GetParam2(SpecialEffectType effect, BattleActorData targetActor)
     {
-        ConstSpecialEffect[] array = Get(effect, targetActor);
-        if (array != null)
+        ConstSpecialEffect[] matched = Get(effect, targetActor);
+        if (matched != null)
         {
             List<int> work = new List<int>();
-            foreach (ConstSpecialEffect src in array) work.Add(src.param2);
+            foreach (ConstSpecialEffect src in matched) work.Add(src.param2);
             if (work.Count > 0) return work.ToArray();
         }
         return new int[] { 0 };
@@ -157,11 +157,11 @@ public class ConstSpecialEffectWork
 
     public int[] GetParam3(SpecialEffectType effect, BattleActorData targetActor)
     {
-        ConstSpecialEffect[] array = Get(effect, targetActor);
-        if (array != null)
+        ConstSpecialEffect[] matched = Get(effect, targetActor);
+        if (matched != null)
         {
             List<int> work = new List<int>();
-            foreach (ConstSpecialEffect src in array) work.Add(src.param3);
+            foreach (ConstSpecialEffect src in matched) work.Add(src.param3);
             if (work.Count > 0) return work.ToArray();
         }
         return new int[] { 0 };
@@ -169,11 +169,11 @@ public class ConstSpecialEffectWork
 
     public int[] GetParam4(SpecialEffectType effect, BattleActorData targetActor)
     {
-        ConstSpecialEffect[] array = Get(effect, targetActor);
-        if (array != null)
+        ConstSpecialEffect[] matched = Get(effect, targetActor);
+        if (matched != null)
         {
             List<int> work = new List<int>();
-            foreach (ConstSpecialEffect src in array) work.Add(src.param4);
+            foreach (ConstSpecialEffect src in matched) work.Add(src.param4);
             if (work.Count > 0) return work.ToArray();
         }
         return new int[] { 0 };
