@@ -375,10 +375,10 @@ public class CoopGroupSelectMain : SelectDlgBase<CoopGroupSelectItem, CoopEventG
 			GameData.Instance.RecieveData(data.recieveData.gd);
 			// The reward window is spawned as a separate object. Its current score is set before
 			// its Start runs, so the first display uses the value from the server.
-			GameObject gameObject = UnityEngine.Object.Instantiate(prefabPointReward);
-			PointRewardRoot component = gameObject.GetComponent<PointRewardRoot>();
-			component.nNowScore = data.recieveData.nNowTotalPoint;
-			component.EnableEventCoopRewardMode();
+			GameObject objPointReward = UnityEngine.Object.Instantiate(prefabPointReward);
+			PointRewardRoot scriptPointReward = objPointReward.GetComponent<PointRewardRoot>();
+			scriptPointReward.nNowScore = data.recieveData.nNowTotalPoint;
+			scriptPointReward.EnableEventCoopRewardMode();
 		}
 		else
 		{
@@ -405,17 +405,17 @@ public class CoopGroupSelectMain : SelectDlgBase<CoopGroupSelectItem, CoopEventG
 	{
 		objRewardButton.SetActive(!bCreate);
 		objCreateButton.SetActive(bCreate);
-		KTUIButton component = objRewardButton.GetComponent<KTUIButton>();
-		component.disable = true;
+		KTUIButton scriptButton = objRewardButton.GetComponent<KTUIButton>();
+		scriptButton.disable = true;
 		if (GameWorkData.Instance.dataCoopEvent.isValid())
 		{
-			component.disable = bCreate || !rEventData.bNeedRewardReceive;
+			scriptButton.disable = bCreate || !rEventData.bNeedRewardReceive;
 		}
-		component = objCreateButton.GetComponent<KTUIButton>();
-		component.disable = true;
+		scriptButton = objCreateButton.GetComponent<KTUIButton>();
+		scriptButton.disable = true;
 		if (GameWorkData.Instance.dataCoopEvent.isCreateGroup())
 		{
-			component.disable = !bCreate;
+			scriptButton.disable = !bCreate;
 		}
 	}
 
