@@ -576,9 +576,9 @@ public class EffectSpriteStudio : AnimationBase
                 collider.hitPlane = MouseCollider.HitPlane.DisablePlane;
             }
         } else {
-            MouseCollider component = gameObject.GetComponent<MouseCollider>();
-            if (component != null) {
-                Destroy(component);
+            MouseCollider collider = gameObject.GetComponent<MouseCollider>();
+            if (collider != null) {
+                Destroy(collider);
             }
         }
     }
