@@ -256,11 +256,11 @@ public class GameController : ExMonoBehaviour
 		NetConf.Instance.Init();
 		if (GameController.isDebugMode)
 		{
-			GameObject gameObject = new GameObject("DebugInfo");
-			gameObject.transform.parent = base.gameObject.transform.parent;
-			gameObject.transform.localPosition = Vector3.zero;
-			DebugInfo debugInfo = gameObject.AddCameraComponent<DebugInfo>(LayerID.DebugInfo, 100f, true);
-			gameObject.layer = 22;
+			GameObject objDebugInfo = new GameObject("DebugInfo");
+			objDebugInfo.transform.parent = base.gameObject.transform.parent;
+			objDebugInfo.transform.localPosition = Vector3.zero;
+			DebugInfo debugInfo = objDebugInfo.AddCameraComponent<DebugInfo>(LayerID.DebugInfo, 100f, true);
+			objDebugInfo.layer = 22;
 			debugInfo.isIgnoreTopCamera = true;
 			Camera camera = debugInfo.GetComponent<Camera>();
 			camera.nearClipPlane = 0.3f;
@@ -492,9 +492,9 @@ public class GameController : ExMonoBehaviour
 			{
 				if (get.resource != null)
 				{
-					GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(get.resource);
-					gameObject.transform.parent = this.objectMapDispParent.transform;
-					gameObject.transform.localPosition = new Vector3(0f, 0f, 908f);
+					GameObject objMapCloud = UnityEngine.Object.Instantiate<GameObject>(get.resource);
+					objMapCloud.transform.parent = this.objectMapDispParent.transform;
+					objMapCloud.transform.localPosition = new Vector3(0f, 0f, 908f);
 				}
 				this.isCreateMapCloud = true;
 			}
@@ -2056,9 +2056,9 @@ public class GameController : ExMonoBehaviour
 	/// </summary>
 	public bool CreateBattleProgressDummyData()
 	{
-		byte[] array = new byte[GameController.battleProgressDataDummySize];
-		array.Fill<byte>(0, 0);
-		if (!GameController.Instance.WriteLocalData("BattleProgressDmy", array))
+		byte[] data = new byte[GameController.battleProgressDataDummySize];
+		data.Fill<byte>(0, 0);
+		if (!GameController.Instance.WriteLocalData("BattleProgressDmy", data))
 		{
 			return false;
 		}
