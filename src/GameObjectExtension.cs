@@ -497,14 +497,14 @@ public static class GameObjectExtension
 			// Takes the union of all children's bounds in the parent's local space, using each
 			// child's local position. With no children, the result is a zero-size box at the
 			// origin.
-			foreach( Transform transform in parentObject.transform )
+			foreach( Transform child in parentObject.transform )
 			{
 				// GetBound(true) keeps each child's own local scale in its measured size.
-				Rect rect = transform.gameObject.GetBound( true );
-				float nMinX = ( rect.xMin + transform.localPosition.x ) * nScaleX;
-				float nMinY = ( rect.yMin + transform.localPosition.y ) * nScaleY;
-				float nMaxX = ( rect.xMax + transform.localPosition.x ) * nScaleX;
-				float nMaxY = ( rect.yMax + transform.localPosition.y ) * nScaleY;
+				Rect rect = child.gameObject.GetBound( true );
+				float nMinX = ( rect.xMin + child.localPosition.x ) * nScaleX;
+				float nMinY = ( rect.yMin + child.localPosition.y ) * nScaleY;
+				float nMaxX = ( rect.xMax + child.localPosition.x ) * nScaleX;
+				float nMaxY = ( rect.yMax + child.localPosition.y ) * nScaleY;
 
 				if( isFirst )
 				{
