@@ -25,17 +25,17 @@ public class GroupWindowParent : ExMonoBehaviour {
 		// The panel is built the first time it comes into view and is placed at the child named
 		// "GroupWindow".
 		if( (this.objGroupWindow == null) ) {
-			UnityEngine.GameObject gameObject = GameObjectExtension.FindFromNameInChild( this.gameObject, "GroupWindow", int.MaxValue);
+			UnityEngine.GameObject objWindowPos = GameObjectExtension.FindFromNameInChild( this.gameObject, "GroupWindow", int.MaxValue);
 			this.objGroupWindow = UnityEngine.Object.Instantiate< UnityEngine.GameObject >( this.prefabGroupWindow);
-			this.objGroupWindow.CloneTransform( gameObject);
+			this.objGroupWindow.CloneTransform( objWindowPos);
 			this.scriptGroupWindow = this.objGroupWindow.GetComponent< GroupWindow >();
 			this.scriptGroupWindow.formationData = GameData.Instance.formationData[ this.nFormationIndex];
 			this.scriptGroupWindow.supportPlayerData = GameWorkData.Instance.friendPlayerData;
 			this.scriptGroupWindow.messageReciever = this.messageReciever;
 			this.scriptGroupWindow.objPlayerParent = this.objGroupWindow;
-			BattleGroupSelect component = this.messageReciever.GetComponent< BattleGroupSelect >();
-			if( (component != null) ) {
-				this.scriptGroupWindow.mainScript = component;
+			BattleGroupSelect scriptGroupSelect = this.messageReciever.GetComponent< BattleGroupSelect >();
+			if( (scriptGroupSelect != null) ) {
+				this.scriptGroupWindow.mainScript = scriptGroupSelect;
 			}
 			// Lock and index settings are read only when the panel is built, so later changes to
 			// them do not show on an existing panel.
