@@ -8,8 +8,8 @@ public class HomeSkillUpgradeSelectItem : SelectDlgItemBase<ConstSkillUpgradeEve
 		// count changes.
 		if (this.nConditions > 0)
 		{
-			AnimationCos component = this.objCondition.GetComponent<AnimationCos>();
-			int nowCount = component.GetNowCount();
+			AnimationCos animCos = this.objCondition.GetComponent<AnimationCos>();
+			int nowCount = animCos.GetNowCount();
 			if (this.nChecker != nowCount)
 			{
 				this.nChecker = nowCount;
