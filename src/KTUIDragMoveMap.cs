@@ -244,9 +244,9 @@ public partial class KTUIDragMoveMap : ExMonoBehaviour
         // fScaleNew; with no change the ratio is 1 and nothing moves.
         this.scroll += new Vector2(this.m_cScaleCenter.x * (1f - fScaleNew / fScaleOld) * this.scale, this.m_cScaleCenter.y * (1f - fScaleNew / fScaleOld) * this.scale);
         this.ProcessScroll(false);
-        foreach (Transform transform in this.GetMoveObjects())
+        foreach (Transform moveTrans in this.GetMoveObjects())
         {
-            transform.localScale = new Vector3(this.scale * this.m_fScaleAdd, this.scale * this.m_fScaleAdd, 1f);
+            moveTrans.localScale = new Vector3(this.scale * this.m_fScaleAdd, this.scale * this.m_fScaleAdd, 1f);
         }
     }
 
@@ -374,11 +374,11 @@ public partial class KTUIDragMoveMap : ExMonoBehaviour
         GameController.Instance.mapSwitcher.Set(ref boundary, this.scale * this.m_fScaleAdd);
         this.scroll = new Vector2(boundary.x - m_cScrollAdd.x, boundary.y - m_cScrollAdd.y);
 
-        foreach (Transform transform in this.GetMoveObjects())
+        foreach (Transform moveTrans in this.GetMoveObjects())
         {
             // The second term keeps the zoom centre fixed while m_fScaleAdd squashes or stretches
             // the map.
-            transform.localPosition = new Vector3(this.scroll.x + m_cScrollAdd.x, this.scroll.y + m_cScrollAdd.y, transform.localPosition.z) +
+            moveTrans.localPosition = new Vector3(this.scroll.x + m_cScrollAdd.x, this.scroll.y + m_cScrollAdd.y, moveTrans.localPosition.z) +
                                       new Vector3(this.m_cScaleCenter.x * (1f - this.m_fScaleAdd) * this.scale, this.m_cScaleCenter.y * (1f - this.m_fScaleAdd) * this.scale, 0f);
         }
     }
