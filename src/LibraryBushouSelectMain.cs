@@ -275,9 +275,9 @@ public class LibraryBushouSelectMain : MonoBehaviour
 			// mode does not stack duplicates.
 			if (this.objSwitches != null)
 			{
-				foreach (GameObject[] array in this.objSwitches)
+				foreach (GameObject[] pageSwitches in this.objSwitches)
 				{
-					foreach (GameObject obj in array)
+					foreach (GameObject obj in pageSwitches)
 					{
 						UnityEngine.Object.Destroy(obj);
 					}
@@ -388,9 +388,9 @@ public class LibraryBushouSelectMain : MonoBehaviour
 		for (int i = 0; i < count; i++)
 		{
 			SE_ID se_id = SE_ID.Default;
-			GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(this.objUIListButton, new Vector3(0f, 0f, 0f), Quaternion.identity);
-			PlayerFrameSN component = gameObject.GetComponent<PlayerFrameSN>();
-			if (component != null)
+			GameObject objItem = UnityEngine.Object.Instantiate<GameObject>(this.objUIListButton, new Vector3(0f, 0f, 0f), Quaternion.identity);
+			PlayerFrameSN scriptFrame = objItem.GetComponent<PlayerFrameSN>();
+			if (scriptFrame != null)
 			{
 				ConstPlayerData constPlayerData = list[i];
 				int id = constPlayerData.id;
@@ -398,36 +398,36 @@ public class LibraryBushouSelectMain : MonoBehaviour
 				// sound, so each slot keeps its position on the page.
 				if (GameData.Instance.collectionPlayerFlags.isSet(id) || this.bDebugAllDisp)
 				{
-					gameObject.name = "Frame_" + id;
+					objItem.name = "Frame_" + id;
 					PlayerData playerData = new PlayerData();
 					playerData.playerData = constPlayerData;
-					component.SetLibraryParts(true);
-					component.playerData = playerData;
+					scriptFrame.SetLibraryParts(true);
+					scriptFrame.playerData = playerData;
 				}
 				else
 				{
-					component.playerData = null;
-					component.objFrame.SetActive(false);
-					component.objFrameNone.SetActive(true);
+					scriptFrame.playerData = null;
+					scriptFrame.objFrame.SetActive(false);
+					scriptFrame.objFrameNone.SetActive(true);
 					se_id = SE_ID.ButtonError;
 				}
-				component.UpdateItem();
-				component.objDisabler.SetActive(false);
-				component.objSelected.SetActive(false);
-				component.objSelectedText.SetActive(false);
-				component.objDisableText.SetActive(false);
+				scriptFrame.UpdateItem();
+				scriptFrame.objDisabler.SetActive(false);
+				scriptFrame.objSelected.SetActive(false);
+				scriptFrame.objSelectedText.SetActive(false);
+				scriptFrame.objDisableText.SetActive(false);
 			}
-			KTUIListButton kTUIListButton = gameObject.GetComponent<KTUIListButton>();
+			KTUIListButton kTUIListButton = objItem.GetComponent<KTUIListButton>();
 			if (kTUIListButton == null)
 			{
 				// A plain KTUIButton is swapped for a KTUIListButton so the item can report long
 				// touches to this object.
-				KTUIButton component2 = gameObject.GetComponent<KTUIButton>();
+				KTUIButton component2 = objItem.GetComponent<KTUIButton>();
 				if (component2 != null)
 				{
 					UnityEngine.Object.Destroy(component2);
 				}
-				kTUIListButton = gameObject.AddComponent<KTUIListButton>();
+				kTUIListButton = objItem.AddComponent<KTUIListButton>();
 				// The error sound is only set on a newly added list button; a button already on
 				// the prefab keeps its own sound.
 				kTUIListButton.se_ButtonDown = se_id;
@@ -438,7 +438,7 @@ public class LibraryBushouSelectMain : MonoBehaviour
 			{
 				kTUIListButton.messageReciever = base.gameObject;
 			}
-			this.UI_List.AddListItem(gameObject);
+			this.UI_List.AddListItem(objItem);
 		}
 		this.UI_List.ScrollToTop();
 		this.RefreshPageSwitches();
