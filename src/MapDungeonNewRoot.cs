@@ -31,9 +31,9 @@ public class MapDungeonNewRoot : MonoBehaviour
 		newObject.ToChildObjectNCTrans(base.gameObject);
 		// Each badge prefab is expected to carry MapDungeonNewPoint. A prefab without one makes
 		// this throw.
-		MapDungeonNewPoint component = newObject.GetComponent<MapDungeonNewPoint>();
-		component.rootScript = this;
-		component.pointScript = point;
+		MapDungeonNewPoint newPoint = newObject.GetComponent<MapDungeonNewPoint>();
+		newPoint.rootScript = this;
+		newPoint.pointScript = point;
 	}
 
 	public Rect GetNewRect()
@@ -53,15 +53,15 @@ public class MapDungeonNewRoot : MonoBehaviour
 		float minDistance = 99980000f;
 		foreach (object child in base.transform)
 		{
-			Transform transform = (Transform)child;
-			MapDungeonNewPoint component = transform.GetComponent<MapDungeonNewPoint>();
+			Transform newTransform = (Transform)child;
+			MapDungeonNewPoint newPoint = newTransform.GetComponent<MapDungeonNewPoint>();
 			float distance;
-			if (!(component == null) && component.HitTest(pos, out distance))
+			if (!(newPoint == null) && newPoint.HitTest(pos, out distance))
 			{
 				if (minDistance > distance)
 				{
 					minDistance = distance;
-					mapDungeonNewPoint = component;
+					mapDungeonNewPoint = newPoint;
 				}
 			}
 		}
