@@ -38,11 +38,11 @@ public class MapDungeonPointRoot : MonoBehaviour
 		// of the frame, so the old markers still exist while the new ones are created.
 		foreach (object child in base.transform)
 		{
-			Transform transform = (Transform)child;
-			MapDungeonPoint component = transform.GetComponent<MapDungeonPoint>();
-			if (component != null)
+			Transform pointTransform = (Transform)child;
+			MapDungeonPoint point = pointTransform.GetComponent<MapDungeonPoint>();
+			if (point != null)
 			{
-				UnityEngine.Object.Destroy(component.gameObject);
+				UnityEngine.Object.Destroy(point.gameObject);
 			}
 		}
 		// Badges live under a separate root and are keyed to marker scripts, so they are cleared
@@ -68,22 +68,22 @@ public class MapDungeonPointRoot : MonoBehaviour
 			ConstDungeonCategory constDungeonCategory = ConstData.Instance.dungeonCategory[index];
 			if (constDungeonCategory != null && constDungeonCategory.isValid() && constDungeonCategory.IsDisplay(WorldType.Auto) && constDungeonCategory.IsDispOnMap(ClientUserData.Instance.nMapIndex))
 			{
-				GameObject gameObject = base.gameObject.CreateChildObject(string.Format("DungeonPos_{0}", constDungeonCategory.id));
+				GameObject objPos = base.gameObject.CreateChildObject(string.Format("DungeonPos_{0}", constDungeonCategory.id));
 				// Table coordinates are in pixels, shifted by posOffset and scaled by 0.01 into
 				// local units. For example nPosX 350 with offset 50 gives x = 3.0.
-				gameObject.transform.localPosition = new Vector3((float)((double)((float)constDungeonCategory.nPosX) - (double)this.posOffset.x) * 0.01f, (float)((double)((float)constDungeonCategory.nPosY) - (double)this.posOffset.y) * 0.01f, 0f);
+				objPos.transform.localPosition = new Vector3((float)((double)((float)constDungeonCategory.nPosX) - (double)this.posOffset.x) * 0.01f, (float)((double)((float)constDungeonCategory.nPosY) - (double)this.posOffset.y) * 0.01f, 0f);
 				switch (constDungeonCategory.ePointType)
 				{
 				case ConstDungeonCategory.PointType.Normal:
-					this.CreateNormalPoint(gameObject, constDungeonCategory);
+					this.CreateNormalPoint(objPos, constDungeonCategory);
 					break;
 				case ConstDungeonCategory.PointType.SwitchExtra:
 					// The extra and force-event markers wait on an async effect load, so their
 					// components appear some frames after this call returns.
-					base.StartCoroutine(this.CreateSwitchExtraPoint(gameObject, constDungeonCategory));
+					base.StartCoroutine(this.CreateSwitchExtraPoint(objPos, constDungeonCategory));
 					break;
 				case ConstDungeonCategory.PointType.ForceEvent:
-					base.StartCoroutine(this.CreateForceEventPoint(gameObject, constDungeonCategory));
+					base.StartCoroutine(this.CreateForceEventPoint(objPos, constDungeonCategory));
 					break;
 				}
 			}
@@ -104,9 +104,9 @@ public class MapDungeonPointRoot : MonoBehaviour
 		MapDungeonPoint_Point mapDungeonPoint_Point = obj.AddComponent<MapDungeonPoint_Point>();
 		mapDungeonPoint_Point.rootScript = this;
 		mapDungeonPoint_Point.dungeonCategory = category;
-		GameObject gameObject = obj.CreateChildObject("NewPoint");
-		gameObject.transform.localPosition = new Vector3(this.newPointOffset.x, this.newPointOffset.y, 0f);
-		mapDungeonPoint_Point.objNew = gameObject;
+		GameObject objNew = obj.CreateChildObject("NewPoint");
+		objNew.transform.localPosition = new Vector3(this.newPointOffset.x, this.newPointOffset.y, 0f);
+		mapDungeonPoint_Point.objNew = objNew;
 		// Only one badge is added per marker, by priority: new, then force event, then last
 		// played. Last played reads a separate id in the Hell world.
 		if (category.IsNewDungeon(WorldType.Auto))
@@ -226,13 +226,13 @@ public class MapDungeonPointRoot : MonoBehaviour
 	{
 		foreach (object child in base.transform)
 		{
-			Transform transform = (Transform)child;
-			MapDungeonPoint component = transform.GetComponent<MapDungeonPoint>();
-			if (component != null)
+			Transform pointTransform = (Transform)child;
+			MapDungeonPoint point = pointTransform.GetComponent<MapDungeonPoint>();
+			if (point != null)
 			{
 				// Exactly the marker whose id matches is activated. An id that matches nothing
 				// deactivates them all.
-				component.SetActive(component.dungeonCategory.id == nID);
+				point.SetActive(point.dungeonCategory.id == nID);
 			}
 		}
 	}
@@ -247,19 +247,19 @@ public class MapDungeonPointRoot : MonoBehaviour
 		float minDistanceSq = 99980000f;
 		foreach (object child in base.transform)
 		{
-			Transform transform = (Transform)child;
-			MapDungeonPoint component = transform.GetComponent<MapDungeonPoint>();
-			if (!(component == null) && component.isVisible())
+			Transform pointTransform = (Transform)child;
+			MapDungeonPoint point = pointTransform.GetComponent<MapDungeonPoint>();
+			if (!(point == null) && point.isVisible())
 			{
-				if (component.dungeonCategory.IsDispOnMap(ClientUserData.Instance.nMapIndex))
+				if (point.dungeonCategory.IsDispOnMap(ClientUserData.Instance.nMapIndex))
 				{
-					float dx = (float)component.dungeonCategory.nPosX - pos.x;
-					float dy = (float)component.dungeonCategory.nPosY - pos.y;
+					float dx = (float)point.dungeonCategory.nPosX - pos.x;
+					float dy = (float)point.dungeonCategory.nPosY - pos.y;
 					float distanceSq = dx * dx + dy * dy;
 					if (minDistanceSq > distanceSq)
 					{
 						minDistanceSq = distanceSq;
-						mapDungeonPoint = component;
+						mapDungeonPoint = point;
 					}
 				}
 			}
