@@ -340,9 +340,9 @@ public static class OtherExtension
 
 	public static Type[] ToArray1<Type>( this Type data ) where Type : class
 	{
-		 Type[] array = new Type[1];
-		array[0] = data;
-		return array;
+		 Type[] result = new Type[1];
+		result[0] = data;
+		return result;
 	}
 
 
