@@ -23,15 +23,15 @@ public class PlayerSet_Formation_Base : ExMonoBehaviour
 		int y;
 		// Children named "PlayerXY" fill cell [X, Y] from the two digits after the prefix. A name
 		// of exactly six characters, or without two digits, makes Substring or int.Parse throw.
-		foreach (Transform transform in this.objPlayerParent.transform)
+		foreach (Transform child in this.objPlayerParent.transform)
 		{
-			if (transform.name.Length >= 6 && transform.name.Substring(0, 6) == "Player")
+			if (child.name.Length >= 6 && child.name.Substring(0, 6) == "Player")
 			{
-				x = int.Parse(transform.name.Substring(6, 1));
-				y = int.Parse(transform.name.Substring(7, 1));
+				x = int.Parse(child.name.Substring(6, 1));
+				y = int.Parse(child.name.Substring(7, 1));
 				if (x >= 0 && x < GameDefine.MAX_FORMATION_COLUMN && y >= 0 && y < GameDefine.MAX_FORMATION_LINE)
 				{
-					this.player[x, y] = transform.gameObject;
+					this.player[x, y] = child.gameObject;
 					// The authored position is stored once here. Every later placement is computed
 					// from this copy, so moving the object does not shift the grid.
 					this.playerPos[x, y] = this.player[x, y].transform.localPosition.Duplicate();
