@@ -521,8 +521,8 @@ public class RankingRoot : ExMonoBehaviour
 
 			GameObject objReceiveRewardList = GameObject.Instantiate(prefabReceiveRewardList) as GameObject;
 			ReceiveRewardList script = objReceiveRewardList.GetComponent<ReceiveRewardList>();
-			KTUIDisplayList component = script.objList.GetComponent<KTUIDisplayList>(); 
-			component.Set(rewards);
+			KTUIDisplayList displayList = script.objList.GetComponent<KTUIDisplayList>(); 
+			displayList.Set(rewards);
 
 			objRewardCollectParent.SetActive(false);
 			objRewardCollected.SetActive(true);
