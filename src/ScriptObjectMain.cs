@@ -228,13 +228,13 @@ public class ScriptObjectMain : MonoBehaviour
 
 	private ScriptImage CreateImageBase(string name, float fZ, int sortingOrderAdd)
 	{
-		GameObject gameObject = new GameObject(name);
-		gameObject.transform.parent = base.transform;
-		gameObject.transform.localPosition = new Vector3(0f, 0f, fZ);
-		ScriptImage scriptImage = gameObject.AddComponent<ScriptImage>();
+		GameObject objImage = new GameObject(name);
+		objImage.transform.parent = base.transform;
+		objImage.transform.localPosition = new Vector3(0f, 0f, fZ);
+		ScriptImage scriptImage = objImage.AddComponent<ScriptImage>();
 		scriptImage.material = ScriptController.Instance.materialWipeTexture;
-		gameObject.AddComponent<SetSortingLayer>();
-		gameObject.SetLayerChildAll(base.gameObject, sortingOrderAdd);
+		objImage.AddComponent<SetSortingLayer>();
+		objImage.SetLayerChildAll(base.gameObject, sortingOrderAdd);
 		return scriptImage;
 	}
 
@@ -261,13 +261,13 @@ public class ScriptObjectMain : MonoBehaviour
 		ScriptImage imageBase = GetImageBase(name, 990f, 0, false);
 		if (imageBase != null)
 		{
-			GameObject gameObject = imageBase.gameObject.FindFromNameInChild("BackImage");
-			if (gameObject != null)
+			GameObject objBackImage = imageBase.gameObject.FindFromNameInChild("BackImage");
+			if (objBackImage != null)
 			{
-				ScriptWipeTexture component = gameObject.GetComponent<ScriptWipeTexture>();
-				if (component != null)
+				ScriptWipeTexture scriptWipeTexture = objBackImage.GetComponent<ScriptWipeTexture>();
+				if (scriptWipeTexture != null)
 				{
-					component.SetAlfa(alfa);
+					scriptWipeTexture.SetAlfa(alfa);
 				}
 			}
 		}
@@ -299,44 +299,44 @@ public class ScriptObjectMain : MonoBehaviour
 	/// </summary>
 	public ScriptItemIcon CreateItemIcon(string name)
 	{
-		GameObject gameObject = null;
+		GameObject objTemplate = null;
 		string empty = string.Empty;
 		ScriptItemIcon scriptItemIcon = ScriptController.Instance.objectItemIcon1.GetComponent<ScriptItemIcon>();
 		if (!scriptItemIcon.isActive)
 		{
-			gameObject = ScriptController.Instance.objectItemIcon1;
+			objTemplate = ScriptController.Instance.objectItemIcon1;
 		}
 		else
 		{
 			scriptItemIcon = ScriptController.Instance.objectItemIcon2.GetComponent<ScriptItemIcon>();
 			if (!scriptItemIcon.isActive)
 			{
-				gameObject = ScriptController.Instance.objectItemIcon2;
+				objTemplate = ScriptController.Instance.objectItemIcon2;
 			}
 			else
 			{
 				scriptItemIcon = ScriptController.Instance.objectItemIcon3.GetComponent<ScriptItemIcon>();
 				if (!scriptItemIcon.isActive)
 				{
-					gameObject = ScriptController.Instance.objectItemIcon3;
+					objTemplate = ScriptController.Instance.objectItemIcon3;
 				}
 				else
 				{
 					scriptItemIcon = ScriptController.Instance.objectItemIcon4.GetComponent<ScriptItemIcon>();
 					if (!scriptItemIcon.isActive)
 					{
-						gameObject = ScriptController.Instance.objectItemIcon4;
+						objTemplate = ScriptController.Instance.objectItemIcon4;
 					}
 				}
 			}
 		}
-		if (gameObject != null)
+		if (objTemplate != null)
 		{
 			empty = name;
 			GameObject objIcon = base.gameObject.FindFromNameInChild(empty);
 			if (objIcon == null)
 			{
-				objIcon = (UnityEngine.Object.Instantiate(gameObject) as GameObject);
+				objIcon = (UnityEngine.Object.Instantiate(objTemplate) as GameObject);
 				objIcon.name = empty;
 				objIcon.transform.parent = base.transform;
 				objIcon.SetLayerChildAll(base.gameObject);
@@ -349,10 +349,10 @@ public class ScriptObjectMain : MonoBehaviour
 
 	public bool DestoryItemIcon(string name)
 	{
-		GameObject gameObject = base.gameObject.FindFromNameInChild(name);
-		if (gameObject != null)
+		GameObject objIcon = base.gameObject.FindFromNameInChild(name);
+		if (objIcon != null)
 		{
-			UnityEngine.Object.Destroy(gameObject);
+			UnityEngine.Object.Destroy(objIcon);
 			return true;
 		}
 		return false;
@@ -436,25 +436,25 @@ public class ScriptObjectMain : MonoBehaviour
 	public ScriptTalkWin GetTalkWindow()
 	{
 		EnableMessageFeature(true);
-		GameObject gameObject = base.gameObject.FindFromNameInChild("TalkWin");
-		if (gameObject == null)
+		GameObject objTalkWin = base.gameObject.FindFromNameInChild("TalkWin");
+		if (objTalkWin == null)
 		{
-			gameObject = (UnityEngine.Object.Instantiate(ScriptController.Instance.objectTalkWin) as GameObject);
-			gameObject.name = "TalkWin";
-			gameObject.transform.parent = base.transform;
-			gameObject.SetLayerChildAll(base.gameObject);
+			objTalkWin = (UnityEngine.Object.Instantiate(ScriptController.Instance.objectTalkWin) as GameObject);
+			objTalkWin.name = "TalkWin";
+			objTalkWin.transform.parent = base.transform;
+			objTalkWin.SetLayerChildAll(base.gameObject);
 		}
-		fadeClickReciever = gameObject.name;
+		fadeClickReciever = objTalkWin.name;
 		m_nTalkDestroyCounter = 0;
-		return gameObject.GetComponent<ScriptTalkWin>();
+		return objTalkWin.GetComponent<ScriptTalkWin>();
 	}
 
 	public ScriptTalkWin GetTalkWindowNoCreate()
 	{
-		GameObject gameObject = base.gameObject.FindFromNameInChild("TalkWin");
-		if (gameObject != null)
+		GameObject objTalkWin = base.gameObject.FindFromNameInChild("TalkWin");
+		if (objTalkWin != null)
 		{
-			return gameObject.GetComponent<ScriptTalkWin>();
+			return objTalkWin.GetComponent<ScriptTalkWin>();
 		}
 		return null;
 	}
@@ -476,15 +476,15 @@ public class ScriptObjectMain : MonoBehaviour
 	/// </summary>
 	public void DestroyTalkWindowInside()
 	{
-		GameObject gameObject = base.gameObject.FindFromNameInChild("TalkWin");
-		if (gameObject != null)
+		GameObject objTalkWin = base.gameObject.FindFromNameInChild("TalkWin");
+		if (objTalkWin != null)
 		{
-			if (fadeClickReciever == gameObject.name)
+			if (fadeClickReciever == objTalkWin.name)
 			{
 				fadeClickReciever = null;
 			}
-			gameObject.name = "TalkWin(Destroyed)";
-			UnityEngine.Object.Destroy(gameObject);
+			objTalkWin.name = "TalkWin(Destroyed)";
+			UnityEngine.Object.Destroy(objTalkWin);
 		}
 		m_nTalkDestroyCounter = 0;
 	}
@@ -504,9 +504,9 @@ public class ScriptObjectMain : MonoBehaviour
 		{
 			obj.SetLayerChildAll(base.gameObject);
 		}
-		ScriptInfoMessage component = obj.GetComponent<ScriptInfoMessage>();
-		component.SetText(message);
-		return component;
+		ScriptInfoMessage scriptInfoMessage = obj.GetComponent<ScriptInfoMessage>();
+		scriptInfoMessage.SetText(message);
+		return scriptInfoMessage;
 	}
 
 	/// <summary>
@@ -516,8 +516,8 @@ public class ScriptObjectMain : MonoBehaviour
 	/// </summary>
 	public ScriptTutorialFocus CreateFocus(string name, Vector2 pos, Vector2 size, int nDir, GameObject objFollow = null, bool isArrow = true, ScriptData.Tag_Focus.CircleType eCircle = ScriptData.Tag_Focus.CircleType.On, bool isTop = false)
 	{
-		GameObject gameObject = new GameObject(name);
-		gameObject.transform.parent = base.transform;
+		GameObject objFocus = new GameObject(name);
+		objFocus.transform.parent = base.transform;
 		Vector3 vector = ScriptPos2GamePos(pos);
 		vector.z = 9f;
 		CameraBase cameraBase;
@@ -532,22 +532,22 @@ public class ScriptObjectMain : MonoBehaviour
 				vector.z = localPosition.z - 0.1f;
 			}
 		}
-		gameObject.transform.localPosition = vector;
+		objFocus.transform.localPosition = vector;
 		if (objFollow != null)
 		{
-			gameObject.SetLayerChildAll(objFollow);
+			objFocus.SetLayerChildAll(objFollow);
 		}
 		else
 		{
-			gameObject.SetLayerChildAll(base.gameObject);
+			objFocus.SetLayerChildAll(base.gameObject);
 		}
-		SetSortingLayer setSortingLayer = gameObject.AddComponent<SetSortingLayer>();
+		SetSortingLayer setSortingLayer = objFocus.AddComponent<SetSortingLayer>();
 		if (isTop)
 		{
 			setSortingLayer.SortingLayer = "Script";
 		}
 		setSortingLayer.OrderInLayer = 100;
-		ScriptTutorialFocus scriptTutorialFocus = gameObject.AddComponent<ScriptTutorialFocus>();
+		ScriptTutorialFocus scriptTutorialFocus = objFocus.AddComponent<ScriptTutorialFocus>();
 		scriptTutorialFocus.m_cSize = size.Duplicate();
 		scriptTutorialFocus.m_nDir = nDir;
 		scriptTutorialFocus.m_objFollow = objFollow;
@@ -559,9 +559,9 @@ public class ScriptObjectMain : MonoBehaviour
 
 	public ScriptBlockMessageContoller CreateBlockMessageController()
 	{
-		GameObject gameObject = base.gameObject.CreateChildObject("BlockMessageController");
-		gameObject.transform.localPosition = new Vector3(0f, 0f, 1f);
-		return gameObject.AddComponent<ScriptBlockMessageContoller>();
+		GameObject objController = base.gameObject.CreateChildObject("BlockMessageController");
+		objController.transform.localPosition = new Vector3(0f, 0f, 1f);
+		return objController.AddComponent<ScriptBlockMessageContoller>();
 	}
 
 	public void DestroyBlockMessageController(ScriptBlockMessageContoller controller)
@@ -603,21 +603,21 @@ public class ScriptObjectMain : MonoBehaviour
 				{
 					fScale = 0.01f;
 				}
-				GameObject gameObject = UnityEngine.Object.Instantiate(result.resource) as GameObject;
-				gameObject.name = name;
-				gameObject.transform.parent = base.transform;
+				GameObject objEffect = UnityEngine.Object.Instantiate(result.resource) as GameObject;
+				objEffect.name = name;
+				objEffect.transform.parent = base.transform;
 				Vector2 vector = ScriptPos2GamePos(pos);
-				gameObject.transform.localPosition = new Vector3(vector.x, vector.y, 1f);
-				gameObject.transform.localScale = new Vector3(fScale, fScale, 1f);
-				gameObject.transform.localEulerAngles = new Vector3(0f, 0f, fRotation);
-				gameObject.SetLayerChildAll(base.gameObject, 10);
+				objEffect.transform.localPosition = new Vector3(vector.x, vector.y, 1f);
+				objEffect.transform.localScale = new Vector3(fScale, fScale, 1f);
+				objEffect.transform.localEulerAngles = new Vector3(0f, 0f, fRotation);
+				objEffect.SetLayerChildAll(base.gameObject, 10);
 				if (isSpriteStudio)
 				{
-					gameObject.AddComponent<EffectSpriteStudio>();
+					objEffect.AddComponent<EffectSpriteStudio>();
 				}
 				else
 				{
-					gameObject.AddComponent<EffectShuriken>();
+					objEffect.AddComponent<EffectShuriken>();
 				}
 			}
 		}
@@ -639,10 +639,10 @@ public class ScriptObjectMain : MonoBehaviour
 		fadeTap = true;
 		if (fadeClickReciever != null)
 		{
-			GameObject gameObject = base.gameObject.FindFromNameInChild(fadeClickReciever);
-			if (gameObject != null)
+			GameObject objReciever = base.gameObject.FindFromNameInChild(fadeClickReciever);
+			if (objReciever != null)
 			{
-				gameObject.SendMessage("OnClickFade", SendMessageOptions.DontRequireReceiver);
+				objReciever.SendMessage("OnClickFade", SendMessageOptions.DontRequireReceiver);
 			}
 		}
 	}
@@ -652,47 +652,47 @@ public class ScriptObjectMain : MonoBehaviour
 	/// </summary>
 	public ScriptInputBox GetTutorialInputBox()
 	{
-		GameObject gameObject = base.gameObject.FindFromNameInChild("TutorialInputBox");
-		if (gameObject == null)
+		GameObject objInputBox = base.gameObject.FindFromNameInChild("TutorialInputBox");
+		if (objInputBox == null)
 		{
-			gameObject = (UnityEngine.Object.Instantiate(ScriptController.Instance.objectTutorialInputBox) as GameObject);
-			gameObject.name = "TutorialInputBox";
-			gameObject.transform.parent = base.transform;
-			gameObject.Open();
+			objInputBox = (UnityEngine.Object.Instantiate(ScriptController.Instance.objectTutorialInputBox) as GameObject);
+			objInputBox.name = "TutorialInputBox";
+			objInputBox.transform.parent = base.transform;
+			objInputBox.Open();
 		}
-		ScriptInputBox component = gameObject.GetComponent<ScriptInputBox>();
-		component.isScript = true;
-		return component;
+		ScriptInputBox scriptInputBox = objInputBox.GetComponent<ScriptInputBox>();
+		scriptInputBox.isScript = true;
+		return scriptInputBox;
 	}
 
 	public void DestroyTutorialInputBox()
 	{
-		GameObject gameObject = base.gameObject.FindFromNameInChild("TutorialInputBox");
-		if (gameObject != null)
+		GameObject objInputBox = base.gameObject.FindFromNameInChild("TutorialInputBox");
+		if (objInputBox != null)
 		{
-			gameObject.Close();
+			objInputBox.Close();
 		}
 	}
 
 	public ScriptPop GetPopMessage()
 	{
-		GameObject gameObject = base.gameObject.FindFromNameInChild("PopMessage");
-		if (gameObject == null)
+		GameObject objPopMessage = base.gameObject.FindFromNameInChild("PopMessage");
+		if (objPopMessage == null)
 		{
-			gameObject = (UnityEngine.Object.Instantiate(ScriptController.Instance.objectPopMessage) as GameObject);
-			gameObject.name = "PopMessage";
-			gameObject.transform.parent = base.transform;
-			gameObject.Open();
+			objPopMessage = (UnityEngine.Object.Instantiate(ScriptController.Instance.objectPopMessage) as GameObject);
+			objPopMessage.name = "PopMessage";
+			objPopMessage.transform.parent = base.transform;
+			objPopMessage.Open();
 		}
-		return gameObject.GetComponent<ScriptPop>();
+		return objPopMessage.GetComponent<ScriptPop>();
 	}
 
 	public void DestroyPopMessage()
 	{
-		GameObject gameObject = base.gameObject.FindFromNameInChild("PopMessage");
-		if (gameObject != null)
+		GameObject objPopMessage = base.gameObject.FindFromNameInChild("PopMessage");
+		if (objPopMessage != null)
 		{
-			gameObject.Close();
+			objPopMessage.Close();
 		}
 	}
 
@@ -750,9 +750,9 @@ public class ScriptObjectMain : MonoBehaviour
 					m_objStoryOptionButton.transform.localPosition = new Vector3(fPosX, fPosY, 1f);
 					m_objStoryOptionButton.transform.localScale = Vector3.one;
 					m_objStoryOptionButton.FindFromNameInChild("Text").ChangeText("設定".Localize());
-					ScriptEmptyButton component = m_objStoryOptionButton.GetComponent<ScriptEmptyButton>();
-					component.objReciever = base.gameObject;
-					component.nType = 3;
+					ScriptEmptyButton scriptOptionButton = m_objStoryOptionButton.GetComponent<ScriptEmptyButton>();
+					scriptOptionButton.objReciever = base.gameObject;
+					scriptOptionButton.nType = 3;
 					fPosX += fStepX;
 				}
 				if (base.gameObject.transform.parent == null && m_objTalkHistoryButton == null)
