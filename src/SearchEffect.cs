@@ -226,13 +226,13 @@ public class SearchEffect : SceneMainBase
 		this.arFaceIcon = new GameObject[this.EffectPlayerData.Length];
 		for (int i = 0; i < this.EffectPlayerData.Length; i++)
 		{
-			GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(this.PrefabDummyFace);
-			FaceIcon component = gameObject.GetComponent<FaceIcon>();
-			component.isLarge = true;
+			GameObject objFace = UnityEngine.Object.Instantiate<GameObject>(this.PrefabDummyFace);
+			FaceIcon faceIcon = objFace.GetComponent<FaceIcon>();
+			faceIcon.isLarge = true;
 			PlayerData playerData = new PlayerData();
 			playerData.id = this.EffectPlayerData[i].nID;
-			component.faceID = playerData.nFaceID;
-			this.arFaceIcon[i] = gameObject;
+			faceIcon.faceID = playerData.nFaceID;
+			this.arFaceIcon[i] = objFace;
 			// Tracks the lowest rarity among the effect entries. The reveal starts at that tier
 			// and climbs through rank-ups. For example, rarities {2,1,3} give a start rarity of 1.
 			if (this.nStartRare > (int)this.EffectPlayerData[i].nRare)
@@ -990,8 +990,8 @@ public class SearchEffect : SceneMainBase
 	public void ChengeAlphaFrash(float fAlpha)
 	{
 		Color color = new Color(1f, 1f, 1f, fAlpha);
-		KTUISimpleColor component = this.objFlash.GetComponent<KTUISimpleColor>();
-		component.color = color;
+		KTUISimpleColor simpleColor = this.objFlash.GetComponent<KTUISimpleColor>();
+		simpleColor.color = color;
 	}
 
 	/// <summary>
