@@ -99,12 +99,12 @@ public class SearchPlayerBunner : ExMonoBehaviour
                 // Once arrived, the old front card jumps back to objNext behind and gets the next
                 // entry, wrapping to 0 after the last.
                 this.bunnnerInfo[(this.nBunnerIndex != 0) ? 1 : 0].objBunner.transform.localPosition = this.objNext.transform.localPosition;
-                SetSortingLayer component = this.bunnnerInfo[(this.nBunnerIndex != 0) ? 1 : 0].objBunner.GetComponent<SetSortingLayer>();
-                component.OrderInLayer = 1;
-                component.UpdateChildSortingLayer();
-                component = this.bunnnerInfo[(this.nBunnerIndex != 0) ? 0 : 1].objBunner.GetComponent<SetSortingLayer>();
-                component.OrderInLayer = 0;
-                component.UpdateChildSortingLayer();
+                SetSortingLayer setSortingLayer = this.bunnnerInfo[(this.nBunnerIndex != 0) ? 1 : 0].objBunner.GetComponent<SetSortingLayer>();
+                setSortingLayer.OrderInLayer = 1;
+                setSortingLayer.UpdateChildSortingLayer();
+                setSortingLayer = this.bunnnerInfo[(this.nBunnerIndex != 0) ? 0 : 1].objBunner.GetComponent<SetSortingLayer>();
+                setSortingLayer.OrderInLayer = 0;
+                setSortingLayer.UpdateChildSortingLayer();
                 this.nBunnerDataIndex++;
                 if (this.nBunnerDataIndex >= this.nBunnerNum)
                 {
