@@ -251,9 +251,9 @@ public class WarGodSelectMain : SelectDlgBase<WarGodFrame, ConstWarGodData> {
         get {
             if (this.__sortedCache == null) {
                 System.Collections.Generic.List< WarGodData > list = new System.Collections.Generic.List< WarGodData >();
-                ConstWarGodData[] array = this.sortedItemList;
-                for (int i = 0; i < array.Length; i++) {
-                    ConstWarGodData c = array[i];
+                ConstWarGodData[] sortedItems = this.sortedItemList;
+                for (int i = 0; i < sortedItems.Length; i++) {
+                    ConstWarGodData c = sortedItems[i];
                     if (c != null && c.isValid()) {
                         WarGodData d = WarGodDataExtension.Get(GameData.Instance.warGodData, c.id);
                         if (d != null) {
