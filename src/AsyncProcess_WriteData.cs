@@ -50,7 +50,7 @@ public class AsyncProcess_WriteData : AsyncProcess_BaseClass
 		bool isConfirm = true;
 
 		// With no data or no path nothing is written, so isWriteFailer stays false and the step
-		// counts as successful.
+		// counts as successful. A write that throws sets isWriteFailer.
 		if (m_abyData != null && dataPath != null)
 		{
 			if ( ThreadedIO.isEnableLocalFile() )
@@ -60,7 +60,7 @@ public class AsyncProcess_WriteData : AsyncProcess_BaseClass
 				{
 					yield return null;
 				}
-				
+				isWriteFailer = io.isFailer;
 			}
 			else
 			{

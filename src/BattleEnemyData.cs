@@ -414,8 +414,9 @@ public class BattleEnemyData : BattleActorData
 		}
 	}
 	/// <summary>
-	/// Order: 8 master passives, 4 hidden, 8 race passives, the dungeon passive, then passives
-	/// added by special effects. Null entries may be yielded, so callers check for null.
+	/// Order: 8 master passives, 4 hidden, 8 race passives (none for an enemy without a race), the
+	/// dungeon passive, then passives added by special effects. Null entries may be yielded, so
+	/// callers check for null.
 	/// </summary>
 	public override System.Collections.IEnumerable GetPassiveSkillList(bool bSpecialEffect = true)
 	{
@@ -423,9 +424,7 @@ public class BattleEnemyData : BattleActorData
 		for(int nPassive=0; nPassive<4; ++nPassive) yield return enemyData.passiveHidden(nPassive);
 		for(int nPassive=0; nPassive<8; ++nPassive)
 		{
-			// An enemy without a race cannot enumerate its passives; this throws once the race
-			// entries are reached.
-			if(race == null) throw new System.NotSupportedException();
+			if(race == null) break;
 			yield return race.passive(nPassive);
 		}
 		if(nDungeonPassiveID > 0)

@@ -16,9 +16,9 @@ internal class ShopChargeInfoYesNo : ShopChargeYesNo
 
 	protected override void OnStart()
 	{
-		base.OnStart();
-
 		UpdateExplain();
+
+		base.OnStart();
 	}
 	
 	/// <summary>

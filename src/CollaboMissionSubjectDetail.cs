@@ -145,8 +145,8 @@ public class CollaboMissionSubjectDetail : MonoBehaviour
 	public static void SetRewardInfo(CollaboMissionSubjectPairDataOne subject,ItemIcon item,GameObject objFacePos,GameObject prefabFace ,GameObject objReceiver, out string rewardName ,out int rewardNum, out string rewardUnit){
 		rewardName = string.Empty;
 		rewardUnit = string.Empty;
-		// Re-enabled first because the PLAYER branch hides the icon and a reused row may have been
-		// a player reward.
+		// Re-enabled first because the PLAYER and WARGOD branches hide the icon and a reused row
+		// may have been such a reward.
 		item.transform.parent.gameObject.SetActive (true);
 		rewardNum = subject.nRewardNum;
 
@@ -248,6 +248,16 @@ public class CollaboMissionSubjectDetail : MonoBehaviour
 				rewardUnit = "個".Localize();
 			}
 			break;					
+		case GiftData.E_GIFT_TYPE.WARGOD:
+			{
+				// No item icon shows a war god, so the icon is hidden as for a player reward.
+				item.transform.parent.gameObject.SetActive (false);
+				rewardName = ConstData.Instance.warGodData[subject.nRewardID].name;
+
+				rewardNum = rewardNum <= 1 ? 0 : rewardNum;
+				rewardUnit = "個".Localize();
+			}
+			break;
 		}
 	}
 }

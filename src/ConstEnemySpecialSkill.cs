@@ -264,7 +264,7 @@ public class ConstEnemySpecialSkill : ConstBaseData
 	}
 
 	/// <summary>
-	/// Less-type targets negate the score so that one ascending sort serves both directions.
+	/// Less-type targets negate the score so that one descending sort serves both directions.
 	/// </summary>
 	private int GetOrderScore( BattleActorData actor )
 	{
@@ -301,14 +301,14 @@ public class ConstEnemySpecialSkill : ConstBaseData
 
 		public int CompareTo( object obj )
 		{
-			// Subtraction compares correctly only while the scores stay far from int range limits;
-			// HP and level values are well inside it.
-			return this.score -((TargetOrder)obj).score;
+			// Higher scores sort first. Subtraction compares correctly only while the scores stay
+			// far from int range limits; HP and level values are well inside it.
+			return ((TargetOrder)obj).score - this.score;
 		}
 	}
 
 	/// <summary>
-	/// Keeps the nNum lowest scores, which means lowest HP/level for Less targets and highest for
+	/// Keeps the nNum highest scores, which means lowest HP/level for Less targets and highest for
 	/// Greater targets. ArrayList.Sort is unstable, so ties may come back in any order.
 	/// </summary>
 	private BattleActorData[] GetOrder( BattleActorData[] actorList, int nNum )

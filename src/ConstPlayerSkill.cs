@@ -282,11 +282,13 @@ public class ConstPlayerSkill : ConstBaseData
 					}
 
 					// 追加する特殊効果の情報をコピーする
-					foreach( ConstSpecialEffect effect in addSpEffectList ){
+					foreach( ConstSpecialEffect addEffect in addSpEffectList ){
+						ConstSpecialEffect effect = addEffect;
 						// 連撃ダメージの場合は、連撃数をセットする
 						if( effect.effect == SpecialEffectType.WeaponComboDamageUp ){
-							// This writes the combo count onto the shared ConstSpecialEffect
-							// instance, so every holder of that effect sees the change.
+							// The combo count goes on a copy, so the shared master effect is
+							// left unchanged.
+							effect = new ConstSpecialEffect( addEffect );
 							effect.param2 = nWeaponCombo;
 						}
 

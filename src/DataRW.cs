@@ -188,7 +188,7 @@ public class DataRW
         switch (type)
         {
             case RWType.ReadBinary:
-                return ClampReadCount(RW_MS(0), 1);
+                return ClampReadCount(RW_MS(0u), 1);
             case RWType.WriteBinary:
                 RW_MS((uint)nLen);
                 return nLen;
@@ -395,7 +395,7 @@ public class DataRW
     {
         if (isRead)
         {
-            int nNum = ClampReadCount(RW_MS(0), 1);
+            int nNum = ClampReadCount(RW_MS(0u), 1);
             if (nNum > 0)
             {
                 value = new int[nNum];
@@ -431,7 +431,7 @@ public class DataRW
     {
         if (isRead)
         {
-            int nNum = ClampReadCount(RW_MS(0), 1);
+            int nNum = ClampReadCount(RW_MS(0u), 1);
             if (nNum > 0)
             {
                 if (value == null || value.Length != nNum)
@@ -470,7 +470,7 @@ public class DataRW
     {
         if (isRead)
         {
-            int nNum = ClampReadCount(RW_MS(0), 8);
+            int nNum = ClampReadCount(RW_MS(0u), 8);
             if (nNum > 0)
             {
                 value = new UInt64[nNum];
@@ -505,7 +505,7 @@ public class DataRW
     {
         if (isRead)
         {
-            int nNum = ClampReadCount(RW_MS(0), 4);
+            int nNum = ClampReadCount(RW_MS(0u), 4);
             if (nNum > 0)
             {
                 if (value == null || value.Length != nNum)
@@ -544,7 +544,7 @@ public class DataRW
     {
         if (isRead)
         {
-            int nNum = ClampReadCount(RW_MS(0), 1);
+            int nNum = ClampReadCount(RW_MS(0u), 1);
             if (nNum > 0)
             {
                 if (value == null || value.Length != nNum)
@@ -882,7 +882,7 @@ public class DataRW
         {
             case RWType.ReadBinary:
                 {
-                    int nNum = (int)RW_MS(0);
+                    int nNum = (int)RW_MS(0u);
                     if (nNum == 0) return null;
 
                     Type[] tArray;

@@ -969,7 +969,7 @@ public class HomeDungeonSubMapRoot : HomeUIRoot
                             new NetworkSendData_GetPointRewardData(
                                 (!this.IsCoopEvent()) 
                                 ? NetworkSendData_GetPointRewardData.ePointRewardType.ePointRewardType_Normal
-                                : NetworkSendData_GetPointRewardData.ePointRewardType.ePointRewardType_CoopEvent, this.rankingInfo.rankingID)));
+                                : NetworkSendData_GetPointRewardData.ePointRewardType.ePointRewardType_CoopEvent, (this.rankingInfo != null) ? this.rankingInfo.rankingID : 0)));
 
         yield return asyncProcess.WaitEnd();
 
@@ -986,7 +986,10 @@ public class HomeDungeonSubMapRoot : HomeUIRoot
             PointRewardRoot script = obj.GetComponent<PointRewardRoot>();
             // Total points come from this response, not from cached data.
             script.nNowScore = result.recieveData.nNowTotalPoint;
-            script.nRankingID = rankingInfo.rankingID;
+            if (rankingInfo != null)
+            {
+                script.nRankingID = rankingInfo.rankingID;
+            }
 
             if (IsCoopEvent())
             {

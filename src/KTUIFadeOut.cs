@@ -21,7 +21,7 @@ public class KTUIFadeOut : KTUIFadeMesh
 	/// <summary>
 	/// フェードアウトする(タイプ指定)
 	/// </summary>
-	public Type type = Type.FadeOut;
+	public Type type = Type.Default;
 
 	/// <summary>
 	/// 現在のアルファ値

@@ -138,7 +138,7 @@ public class LoginBonusList : CameraBase
 						
 						if( bon.loginBonusSponsor[i] != null ) {
 							LoginBonusOne one = bon.loginBonusSponsor[i];
-							fTime = AddSponsorPlate( spo, ConstSponsorData.GetRewardString (one.type, one.nParam1, one.nParam2, true), LoginBonusList.PosX_ID.Right, fTime, fDelay );
+							fTime = AddSponsorPlate( spo, one, LoginBonusList.PosX_ID.Right, fTime, fDelay );
 							fDelay += 0.2f;
 							isExist = true;
 						}
@@ -376,12 +376,15 @@ public class LoginBonusList : CameraBase
 		
 		return fY;
 	}
-	float AddSponsorPlate( ConstSponsorData sponsor, string param, LoginBonusList.PosX_ID posX, float fY, float fTime ) {
+	float AddSponsorPlate( ConstSponsorData sponsor, LoginBonusOne bonus, LoginBonusList.PosX_ID posX, float fY, float fTime ) {
 		GameObject obj = GameObject.Instantiate( sponsorBonusPlatePrefab ) as GameObject;
 		obj.ToChildObject( parentObject );
 		
 		Rect rect = obj.GetBound( false );
 		obj.transform.localPosition = new Vector3( 0.0f, fY - rect.height * 0.5f, 0.0f );
+		
+		LoginBonus_SponsorBonusPlate plate = obj.GetComponent<LoginBonus_SponsorBonusPlate>( );
+		plate.Set ( sponsor, bonus );
 		
 		AddAnimation( obj, posX, fTime );
 		

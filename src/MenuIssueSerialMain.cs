@@ -56,11 +56,11 @@ public class MenuIssueSerialMain : SceneMainBase
 		if (result.item != null)
 		{
 			UniClipboard.value = result.item.serialData.serial;
-		}
 
-		//クリップボードにコピーしました。
-		KTUIYesNo.Blocked yesNo = new KTUIYesNo.Blocked();
-		StartCoroutine(yesNo.Message(StringExtension.Localize("クリップボードにコピーしました。")));
+			//クリップボードにコピーしました。
+			KTUIYesNo.Blocked yesNo = new KTUIYesNo.Blocked();
+			StartCoroutine(yesNo.Message(StringExtension.Localize("クリップボードにコピーしました。")));
+		}
 	}
 
 	protected void CloseSuccessMessage()

@@ -198,15 +198,14 @@ public static class PlayerDataArrayExtension
 
             for (int i = 0; i < SuccessionPlayer.nMaxPassive; i++)
             {
-                // Each matching passive slot doubles the chance accumulated so far, including
-                // bonuses added in earlier slots.
+                // Each matching passive slot doubles the chance accumulated so far.
                 if (SuccessionPlayer.passive[i] == TargetSkill)
                 {
                     PassiveChance *= 2;
                 }
-
-                PassiveChance += ConstPassiveSkill.GetTotalEffect(SuccessionPlayer.GetPassiveEffectList(PassiveSkillEffectID.IncreaseSucceedPassiveRate));
             }
+
+            PassiveChance += ConstPassiveSkill.GetTotalEffect(SuccessionPlayer.GetPassiveEffectList(PassiveSkillEffectID.IncreaseSucceedPassiveRate));
 
             TotalChance += PassiveChance;
         }

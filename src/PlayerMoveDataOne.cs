@@ -30,7 +30,7 @@ public class PlayerMoveDataOne:SavedBaseData
 
 	/// <summary>
 	/// Packs a move into one byte: bit 7 Horizon, bit 6 negative direction, bits 5-2 the type, bits
-	/// 1-0 the line.
+	/// 1-0 the line. A RecordLog move adds its nLine after the byte.
 	/// </summary>
 	protected override SavedBaseData RWInside( DataRW data, object param )
 	{
@@ -84,6 +84,11 @@ public class PlayerMoveDataOne:SavedBaseData
 
 			// nLineをセット
 			this.nLine = b & 0x03;
+		}
+
+		// A recorded move's nLine holds a whole permutation, so it follows the byte in full.
+		if( type == MoveType.RecordLog ){
+			nLine = (int)data.RW_MS( (uint)nLine );
 		}
 
 		return this;

@@ -674,6 +674,7 @@ public class ThreadedIO {
 	public class Writer : ThreadedProcess {
 		public byte[] bytes;
 		public float progress;
+		public bool isFailer;
 		string m_szPath;
 		public Writer(string path, byte[] b){
 			m_szPath = path;
@@ -707,6 +708,7 @@ public class ThreadedIO {
 						}
 						f.Close ();
 					} catch (System.Exception e) {
+						isFailer = true;
 						Debug.LogError (string.Format ("{0} Exception caught.", e));
 					}
 				}

@@ -68,9 +68,8 @@ public class SelectPassiveButton : ExMonoBehaviour
         {
             if (this.basePlayer != null)
             {
-                // Slots above nMaxPassive are hidden. nMaxPassive is treated as the last valid
-                // index, not a count.
-                if (this.nPassiveIndex > this.basePlayer.nMaxPassive)
+                // Slots from nMaxPassive on are hidden; nMaxPassive is the number of slots.
+                if (this.nPassiveIndex >= this.basePlayer.nMaxPassive)
                 {
                     base.gameObject.SetActive(false);
                     return;
@@ -84,7 +83,7 @@ public class SelectPassiveButton : ExMonoBehaviour
         }
         else if (this.materialPlayer != null)
         {
-            if (this.nPassiveIndex > this.materialPlayer.nMaxPassive)
+            if (this.nPassiveIndex >= this.materialPlayer.nMaxPassive)
             {
                 base.gameObject.SetActive(false);
                 return;

@@ -125,9 +125,8 @@ public class SuccessionConfirm : ExMonoBehaviour
 					objPassiveAffter.ChangeText("なし".Localize());
 				}
 
-				// A slot is hidden only when its index is above nMaxPassive, so nMaxPassive 1
-				// still shows slots 0 and 1.
-				if (basePlayer.nMaxPassive < i)
+				// Slots from nMaxPassive on are hidden, so nMaxPassive 1 shows slot 0 only.
+				if (basePlayer.nMaxPassive <= i)
 				{
 					objPassive.SetActive(false);
 					objPassiveAffter.SetActive(false);

@@ -82,6 +82,7 @@ namespace DalbeVo {
             // Split then Join round-trips the text, "1,2" to ["1","2"] to "1,2".
             appData.ZoneIds = string.Join(",", NoahVideoAdsHandler.zoneIds);
             appData.AppName = NoahVideoAdsHandler.app_name;
+            appData.DebugMode = toggle.isOn;
 
             List<AppDataList.AppData> list = new List<AppDataList.AppData>();
             list.Add(appData);
