@@ -124,6 +124,42 @@ public class ReplayTests
 		}
 	}
 
+	// J7: a replay save that fails (a file stands where the local replays' folder goes) asks whether to retry; "no"
+	// ends the write as failed.
+	[Fact]
+	public void AFailedReplaySaveAsksToRetry()
+	{
+		using (Replies.Start())
+		{
+			File.WriteAllText(Path.Combine(Application.persistentDataPath, "LcRep"), "");
+			AsyncProcess process = new AsyncProcess(new AsyncProcess_WriteData(new AsyncProcess_BaseClass.DataType.Replay(AsyncProcess_BaseClass.DataType.Replay.LocalIndex2ID(0)), new byte[] { 1 }));
+			process.WaitEnd();
+			TestGame.RunUntil(() => !process.isProgress || TestUI.Dialog() != null);
+			Assert.False(process.isSuccess, "the failed save counted as saved");
+			Assert.Equal("リプレイデータのセーブに失敗しました。リトライしますか？", TestUI.Press("Cancel"));
+			TestGame.RunUntil(() => !process.isProgress);
+			Assert.Equal(AsyncProcess_Result.Failer, process.m_eResult);
+		}
+	}
+
+	// J7: a recorded move (a whole permutation of the 3x3 cells, as the replay's move record keeps it) reads back
+	// moving every cell where it moved before.
+	[Fact]
+	public void ARecordedMoveReadsBackWhole()
+	{
+		PlayerMoveData moves = new PlayerMoveData();
+		moves.Add(PlayerMoveDataOne.Create(0, 0, 1));
+		moves.Add(PlayerMoveDataOne.Create(2, 0, 0));
+		BattleControlRecord record = new BattleControlRecord();
+		record.Add(moves);
+		PlayerMoveDataOne move = PlayerMoveDataOne.CreateRecordLog(record.GetMoveData(0));
+		DataRW writer = DataRW.CreateWriter();
+		move.RW(writer);
+		PlayerMoveDataOne read = (PlayerMoveDataOne)new PlayerMoveDataOne().RW(DataRW.CreateReader(writer.GetBinary()));
+		for (int i = 0; i < 9; i++)
+			Assert.Equal(move.GetPos(new PlayerPosID(i)), read.GetPos(new PlayerPosID(i)));
+	}
+
 	// Only replays of versions 9000 to 10500 play: older ones are refused, newer ones ask for an update.
 	[Theory]
 	[InlineData(8999, false)]

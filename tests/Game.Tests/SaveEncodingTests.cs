@@ -18,4 +18,32 @@ public class SaveEncodingTests
 		chars[text.Length / 2] = chars[text.Length / 2] == 'A' ? 'B' : 'A';
 		Assert.Null(new string(chars).DecordToBinary());
 	}
+
+	// J29: arrays of 64 or more (counts past the signed one-byte range) read back whole through DataRW, plain ones and
+	// arrays of saved structs, and the field after them too.
+	[Fact]
+	public void LongArraysReadBack()
+	{
+		bool[] flags = new bool[70];
+		int[] counts = new int[70];
+		PlayerPosID[] places = new PlayerPosID[70];
+		for (int i = 0; i < 70; i++)
+		{
+			flags[i] = i % 3 == 0;
+			counts[i] = i * 5;
+			places[i] = new PlayerPosID(i % 9);
+		}
+		DataRW writer = DataRW.CreateWriter();
+		writer.RWArray(flags);
+		writer.RWArray_MS2(counts);
+		writer.RW_S(places);
+		writer.RW(12345);
+		DataRW reader = DataRW.CreateReader(writer.GetBinary());
+		bool[] readFlags = new bool[70];
+		reader.RWArray(readFlags);
+		Assert.Equal(flags, readFlags);
+		Assert.Equal(counts, reader.RWArray_MS2(null));
+		Assert.Equal(places, reader.RW_S<PlayerPosID>(null));
+		Assert.Equal(12345, reader.RW(0));
+	}
 }
