@@ -191,4 +191,60 @@ public class BattleTests
 		BattleTurnResultAction.ActionRoot attack = result.actions.OfType<BattleTurnResultAction.ActionRoot>().First(root => root.actor.isPlayer && root.actor.nActorID == 0);
 		Assert.False(((BattleTurnResultAction.ActionAttack)attack.actions[0]).damage[0].actor.isPlayer);
 	}
+
+	// J5: an enemy special skill aimed by HP takes, of more players than its target count, the highest HP for a
+	// Greater target and the lowest for a Less target.
+	[Fact]
+	public void AnEnemySpecialSkillAimedByHPTakesTheHighestOrLowest()
+	{
+		TestBattle.Start(TestBattle.Tables(120));
+		BattlePlayerData[] players = new[] { 30, 90, 60 }.Select(hp => new BattlePlayerData(ConstData.Instance.playerData[1]) { nHP = hp }).ToArray();
+		ConstEnemySpecialSkill greater = new ConstEnemySpecialSkill { target = ConstEnemySpecialSkill.Target.PlayerHPGreater, targetNum = 1 };
+		ConstEnemySpecialSkill less = new ConstEnemySpecialSkill { target = ConstEnemySpecialSkill.Target.PlayerHPLess, targetNum = 1 };
+		Assert.Equal(90, Assert.Single(greater.GetTarget(players, null, null, null, null, ConstEnemySpecialSkill.TargetSelect.LivingOnly)).GetHP());
+		Assert.Equal(30, Assert.Single(less.GetTarget(players, null, null, null, null, ConstEnemySpecialSkill.TargetSelect.LivingOnly)).GetHP());
+	}
+
+	// J5: an enemy whose still has no race counts its own passives: the dungeon's HP passive (+50%) makes its 80 HP
+	// 120, which the player's three hits of the replayed battle (50 each) take and two do not.
+	[Fact]
+	public void AnEnemyWithoutARaceCountsItsPassives()
+	{
+		Dictionary<string, ConstBaseData[]> rows = TestBattle.Tables(80);
+		rows["EnemyStill"] = new ConstBaseData[] { new ConstEnemyStill { id = 1 } };
+		ConstPassiveSkill hpUp = new ConstPassiveSkill { id = 3 };
+		hpUp.effect[0] = new ConstPassiveSkill.Effect((int)PassiveSkillEffectID.IncreaseHP, 50);
+		rows["PassiveSkill"] = rows["PassiveSkill"].Append(hpUp).ToArray();
+		ConstDungeonDetail dungeon = (ConstDungeonDetail)rows["DungeonDetail"][0];
+		dungeon.nPassiveID = 3;
+		dungeon.nPassiveMin = 1;
+		TestBattle.Start(rows);
+		BattleData battle = BattleData.Instance;
+
+		Assert.Null(battle.CheckData(TestBattle.CheckData(TestBattle.Record(true, false, true), 0, PlayerPosID.MiddleMiddle)));
+		Assert.Null(battle.enemyData[0].race);
+		Assert.Equal(120, battle.enemyData[0].GetMaxHP());
+	}
+
+	// J5: a weapon's combo damage effect carries the combo count on the action it adds to, and leaves the master
+	// effect, which every holder of the weapon shares, as it was.
+	[Fact]
+	public void AWeaponComboCountLeavesTheMasterEffect()
+	{
+		Dictionary<string, ConstBaseData[]> rows = TestBattle.Tables(120);
+		ConstWeaponCustomizeData customize = new ConstWeaponCustomizeData { id = 1, name = "", description = "" };
+		customize.anUpgradeID[0] = (int)ConstWeaponCustomizeData.UpgradeType.SpecialEffect;
+		customize.anUpgradeValue[0] = 1;
+		rows["WeaponCustomize"] = new ConstBaseData[] { customize };
+		rows["WeaponSpecialEffect"] = new ConstBaseData[] { new ConstWeaponSpecialEffect { id = 1, name = "", rubi = "", description = "", nSpecialEffectID = 1 } };
+		rows["SpecialSkill"] = new ConstBaseData[] { new ConstSpecialEffect { id = 1, effect = SpecialEffectType.WeaponComboDamageUp } };
+		TestBattle.Start(rows);
+		EquipItemData.Weapon weapon = new EquipItemData.Weapon();
+		weapon.anCustomizeID[0] = 1;
+
+		ConstPlayerSkill.ActionAddInfo[] addInfo;
+		ConstData.Instance.playerSkill[1].GetAction(out addInfo, null, null, null, weapon, 3);
+		Assert.Equal(3, addInfo[0].specialEffect.Single(e => e.effect == SpecialEffectType.WeaponComboDamageUp).param2);
+		Assert.Equal(0, ConstData.Instance.specialEffect[1].param2);
+	}
 }
