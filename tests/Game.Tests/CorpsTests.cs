@@ -51,19 +51,22 @@ public class CorpsTests
 		for (int i = 1; i <= 18; i++) effects.Add(new ConstEffectConversionTable { id = i });
 		var costDown = new ConstPassiveSkill { id = 6 };
 		costDown.effect[0] = new ConstPassiveSkill.Effect((int)PassiveSkillEffectID.DecreaseCost, 2);
+		var assistUp = new ConstPassiveSkill { id = 7 };
+		assistUp.effect[0] = new ConstPassiveSkill.Effect((int)PassiveSkillEffectID.IncreaseSucceedPassiveRate, 3);
 		foreach (string part in new[] { "'pl':[" + A + "," + B + "," + C + "," + D + "]", "'fm':[]", "'ded':[]", "'ci':[]" })
 			if (!gd.Contains(part.Substring(0, 5))) gd += "," + part;
 		return Replies.Start(J("{" + Self + gd + "}"), new Dictionary<string, ConstBaseData[]> {
 			{ "PlayerData", new ConstBaseData[] {
 				Replies.Row(new ConstPlayerData { id = 1, name = "A", nRare = 3, nSameID = 1, nJobID = 1, nCost = 5, nBaseHP = 100, nBaseAttack = 50, nBaseSpeed = 10, nMaxPassive = 4 }),
 				Replies.Row(new ConstPlayerData { id = 2, name = "B", nRare = 2, nSameID = 2, nJobID = 1, nCost = 3, nMaxPassive = 4 }),
-				Replies.Row(new ConstPlayerData { id = 3, name = "C", nRare = 1, nSameID = 1, nJobID = 2, nCost = 2, nMaxPassive = 4 }) } },
+				Replies.Row(new ConstPlayerData { id = 3, name = "C", nRare = 1, nSameID = 1, nJobID = 2, nCost = 2, nMaxPassive = 4 }),
+				Replies.Row(new ConstPlayerData { id = 4, name = "E", nRare = 2, nSameID = 4, nJobID = 1, nCost = 3, nMaxPassive = 2 }) } },
 			{ "PlayerLevel", levels.ToArray() },
 			{ "PlayerRarity", rarity.ToArray() },
 			{ "JobData", new ConstBaseData[] {
 				new ConstJobData { id = 1, name = "Foot", explain = "", nType = 1, nEnableJobID1 = new[] { 2, 0, 0 } },
 				new ConstJobData { id = 2, name = "Lancer", explain = "", nType = 2, nPassive2 = new[] { 6, 0 } } } },
-			{ "PassiveSkill", new ConstBaseData[] { new ConstPassiveSkill { id = 0 }, new ConstPassiveSkill { id = 5, rarity = 3 }, costDown } },
+			{ "PassiveSkill", new ConstBaseData[] { new ConstPassiveSkill { id = 0 }, new ConstPassiveSkill { id = 5, rarity = 3 }, costDown, assistUp } },
 			{ "PlayerPromote", new ConstBaseData[] { new ConstPlayerPromote { id = 1, promotePlayerID = 3, materialPlayerID1 = 2, materialExp1 = 3000, materialPlayerID2 = 3, materialExp2 = 500 } } },
 			{ "Consumables", new ConstBaseData[] { Replies.Row(new ConstConsumablesData { id = 0 }), Replies.Row(new ConstConsumablesData { id = 41, name = "Elixir", nEnableStackNum = 99 }) } },
 			{ "Weapon", new ConstBaseData[] { Replies.Row(new ConstWeaponData { id = 7, name = "Blade", nSkillID = 1, uEnableJob = 1, nChangeSpeed = 2 }),
@@ -384,6 +387,37 @@ public class CorpsTests
 			// No assists send none; assists go by unique ID.
 			Assert.Null(Sent(new NetworkSendData_Succession(a, b, null, 1, 0, 0))["ast"]);
 			Assert.Equal(3, (int)Sent(new NetworkSendData_Succession(a, b, new[] { c }, 1, 0, 0))["ast"][0]);
+
+			// E (rare 2) has 2 trait slots: B's trait and a +3 assist trait (its data holds a third trait past them).
+			// Assisting with B's trait it adds 2, doubled for holding it, plus 3 once, not once per slot.
+			GameData.Instance.RecieveData(Reply<NetworkRecieveData_GetData>("{'errorCode':0,'gd':{'pl':[" + A + "," + B + ",{'uid':5,'id':4,'lv':10,'job_id':1,'job_rank':1,'pv':[5,7,5,0,0],'fpv':[true,true,true,false,false]}]}}").gd);
+			PlayerData e = Unit(5);
+			Assert.Equal(7, new[] { e }.GetSuccessionAssistChanceRate(b.passive[0]));
+			// The trait pages show its 2 slots and hide the third button, as base and as mentor.
+			foreach (bool isBase in new[] { true, false })
+			{
+				GameObject page = new GameObject("SelectPassive");
+				SelectPassive select = page.AddComponent<SelectPassive>();
+				select.passiveButton = new SelectPassiveButton[3];
+				for (int i = 0; i < 3; i++)
+				{
+					select.passiveButton[i] = TestParts.Parts(TestParts.Child(page, "Passive_" + i).AddComponent<SelectPassiveButton>());
+					select.passiveButton[i].passiveButton.AddComponent<KTUIButton>();
+				}
+				select.SetData(isBase ? e : Unit(1), isBase ? Unit(1) : e, -1, -1, isBase);
+				Assert.Equal(new[] { true, true, false }, System.Array.ConvertAll(select.passiveButton, button => button.gameObject.activeSelf));
+			}
+			// So does the confirm page.
+			TestParts.MainScene();
+			GameObject confirmPage = new GameObject("SuccessionConfirm");
+			confirmPage.SetActive(false);
+			SuccessionConfirm confirm = confirmPage.AddComponent<SuccessionConfirm>();
+			confirm.objBasePlayerAvatar = TestParts.Parts(TestParts.Part(confirmPage, "BasePlayerAvatar").AddComponent<PlayerFrameSN>()).gameObject;
+			confirm.objMaterialPlayerAvatar = TestParts.Parts(TestParts.Part(confirmPage, "MaterialPlayerAvatar").AddComponent<PlayerFrameSN>()).gameObject;
+			TestParts.Parts(confirm);
+			confirmPage.SetActive(true);
+			confirm.SetPlayers(e, Unit(1), null, -1, -1);
+			Assert.Equal(new[] { true, true, false }, System.Array.ConvertAll(confirm.objParamPassive[0..3], slot => slot.activeSelf));
 		}
 	}
 

@@ -277,6 +277,19 @@ public class EventTests
 			Assert.Equal(EventDungeonDataOne.DungeonType.CoopEvent, entry.dungeonType);
 			Assert.Equal(900, entry.nEventID);
 			Assert.InRange(entry.remainTime, 1190f, 1200f);
+
+			// On the raid's map, with no ranking for it, the reward button asks for the raid's point rewards (P66, rid
+			// 0) and opens the reward window with the reply's total.
+			HomeDungeonSubMapRoot map = TestUI.Screen<HomeDungeonSubMapRoot>(w =>
+				w.prefabPointReward = EngineHost.Prefab("PointReward", p => Parts(p.AddComponent<PointRewardRoot>())));
+			map.eventDungeon = entry;
+			server.Reply(E_PROTOCOL.E_PROTOCOL_GET_POINT_REWARD, "{'errorCode':0,'nNowTotalPoint':4000,'gd':{}}");
+			GameController.Instance.StartCoroutine(map.OnPushButton("PointRewardCoopEvent"));
+			PointRewardRoot window = null;
+			TestGame.RunUntil(() => (window = UnityEngine.Object.FindObjectOfType<PointRewardRoot>()) != null);
+			Assert.Equal(0, (int)server.Requests(E_PROTOCOL.E_PROTOCOL_GET_POINT_REWARD)[0]["rid"]);
+			Assert.Equal(4000, window.nNowScore);
+			Assert.True(window.isEventCoopRewardMode());
 		}
 
 		// Once the player's own group is the only one sent, its boss showing up plays the boss effect.

@@ -16,7 +16,8 @@ public class MissionTests
 				Replies.Row(new ConstRewardOneShotMission { id = 1, conditionParam = 3, rewardType = RewardOneShotType.Stone, rewardNum = 5 }),
 				Replies.Row(new ConstRewardOneShotMission { id = 2, conditionParam = 10, dispCondition_MissionID = 1 }),
 				Replies.Row(new ConstRewardOneShotMission { id = 3, conditionParam = 5, conditionParamStart = 2 }) } },
-			{ "RewardOneShotWeekly", new ConstBaseData[] { Replies.Row(new ConstRewardOneShotWeekly { id = 1, conditionParam = 2 }) } } };
+			{ "RewardOneShotWeekly", new ConstBaseData[] { Replies.Row(new ConstRewardOneShotWeekly { id = 1, conditionParam = 2 }) } },
+			{ "WarGod", new ConstBaseData[] { new ConstWarGodData { id = 3, name = "Ares", rubi = "", effect = "", lore = "" } } } };
 	}
 
 	static T List<T>(GameObject parent, string name) where T : MonoBehaviour
@@ -169,6 +170,12 @@ public class MissionTests
 				s.clearSelect = List<CollaboMissionSubjectSelect>(s.gameObject, "Claimed");
 				s.buttonSubject = Tab(s.gameObject, "Tab_Subject");
 				s.buttonClear = Tab(s.gameObject, "Tab_Clear");
+				s.prefabSubjectDetail = EngineHost.Prefab("SubjectDetail", p => {
+					CollaboMissionSubjectDetail detail = p.AddComponent<CollaboMissionSubjectDetail>();
+					detail.objRewardName = Label(p, "RewardName");
+					detail.itemIcon = Part(Child(p, "Reward"), "RewardIcon").AddComponent<ItemIcon>();
+					Parts(detail);
+				});
 			});
 			CollaboMissionSubjectPairDataOne task = new CollaboMissionSubjectPairDataOne();
 			task.RecieveData(JsonMapper.ToObject<CollaboMissionSubjectPairDataOne.NetworkData>("{'ID':1,'TriggerID':'1','RewardType':1,'RewardID':2,'RewardNum':5}"));
@@ -182,6 +189,14 @@ public class MissionTests
 			Assert.True(user.isComplete("1"));
 			Assert.True(user.isRewardSend("12"));
 			Assert.False(user.isRewardSend("1"));
+			// A task picked from the list opens its detail: a war god reward shows the war god's name and no item icon.
+			CollaboMissionSubjectPairDataOne godTask = new CollaboMissionSubjectPairDataOne();
+			godTask.RecieveData(JsonMapper.ToObject<CollaboMissionSubjectPairDataOne.NetworkData>("{'ID':2,'TriggerID':'2','RewardType':8,'RewardID':3,'RewardNum':1}"));
+			subjects.OnSelectCollaboMissionSubject(new CollaboMissionSubjectSelect.Result(godTask));
+			EngineHost.Frame(0f);
+			CollaboMissionSubjectDetail shown = Object.FindObjectOfType<CollaboMissionSubjectDetail>();
+			Assert.Equal("Ares", Shown(shown.objRewardName));
+			Assert.False(shown.itemIcon.transform.parent.gameObject.activeSelf);
 
 			server.Reply(E_PROTOCOL.E_PROTOCOL_COLLABO_MISSION_COMMAND, "{'errorCode':0,'client':" + (NetConf.Instance.VERSION + 1) + "}");
 			MenuMain.GoToCollaboMission();
