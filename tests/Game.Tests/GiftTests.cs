@@ -172,6 +172,17 @@ public class GiftTests
 			IssueSerialData[] collab = GameWorkData.Instance.issueSerialData.FilterByCategoryID(2);
 			Assert.Equal(new[] { "XYZ", "" }, System.Array.ConvertAll(collab, d => d.serial));
 			Assert.Equal(new System.DateTime(2026, 12, 1), collab[1].end_date);
+
+			// The list's answer: a serial picked is copied and told; a cancel (no row) copies nothing and tells nothing.
+			MenuIssueSerialMain screen = TestUI.Screen<MenuIssueSerialMain>();
+			UniClipboard.value = null;
+			screen.OnSelectSerial(new MenuIssueSerialSelect.Result((MenuIssueSerialSelect.Item)null));
+			EngineHost.Frame(0f);
+			Assert.Null(TestUI.Dialog());
+			Assert.Null(UniClipboard.value);
+			screen.OnSelectSerial(new MenuIssueSerialSelect.Result(new MenuIssueSerialSelect.Item { serialData = collab[0] }));
+			Assert.Equal("クリップボードにコピーしました。", TestUI.Press());
+			Assert.Equal("XYZ", UniClipboard.value);
 			Assert.Empty(EngineHost.Exceptions);
 		}
 	}

@@ -147,6 +147,33 @@ public class LoginBonusTests
 		}
 	}
 
+	// The sponsors' bonus list (flag 28: sponsors are open): a sponsor's reward is a plate with its name and reward
+	// (the credit word drawn as its icon).
+	[Fact]
+	public void TheSponsorBonusListFillsAPlatePerReward()
+	{
+		ConstSponsorData acme = Replies.Row(new ConstSponsorData { id = 1, name = "Acme" });
+		using (Replies.Start("{'scf':{'fg':'AAAAEA=='}}", new Dictionary<string, ConstBaseData[]> { { "Sponsor", new ConstBaseData[] { acme } } }))
+		{
+			TestParts.MainScene();
+			GameWorkData.Instance.loginBonus = new LoginBonus();
+			GameWorkData.Instance.loginBonus.RecieveData(LitJson.JsonMapper.ToObject<LoginBonus.NetworkData>("{'dy':2,'sp':[{'tp':1,'n1':100}],'si':[1]}"));
+			GameObject go = new GameObject("BonusList");
+			go.SetActive(false);
+			go.AddComponent<Camera>();
+			LoginBonusList list = go.AddComponent<LoginBonusList>();
+			list.objListParent = TestParts.Child(go, "List");
+			list.loginBonusCategoryPrefab = EngineHost.Prefab("Category", c => TestParts.Parts(c.AddComponent<LoginBonus_Category>()));
+			list.sponsorBonusPlatePrefab = EngineHost.Prefab("Plate", p => TestParts.Parts(p.AddComponent<LoginBonus_SponsorBonusPlate>()));
+			go.SetActive(true);
+			list.CreateBonusList(LoginBonusList.BonusType.Sponsor);
+			EngineHost.Frame(0f);
+			LoginBonus_SponsorBonusPlate plate = go.GetComponentInChildren<LoginBonus_SponsorBonusPlate>();
+			Assert.Equal(new[] { "Acme", " 100" }, new[] { plate.textName.Text, plate.textReward.Text });
+			Assert.Empty(EngineHost.Exceptions);
+		}
+	}
+
 	// A text left asleep (no font here): the test reads what the screen wrote.
 	static KTUIDrawFont Font(GameObject parent, string name)
 	{

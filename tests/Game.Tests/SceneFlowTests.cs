@@ -135,6 +135,25 @@ public class SceneFlowTests
 		}
 	}
 
+	// The first scene (the notice) shows its page, then fades it out through its own panel: to black, not white.
+	[Fact]
+	public void TheNoticeFadesOutToBlack()
+	{
+		using (Replies.Start())
+		{
+			GameObject go = new GameObject("GameNotice");
+			go.SetActive(false);
+			go.AddComponent<Camera>();
+			GameNoticeMain notice = go.AddComponent<GameNoticeMain>();
+			notice.fade = TestParts.Child(go, "Fade").AddComponent<KTUIFadeOut>();
+			notice.objShowList = new[] { TestParts.Child(go, "Logo"), TestParts.Child(go, "Notice") };
+			go.SetActive(true);
+			TestGame.RunUntil(() => notice.fade.isFadeOut && notice.fade.isFinish);
+			Assert.Equal(Color.black, notice.fade.color);
+			Assert.Empty(EngineHost.Exceptions);
+		}
+	}
+
 	// Back from a pause a logged-in player's self data is fetched again (P1: self, emergency reports); not logged in,
 	// nothing. The launch URL's key=value pairs are kept ("a=b=c" is not one); a friend code is taken once a scene
 	// is shown and the friend menu is open, and dropped while it is closed.
