@@ -176,6 +176,7 @@ public class CollaboMissionTitlePage : KTUIWindowBase
 			yield return	GameController.Instance.StartCoroutine(	GoToCollaboMissionDownloadSub(	)	);
 
 			// Webページ
+			if( this.collaboMissionDataOne == null )	yield break;
 			string	szUrl = this.collaboMissionDataOne.szCroProUrl ;
 
 			Application.OpenURL( szUrl );
@@ -191,6 +192,7 @@ public class CollaboMissionTitlePage : KTUIWindowBase
 		if( name == "NoticeButton"	)
 		{
 			// Webページ
+			if( this.collaboMissionDataOne == null )	yield break;
 			string	szUrl = this.collaboMissionDataOne.szNewsUrl ;
 
 			Application.OpenURL( szUrl );
@@ -208,7 +210,8 @@ public class CollaboMissionTitlePage : KTUIWindowBase
 	
 	/// <summary>
 	/// Shows exactly one of the join-state objects: not joined (by close kind), joined but not
-	/// linked, or linked. None is shown if the user data is missing or nCloseJoin matches no kind.
+	/// linked, or linked. None is shown if the user data is missing, or if the player has not joined
+	/// and the campaign data is missing or nCloseJoin matches no kind.
 	/// </summary>
 	public	void	Refresh()
 	{
@@ -225,17 +228,17 @@ public class CollaboMissionTitlePage : KTUIWindowBase
 			if(	GameWorkData.Instance.collaboMission.collaboMissionUser.szPlayerID	==	string.Empty	)
 			{
 				//参加ボタンの制御
-				if(	collaboMissionDataOne.nCloseJoin	==	CollaboMissionDataOne.CLOSE_JOIN_KIND_OPEN	)	//通常の参加
+				if(	collaboMissionDataOne	!=	null	&&	collaboMissionDataOne.nCloseJoin	==	CollaboMissionDataOne.CLOSE_JOIN_KIND_OPEN	)	//通常の参加
 				{
 					objJoinBefore.SetActive( true ) ;
 				}
 				else
-				if(	collaboMissionDataOne.nCloseJoin	==	CollaboMissionDataOne.CLOSE_JOIN_KIND_CLOSE	)
+				if(	collaboMissionDataOne	!=	null	&&	collaboMissionDataOne.nCloseJoin	==	CollaboMissionDataOne.CLOSE_JOIN_KIND_CLOSE	)
 				{
 					objJoinClose.SetActive( true ) ;
 				}
 				else
-				if(	collaboMissionDataOne.nCloseJoin	==	CollaboMissionDataOne.CLOSE_JOIN_KIND_LIMITED	)
+				if(	collaboMissionDataOne	!=	null	&&	collaboMissionDataOne.nCloseJoin	==	CollaboMissionDataOne.CLOSE_JOIN_KIND_LIMITED	)
 				{
 					objJoinLimited.SetActive( true ) ;
 				}

@@ -155,7 +155,7 @@ public class HomeOverlayUIRoot : SceneMainBase
     }
 
     /// <summary>
-    /// Back is forwarded to the open screen only while its slide is settled (Wait or Show), so
+    /// Back is forwarded to the open screen only while its slide is settled (None or Show), so
     /// presses during a transition are dropped.
     /// </summary>
     public void OnPushButton(string name)

@@ -34,7 +34,7 @@ public class RankMatchSessionSelect : SelectDlgBase< RankMatchSessionSelectItem,
 	}
 
 	/// <summary>
-	/// All lists every session, Entered lists entered ones, NotEntered lists sessions still running
+	/// All lists every session, Entered lists entered ones, Pending lists sessions still running
 	/// (Pending to Battle) that are not entered.
 	/// </summary>
 	protected override void AddAllItem() {
@@ -56,7 +56,7 @@ public class RankMatchSessionSelect : SelectDlgBase< RankMatchSessionSelectItem,
 				case RankMatchSessionData.SessionStatus.Entry:
 				case RankMatchSessionData.SessionStatus.Matching:
 				case RankMatchSessionData.SessionStatus.Battle:
-					if( tabState == RankMatchSessionSelectRoot.ETabState.Pending ) {
+					if( tabState == RankMatchSessionSelectRoot.ETabState.Pending && !data.bEntered ) {
 						currList.Add(data);
 						AddItem(data.nSessionID, data);
 					}

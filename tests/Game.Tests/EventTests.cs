@@ -358,6 +358,12 @@ public class EventTests
 			RankMatchSessionData.SessionStatus.Entry, RankMatchSessionData.SessionStatus.Matching, RankMatchSessionData.SessionStatus.Pending },
 			Array.ConvertAll(rank.arSessionData, s => s.Status));
 		Assert.Equal(EventDungeonDataOne.DungeonType.RankMatchEvent, rank.CreateEventDungeonDataOne().dungeonType);
+		// The Pending tab lists the running sessions not yet entered.
+		RankMatchSessionSelect sessions = Asleep<RankMatchSessionSelect>();
+		sessions.tabState = RankMatchSessionSelectRoot.ETabState.Pending;
+		Hook(sessions, "AddAllItem");
+		var listed = (List<RankMatchSessionData>)typeof(RankMatchSessionSelect).GetField("currList", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(sessions);
+		Assert.Equal(new[] { 102, 103, 104 }, listed.ConvertAll(s => s.nSessionID));
 		RankMatchEventDetail detail = Asleep<RankMatchEventDetail>();
 		Assert.Equal("Battle", Hook(detail, "get_CurrentStatus").ToString());
 

@@ -150,13 +150,14 @@ public class MissionTests
 			GameWorkData.Instance.collaboMission.RecieveData(JsonMapper.ToObject<NetworkReceiveData_CollaboMissionCommand>("{'cmd':{'cml':[" + mission + "]}}").cmd);
 			GameWorkData.Instance.nCollaboMissionTopSelectID = 7;
 
-			CollaboMissionTitlePage page = TestUI.Screen<CollaboMissionTitlePage>(p => {
+			System.Action<CollaboMissionTitlePage> wire = p => {
 				p.objJoinBefore = Child(p.gameObject, "JoinBefore");
 				p.objJoinClose = Child(p.gameObject, "JoinClose");
 				p.objJoinLimited = Child(p.gameObject, "JoinLimited");
 				p.objJoining = Child(p.gameObject, "Joining");
 				p.objJoinAfter = Child(p.gameObject, "JoinAfter");
-			});
+			};
+			CollaboMissionTitlePage page = TestUI.Screen(wire);
 			server.Reply(E_PROTOCOL.E_PROTOCOL_COLLABO_MISSION_COMMAND, "{'errorCode':0,'cmd':{'cmu':{'CollaboMissionID':7,'PlayerID':'IQ123','PairPlayerID':'','SubjectPairClearInfo':'','RewardSendInfo':''}}}");
 			page.gameObject.SendMessage("OnPushButton", "JoinButton");
 			Assert.Equal("コラボに参加しました。\n「コラボ概要・注意事項」を\nご確認ください。", TestUI.Press());
@@ -205,6 +206,12 @@ public class MissionTests
 			MenuMain.GoToCollaboMission();
 			TestGame.RunUntil(() => GameController.Instance.sceneWithNext == GameController.GameScene.CollaboMissionTop);
 			Assert.Equal("C7", GameWorkData.Instance.collaboMission.GetData(8).szCampaignCode);
+			// The list no longer holds campaign 7: its page shows no join state, and its notice button opens nothing.
+			GameWorkData.Instance.collaboMission.RecieveData(JsonMapper.ToObject<NetworkReceiveData_CollaboMissionCommand>("{'cmd':{'cmu':{'CollaboMissionID':7,'PlayerID':'','PairPlayerID':''}}}").cmd);
+			CollaboMissionTitlePage gone = TestUI.Screen(wire);
+			gone.Refresh();
+			gone.gameObject.SendMessage("OnPushButton", "NoticeButton");
+			Assert.False(gone.objJoinBefore.activeSelf || gone.objJoining.activeSelf);
 			Assert.Empty(EngineHost.Exceptions);
 		}
 	}

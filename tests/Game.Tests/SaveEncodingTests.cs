@@ -37,6 +37,10 @@ public class SaveEncodingTests
 		writer.RWArray(flags);
 		writer.RWArray_MS2(counts);
 		writer.RW_S(places);
+		writer.RWArray_MSU2(counts);
+		writer.RWArray_MSU2(System.Array.ConvertAll(counts, c => (ulong)c));
+		writer.RWArray2(System.Array.ConvertAll(counts, c => (float)c));
+		writer.RWArray(places);
 		writer.RW(12345);
 		DataRW reader = DataRW.CreateReader(writer.GetBinary());
 		bool[] readFlags = new bool[70];
@@ -44,6 +48,10 @@ public class SaveEncodingTests
 		Assert.Equal(flags, readFlags);
 		Assert.Equal(counts, reader.RWArray_MS2(null));
 		Assert.Equal(places, reader.RW_S<PlayerPosID>(null));
+		Assert.Equal(counts, reader.RWArray_MSU2((int[])null));
+		Assert.Equal(System.Array.ConvertAll(counts, c => (ulong)c), reader.RWArray_MSU2((ulong[])null));
+		Assert.Equal(System.Array.ConvertAll(counts, c => (float)c), reader.RWArray2(null));
+		Assert.Equal(places, reader.RWArray((PlayerPosID[])null));
 		Assert.Equal(12345, reader.RW(0));
 	}
 }
